@@ -9,8 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Boomlagoon.JSON;
-using CMD_GAME;
-using CMD_MODEL;
 
 public class AndroidManager : MonoSingleton<AndroidManager> {
 

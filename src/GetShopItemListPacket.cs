@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using Lorvirel;
 
 public class S_ShopItemData
 {

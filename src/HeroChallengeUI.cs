@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AchievementDefines;
 
 /// <summary>
 /// Hero challenge screen: one tab per day, the selected day's tasks in a recycled list, and a final

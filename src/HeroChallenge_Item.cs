@@ -1,5 +1,4 @@
 using UnityEngine;
-using AchievementDefines;
 
 /// <summary>
 /// One row in the task list: title, up to two rewards, and a state view (done, locked, in progress,

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AchievementDefines;
 
 /// <summary>
 /// Day tab with lock and new overlays. The label is mirrored to both the on and off text.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// One inventory cell: shows an item and either opens its tooltip or toggles its sell check.

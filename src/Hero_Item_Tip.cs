@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 // 캐릭터 팝업 인벤토리 툴팁창
 public class Hero_Item_Tip : MonoBehaviour

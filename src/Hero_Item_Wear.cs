@@ -1,5 +1,4 @@
 using UnityEngine;
-using ClientCommon;
 
 // 캐릭터 팝업 착용 장비 아이템
 public class Hero_Item_Wear : MonoBehaviour

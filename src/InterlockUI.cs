@@ -1,7 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
-using DarkTonic.MasterAudio;
-using P31RestKit;
 
 public class InterlockUI : UIBase
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using SimpleJSON;
-using SimpleFogWars.Model;
 using UnityEngine;
 
 /// <summary>

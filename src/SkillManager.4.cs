@@ -1,5 +1,3 @@
-using LibNetwork;
-using SkillActionFunc;
 using System;
 using System.Collections;
 using System.Collections.Generic;
