@@ -7,6 +7,7 @@ using UnityEngine;
 public enum DailyDungeonType
 {
 	NONE = 0,
+	None = NONE,
 
 	FIRE,
 	WATER,

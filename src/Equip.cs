@@ -708,6 +708,7 @@ public class ShopInfo
 {
 	public enum SalesType
 	{
+		NONE = 0,
 		MONTH = 1,
 		WEEK = 2,
 		DAY = 3,

@@ -15,6 +15,40 @@ public class S_GiftInfo
         GIFT_CARD,
     }
 
+    // event_type: who sent the gift. Types from PackageEvent_Buy on come from the GM.
+    public enum SendType
+    {
+        Event_Attendance = 1,
+        Campaign_Gift,
+        Event_WC_Ranking,
+        Colosseum_Ranking,
+        Extra_EC_Open,
+        Extra_EC_Support,
+        Extra_EC_Reward,
+        Extra_Mail,
+        Vip_Team_Retention,
+        Dungeon_Ancient,
+        Dungeon_Creation,
+        Account_Activation,
+        Gift_Coupon,
+        Stat_Mileage_Add,
+        Vip_Benefit,
+        Account_Tutorial,
+        Gift_Card,
+        Gift_Item,
+        Extra_EC_Percent,
+        Dungeon_AbyssTower,
+        User_LevelUp,
+        PackageEvent_Buy = 100,
+        First_Buy_Bonus,
+        Gift_Special,
+        Gacha_Overflow,
+        HotTime_Success,
+        CheckSuccess_Reward,
+        Dev_Only0 = 998,
+        Dev_Only1 = 999,
+    }
+
     public long uid;
     public GiftType gift_type;
     public int event_type;

@@ -8,6 +8,7 @@ public enum ItemIndexType
 	GOLD							= 1001,
 	DIAMOND							= 1002,
 	FP								= 1003,
+	FRIENDSHIP_POINT				= FP,
 	HONOR							= 1004,
 	ENERGY							= 1005,
 	KEY								= 1006,
@@ -16,6 +17,7 @@ public enum ItemIndexType
 	EXP								= 1009,
 	AUTO_TICKET						= 1010,
     VIP_POINT                       = 1011,
+    POINT                           = VIP_POINT,
     EC_TICKET                       = 1012,
     MILEAGE                         = 1013,
     /// <summary>
@@ -73,5 +75,6 @@ public enum ItemIndexType
 	CHRISTMAS_S					 	= 9910,
 	CHRISTMAS_T					 	= 9911,
 	CHRISTMAS_A					 	= 9912,
+	CHRISTMAS_L						= CHRISTMAS_A,
 	CHRISTMAS_BOX					= 9913,
 };

@@ -10,4 +10,8 @@ public enum ItemType
 	eEmployScroll,					// 고용 주문서
 	eAcientSoul,					// 고대의 혼
 	eEquipTicket,					// 장비 교환권 (보스에서 사용)
+	SULADA_SPIRIT = eSoulStone,
+	MATERIAL_ITEM = eRelics,
+	ANCIENT_SPIRIT = eAcientSoul,
+	CARD_PIECE = eSoulStone,
 };

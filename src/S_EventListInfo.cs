@@ -17,6 +17,8 @@ public class S_EventListInfo
 		FREE_EC,
 		GOLD_DOUBLE,
 		CHRISTMAS,
+		ABYSSTOWER_DISCOUNT = FREE_AT,
+		EMPIRECONQUEST_DISCOUNT = FREE_EC,
 	}
 	
 	public EventType type;

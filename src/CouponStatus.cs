@@ -1,0 +1,6 @@
+public enum CouponStatus
+{
+	SUCCESS = 0,
+	USED_COUPON,
+	EXPIRED_COUPON,
+}

@@ -1,0 +1,5 @@
+public enum DeckType
+{
+	NONE = 0,
+	ATTACK,
+}

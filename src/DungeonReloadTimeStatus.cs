@@ -1,0 +1,5 @@
+public enum DungeonReloadTimeStatus
+{
+	NORMAL = 0,
+	NEW_RELOAD_TIME,
+}

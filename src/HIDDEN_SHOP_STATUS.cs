@@ -1,0 +1,5 @@
+public enum HIDDEN_SHOP_STATUS
+{
+	IS_EXIST = 0,
+	NOT_EXIST = 300,
+}

@@ -1,0 +1,8 @@
+public enum LOOT_TYPE
+{
+	eNone = 0,
+	eItem,
+	eHero,
+	eEquip,
+	eBuff,
+}

@@ -1,0 +1,5 @@
+public enum REFRESH_HIDDEN_SHOP_STATUS
+{
+	NOW_REFRESH = 0,
+	EXPIRE_TIME,
+}
