@@ -1,5 +1,5 @@
 public enum DeckType
 {
-	NONE = 0,
-	ATTACK,
+	ATTACK = 0,
+	DEFENCE,
 }
