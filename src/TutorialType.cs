@@ -1,0 +1,37 @@
+/// <summary>
+/// The tutorials, in the order the game plays them; the server lists the finished ones.
+/// </summary>
+public enum TutorialType
+{
+	Intro = 1,
+	SetDeck,
+	SetDeck_End,
+	EmployHero_Start,
+	EmployHero,
+	EmployHero_SetDeck,
+	EmployHero_End,
+	EmployHero_Luxury,
+	EmployHero_Luxury_Main,
+	UpgradeHero_Start,
+	UpgradeHero,
+	UpgradeHero_End,
+	MountingEquip_Start,
+	MountingEquip,
+	UpgradeEquip,
+	UpgradeEquip_Main,
+	HeroDetail,
+	FindEvent,
+	MissionFail,
+	GiftHero,
+	XPBooster,
+	SpecialEvent,
+	UserLevelUpGift,
+	EquipDungeon,
+	DailyDungeon,
+	EmpireConquest,
+	WorldConquest,
+	HeroTower,
+	HiddenShop_Start,
+	HiddenShop,
+	AllOpen,
+}
