@@ -1,0 +1,152 @@
+// Stand-in for the Unity engine: the placeholders that stand for Unity's prefabs and scenes.
+//   - A prefab (Resources.Load) is a GameObject named after the path's last part, carrying the component
+//     of that type name where a loaded assembly has one, or the type named in Resources/<path>.prefab.
+//     It is an asset: not in the scene, its Awake never runs; Instantiate makes the live copy.
+//   - A scene (Application.LoadLevel / Engine.LoadScene) is a live GameObject named after the scene,
+//     carrying the component of that name, by the same rule.
+//   - A placeholder and its copies answer GetComponent<T>() / GetComponentInChildren<T>() for any
+//     component type by adding it on the first ask.
+//   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
+//     class chain) that are still null are filled with placeholder children named after the field; an
+//     array or List of such a type gets 5 children, named after the field with 0..4 appended. Children's
+//     components are filled the same way, to 3 levels under the component that asked and never again
+//     for a type already being filled further up (so there is no endless nesting). An abstract field
+//     type gets its first concrete subclass by name; interfaces are left null.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	internal static class Placeholders
+	{
+		const int ArrayCount = 5;
+		const int MaxDepth = 3;
+
+		internal static GameObject Prefab(string path)
+		{
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			string typeName = Resources.PrefabComponentName(path) ?? last;
+			GameObject go = new GameObject(last);
+			go.mAsset = true;
+			go.mPlaceholder = true;
+			Type t = Engine.FindComponentType(typeName);
+			if (t != null) Add(go, t);
+			return go;
+		}
+
+		internal static GameObject BuildScene(string name)
+		{
+			GameObject go = new GameObject(name);
+			go.mActiveSelf = false;
+			go.mPlaceholder = true;
+			string typeName = Resources.PrefabComponentName(name) ?? name;
+			Type t = Engine.FindComponentType(typeName);
+			if (t != null) Add(go, t);
+			go.SetActive(true);
+			return go;
+		}
+
+		// GetComponent on a placeholder: the component is added on the first ask.
+		internal static Component AddAsked(GameObject go, Type type)
+		{
+			Type t = Concrete(type);
+			if (t == null) return null;
+			Component c = Engine.AddComponent(go, t, false);
+			if (c == null) return null;
+			Fill(c, 0, new List<Type>());
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && go.activeInHierarchy) Engine.Wake(mb);
+			return c;
+		}
+
+		static Component Add(GameObject go, Type type)
+		{
+			Component c = Engine.AddComponent(go, type, false);
+			if (c != null) Fill(c, 0, new List<Type>());
+			return c;
+		}
+
+		static readonly Dictionary<Type, Type> sConcrete = new Dictionary<Type, Type>();
+
+		// The type itself, or for an abstract component type its first concrete subclass by name.
+		static Type Concrete(Type type)
+		{
+			if (!typeof(Component).IsAssignableFrom(type)) return null;
+			if (!type.IsAbstract) return type;
+			Type found;
+			if (sConcrete.TryGetValue(type, out found)) return found;
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (a.IsDynamic) continue;
+				Type[] types;
+				try { types = a.GetTypes(); }
+				catch (ReflectionTypeLoadException e) { types = e.Types; }
+				foreach (Type t in types)
+					if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)
+						&& (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
+			}
+			sConcrete[type] = found;
+			return found;
+		}
+
+		static bool IsObjectType(Type t)
+		{
+			return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+		}
+
+		// Fills the null GameObject/component fields of c with placeholder children.
+		static void Fill(Component c, int depth, List<Type> filling)
+		{
+			Type type = c.GetType();
+			if (type.Assembly == typeof(Engine).Assembly || depth > MaxDepth || filling.Contains(type)) return;
+			filling.Add(type);
+			foreach (FieldInfo f in Cloner.SerializedFields(type))
+			{
+				Type ft = f.FieldType;
+				if (IsObjectType(ft))
+				{
+					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
+				}
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsObjectType(ft.GetElementType()))
+				{
+					Array arr = f.GetValue(c) as Array;
+					if (arr != null && arr.Length > 0) continue;
+					arr = Array.CreateInstance(ft.GetElementType(), ArrayCount);
+					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling), i);
+					f.SetValue(c, arr);
+				}
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
+				{
+					IList list = f.GetValue(c) as IList;
+					if (list != null && list.Count > 0) continue;
+					if (list == null) list = (IList)Activator.CreateInstance(ft);
+					for (int i = 0; i < ArrayCount; i++) list.Add(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetGenericArguments()[0], depth, filling));
+					f.SetValue(c, list);
+				}
+			}
+			filling.Remove(type);
+		}
+
+		static object Child(GameObject parent, string name, Type type, int depth, List<Type> filling)
+		{
+			Type ct = type == typeof(GameObject) ? null : Concrete(type);
+			if (type != typeof(GameObject) && ct == null) return null;
+			GameObject go = new GameObject(name);
+			go.mPlaceholder = true;
+			go.mActiveSelf = false;
+			go.transform.SetParent(parent.transform, false);
+			object r = go;
+			if (ct == typeof(Transform)) r = go.transform;
+			else if (ct != null)
+			{
+				Component c = Engine.AddComponent(go, ct, false);
+				if (c != null) Fill(c, depth + 1, filling);
+				r = c;
+			}
+			go.SetActive(true);
+			return r;
+		}
+	}
+}

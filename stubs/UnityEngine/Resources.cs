@@ -1,0 +1,196 @@
+// Stand-in for the Unity engine: Resources and TextAsset. Unity's prefabs and scenes are editor data
+// and are not written; Resources.Load answers by one rule:
+//   - a data file under Engine.ResourcesPath with that path and any extension but .prefab is a TextAsset;
+//   - asked for art or sound by type (Texture, Texture2D, Sprite, AudioClip, Material, Font, ...), a blank
+//     asset of that type named after the path;
+//   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
+//     part, carrying the component of that type name (or the type named in <path>.prefab).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] mBytes;
+
+		public TextAsset() : this(new byte[0]) { }
+
+		internal TextAsset(byte[] bytes) { mBytes = bytes; }
+
+		public string text
+		{
+			get
+			{
+				int skip = mBytes.Length >= 3 && mBytes[0] == 0xEF && mBytes[1] == 0xBB && mBytes[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
+			}
+		}
+
+		public byte[] bytes { get { return mBytes; } }
+
+		public override string ToString() { return text; }
+	}
+
+	public sealed class ResourceRequest : AsyncOperation
+	{
+		internal Object mAsset;
+		public Object asset { get { return mAsset; } }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+
+		internal static void Clear() { sCache.Clear(); }
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null) return null;
+			path = path.Replace('\\', '/').Trim('/');
+			Type type = systemTypeInstance ?? typeof(Object);
+			string key = type.FullName + "|" + path;
+			Object cached;
+			if (sCache.TryGetValue(key, out cached) && cached != null) return cached;
+			Object asset = Find(path, type);
+			if (asset != null) sCache[key] = asset;
+			return asset;
+		}
+
+		static Object Find(string path, Type type)
+		{
+			string last = path.Substring(path.LastIndexOf('/') + 1);
+			string file = DataFile(path);
+			if (file != null && type.IsAssignableFrom(typeof(TextAsset)))
+			{
+				TextAsset ta = new TextAsset(File.ReadAllBytes(file));
+				ta.name = last;
+				return ta;
+			}
+			if (type == typeof(TextAsset)) return null;
+			if (type == typeof(Object) || type == typeof(GameObject)) return Placeholders.Prefab(path);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject prefab = Placeholders.Prefab(path);
+				return prefab.GetComponent(type);
+			}
+			if (type.IsAbstract) return null;
+			return Blank(type, last);
+		}
+
+		// A blank asset of an art, sound or data type: missing art is a blank placeholder.
+		internal static Object Blank(Type type, string name)
+		{
+			Object o = typeof(ScriptableObject).IsAssignableFrom(type)
+				? ScriptableObject.CreateInstance(type)
+				: (Object)Activator.CreateInstance(type, true);
+			o.name = name;
+			return o;
+		}
+
+		// The data file at that path (any extension but .prefab and .meta), matched ignoring case.
+		internal static string DataFile(string path)
+		{
+			string[] parts = path.Split('/');
+			string dir = Engine.ResourcesPath;
+			for (int i = 0; i < parts.Length - 1; i++)
+			{
+				dir = Entry(dir, parts[i], true);
+				if (dir == null) return null;
+			}
+			if (!Directory.Exists(dir)) return null;
+			string last = parts[parts.Length - 1];
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				string ext = Path.GetExtension(f).ToLowerInvariant();
+				if (ext == ".prefab" || ext == ".meta") continue;
+				if (string.Equals(Path.GetFileNameWithoutExtension(f), last, StringComparison.OrdinalIgnoreCase)) return f;
+			}
+			return null;
+		}
+
+		// The one line of src/Resources/<path>.prefab: the component type the prefab carries.
+		internal static string PrefabComponentName(string path)
+		{
+			string[] parts = path.Split('/');
+			string dir = Engine.ResourcesPath;
+			for (int i = 0; i < parts.Length - 1; i++)
+			{
+				dir = Entry(dir, parts[i], true);
+				if (dir == null) return null;
+			}
+			string f = Entry(dir, parts[parts.Length - 1] + ".prefab", false);
+			if (f == null) return null;
+			foreach (string line in File.ReadAllLines(f))
+				if (line.Trim().Length > 0) return line.Trim();
+			return null;
+		}
+
+		static string Entry(string dir, string name, bool directory)
+		{
+			if (!Directory.Exists(dir)) return null;
+			string exact = Path.Combine(dir, name);
+			if (directory ? Directory.Exists(exact) : File.Exists(exact)) return exact;
+			foreach (string e in directory ? Directory.GetDirectories(dir) : Directory.GetFiles(dir))
+				if (string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase)) return e;
+			return null;
+		}
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			List<T> list = new List<T>();
+			foreach (Object o in LoadAll(path, typeof(T))) if (o is T) list.Add((T)o);
+			return list.ToArray();
+		}
+
+		// The data files in that folder, as TextAssets.
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			List<Object> list = new List<Object>();
+			string dir = Path.Combine(Engine.ResourcesPath, path ?? "");
+			if (!Directory.Exists(dir)) return list.ToArray();
+			foreach (string f in Directory.GetFiles(dir))
+			{
+				string ext = Path.GetExtension(f).ToLowerInvariant();
+				if (ext == ".prefab" || ext == ".meta") continue;
+				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
+				Object o = Load(rel, systemTypeInstance);
+				if (o != null) list.Add(o);
+			}
+			return list.ToArray();
+		}
+
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			ResourceRequest r = new ResourceRequest();
+			r.mAsset = Load(path, type);
+			r.mProgress = 1f;
+			r.mDone = true;
+			return r;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.mProgress = 1f;
+			op.mDone = true;
+			return op;
+		}
+
+		public static void UnloadAsset(Object assetToUnload) { }
+
+		public static Object GetBuiltinResource(Type type, string path) { return Blank(type, Path.GetFileNameWithoutExtension(path)); }
+
+		public static T GetBuiltinResource<T>(string path) where T : Object { return (T)GetBuiltinResource(typeof(T), path); }
+	}
+}
