@@ -1,0 +1,76 @@
+// Stands in for UniWebView (the outside web view plugin). A web view is a native window of the
+// device and there is none here: this component keeps the url it is given and raises the events the
+// page would, OnLoadComplete on the frame after Load, InsetsForScreenOreitation on Show, and
+// OnWebViewShouldClose when the device's back key (Escape) is pressed on its first page.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UniWebView : MonoBehaviour
+{
+	public delegate void LoadCompleteDelegate(UniWebView webView, bool success, string errorMessage);
+	public delegate bool WebViewShouldCloseDelegate(UniWebView webView);
+	public delegate UniWebViewEdgeInsets InsetsForScreenOrientationDelegate(UniWebView webView, UniWebViewOrientation orientation);
+
+	public event LoadCompleteDelegate OnLoadComplete;
+	public event WebViewShouldCloseDelegate OnWebViewShouldClose;
+	public event InsetsForScreenOrientationDelegate InsetsForScreenOreitation;
+
+	public string url;
+	public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
+
+	private bool mShowSpinnerWhenLoading = true;
+	private bool mIsShowing;
+	private bool mIsLoading;
+	private List<string> mHistory = new List<string>();
+
+	public void SetShowSpinnerWhenLoading(bool show)
+	{
+		mShowSpinnerWhenLoading = show;
+	}
+
+	public void Load()
+	{
+		mHistory.Add(url);
+		mIsLoading = true;
+	}
+
+	public void Show()
+	{
+		mIsShowing = true;
+		if (InsetsForScreenOreitation != null)
+			insets = InsetsForScreenOreitation(this, (Screen.width < Screen.height) ? UniWebViewOrientation.Portrait : UniWebViewOrientation.LandScape);
+	}
+
+	public void Hide()
+	{
+		mIsShowing = false;
+	}
+
+	public void GoBack()
+	{
+		if (mHistory.Count < 2)
+			return;
+
+		mHistory.RemoveAt(mHistory.Count - 1);
+		url = mHistory[mHistory.Count - 1];
+		mIsLoading = true;
+	}
+
+	void Update()
+	{
+		if (mIsLoading)
+		{
+			mIsLoading = false;
+			if (OnLoadComplete != null)
+				OnLoadComplete(this, true, null);
+		}
+
+		if (mIsShowing && Input.GetKeyUp(KeyCode.Escape))
+		{
+			if (mHistory.Count > 1)
+				GoBack();
+			else if (OnWebViewShouldClose != null && OnWebViewShouldClose(this))
+				Hide();
+		}
+	}
+}

@@ -1,0 +1,6 @@
+// Stands in for UniWebView's UniWebViewOrientation (the outside web view plugin).
+public enum UniWebViewOrientation
+{
+	Portrait,
+	LandScape,
+}
