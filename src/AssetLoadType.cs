@@ -5,5 +5,6 @@ using UnityEngine;
 /// </summary>
 public enum AssetLoadType {
 	Resources = 0,
+	Resource = 0,
 	Bundle = 1
 }

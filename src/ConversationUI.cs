@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using UI_ID = UIManager.UI_ID;
-using MessageID = MessageManager.MessageID;
 
 /// <summary>
 /// Plays a story dialogue scene for the current campaign chapter, with two portrait sides,

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using MessageID = MessageManager.MessageID;
-using UI_ID = UIManager.UI_ID;
 
 public class CouponUI : UIBase
 {

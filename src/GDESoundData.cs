@@ -96,4 +96,5 @@ public enum SoundType
 {
 	eEffect = 1,
 	eBGM = 3,
+	BGM = 3,
 }

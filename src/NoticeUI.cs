@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using MessageID = MessageManager.MessageID;
-using UI_ID = UIManager.UI_ID;
 
 /// <summary>
 /// Stacks up to three timed notices in one label, newest at the bottom in white, older ones dimmed,

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using MessageID = MessageManager.MessageID;
-using UI_ID = UIManager.UI_ID;
 
 /// <summary>
 /// Two-button dialog whose buttons run the given callbacks and then close the dialog.

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using UI_ID = UIManager.UI_ID;
 
 public class PauseUI : UIBase
 {

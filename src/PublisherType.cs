@@ -6,4 +6,5 @@ public enum PublisherType
 	DRAVOVAN_KOR = 0,
 	PRIVORA_GLOBAL = 1,
 	SOLNERO_IRAN = 2,
+	DEFAULT = 3,
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI_ID = UIManager.UI_ID;
 
 public class SellUI : UIBase
 {

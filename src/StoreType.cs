@@ -8,4 +8,5 @@ public enum StoreType
 	ONESTORE = 2,
 	CAFEBAZAAR = 3,
 	APPLE = 4,
+	Other = 5,
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using UI_ID = UIManager.UI_ID;
 
 /// <summary>
 /// Pools touch effects and reuses any that have finished playing, so rapid taps only add instances

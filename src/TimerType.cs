@@ -1,0 +1,32 @@
+/// <summary>
+/// The timers TimeManager runs, each with a sub key (a card, a shop item, a campaign ...).
+/// </summary>
+public enum TimerType
+{
+    PING,
+    CHATTING_PING,
+    CONNECT_TIMEOUT,
+    SEND_TIMEOUT,
+    MIDNIGHT,
+    CHECK_NEW,
+    STAMINA,
+    ABYSSTOWER_NEXT,
+    CAMPAIGN_BUFF,
+    CAMPAIGN_EVENT,
+    CHATTING_BLOCK,
+    DAILYDUNGEON_CHANGE,
+    EMPIRECONQUEST,
+    EMPIRECONQUEST_NEXT,
+    FRIEND_LIKE_POINT,
+    HERO_CHALLENGE_END,
+    HIDDEN_SHOP,
+    SE_HEROIC_THUMBNAIL,
+    SE_SCHEDULE,
+    SE_THUMBNAIL,
+    SHOP_ITEM_EXPIRE,
+    SHOP_ITEM_INIT,
+    SPECIAL_CAMPAIGN,
+    USER_EVENT,
+    WORLDCONQUEST_REFRESH_OPPONENTE,
+    WORLDCONQUEST_REFRESH_RANK,
+}
