@@ -214,8 +214,8 @@ public class AbyssTowerReadyUI : UIBase
                 // A missing row or a card_index of 0 or less leaves that enemy slot empty.
                 if (attowerBattleInfo != null && attowerBattleInfo.card_index > 0)
                 {
-                    string stat = attowerBattleInfo.stat;
-                    string skill = attowerBattleInfo.skill_data;
+                    CardStatInfo stat = attowerBattleInfo.stat;
+                    CardSkillData[] skill = attowerBattleInfo.skill_data;
 
                     mEnemyDeckHero[i].Set_Hero(attowerBattleInfo.card_index, attowerBattleInfo.level, 0);
                     mEnemyDeckHero[i].SetExtraInfo(stat, skill);

@@ -69,6 +69,13 @@ public class ChristmasRewardInfo
 
 public class ChristmasTable : TableBase
 {
+	// Reward types of ChristmasRewardInfo.type
+	public const int CHRISTMAS_ITEM_TYPE = (int)RewardType.ITEM;
+	public const int CHRISTMAS_BUFF_TYPE = (int)RewardType.BUFF;
+	public const int CHRISTMAS_CARD_TYPE = (int)RewardType.HERO;
+	public const int CHRISTMAS_RBOX_TYPE = (int)RewardType.RANDOM_BOX;
+	public const int CHRISTMAS_SET_TYPE = (int)RewardType.ITEM_SET;
+
 	static Dictionary<int, List<ChristmasRewardInfo>> dic = new Dictionary<int, List<ChristmasRewardInfo>>();
 
 	public override void Clear()

@@ -97,7 +97,7 @@ public class MainScene : SceneBase
 					{
 						// Choosing between the selection screen and the daily dungeon waits on the
 						// status reply, which sets TodayDailyType. On an error nothing opens.
-						if (TempValue.TodayDailyType == DungeonTable.DailyDungeonType.None)
+						if (TempValue.TodayDailyType == DailyDungeonType.NONE)
 						{
 							MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.DungeonSelectUI, UI_ID.MainUI);
 						}
