@@ -3,6 +3,16 @@ using System.Collections.Generic;
 
 public class AchievementInfo
 {
+    // Kinds of RewardInfo.reward_type, in AchManager.RewardType's order
+    public enum RewardType
+    {
+        eNone = 0,
+        eItem,
+        eCharacter,
+        eExp,
+        ePercentage,
+    }
+
     public class RewardInfo
     {
         public int reward_type;
