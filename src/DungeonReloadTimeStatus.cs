@@ -1,5 +1,8 @@
-public enum DungeonReloadTimeStatus
+/// <summary>
+/// The status of a dungeon start reply (compared with the reply's int Status).
+/// </summary>
+public static class DungeonReloadTimeStatus
 {
-	NORMAL = 0,
-	NEW_RELOAD_TIME,
+	public const int NORMAL = 0;
+	public const int NEW_RELOAD_TIME = 1;
 }

@@ -108,16 +108,28 @@ public class SortFilter
 		/// <summary> list에서 필터에 맞는 영웅만 골라 정렬해 result에 담는다 </summary>
 		public void SortFilterHeroList(List<UserCardInfo> list, ref List<UserCardInfo> result)
 		{
+			SortFilterList(list, result, (UserCardInfo card) => card);
+		}
+
+		public void SortFilterHeroList(List<EmpireConquestReadyUI.MyHeroSortInfo> list, ref List<EmpireConquestReadyUI.MyHeroSortInfo> result)
+		{
+			SortFilterList(list, result, (EmpireConquestReadyUI.MyHeroSortInfo info) => info.userCardInfo);
+		}
+
+		private void SortFilterList<T>(List<T> list, List<T> result, System.Func<T, UserCardInfo> getCard)
+		{
 			result.Clear();
 			for (int i = 0; i < list.Count; ++i)
 			{
-				if (IsShow(list[i]))
+				if (IsShow(getCard(list[i])))
 					result.Add(list[i]);
 			}
 
 			bool isAscending = IsAscending(SelectType);
-			result.Sort((UserCardInfo x, UserCardInfo y) =>
+			result.Sort((T a, T b) =>
 			{
+				UserCardInfo x = getCard(a);
+				UserCardInfo y = getCard(b);
 				int ret = GetSortValue(x, SelectType).CompareTo(GetSortValue(y, SelectType));
 				if (ret == 0)
 					ret = GetSortValue(x, HeroSortType.CARD_INDEX).CompareTo(GetSortValue(y, HeroSortType.CARD_INDEX));
