@@ -1,14 +1,15 @@
 // Stand-in for the Unity engine: Object.Instantiate. It copies as Unity's serialization would:
 //   - the whole hierarchy of the object (names, active flags, tags, layers, local transforms, child order);
 //   - each component field by field over its whole class chain: the serialized fields (public, or
-//     [SerializeField], not [NonSerialized], not static/readonly), plus the backing fields of
-//     auto-properties; the engine's own components copy all their state;
+//     [SerializeField], not [NonSerialized], not static/readonly, plus auto-property backing fields) of a
+//     serializable type (primitives, enums, strings, structs, engine objects, [Serializable] classes, and
+//     arrays or Lists of those); the engine's own components copy all their state;
 //   - a reference to an object or component inside the copied hierarchy points at its copy, others stay;
-//     arrays and List<T> are new collections with each element copied by the same rule;
+//     arrays and Lists are new collections with each element copied by the same rule;
 //   - [Serializable] classes are new instances copied field by field (to a depth of 7, as Unity);
-//     delegates are kept, their targets remapped like references;
-//   - other fields (Dictionary, plain non-serializable classes, private state) are not copied: the copy
-//     keeps what its own constructor and field initializers gave it, as in Unity.
+//     delegates are kept, with a target inside the hierarchy remapped to its copy;
+//   - other fields (Dictionary, non-serializable classes, private state) are not copied: the copy keeps
+//     what its own constructor and field initializers gave it, as in Unity.
 // The copy's root is named "<name>(Clone)" and gets Awake/OnEnable when it is active, as in Unity.
 using System;
 using System.Collections;
@@ -21,7 +22,6 @@ namespace UnityEngine
 	internal static class Cloner
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		static readonly object NotCopied = new object();
 		static readonly Dictionary<Type, List<FieldInfo>> sSerialized = new Dictionary<Type, List<FieldInfo>>();
 		static readonly Dictionary<Type, List<FieldInfo>> sAll = new Dictionary<Type, List<FieldInfo>>();
 
@@ -128,7 +128,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in t.GetFields(Flags))
 				{
-					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+					if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					bool backing = f.Name.StartsWith("<") && f.IsDefined(typeof(CompilerGeneratedAttribute), false);
 					if (f.IsPublic || backing || f.IsDefined(typeof(SerializeField), true)) list.Add(f);
 				}
@@ -155,17 +155,24 @@ namespace UnityEngine
 			bool engineType = type.Assembly == typeof(Engine).Assembly;
 			foreach (FieldInfo f in engineType ? AllFields(type) : SerializedFields(type))
 			{
-				object v = Copy(f.GetValue(src), f.FieldType, map, 0, engineType);
-				if (v != NotCopied) f.SetValue(dst, v);
+				if (!engineType && !SerializableType(f.FieldType, 0)) continue;
+				f.SetValue(dst, Copy(f.GetValue(src), map, 0, engineType));
 			}
 		}
 
-		static bool Serializable(Type t)
+		// What Unity serializes: primitives, enums, strings, structs, engine objects, [Serializable]
+		// classes, and one-level arrays or Lists of those (delegates too, here).
+		static bool SerializableType(Type t, int nesting)
 		{
-			return t.IsDefined(typeof(SerializableAttribute), false);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
+			if (typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return nesting == 0 && t.GetArrayRank() == 1 && SerializableType(t.GetElementType(), 1);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return nesting == 0 && SerializableType(t.GetGenericArguments()[0], 1);
+			return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
-		static object Copy(object v, Type declared, Dictionary<Object, Object> map, int depth, bool engineType)
+		static object Copy(object v, Dictionary<Object, Object> map, int depth, bool engineType)
 		{
 			if (v == null) return null;
 			Object o = v as Object;
@@ -178,41 +185,26 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || v is string || t.IsValueType) return v;
 			Delegate d = v as Delegate;
 			if (d != null) return Remap(d, map);
-			if (depth > 7) return NotCopied;
+			if (depth > 7) return null;
 			Array arr = v as Array;
 			if (arr != null)
 			{
-				if (arr.Rank != 1) return engineType ? v : NotCopied;
+				if (arr.Rank != 1) return v;
 				Array na = Array.CreateInstance(t.GetElementType(), arr.Length);
-				for (int i = 0; i < arr.Length; i++)
-				{
-					object e = Copy(arr.GetValue(i), t.GetElementType(), map, depth + 1, engineType);
-					na.SetValue(e == NotCopied ? null : e, i);
-				}
+				for (int i = 0; i < arr.Length; i++) na.SetValue(Copy(arr.GetValue(i), map, depth + 1, engineType), i);
 				return na;
 			}
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 			{
-				IList src = (IList)v;
 				IList nl = (IList)Activator.CreateInstance(t);
-				Type et = t.GetGenericArguments()[0];
-				foreach (object e in src)
-				{
-					object c = Copy(e, et, map, depth + 1, engineType);
-					nl.Add(c == NotCopied ? null : c);
-				}
+				foreach (object e in (IList)v) nl.Add(Copy(e, map, depth + 1, engineType));
 				return nl;
 			}
-			if (engineType) return v;
-			if (!Serializable(t)) return NotCopied;
-			object n;
+			if (engineType || !t.IsDefined(typeof(SerializableAttribute), false)) return v;
 			ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			n = ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
+			object n = ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(t);
 			foreach (FieldInfo f in SerializedFields(t))
-			{
-				object fv = Copy(f.GetValue(v), f.FieldType, map, depth + 1, false);
-				if (fv != NotCopied) f.SetValue(n, fv);
-			}
+				if (SerializableType(f.FieldType, 0)) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1, false));
 			return n;
 		}
 

@@ -177,7 +177,14 @@ namespace UnityEngine
 				if (!more)
 				{
 					co.stack.Pop();
-					if (co.stack.Count == 0) { Finish(co); return; }
+					if (co.stack.Count == 0)
+					{
+						Finish(co);
+						// whoever waits on this coroutine goes on in the same frame
+						foreach (Coroutine w in sAll.ToArray())
+							if (w.waitOn == co && !w.done) Step(w);
+						return;
+					}
 					continue;
 				}
 				object cur = top.Current;

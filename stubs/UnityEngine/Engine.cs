@@ -168,10 +168,7 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(go)) yield return go;
 				foreach (Component c in go.mComponents.ToArray())
 				{
-					if (c.mDestroyed || !type.IsInstanceOfType(c)) continue;
-					Behaviour b = c as Behaviour;
-					if (b != null && !b.mEnabled && b is MonoBehaviour) continue;
-					yield return c;
+					if (!c.mDestroyed && type.IsInstanceOfType(c)) yield return c;
 				}
 			}
 		}
