@@ -30,12 +30,18 @@ public static partial class ImageManager
         return Resources.Load<Texture>(path);
     }
 
-    public static void LoadImage(UITexture texture, ImageType type, string name)
+    /// <summary>
+    /// With no name the default image is shown; the callback runs once the texture is set.
+    /// </summary>
+    public static void LoadImage(UITexture texture, ImageType type, string name, string defaultName = null, System.Action callback = null)
     {
         if (texture == null)
             return;
 
-        texture.mainTexture = GetTexture(type, name);
+        texture.mainTexture = GetTexture(type, string.IsNullOrEmpty(name) ? defaultName : name);
+
+        if (callback != null)
+            callback();
     }
 
     public static void LoadMaterialImage(Material material, ImageType type, string name)
