@@ -1,0 +1,74 @@
+/// <summary>
+/// Packet json keys shared by the empire conquest and equipment packets.
+/// </summary>
+public static class EPACKET
+{
+    public const string error = "error";
+    public const string gno = "gno";
+    public const string type = "type";
+    public const string card = "card";
+    public const string coui = "coui";
+    public const string cogno = "cogno";
+    public const string cuid = "cuid";
+    public const string ci = "ci";
+    public const string cl = "cl";
+    public const string bll = "bll";
+    public const string eta = "eta";
+    public const string season = "season";
+    public const string csed = "csed";
+    public const string nssd = "nssd";
+    public const string bit = "bit";
+    public const string cc = "cc";
+    public const string my_stage = "my_stage";
+    public const string r = "r";
+    public const string pi = "pi";
+    public const string si = "si";
+    public const string oc = "oc";
+    public const string duid = "duid";
+    public const string oui = "oui";
+    public const string ogno = "ogno";
+    public const string p = "p";
+    public const string ui = "ui";
+    public const string nick = "nick";
+    public const string rci = "rci";
+    public const string dd = "dd";
+    public const string a = "a";
+    public const string frui = "frui";
+    public const string frgno = "frgno";
+    public const string ulp = "ulp";
+    public const string uc = "uc";
+    public const string tlp = "tlp";
+    public const string tc = "tc";
+    public const string err_list = "err_list";
+    public const string err = "err";
+    public const string stage = "stage";
+    public const string cash = "cash";
+    public const string status = "status";
+    public const string items = "items";
+    public const string rt = "rt";
+    public const string cb = "cb";
+    public const string gii = "gii";
+    public const string giq = "giq";
+    public const string tiq = "tiq";
+    public const string eta_i = "eta_i";
+    public const string ougno = "ougno";
+    public const string card_uid = "card_uid";
+    public const string fr_card_uid = "fr_card_uid";
+    public const string fr_ui = "fr_ui";
+    public const string fr_gno = "fr_gno";
+    public const string fef = "fef";
+    public const string puid = "puid";
+    public const string rh = "rh";
+    public const string use_bp = "use_bp";
+    public const string total_bp = "total_bp";
+    public const string eta_bp = "eta_bp";
+    public const string user_index = "user_index";
+    public const string page = "page";
+    public const string equipments = "equipments";
+    public const string eof = "eof";
+    public const string euid = "euid";
+    public const string ei = "ei";
+    public const string ul = "ul";
+    public const string get_gold = "get_gold";
+    public const string total_gold = "total_gold";
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Server result codes used by the empire conquest screens.
+/// </summary>
+public enum ERROR_CODE
+{
+    SUCCESS = 0,
+}

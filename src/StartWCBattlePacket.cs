@@ -1,0 +1,50 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Boomlagoon.JSON;
+
+/// <summary>
+/// Starts a world conquest battle against the opponent at pos (or the match to revenge).
+/// </summary>
+public class StartWCBattlePacket : Packet
+{
+    public int Status;
+
+    public StartWCBattlePacket(RegionType region, int pos, long match_uid, List<long> deck)
+    {
+        AddValue("region", (int)region);
+        AddValue("pos", pos);
+        AddValue("mui", match_uid);
+
+        JSONArray cards = new JSONArray();
+        for (int i = 0; i < deck.Count; ++i)
+            cards.Add(deck[i]);
+        AddArray("cards", cards);
+
+        PacketID = PacketType.Req_Start_WorldConquest_Battle;
+        ResID = PacketType.Res_Start_WorldConquest_Battle;
+    }
+
+    /// <summary>
+    /// Status 0 starts the battle with the reply's progress id; status 1 shows the season-ended notice.
+    /// </summary>
+    public StartWCBattlePacket(Packet packet, RegionType region) : base(packet.DataByte, packet.PacketID)
+    {
+        ErrorCode = GetValueToInt("error");
+        if (ErrorCode == 0)
+        {
+            Status = GetValueToInt("status");
+            if (Status == 0)
+            {
+                MonoSingleton<UserInfo>.Instance.ProgressUID = GetValueToLong("puid");
+            }
+            else if (Status == 1)
+            {
+                MonoSingleton<UIManager>.Instance.ShowNotice(MessageID.eEC_Msg_End_Season);
+            }
+        }
+        else
+        {
+            ShowErrorMessage();
+        }
+    }
+}
