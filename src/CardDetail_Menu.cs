@@ -283,10 +283,7 @@ public class CardDetail_Menu : MonoBehaviour
 		{
 			// Parsing the response with this card passed in is what the success message then reads
 			// IsLock from.
-			LockCardPacket lockCardPacket = new LockCardPacket(p, new UserCardInfo[]
-			{
-				this.mUserCardInfo
-			});
+			LockCardPacket lockCardPacket = new LockCardPacket(p, this.mUserCardInfo);
 			if (lockCardPacket.ErrorCode == 0)
 			{
 				// IsLock here is already the new state, so the message matches the toggle just

@@ -129,7 +129,8 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
         if (callback != null)
             mRecvCallbackList[packet.ResID] = callback;
 
-        if (packet.PacketID != PacketType.Req_Chat_Heart_Beat && !MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.CHATTING_PING))
+        // Any send (re)starts the chat ping timer, so a heartbeat keeps it going.
+        if (!MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.CHATTING_PING))
             MonoSingleton<TimeManager>.Instance.StartTimer(TimerType.CHATTING_PING, 0, MonoSingleton<GameSetting>.Instance.PING_TIME);
 
         try
@@ -144,11 +145,9 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
         }
     }
 
-    /// <summary> 채팅 서버 핑 (응답 없음), 다음 핑 예약 </summary>
+    /// <summary> 채팅 서버 핑 (응답 없음) </summary>
     public void SendChatHeartBeat()
     {
         Send(new ChatHeartBeatPacket(), null);
-        if (mState == ChatState.Connected)
-            MonoSingleton<TimeManager>.Instance.StartTimer(TimerType.CHATTING_PING, 0, MonoSingleton<GameSetting>.Instance.PING_TIME);
     }
 }

@@ -56,7 +56,7 @@ public class LoginManager : MonoSingleton<LoginManager> {
 	/// <summary> Test Login 을 요청한다 </summary>
 	private void Req_DevLogin( string id, string pw ) {
 		MonoSingleton<UIManager>.Instance.CloseUI( UI_ID.DevLoginUI, false );
-		LoginPacket packet = new LoginPacket( id, pw );
+		LoginPacket packet = new LoginPacket( id, pw, 1 );
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {
 			LoginPacket recv = new LoginPacket( result );
 			if ( recv.ErrorCode == ErrorCode.SUCCESS ) {
@@ -72,9 +72,9 @@ public class LoginManager : MonoSingleton<LoginManager> {
 
 	/// <summary> Guest Login 을 요청한다 </summary>
 	private void Req_GuestLogin() {
-		long guestId = MonoSingleton<SaveDataManager>.Instance.GetData( SaveDataType.GUEST_ID );
+		long guestId = (long)MonoSingleton<SaveDataManager>.Instance.GetData( SaveDataType.GUEST_ID, 0f );
 		string deviceId = SystemInfo.deviceUniqueIdentifier;
-		GuestLoginPacket	packet = new GuestLoginPacket( guestId, deviceId );
+		GuestLoginPacket	packet = new GuestLoginPacket( guestId, deviceId, 1 );
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {
 			GuestLoginPacket recv = new GuestLoginPacket( result );
 			if ( recv.ErrorCode == ErrorCode.SUCCESS ) {
@@ -90,7 +90,7 @@ public class LoginManager : MonoSingleton<LoginManager> {
 
 	/// <summary> Google Login 을 요청한다 </summary>
 	private void Req_GoogleLogin( string authcode ) {
-		GoogleLoginPacket	packet = new GoogleLoginPacket( authcode );
+		GoogleLoginPacket	packet = new GoogleLoginPacket( authcode, 1 );
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {
 			GoogleLoginPacket recv = new GoogleLoginPacket( result );
 			if ( recv.ErrorCode == ErrorCode.SUCCESS ) {
@@ -106,7 +106,7 @@ public class LoginManager : MonoSingleton<LoginManager> {
 
 	/// <summary> 네이버 로그인 </summary>
 	private void Req_NaverLogin(string id, string token){
-		NaverLoginPacket packet = new NaverLoginPacket(id, token);
+		NaverLoginPacket packet = new NaverLoginPacket(id, token, 1);
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {
 			NaverLoginPacket recv = new NaverLoginPacket( result );
 			if ( recv.ErrorCode == ErrorCode.SUCCESS ) {
@@ -122,7 +122,7 @@ public class LoginManager : MonoSingleton<LoginManager> {
 
 	/// <summary> 페이스북 로그인 </summary>
 	private void Req_FacebookLogin(string id, string token){
-		FacebookLoginPacket packet = new FacebookLoginPacket(id, token);
+		FacebookLoginPacket packet = new FacebookLoginPacket(id, token, 1);
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {
 			FacebookLoginPacket recv = new FacebookLoginPacket( result );
 			if ( recv.ErrorCode == ErrorCode.SUCCESS ) {

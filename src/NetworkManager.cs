@@ -433,7 +433,7 @@ public class NetworkManager : MonoSingleton<NetworkManager> {
             }
             else
             {
-                int nRemainTime = TimeManager.Instance.GetRemainingTime(TimerType.SEND_TIMEOUT);
+                int nRemainTime = TimeManager.Instance.GetRemainingTime(TimerType.SEND_TIMEOUT, 0);
                 // The touch block starts only in the last three seconds before the send timeout,
                 // so short waits do not lock the UI.
                 if (nRemainTime <= 3) //타임아웃 3초전에 네트웍 터치 블럭 생성
