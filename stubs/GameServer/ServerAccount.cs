@@ -1,0 +1,98 @@
+// Stand-in for the game server's account store: one small in-memory account per sign-in key, made
+// from a starting account (a few heroes, a deck, some goods), and the session a connection holds.
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+public class ServerCard
+{
+    public long Uid;
+    public int Index;
+    public int Level = 1;
+    public bool Lock;
+
+    /// <summary> A card as GetCardListPacket reads it. </summary>
+    public JsonObject ToJson()
+    {
+        return new JsonObject {
+            ["cu"] = Uid, ["ci"] = Index, ["cl"] = Level, ["ce"] = 0, ["bll"] = 0,
+            ["sl_1"] = 1, ["sl_2"] = 1, ["sl_3"] = 1, ["l"] = Lock,
+        };
+    }
+}
+
+public class ServerAccount
+{
+    /// <summary> Card indices of the starting heroes (rows of the card table). </summary>
+    public static int[] StartHeroes = { 1001, 1002, 1003 };
+
+    public long UserIndex;
+    public string Nick;                 // null until the nickname is chosen
+    public int Level = 1;
+    public int Exp = 0;
+    public int Gold = 10000;
+    public int Cash = 100;
+    public int Energy = 30;             // cp
+    public int Key = 5;                 // bp
+    public int Sword = 5;               // kp
+    public int AllyPoint = 0;
+    public int Mileage = 0;
+    public int Honor = 0;
+    public int BaseDeck = 1;
+    public long RepresentativeCard;
+    public long GuestId;
+    public long ProgressUID;
+    public long NextUid = 1;
+    public readonly List<ServerCard> Cards = new List<ServerCard>();
+    public readonly Dictionary<int, List<long>> Decks = new Dictionary<int, List<long>>();
+    public readonly List<long> CampaignClearBits = new List<long> { 0 };
+
+    public ServerAccount(long userIndex)
+    {
+        UserIndex = userIndex;
+        List<long> deck = new List<long>();
+        foreach (int index in StartHeroes)
+        {
+            ServerCard card = AddCard(index);
+            if (deck.Count < 5)
+                deck.Add(card.Uid);
+        }
+        while (deck.Count < 5)
+            deck.Add(0);
+        Decks[1] = deck;
+        RepresentativeCard = Cards.Count > 0 ? Cards[0].Uid : 0;
+    }
+
+    public ServerCard AddCard(int index)
+    {
+        ServerCard card = new ServerCard { Uid = NextUid++, Index = index };
+        Cards.Add(card);
+        return card;
+    }
+
+    public ServerCard GetCard(long uid)
+    {
+        return Cards.Find(c => c.Uid == uid);
+    }
+
+    /// <summary> Goods and their refill times, as the main and session replies read them. </summary>
+    public void AddGoods(JsonObject res)
+    {
+        res["exp"] = Exp;
+        res["gold"] = Gold;
+        res["cash"] = Cash;
+        res["cp"] = Energy;
+        res["bp"] = Key;
+        res["kp"] = Sword;
+        res["ally_point"] = AllyPoint;
+        res["mileage"] = Mileage;
+        res["honor"] = Honor;
+        res["eta_cp"] = 300;
+        res["eta_bp"] = 300;
+        res["eta_kp"] = 300;
+    }
+}
+
+public class ServerSession
+{
+    public ServerAccount Account;
+}

@@ -1,0 +1,224 @@
+// Stand-in for the game server's request handling: a table of handlers keyed by request type. Each
+// reply starts as { error: 0, status: 0 } with empty lists under the keys the client reads without
+// a check, and a handler adds what the client's reply parser reads, from the request and the
+// account, so that what a screen saves is what it later reads back.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public class ServerHandlers
+{
+    readonly GameServer mServer;
+    readonly Dictionary<string, ServerAccount> mAccounts = new Dictionary<string, ServerAccount>();
+    readonly Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> mTable;
+    long mNextUserIndex = 10001;
+    long mNextProgressUid = 1;
+
+    public ServerHandlers(GameServer server)
+    {
+        mServer = server;
+        mTable = new Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> {
+            // 로그인: the account is found (or made) by the sign-in's id
+            { PacketType.Req_Login,                   (s, req, res) => Login(s, "dev:" + (string)req["id"], res) },
+            { PacketType.Req_Login_Google_User,       (s, req, res) => Login(s, "google:" + (string)req["token"], res) },
+            { PacketType.Req_Login_Facebook_User,     (s, req, res) => Login(s, "facebook:" + (string)req["facebook_id"], res) },
+            { PacketType.Req_Login_Naver_User,        (s, req, res) => Login(s, "naver:" + (string)req["naver_id"], res) },
+            { PacketType.Req_Login_Guest_User,        GuestLogin },
+            { PacketType.Req_Main,                    Main },
+            { PacketType.Req_CheckSessionPacket,      (s, req, res) => { s.Account = Find((long)req["user_index"]); s.Account.AddGoods(res); } },
+            { PacketType.Req_Check_Nickname,          (s, req, res) => res["status"] = mAccounts.Values.Any(a => a.Nick == (string)req["user_nick"]) ? 1 : 0 },
+            { PacketType.Req_Init_Data,               (s, req, res) => Find((long)req["user_index"]).Nick = (string)req["nick"] },
+            { PacketType.Req_Heart_Beat,              (s, req, res) => res["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
+            { PacketType.Req_Check_New,               (s, req, res) => s.Account.AddGoods(res) },
+            { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
+            { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
+
+            // 카드, 덱
+            { PacketType.Req_Get_User_Cards,          UserCards },
+            { PacketType.Req_Get_Card_Collection,     (s, req, res) => res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()) },
+            { PacketType.Req_Get_Decks,               Decks },
+            { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
+            { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },
+            { PacketType.Req_Lock_Card,               LockCard },
+            { PacketType.Req_Sell_Card,               SellCard },
+
+            // 월드정복
+            { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
+            { PacketType.Req_Save_WorldConquest_Defend_Deck, (s, req, res) => SaveDeck(s.Account, 100 + (int)req["region"], req) },
+
+            // 캠페인
+            { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
+            { PacketType.Req_Start_Campaign,           StartCampaign },
+            { PacketType.Req_Update_Campaign_Progress, (s, req, res) => Totals(s.Account, res) },
+            { PacketType.Req_End_Campaign_Battle,      (s, req, res) => { res["result"] = (int)req["result"]; Totals(s.Account, res); } },
+            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
+            { PacketType.Req_Giveup_Campaign,          (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
+        };
+    }
+
+    /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
+    public JsonObject Handle(ServerSession session, PacketType type, JsonObject req)
+    {
+        JsonObject res = new JsonObject {
+            ["error"] = 0, ["status"] = 0, ["eof"] = true,
+            ["items"] = new JsonArray(), ["cards"] = new JsonArray(), ["equipments"] = new JsonArray(),
+        };
+        Action<ServerSession, JsonObject, JsonObject> handler;
+        if (mTable.TryGetValue(type, out handler))
+        {
+            try
+            {
+                lock (mAccounts)
+                    handler(session, req, res);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("[Server] {0} : {1}", type, e.Message);
+            }
+        }
+        return res;
+    }
+
+    ServerAccount Find(long userIndex)
+    {
+        return mAccounts.Values.First(a => a.UserIndex == userIndex);
+    }
+
+    void Login(ServerSession session, string key, JsonObject res)
+    {
+        ServerAccount account;
+        if (!mAccounts.TryGetValue(key, out account))
+        {
+            account = new ServerAccount(mNextUserIndex++);
+            mAccounts.Add(key, account);
+        }
+        session.Account = account;
+
+        res["user_index"] = account.UserIndex;
+        res["gno"] = 1;
+        res["rno"] = 1;
+        res["session_id"] = 1;
+        res["gs_ip"] = mServer.Host;
+        res["gs_port"] = mServer.Port;
+        res["cs_ip"] = mServer.Host;
+        res["cs_port"] = mServer.ChatPort;
+    }
+
+    void GuestLogin(ServerSession s, JsonObject req, JsonObject res)
+    {
+        long guestId = (long)req["guest_id"];
+        if (guestId <= 0)
+            guestId = mNextUserIndex;
+        Login(s, "guest:" + guestId, res);
+        res["guest_id"] = guestId;
+    }
+
+    /// <summary> 로비 진입: status 1 until a nickname is chosen. </summary>
+    void Main(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account = Find((long)req["user_index"]);
+        if (a.Nick == null)
+        {
+            res["status"] = 1;
+            return;
+        }
+        res["nick"] = a.Nick;
+        res["level"] = a.Level;
+        res["last_deck_num"] = a.BaseDeck;
+        res["rcu"] = a.RepresentativeCard;
+        res["csb"] = 0;
+        res["cas"] = 0;
+        res["equip_slot"] = 0;
+        res["lard"] = 0;
+        res["lre"] = false;
+        a.AddGoods(res);
+        res["vl"] = 0;
+        res["vp"] = 0;
+        res["tutorials"] = new JsonArray(Enumerable.Range(1, 60).Select(i => (JsonNode)i).ToArray());
+        res["ti"] = new JsonArray();
+        res["ct"] = new JsonArray(1, 1, 1);
+    }
+
+    void UserCards(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = Find((long)req["user_index"]);
+        bool archived = (int)req["a"] == 1;
+        res["cards"] = archived ? new JsonArray() : new JsonArray(a.Cards.Select(c => (JsonNode)c.ToJson()).ToArray());
+    }
+
+    void Decks(ServerSession s, JsonObject req, JsonObject res)
+    {
+        JsonArray cards = new JsonArray();
+        foreach (KeyValuePair<int, List<long>> deck in s.Account.Decks.Where(d => d.Key < 100))
+            foreach (long uid in deck.Value)
+                cards.Add(new JsonObject { ["deck_num"] = deck.Key, ["card_uid"] = uid });
+        res["deck_cards"] = cards;
+    }
+
+    void DefendDeck(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = Find((long)req["user_index"]);
+        List<long> deck;
+        a.Decks.TryGetValue(100 + (int)req["region"], out deck);
+        JsonArray cards = new JsonArray();
+        foreach (long uid in deck ?? new List<long>())
+        {
+            ServerCard card = a.GetCard(uid);
+            if (card != null)
+                cards.Add(new JsonObject { ["ci"] = card.Index, ["cu"] = card.Uid, ["cl"] = card.Level, ["bll"] = 0 });
+        }
+        res["cards"] = cards;
+    }
+
+    /// <summary> A deck as SaveDeckPacket sends it: card_uid_1 … card_uid_5. </summary>
+    static void SaveDeck(ServerAccount a, int deckNum, JsonObject req)
+    {
+        List<long> deck = new List<long>();
+        for (int i = 1; req.ContainsKey("card_uid_" + i); i++)
+            deck.Add((long)req["card_uid_" + i]);
+        a.Decks[deckNum] = deck;
+    }
+
+    void LockCard(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerCard card = s.Account.GetCard((long)req["cu"]);
+        card.Lock = (int)req["lock"] == 1;
+        res["lock"] = card.Lock;
+    }
+
+    void SellCard(ServerSession s, JsonObject req, JsonObject res)
+    {
+        foreach (KeyValuePair<string, JsonNode> pair in req)
+            if (pair.Value is JsonArray uids)
+                foreach (JsonNode uid in uids)
+                    s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
+        res["total_gold"] = s.Account.Gold;
+    }
+
+    void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.ProgressUID = mNextProgressUid++;
+        res["used_cp"] = 0;
+        res["total_cp"] = a.Energy;
+        res["eta_cp"] = 300;
+        res["puid"] = a.ProgressUID;
+        // one event a phase: gold, a battle, exp, a battle, a battle
+        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+    }
+
+    /// <summary> The account's totals after a campaign step, as the campaign replies read them. </summary>
+    static void Totals(ServerAccount a, JsonObject res)
+    {
+        res["level"] = a.Level;
+        res["total_exp"] = a.Exp;
+        res["total_cp"] = a.Energy;
+        res["total_bp"] = a.Key;
+        res["total_kp"] = a.Sword;
+        res["total_gold"] = a.Gold;
+        res["eta_cp"] = 300;
+        res["eta_bp"] = 300;
+        res["eta_kp"] = 300;
+    }
+}
