@@ -46,9 +46,25 @@ public class ClientState
         mAccumRecvBytes = 0;
     }
 
-    /// <summary> Reads up to size bytes into the buffer at offset; the callback gets this state. </summary>
+    /// <summary>
+    /// Reads up to size bytes into the buffer at offset; the callback gets this state. A read that
+    /// ends after its stream was replaced is dropped, and an exception leaving the callback is
+    /// logged and goes no further, as a socket callback's does in the player.
+    /// </summary>
     public IAsyncResult BeginRead(int offset, int size, AsyncCallback callback)
     {
-        return mNetStream.BeginRead(mByteBuffer, offset, size, callback, this);
+        NetworkStream stream = mNetStream;
+        return stream.BeginRead(mByteBuffer, offset, size, (IAsyncResult asyncResult) => {
+            if (stream != mNetStream)
+                return;
+            try
+            {
+                callback(asyncResult);
+            }
+            catch (Exception e)
+            {
+                LogManager.Log(LogType.NetWork, "[ClientState] {0}", e.Message);
+            }
+        }, this);
     }
 }
