@@ -4,7 +4,7 @@ using Boomlagoon.JSON;
 /// <summary>
 /// Points the enemy AI gives a target: by its missing HP, by the army matchup and by its property.
 /// </summary>
-public class BattleAITable : TableBase_Json
+public partial class BattleAITable : TableBase_Json
 {
     static int mHPPoint = 0;
     static int mWeakPoint = 0;
@@ -25,11 +25,6 @@ public class BattleAITable : TableBase_Json
             return 0;
 
         return (int)(mHPPoint * (1.0f - (float)hp / maxHp));
-    }
-
-    public static int GetWeakPoint(BattleCard attacker, BattleCard target)
-    {
-        return DamageOperationTable.GetCompatibility(attacker, target) > 0 ? mWeakPoint : 0;
     }
 
     public static int GetAttackTypePoint(CardProperty property)

@@ -2,7 +2,7 @@
 /// A skill row: up to three sub effects, two damage coefficients and seven upgrade steps (skill
 /// levels 2 to 8).
 /// </summary>
-public class SkillInfo
+public partial class SkillInfo
 {
     public enum SkillType
     {
@@ -126,23 +126,5 @@ public class SkillInfo
     public int GetSubRate(int num, int level)
     {
         return subEffectInfo[num].rate + GetUpgradeValue(level, SkillOptionType.SubRate, num);
-    }
-
-    /// <summary>
-    /// The attacker's stats weighted by the coefficients, raised by the Damage steps in percent.
-    /// </summary>
-    public double GetSkillDamage(BattleCard attacker, BattleCard target, int level)
-    {
-        double damage = 0;
-        for (int i = 0; i < coefficientInfo.Length; ++i)
-        {
-            CoefficientInfo info = coefficientInfo[i];
-            if (info.coefficient_type == 0)
-                continue;
-
-            damage += attacker.GetTotalStatValue((SubSkillType)info.coefficient_type) * info.coefficient_value * 0.01;
-        }
-
-        return damage * (100 + GetUpgradeValue(level, SkillOptionType.Damage, -1)) * 0.01;
     }
 }
