@@ -19,6 +19,7 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
     volatile ChatState mState = ChatState.None;
     readonly Queue<Packet> mRecvQueue = new Queue<Packet>();
     readonly Dictionary<PacketType, Action<Packet>> mRecvCallbackList = new Dictionary<PacketType, Action<Packet>>();
+    readonly List<Packet> mWaitSendList = new List<Packet>();   // 연결 중에 보낸 패킷
 
     void Awake()
     {
@@ -35,6 +36,7 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
             return;
 
         mState = ChatState.Connecting;
+        mWaitSendList.Clear();
         TcpClient socket = new TcpClient();
         mSocket = socket;
         socket.NoDelay = true;
@@ -88,6 +90,14 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
 
     void Update()
     {
+        if (mState == ChatState.Connected && mWaitSendList.Count > 0)
+        {
+            List<Packet> waitList = new List<Packet>(mWaitSendList);
+            mWaitSendList.Clear();
+            foreach (Packet packet in waitList)
+                Send(packet, null);
+        }
+
         while (true)
         {
             Packet packet;
@@ -123,11 +133,16 @@ public class ChatNetworkManager : MonoSingleton<ChatNetworkManager>
 
     public void Send(Packet packet, Action<Packet> callback)
     {
-        if (mState != ChatState.Connected)
-            return;
-
         if (callback != null)
             mRecvCallbackList[packet.ResID] = callback;
+
+        // Sent while connecting, the packet waits for the connection.
+        if (mState != ChatState.Connected)
+        {
+            if (mState == ChatState.Connecting)
+                mWaitSendList.Add(packet);
+            return;
+        }
 
         // Any send (re)starts the chat ping timer, so a heartbeat keeps it going.
         if (!MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.CHATTING_PING))

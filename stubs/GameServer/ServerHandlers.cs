@@ -189,10 +189,9 @@ public class ServerHandlers
 
     void SellCard(ServerSession s, JsonObject req, JsonObject res)
     {
-        foreach (KeyValuePair<string, JsonNode> pair in req)
-            if (pair.Value is JsonArray uids)
-                foreach (JsonNode uid in uids)
-                    s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
+        foreach (JsonNode uid in (JsonArray)req["card_uid"])
+            s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
+        res["get_gold"] = 0;
         res["total_gold"] = s.Account.Gold;
     }
 
