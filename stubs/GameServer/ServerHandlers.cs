@@ -13,6 +13,8 @@ public class ServerHandlers
     readonly Dictionary<string, ServerAccount> mAccounts = new Dictionary<string, ServerAccount>();
     readonly Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> mTable;
     long mNextUserIndex = 10001;
+
+    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
     long mNextProgressUid = 1;
 
     public ServerHandlers(GameServer server)
