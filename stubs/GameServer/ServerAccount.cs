@@ -22,9 +22,6 @@ public class ServerCard
 
 public class ServerAccount
 {
-    /// <summary> Card indices of the starting heroes (rows of the card table). </summary>
-    public static int[] StartHeroes = { 1001, 1002, 1003 };
-
     public long UserIndex;
     public string Nick;                 // null until the nickname is chosen
     public int Level = 1;
@@ -41,16 +38,17 @@ public class ServerAccount
     public long RepresentativeCard;
     public long GuestId;
     public long ProgressUID;
+    public int CampaignIndex;           // the campaign of ProgressUID
     public long NextUid = 1;
     public readonly List<ServerCard> Cards = new List<ServerCard>();
     public readonly Dictionary<int, List<long>> Decks = new Dictionary<int, List<long>>();
-    public readonly List<long> CampaignClearBits = new List<long> { 0 };
+    public readonly List<long> CampaignClearBits = new List<long>();
 
     public ServerAccount(long userIndex)
     {
         UserIndex = userIndex;
         List<long> deck = new List<long>();
-        foreach (int index in StartHeroes)
+        foreach (int index in ServerTables.StartHeroes(3))
         {
             ServerCard card = AddCard(index);
             if (deck.Count < 5)
@@ -72,6 +70,21 @@ public class ServerAccount
     public ServerCard GetCard(long uid)
     {
         return Cards.Find(c => c.Uid == uid);
+    }
+
+    /// <summary>
+    /// Marks the campaign cleared in the bit layout UserInfo reads: a word per difficulty and
+    /// episode (20 episodes a difficulty), a bit per chapter.
+    /// </summary>
+    public void SetCampaignClear(int campaignIndex)
+    {
+        int difficulty, episode, chapter;
+        if (!ServerTables.Campaign(campaignIndex, out difficulty, out episode, out chapter) || difficulty < 1 || episode < 1 || chapter < 1)
+            return;
+        int word = (difficulty - 1) * 20 + (episode - 1);
+        while (CampaignClearBits.Count <= word)
+            CampaignClearBits.Add(0);
+        CampaignClearBits[word] |= 1L << (chapter - 1);
     }
 
     /// <summary> Goods and their refill times, as the main and session replies read them. </summary>

@@ -54,7 +54,7 @@ public class ServerHandlers
             { PacketType.Req_Start_Campaign,           StartCampaign },
             { PacketType.Req_Update_Campaign_Progress, (s, req, res) => Totals(s.Account, res) },
             { PacketType.Req_End_Campaign_Battle,      (s, req, res) => { res["result"] = (int)req["result"]; Totals(s.Account, res); } },
-            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
+            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; Totals(s.Account, res); } },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
         };
     }
@@ -201,6 +201,7 @@ public class ServerHandlers
     {
         ServerAccount a = s.Account;
         a.ProgressUID = mNextProgressUid++;
+        a.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
         res["total_cp"] = a.Energy;
         res["eta_cp"] = 300;
