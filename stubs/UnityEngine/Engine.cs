@@ -207,6 +207,7 @@ namespace UnityEngine
 			Type found;
 			if (sTypes.TryGetValue(key, out found)) return found;
 			Type any = null;
+			LoadAssemblies();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				if (a.IsDynamic) continue;
@@ -224,6 +225,25 @@ namespace UnityEngine
 			if (found == null) found = any;
 			sTypes[key] = found;
 			return found;
+		}
+
+		static bool sAssembliesLoaded;
+
+		// The game's assembly may not be loaded yet when the first scene is built: load the
+		// assemblies beside the program.
+		internal static void LoadAssemblies()
+		{
+			if (sAssembliesLoaded) return;
+			sAssembliesLoaded = true;
+			HashSet<string> loaded = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies()) loaded.Add(a.GetName().Name);
+			foreach (string f in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
+			{
+				string n = Path.GetFileNameWithoutExtension(f);
+				if (loaded.Contains(n)) continue;
+				try { Assembly.Load(new AssemblyName(n)); }
+				catch (Exception) { }
+			}
 		}
 
 		internal static Type FindComponentType(string name) { return FindType(name, typeof(Component)); }

@@ -77,6 +77,7 @@ namespace UnityEngine
 			if (!type.IsAbstract) return type;
 			Type found;
 			if (sConcrete.TryGetValue(type, out found)) return found;
+			Engine.LoadAssemblies();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				if (a.IsDynamic) continue;
