@@ -13,6 +13,8 @@ public class ServerHandlers
     readonly Dictionary<string, ServerAccount> mAccounts = new Dictionary<string, ServerAccount>();
     readonly Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> mTable;
     long mNextUserIndex = 10001;
+
+    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
     long mNextProgressUid = 1;
 
     public ServerHandlers(GameServer server)
@@ -52,7 +54,7 @@ public class ServerHandlers
             { PacketType.Req_Start_Campaign,           StartCampaign },
             { PacketType.Req_Update_Campaign_Progress, (s, req, res) => Totals(s.Account, res) },
             { PacketType.Req_End_Campaign_Battle,      (s, req, res) => { res["result"] = (int)req["result"]; Totals(s.Account, res); } },
-            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
+            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; Totals(s.Account, res); } },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
         };
     }
@@ -189,10 +191,9 @@ public class ServerHandlers
 
     void SellCard(ServerSession s, JsonObject req, JsonObject res)
     {
-        foreach (KeyValuePair<string, JsonNode> pair in req)
-            if (pair.Value is JsonArray uids)
-                foreach (JsonNode uid in uids)
-                    s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
+        foreach (JsonNode uid in (JsonArray)req["card_uid"])
+            s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
+        res["get_gold"] = 0;
         res["total_gold"] = s.Account.Gold;
     }
 
@@ -200,6 +201,7 @@ public class ServerHandlers
     {
         ServerAccount a = s.Account;
         a.ProgressUID = mNextProgressUid++;
+        a.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
         res["total_cp"] = a.Energy;
         res["eta_cp"] = 300;
