@@ -7,10 +7,12 @@ using UnityEngine;
 public enum Adventure_EventType
 {
 	eNone	= 0,
+	eEmpty	= 0,					// a slot without an event
 	eGold	= 1,					// 골드
 	eExp	= 2,					// 경험치
 	eEnergy	= 3,					// 에너지
 	eKey	= 4,					// 열쇠
+	eItem	= 5,					// an item (reward lists)
 	eEquip	= 6,					// 장비
 	eCard	= 7,					// 카드
 	eNormalBattle = 21,				// 일반 전투 발생
@@ -44,4 +46,8 @@ public enum Adventure_EventType
 	/// </summary>
 	eSpecial_Equip = 131,			//  3성 이상 중 출격중 영웅이 소지하지 않고 있는 랜덤 장비를 지급
 	eSpecial_Buff = 141,			//  출격중인 파티원 전체에게 효과(공격력100~300%) 상승
+	// First value of each four-value special group: gold sells, XP stands for stamina, stones for exp.
+	eSpecial_Sell_Start = eSpecial_Gold_x1,
+	eSpecial_Stamina_Start = eSpecial_XP_x1,
+	eSpecial_EXP_Start = eSpecial_BlueStone,
 }

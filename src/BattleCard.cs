@@ -1157,7 +1157,7 @@ public class BattleCard : MonoBehaviour
 
     #region [함수:대미지 처리]
     /// <summary> 데미지 증감 처리 </summary>
-    public int DamageProcess(DamageType damageType, int damage, bool isCheckInvincibility, bool isAnimation)
+    public int DamageProcess(DamageType damageType, int damage, bool isCheckInvincibility = true, bool isAnimation = true)
     {
         // Any call wakes a sleeping unit, even one whose damage later becomes immune or zero.
         if (HasSubEffect(SubSkillType.eSleep))

@@ -415,7 +415,7 @@ public class BattleCard_Action : MonoBehaviour
 		iTween.LookTo(goParent, tweenRot);
 	}
 
-	public void Tween_Punch(float power, float time)
+	public void Tween_Punch(float power, float time = 1.5f)
 	{
 		Hashtable punchTween = new Hashtable();
 		punchTween.Add("amount", (Vector3.forward * power));
@@ -636,7 +636,7 @@ public class BattleCard_Action : MonoBehaviour
 	
 	public void PlayEffect(EffectID id)
 	{
-		if (id == EffectID.eff_none)
+		if (id == EffectID.eNone)
 			return;
 		
 		EffectProperty effect;

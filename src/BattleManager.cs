@@ -777,7 +777,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 	
 	private IEnumerator Check_EmpireConquest_Story() {
 		if (mECStageInfo.story_index > 0) {
-			long bit = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EC_STORY);
+			long bit = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EC_STORY, 0L);
 			long check = 1L << MonoSingleton<UserInfo>.Instance.ECInfo.CurrEmpire.stage;
 			if ((bit & check) == 0) {
 				EmpireConquestStoryUI uiStory = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.EmpireConquestStoryUI) as EmpireConquestStoryUI;
@@ -2491,7 +2491,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 			return SubEffectHitType.SUCCESS;
 		}
 		
-		if (subType != (int)SubSkillType.eConfusion && target.GetSubSkillData_BestRate(SubSkillType.eEffectImmune, out data)) {
+		if (subType != (int)SubSkillType.eMuddle && target.GetSubSkillData_BestRate(SubSkillType.eEffectImmune, out data)) {
 			// 버프, 디버프 수행시 target이 effectImmune일 경우 조건(혼란 제외)
 			target.HudItem.ShowSubEffectName(true, MessageManager.GetMessage(MessageID.eState_EffectImmune));
 			return SubEffectHitType.FAIL;

@@ -678,10 +678,10 @@ public class BattleReadyUI : UIBase
                 break;
             case BattleType.CAMPAIGN:
                 {                    
-                    StartCampaignPacket requestPacket = new StartCampaignPacket(mCurrCampaignInfo.index, mCurrTab.GetTabNum);
+                    StartCampaignPacket requestPacket = new StartCampaignPacket(mCurrCampaignInfo.index, mCurrTab.GetTabNum, false);
                     MonoSingleton<NetworkManager>.Instance.Send(requestPacket, (packet) =>
                     {
-                        StartCampaignPacket response = new StartCampaignPacket(packet, mCurrCampaignInfo.index);
+                        StartCampaignPacket response = new StartCampaignPacket(packet, mCurrCampaignInfo.index, false);
                         if (response.ErrorCode == 0)
                         {
                             if (TempValue.IsAutoPlay)
@@ -707,10 +707,10 @@ public class BattleReadyUI : UIBase
 
             case BattleType.SPECIAL_CAMPAIGN:
                 {
-                    StartSpecialCampaignPacket requestPacket = new StartSpecialCampaignPacket(mCurrSpcAdvInfo.index, mCurrTab.GetTabNum);
+                    StartSpecialCampaignPacket requestPacket = new StartSpecialCampaignPacket(mCurrSpcAdvInfo.index, mCurrTab.GetTabNum, false);
                     MonoSingleton<NetworkManager>.Instance.Send(requestPacket, (packet) =>
                     {
-                        StartSpecialCampaignPacket response = new StartSpecialCampaignPacket(packet);
+                        StartSpecialCampaignPacket response = new StartSpecialCampaignPacket(packet, false);
                         if (response.ErrorCode == 0)
                         {
                             MonoSingleton<UserInfo>.Instance.BaseDeck = mCurrTab.GetTabNum;

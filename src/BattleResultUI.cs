@@ -436,7 +436,7 @@ public class BattleResultUI : UIBase
 		}
 		else if (mIsClear)
 		{
-			MonoSingleton<SceneManager>.Instance.ChangeScene(SceneManager.SceneType.TempScene);
+			MonoSingleton<SceneManager>.Instance.ChangeScene(SceneManager.SceneType.TempScene, false);
 		}
 		else
 		{
@@ -446,7 +446,7 @@ public class BattleResultUI : UIBase
 				GiveupDungeonPacket giveupDungeonPacket = new GiveupDungeonPacket(Getpacket);
 				if (giveupDungeonPacket.ErrorCode == 0)
 				{
-					MonoSingleton<SceneManager>.Instance.ChangeScene(SceneManager.SceneType.TempScene);
+					MonoSingleton<SceneManager>.Instance.ChangeScene(SceneManager.SceneType.TempScene, false);
 				}
 			});
 		}

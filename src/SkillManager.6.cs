@@ -359,7 +359,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 					SubSkillType subType = (rand != 3) ? SubSkillType.eSturn : SubSkillType.eAtk;
 					// The effect plays even when the enemy resists; only the debuff itself is
 					// skipped.
-					if (MonoSingleton<BattleManager>.Instance.IsActiveHitSubSkill(true, data.rate, (int)subType, unit, selectEnemy) == BattleManager.SubResistType.NONE)
+					if (MonoSingleton<BattleManager>.Instance.IsActiveHitSubSkill(true, data.rate, (int)subType, unit, selectEnemy) == SubEffectHitType.SUCCESS)
 					{
 						SkillSubInfo subInfo2 = SkillSubTable.GetSkillSubInfo(subType, SkillSubInfo.BuffType.DEBUFF);
 						selectEnemy.SubSkillProcess(unit.Key, subInfo2, data.remainTurn, data.value, false, data.rate, true);
@@ -600,7 +600,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		{
 			return;
 		}
-		if (MonoSingleton<BattleManager>.Instance.IsActiveHitSubSkill(true, data.rate, (int)SubSkillType.eTaunt, target, attacker) == BattleManager.SubResistType.NONE)
+		if (MonoSingleton<BattleManager>.Instance.IsActiveHitSubSkill(true, data.rate, (int)SubSkillType.eTaunt, target, attacker) == SubEffectHitType.SUCCESS)
 		{
 			SkillSubInfo info = SkillSubTable.GetSkillSubInfo(SubSkillType.eTaunt, SkillSubInfo.BuffType.DEBUFF);
 			attacker.SubSkillProcess(target.Key, info, data.remainTurn, data.value, false, data.rate, true);
