@@ -1,0 +1,5 @@
+public enum DeckType
+{
+	ATTACK = 0,
+	DEFENCE,
+}
