@@ -594,7 +594,7 @@ public class AdventureResultUI : UIBase
         if (TempValue.FirstOpenType_Extra > chapterList.Count)
         {
             // 마지막 에피소드? 
-            List<int> infoList = CampaignTable.GetEpisodeList((DifficultyType)MonoSingleton<AdventureManager>.Instance.GetCampaignInfo.difficulty);
+            List<CampaignInfo> infoList = CampaignTable.GetEpisodeList((DifficultyType)MonoSingleton<AdventureManager>.Instance.GetCampaignInfo.difficulty);
             if (curEpisode + 1 > infoList.Count)
             {
                 // Difficulty goes up by one once the last episode of the current difficulty is

@@ -1805,7 +1805,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 	/// Resolves one hit. OPTION is a bit mask of CHECK_SUBEFFECT, ADD_IMMEDIATELY_EFFECT, VAMPIRE
 	/// and IMMOTAL. Returns whether the hit was critical.
 	/// </summary>
-	public bool Attack(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, int shadowAttack, int OPTION) {
+	public bool Attack(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, int shadowAttack = 0, int OPTION = 0) {
 		bool critical = false;
 		bool isCheckSubSkill = (OPTION & CHECK_SUBEFFECT) != 0;
 		bool isAddImmediately = (OPTION & ADD_IMMEDIATELY_EFFECT) != 0;
@@ -2417,12 +2417,12 @@ public class BattleManager : MonoSingleton<BattleManager> {
 		}
 	}
 
-	public void CheckAllSubSkill(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, bool critical, bool isAttack = false) {
+	public void CheckAllSubSkill(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, bool critical = false, bool isAttack = false) {
 		for (int i = 0; i < 3; ++i)
 			CheckSubSkill(i, skillInfo, skillLevel, attacker, target, critical, isAttack);
 	}
 
-	public bool CheckSubSkill(int num, SkillInfo skillInfo, int skillLevel, BattleCard attacker, BattleCard target, bool critical, bool isAttack = false) {
+	public bool CheckSubSkill(int num, SkillInfo skillInfo, int skillLevel, BattleCard attacker, BattleCard target, bool critical = false, bool isAttack = false) {
 		SkillInfo.SubEffectInfo subEffectInfo = skillInfo.subEffectInfo[num];
 		// A link index of 0 or 200000 marks an empty sub effect slot.
 		if (subEffectInfo.link_index == 0 || subEffectInfo.link_index == 200000)

@@ -640,7 +640,7 @@ public class BattleReadyUI : UIBase
                         StartDungeonPacket response = new StartDungeonPacket(packet, TempValue.SelectDungeonInfo.type, TempValue.SelectDungeonInfo.subType);
                         if (response.ErrorCode == 0)
                         {
-                            if (response.Status == DungeonReloadTimeStatus.NORMAL)
+                            if (response.Status == (int)DungeonReloadTimeStatus.NORMAL)
                             {
                                 if (TempValue.IsAutoPlay)
                                 {
@@ -666,7 +666,7 @@ public class BattleReadyUI : UIBase
 
                                 MonoSingleton<SceneManager>.Instance.ChangeScene(SceneManager.SceneType.BattleScene, true, loading);
                             }
-                            else if(response.Status == DungeonReloadTimeStatus.NEW_RELOAD_TIME)
+                            else if(response.Status == (int)DungeonReloadTimeStatus.NEW_RELOAD_TIME)
                             {
                                 Refresh_DailyDungeonInfo();
                             }

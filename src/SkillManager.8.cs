@@ -110,12 +110,19 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	/// </summary>
 	private void SkillHit()
 	{
+		SkillHit(SkillHitEnd);
+	}
+	/// <summary>
+	/// The same strike, each hit reporting to callback.
+	/// </summary>
+	private void SkillHit(System.Action callback)
+	{
 		PlayShoot(ArmyType.None);
 		for (int i = 0; i < mTargets.Count; i++)
 		{
 			BattleCard target = mTargets[i];
 			MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.CHECK_SUBEFFECT | BattleManager.ADD_IMMEDIATELY_EFFECT);
-			mEffect.PlayHit(0, target, SkillHitEnd);
+			mEffect.PlayHit(0, target, callback);
 		}
 	}
 
