@@ -777,7 +777,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 	
 	private IEnumerator Check_EmpireConquest_Story() {
 		if (mECStageInfo.story_index > 0) {
-			long bit = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EC_STORY);
+			long bit = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EC_STORY, 0L);
 			long check = 1L << MonoSingleton<UserInfo>.Instance.ECInfo.CurrEmpire.stage;
 			if ((bit & check) == 0) {
 				EmpireConquestStoryUI uiStory = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.EmpireConquestStoryUI) as EmpireConquestStoryUI;
@@ -1805,7 +1805,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 	/// Resolves one hit. OPTION is a bit mask of CHECK_SUBEFFECT, ADD_IMMEDIATELY_EFFECT, VAMPIRE
 	/// and IMMOTAL. Returns whether the hit was critical.
 	/// </summary>
-	public bool Attack(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, int shadowAttack, int OPTION) {
+	public bool Attack(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, int shadowAttack = 0, int OPTION = 0) {
 		bool critical = false;
 		bool isCheckSubSkill = (OPTION & CHECK_SUBEFFECT) != 0;
 		bool isAddImmediately = (OPTION & ADD_IMMEDIATELY_EFFECT) != 0;
@@ -2417,12 +2417,12 @@ public class BattleManager : MonoSingleton<BattleManager> {
 		}
 	}
 
-	public void CheckAllSubSkill(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, bool critical, bool isAttack = false) {
+	public void CheckAllSubSkill(BattleCard attacker, BattleCard target, SkillInfo skillInfo, int skillLevel, bool critical = false, bool isAttack = false) {
 		for (int i = 0; i < 3; ++i)
 			CheckSubSkill(i, skillInfo, skillLevel, attacker, target, critical, isAttack);
 	}
 
-	public bool CheckSubSkill(int num, SkillInfo skillInfo, int skillLevel, BattleCard attacker, BattleCard target, bool critical, bool isAttack = false) {
+	public bool CheckSubSkill(int num, SkillInfo skillInfo, int skillLevel, BattleCard attacker, BattleCard target, bool critical = false, bool isAttack = false) {
 		SkillInfo.SubEffectInfo subEffectInfo = skillInfo.subEffectInfo[num];
 		// A link index of 0 or 200000 marks an empty sub effect slot.
 		if (subEffectInfo.link_index == 0 || subEffectInfo.link_index == 200000)
@@ -2491,7 +2491,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 			return SubEffectHitType.SUCCESS;
 		}
 		
-		if (subType != (int)SubSkillType.eConfusion && target.GetSubSkillData_BestRate(SubSkillType.eEffectImmune, out data)) {
+		if (subType != (int)SubSkillType.eMuddle && target.GetSubSkillData_BestRate(SubSkillType.eEffectImmune, out data)) {
 			// 버프, 디버프 수행시 target이 effectImmune일 경우 조건(혼란 제외)
 			target.HudItem.ShowSubEffectName(true, MessageManager.GetMessage(MessageID.eState_EffectImmune));
 			return SubEffectHitType.FAIL;
