@@ -1,19 +1,14 @@
-// Stand-in for NGUI's UIButtonColor: the colour a button's target widget shows when idle.
+// Stand-in for NGUI's UIButtonColor: the colour a button's widget shows when idle.
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-	/// <summary>
-	/// The object whose widget is tinted; this object when not set.
-	/// </summary>
-	public GameObject tweenTarget;
-
 	[System.NonSerialized] protected Color mDefaultColor;
 	[System.NonSerialized] protected bool mInitDone = false;
 	[System.NonSerialized] protected UIWidget mWidget;
 
 	/// <summary>
-	/// Read from the target widget on first use; setting it also tints the widget.
+	/// Read from the button's widget on first use; setting it also tints the widget.
 	/// </summary>
 	public Color defaultColor
 	{
@@ -30,11 +25,10 @@ public class UIButtonColor : MonoBehaviour
 		}
 	}
 
-	protected virtual void OnInit ()
+	protected void OnInit ()
 	{
 		mInitDone = true;
-		if (tweenTarget == null) tweenTarget = gameObject;
-		mWidget = tweenTarget.GetComponent<UIWidget>();
+		mWidget = GetComponent<UIWidget>();
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 }

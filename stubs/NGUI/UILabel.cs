@@ -22,6 +22,8 @@ public class UILabel : UIWidget
 	/// </summary>
 	public int messageID;
 
+	// Laid out again on the first read after a change (a copy starts unprocessed).
+	bool mChanged = true;
 	string mProcessedText = "";
 	Vector2 mPrintedSize = Vector2.zero;
 
@@ -61,9 +63,23 @@ public class UILabel : UIWidget
 	/// <summary>
 	/// The text as printed: wrapped to the label's width.
 	/// </summary>
-	public string processedText { get { return mProcessedText; } }
+	public string processedText
+	{
+		get
+		{
+			if (mChanged) ProcessText();
+			return mProcessedText;
+		}
+	}
 
-	public Vector2 printedSize { get { return mPrintedSize; } }
+	public Vector2 printedSize
+	{
+		get
+		{
+			if (mChanged) ProcessText();
+			return mPrintedSize;
+		}
+	}
 
 	public override void MarkAsChanged () { ProcessText(); }
 
@@ -72,6 +88,7 @@ public class UILabel : UIWidget
 	/// </summary>
 	void ProcessText ()
 	{
+		mChanged = false;
 		float maxWidth = mOverflow == Overflow.ResizeFreely ? 0f : mWidth;
 		mProcessedText = NGUIText.WrapText(mText, mFontSize, maxWidth, mEncoding, out mPrintedSize);
 
