@@ -42,7 +42,7 @@ public class TableTests
 	[Fact]
 	public void HeroLookupChainHolds()
 	{
-		foreach (int cardIndex in new[] { 101, 102, 103, 104, 105 })
+		foreach (int cardIndex in new[] { 1001, 1002, 1003, 1004, 1005 })
 		{
 			CardInfo card = CardTable.GetCardInfo(cardIndex);
 			Assert.NotNull(card);
@@ -99,7 +99,7 @@ public class TableTests
 	[Fact]
 	public void LevelFoundFromAccumulatedExp()
 	{
-		CardInfo card = CardTable.GetCardInfo(101);
+		CardInfo card = CardTable.GetCardInfo(1001);
 		int resultLevel;
 
 		// At grade 3 level n takes 300 * n exp: level 5 starts at 3000 and takes 1500, so 3750 is
