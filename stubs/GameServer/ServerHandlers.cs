@@ -137,7 +137,8 @@ public class ServerHandlers
         a.AddGoods(res);
         res["vl"] = 0;
         res["vp"] = 0;
-        res["tutorials"] = new JsonArray(Enumerable.Range(1, 60).Select(i => (JsonNode)i).ToArray());
+        // the account is past every tutorial
+        res["tutorials"] = new JsonArray(Enum.GetValues(typeof(TutorialType)).Cast<int>().Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray();
         res["ct"] = new JsonArray(1, 1, 1);
     }
