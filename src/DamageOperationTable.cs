@@ -29,7 +29,7 @@ public partial class DamageOperationTable : TableBase_Json
         AG_CHARGE_POINT = mJson.GetInt("ag_charge_point", true);
         EC_BERSERK_START = mJson.GetInt("ec_berserk_start", true);
         EC_BERSERK_TURN = mJson.GetInt("ec_berserk_turn", true);
-        EC_BERSERK_RATIO = mJson.GetDouble("ec_berserk_ratio");
+        EC_BERSERK_RATIO = mJson.GetDouble("ec_berserk_ratio", true);
         WC_DRAW = mJson.GetInt("wc_draw", true);
 
         mBenefitDamage = mJson.GetInt("benefit_damage", true);

@@ -72,6 +72,18 @@ public class TableTests
 	}
 
 	[Fact]
+	public void SkillUpgradeStepsApplyFromTheirLevel()
+	{
+		// Skill 3011 raises damage at level 2, its effect at level 3 and shortens its cooldown at 4.
+		SkillInfo skill = SkillTable.GetSkillInfo(3011);
+		Assert.Equal(skill.cooldown, skill.GetCoolDown(3));
+		Assert.Equal(skill.cooldown - 1, skill.GetCoolDown(4));
+		Assert.Equal(skill.subEffectInfo[0].value, skill.GetSubValue(0, 2));
+		Assert.Equal(skill.subEffectInfo[0].value + 5, skill.GetSubValue(0, 3));
+		Assert.Equal(skill.subEffectInfo[0].rate, skill.GetSubRate(0, 8));
+	}
+
+	[Fact]
 	public void CampaignEpisodesAndChaptersByDifficulty()
 	{
 		foreach (DifficultyType diff in Enum.GetValues(typeof(DifficultyType)))
