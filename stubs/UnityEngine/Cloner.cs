@@ -25,12 +25,7 @@ namespace UnityEngine
 		static readonly Dictionary<Type, List<FieldInfo>> sSerialized = new Dictionary<Type, List<FieldInfo>>();
 		static readonly Dictionary<Type, List<FieldInfo>> sAll = new Dictionary<Type, List<FieldInfo>>();
 
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Clone(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
-		}
-
-		internal static Object Clone(Object original, Transform parent, bool worldPositionStays, bool setPose, Vector3 pos, Quaternion rot)
+		internal static Object Clone(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject srcGo = original as GameObject;
@@ -51,12 +46,6 @@ namespace UnityEngine
 				Component sc = kv.Key as Component;
 				if (sc != null && !(sc is Transform)) CopyFields(sc, kv.Value, map);
 			}
-			if (parent != null) root.transform.SetParent(parent, worldPositionStays);
-			if (setPose)
-			{
-				root.transform.position = pos;
-				root.transform.rotation = rot;
-			}
 			root.mActiveSelf = false;
 			root.SetActive(srcGo.mActiveSelf);
 			return map[original];
@@ -67,10 +56,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(src.name);
 			go.mActiveSelf = false;
 			go.mPlaceholder = src.mPlaceholder;
-			go.tag = src.tag;
 			go.layer = src.layer;
-			go.isStatic = src.isStatic;
-			go.hideFlags = src.hideFlags;
 			map[src] = go;
 			Transform st = src.transform, dt = go.transform;
 			dt.mLocalPosition = st.mLocalPosition;

@@ -22,14 +22,9 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal string methodName;
 		internal IEnumerator routine;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitOn;     // what the coroutine waits for
@@ -39,14 +34,6 @@ namespace UnityEngine
 		internal bool done;
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public virtual void Reset() { }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool mDone;
@@ -54,8 +41,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return mDone; } }
 		public float progress { get { return mProgress; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	internal static class Messages
@@ -103,9 +88,7 @@ namespace UnityEngine
 		}
 
 		// SendMessage to each behaviour of an object active in the hierarchy; true when one had it.
-		internal static bool Send(GameObject go, string name, object value) { return Send(go, name, value, true); }
-
-		internal static bool Send(GameObject go, string name, object value, bool valueGiven)
+		internal static bool Send(GameObject go, string name, object value)
 		{
 			if (go == null || !go.activeInHierarchy) return false;
 			bool any = false;
@@ -141,7 +124,7 @@ namespace UnityEngine
 
 		internal static void Clear() { sAll.Clear(); }
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (owner.mDestroyed || !owner.mGameObject.activeInHierarchy)
@@ -149,7 +132,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine co = new Coroutine { owner = owner, methodName = methodName, routine = routine };
+			Coroutine co = new Coroutine { owner = owner, routine = routine };
 			co.stack.Push(routine);
 			sAll.Add(co);
 			Step(co);
@@ -235,12 +218,6 @@ namespace UnityEngine
 				if (!co.done && co.endOfFrame) Step(co);
 		}
 
-		internal static void Stop(MonoBehaviour owner, string methodName)
-		{
-			foreach (Coroutine co in sAll.ToArray())
-				if (co.owner == owner && co.methodName == methodName) Finish(co);
-		}
-
 		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
 		{
 			foreach (Coroutine co in sAll.ToArray())
@@ -266,26 +243,20 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
 		static readonly List<Pending> sAll = new List<Pending>();
 
 		internal static void Clear() { sAll.Clear(); }
 
-		internal static void Add(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void Add(MonoBehaviour owner, string method, float time)
 		{
-			sAll.Add(new Pending { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			sAll.Add(new Pending { owner = owner, method = method, time = Time.time + time });
 		}
 
 		internal static void Cancel(MonoBehaviour owner, string method)
 		{
 			sAll.RemoveAll(p => p.owner == (object)owner && (method == null || p.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return sAll.Exists(p => p.owner == (object)owner && (method == null || p.method == method));
 		}
 
 		internal static void Run()
@@ -294,8 +265,7 @@ namespace UnityEngine
 			{
 				if (!sAll.Contains(p) || p.time > Time.time) continue;
 				if (p.owner.mDestroyed) { sAll.Remove(p); continue; }
-				if (p.repeat > 0f) p.time += p.repeat;
-				else sAll.Remove(p);
+				sAll.Remove(p);
 				Messages.Call(p.owner, p.method);
 			}
 		}

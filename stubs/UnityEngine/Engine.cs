@@ -127,10 +127,7 @@ namespace UnityEngine
 					if (!go.mDestroyed && go.transform.mParent == null && !go.mDontDestroy && !go.mAsset) DestroyGameObject(go);
 				sObjects.RemoveAll(g => g.mDestroyed);
 			}
-			Application.sLoadedLevelName = name;
 			Placeholders.BuildScene(name);
-			foreach (GameObject go in sObjects.ToArray())
-				if (!go.mDestroyed && go.activeInHierarchy) Messages.Send(go, "OnLevelWasLoaded", 0, false);
 		}
 
 		// ---- registry ----
@@ -147,17 +144,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in sObjects.ToArray())
 				if (!go.mDestroyed && !go.IsAsset) yield return go;
-		}
-
-		internal static int RootIndex(Transform t)
-		{
-			int i = 0;
-			foreach (GameObject go in sObjects)
-			{
-				if (go.transform == t) return i;
-				if (!go.mDestroyed && go.transform.mParent == null) i++;
-			}
-			return 0;
 		}
 
 		internal static IEnumerable<Object> FindAll(Type type)
@@ -260,8 +246,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(Transform)) return go.transform;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && !req.IsAbstract && go.GetComponents(req).Length == 0) AddComponent(go, req, lifecycle);
+				if (!rc.m_Type0.IsAbstract && go.GetComponents(rc.m_Type0).Length == 0) AddComponent(go, rc.m_Type0, lifecycle);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.mGameObject = go;
 			go.mComponents.Add(c);
@@ -436,12 +421,6 @@ namespace UnityEngine
 			}
 			c.mDestroyed = true;
 			if (c.mGameObject != null) c.mGameObject.mComponents.Remove(c);
-		}
-
-		internal static void Quit()
-		{
-			foreach (MonoBehaviour mb in sBehaviours.ToArray())
-				if (!mb.mDestroyed && mb.mAwoken) Messages.Call(mb, "OnApplicationQuit");
 		}
 	}
 }

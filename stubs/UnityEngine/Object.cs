@@ -6,19 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		static int sNextID;
@@ -27,7 +14,6 @@ namespace UnityEngine
 		internal bool mDestroyed;
 		readonly int mID = ++sNextID;
 
-		public HideFlags hideFlags { get; set; }
 
 		public virtual string name
 		{
@@ -35,7 +21,6 @@ namespace UnityEngine
 			set { mName = value ?? ""; }
 		}
 
-		public int GetInstanceID() { return mID; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
@@ -71,16 +56,12 @@ namespace UnityEngine
 			Engine.DestroyAtFrameEnd(obj);
 		}
 
-		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		public static void DestroyImmediate(Object obj)
 		{
 			if (IsNull(obj)) return;
 			obj.DestroyNow();
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		internal virtual void DestroyNow() { mDestroyed = true; }
 
@@ -89,34 +70,11 @@ namespace UnityEngine
 			GameObject go = target as GameObject;
 			if (go == null && target is Component) go = ((Component)target).gameObject;
 			if (go == null) return;
-			go.transform.root.gameObject.mDontDestroy = true;
+			while (go.transform.mParent != null) go = go.transform.mParent.mGameObject;
+			go.mDontDestroy = true;
 		}
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			Object o = Cloner.Clone(original, null, false, true, position, rotation);
-			return o;
-		}
-
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false); }
-
-		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
-		{
-			return Cloner.Clone(original, parent, worldPositionStays);
-		}
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 
 		public static Object FindObjectOfType(Type type)
 		{
@@ -131,9 +89,5 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(Engine.FindAll(type)).ToArray();
-		}
 	}
 }

@@ -16,8 +16,6 @@ namespace UnityEngine
 	{
 		readonly byte[] mBytes;
 
-		public TextAsset() : this(new byte[0]) { }
-
 		internal TextAsset(byte[] bytes) { mBytes = bytes; }
 
 		public string text
@@ -28,16 +26,6 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
 			}
 		}
-
-		public byte[] bytes { get { return mBytes; } }
-
-		public override string ToString() { return text; }
-	}
-
-	public sealed class ResourceRequest : AsyncOperation
-	{
-		internal Object mAsset;
-		public Object asset { get { return mAsset; } }
 	}
 
 	public static class Resources
@@ -142,43 +130,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T))) if (o is T) list.Add((T)o);
-			return list.ToArray();
-		}
-
-		// The data files in that folder, as TextAssets.
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> list = new List<Object>();
-			string dir = Path.Combine(Engine.ResourcesPath, path ?? "");
-			if (!Directory.Exists(dir)) return list.ToArray();
-			foreach (string f in Directory.GetFiles(dir))
-			{
-				string ext = Path.GetExtension(f).ToLowerInvariant();
-				if (ext == ".prefab" || ext == ".meta") continue;
-				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
-				Object o = Load(rel, systemTypeInstance);
-				if (o != null) list.Add(o);
-			}
-			return list.ToArray();
-		}
-
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest r = new ResourceRequest();
-			r.mAsset = Load(path, type);
-			r.mProgress = 1f;
-			r.mDone = true;
-			return r;
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -187,10 +138,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		public static Object GetBuiltinResource(Type type, string path) { return Blank(type, Path.GetFileNameWithoutExtension(path)); }
-
-		public static T GetBuiltinResource<T>(string path) where T : Object { return (T)GetBuiltinResource(typeof(T), path); }
 	}
 }

@@ -14,14 +14,8 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
-		public Dictionary<string, string> headers
-		{
-			get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-		}
-
-		public byte[] data
+		internal byte[] data
 		{
 			get
 			{
@@ -40,7 +34,6 @@ namespace UnityEngine
 	{
 		static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		readonly string mUrl;
 		readonly Task mTask;
 		byte[] mBytes = new byte[0];
 		string mError;
@@ -49,14 +42,7 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			mUrl = url;
 			mTask = Task.Run(() => Fetch(url, form == null ? null : form.data));
-		}
-
-		public WWW(string url, byte[] postData)
-		{
-			mUrl = url;
-			mTask = Task.Run(() => Fetch(url, postData));
 		}
 
 		async Task Fetch(string url, byte[] post)
@@ -85,24 +71,9 @@ namespace UnityEngine
 			}
 		}
 
-		public string url { get { return mUrl; } }
 		public bool isDone { get { return mTask.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? mError : null; } }
-		public byte[] bytes { get { return isDone ? mBytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text { get { return isDone ? Encoding.UTF8.GetString(mBytes) : ""; } }
-
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(2, 2);
-				t.LoadImage(bytes);
-				return t;
-			}
-		}
 
 		public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
 		public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace("+", " ")); }
