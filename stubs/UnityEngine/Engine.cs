@@ -239,7 +239,8 @@ namespace UnityEngine
 		internal static Component AddComponent(GameObject go, Type type, bool lifecycle)
 		{
 			if (go.mDestroyed || type == null) return null;
-			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+				|| type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour))
 			{
 				Debug.LogError("AddComponent asking for invalid type " + type);
 				return null;

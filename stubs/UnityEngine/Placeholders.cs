@@ -10,8 +10,8 @@
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. Children's
 //     components are filled the same way, to 3 levels under the component that asked and never again
-//     for a type already being filled further up (so there is no endless nesting). An abstract field
-//     type gets its first concrete subclass by name; interfaces are left null.
+//     for a type already being filled further up (so there is no endless nesting). Fields of an
+//     abstract type or interface, which cannot be added, are left null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -68,28 +68,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		static readonly Dictionary<Type, Type> sConcrete = new Dictionary<Type, Type>();
-
-		// The type itself, or for an abstract component type its first concrete subclass by name.
+		// A component type that can be added: abstract types and interfaces give null.
 		static Type Concrete(Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type)) return null;
-			if (!type.IsAbstract) return type;
-			Type found;
-			if (sConcrete.TryGetValue(type, out found)) return found;
-			Engine.LoadAssemblies();
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				if (a.IsDynamic) continue;
-				Type[] types;
-				try { types = a.GetTypes(); }
-				catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type t in types)
-					if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)
-						&& (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
-			}
-			sConcrete[type] = found;
-			return found;
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+			return type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour) ? null : type;
 		}
 
 		static bool IsObjectType(Type t)
