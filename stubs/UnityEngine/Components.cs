@@ -179,17 +179,37 @@ namespace UnityEngine
 
 		public Texture mainTexture { get; set; }
 		public void SetColor(string propertyName, Color color) { mProps[propertyName] = color; }
+
+		internal Material Copy()
+		{
+			Material m = new Material { mainTexture = mainTexture, name = name };
+			foreach (KeyValuePair<string, object> kv in mProps) m.mProps[kv.Key] = kv.Value;
+			return m;
+		}
 	}
 
 	public class MeshRenderer : Component
 	{
 		Material mMaterial;
+		int mOwnerID; // the renderer that made mMaterial its own (a copied renderer makes its own again)
 
 		// The renderer's own material, made on first use as in Unity.
 		public Material material
 		{
-			get { return mMaterial ?? (mMaterial = new Material()); }
-			set { mMaterial = value; }
+			get
+			{
+				if (mMaterial == null || mOwnerID != GetHashCode())
+				{
+					mMaterial = mMaterial == null ? new Material() : mMaterial.Copy();
+					mOwnerID = GetHashCode();
+				}
+				return mMaterial;
+			}
+			set
+			{
+				mMaterial = value;
+				mOwnerID = GetHashCode();
+			}
 		}
 	}
 

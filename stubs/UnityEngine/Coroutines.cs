@@ -45,13 +45,13 @@ namespace UnityEngine
 
 	internal static class Messages
 	{
-		static readonly Dictionary<string, MethodInfo> sMethods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> sMethods = new Dictionary<(Type, string, int), MethodInfo>();
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		// The method of that name with that many parameters, on the class or any base class.
 		internal static MethodInfo FindMethod(Type type, string name, int parameters)
 		{
-			string key = type.TypeHandle.Value + ":" + name + ":" + parameters;
+			(Type, string, int) key = (type, name, parameters);
 			MethodInfo found;
 			if (sMethods.TryGetValue(key, out found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
