@@ -6,6 +6,12 @@ public class UITexture : UIBasicSprite
 	[SerializeField] Texture mTexture;
 	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
 
+	/// <summary>
+	/// The kind of image the texture shows (the game's ImageManager.ImageType, which this library
+	/// cannot name).
+	/// </summary>
+	public System.Enum ImageType;
+
 	public Texture mainTexture
 	{
 		get { return mTexture; }
