@@ -27,34 +27,19 @@ static public class NGUITools
 	}
 
 	/// <summary>
-	/// A new empty object under the parent, on the parent's layer.
-	/// </summary>
-	static public GameObject AddChild (GameObject parent)
-	{
-		GameObject go = new GameObject();
-		Attach(parent, go);
-		return go;
-	}
-
-	/// <summary>
 	/// A copy of the prefab under the parent, with its local transform reset and the parent's layer.
 	/// </summary>
 	static public GameObject AddChild (GameObject parent, GameObject prefab)
 	{
 		GameObject go = Object.Instantiate(prefab) as GameObject;
-		Attach(parent, go);
-		return go;
-	}
-
-	static void Attach (GameObject parent, GameObject go)
-	{
-		if (go == null || parent == null) return;
+		if (go == null || parent == null) return go;
 		Transform t = go.transform;
 		t.parent = parent.transform;
 		t.localPosition = Vector3.zero;
 		t.localRotation = Quaternion.identity;
 		t.localScale = Vector3.one;
 		go.layer = parent.layer;
+		return go;
 	}
 
 	/// <summary>

@@ -1,16 +1,12 @@
 // Stand-in for NGUI's UIInput: an edit field holding a value, shown on its label (or the default
-// text while empty). onChange runs on each change, onSubmit when the keyboard submits.
+// text while empty).
 using UnityEngine;
-using System.Collections.Generic;
 
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
 
 	public Color activeTextColor = Color.white;
-
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
-	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] protected string mValue = "";
 	[SerializeField] protected string mDefaultText = "";
@@ -23,11 +19,8 @@ public class UIInput : MonoBehaviour
 		get { return mValue; }
 		set
 		{
-			value = value ?? "";
-			if (mValue == value) return;
-			mValue = value;
+			mValue = value ?? "";
 			UpdateLabel();
-			EventDelegate.Execute(onChange);
 		}
 	}
 
@@ -71,13 +64,9 @@ public class UIInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The device keyboard hands over its text: it becomes the value and is submitted.
+	/// The device keyboard hands over its text: it becomes the value.
 	/// </summary>
-	public void submitByKeyboard (string s)
-	{
-		value = s;
-		EventDelegate.Execute(onSubmit);
-	}
+	public void submitByKeyboard (string s) { value = s; }
 
 	void UpdateLabel ()
 	{

@@ -1,12 +1,8 @@
-// Stand-in for NGUI's UIProgressBar: a 0-1 value shown as the fill of its foreground sprite;
-// onChange runs on each change.
+// Stand-in for NGUI's UIProgressBar: a 0-1 value shown as the fill of its foreground sprite.
 using UnityEngine;
-using System.Collections.Generic;
 
 public class UIProgressBar : MonoBehaviour
 {
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	/// <summary>
 	/// The bar's fill; every bar of the game fills a sprite.
 	/// </summary>
@@ -21,11 +17,8 @@ public class UIProgressBar : MonoBehaviour
 		get { return mValue; }
 		set
 		{
-			float val = Mathf.Clamp01(value);
-			if (mValue == val) return;
-			mValue = val;
-			if (mFG != null) mFG.fillAmount = val;
-			EventDelegate.Execute(onChange);
+			mValue = Mathf.Clamp01(value);
+			if (mFG != null) mFG.fillAmount = mValue;
 		}
 	}
 }

@@ -1,22 +1,14 @@
-// Stand-in for NGUI's UIToggle: an on/off value that a touch flips; onChange runs on each change.
+// Stand-in for NGUI's UIToggle: an on/off value that a touch flips.
 using UnityEngine;
-using System.Collections.Generic;
 
 public class UIToggle : MonoBehaviour
 {
-	public List<EventDelegate> onChange = new List<EventDelegate>();
-
 	[SerializeField] bool mIsActive = false;
 
 	public bool value
 	{
 		get { return mIsActive; }
-		set
-		{
-			if (mIsActive == value) return;
-			mIsActive = value;
-			EventDelegate.Execute(onChange);
-		}
+		set { mIsActive = value; }
 	}
 
 	protected virtual void OnClick ()

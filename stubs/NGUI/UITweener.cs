@@ -165,8 +165,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void PlayForward () { Play(true); }
 
-	public void PlayReverse () { Play(false); }
-
 	/// <summary>
 	/// Back to the start of the current direction, with the delay to wait again.
 	/// </summary>
