@@ -17,10 +17,11 @@ public class TweenAlpha : UITweener
 	{
 		get
 		{
+			// Only a widget or panel already there is tweened; none is added for the asking.
 			if (mRect == null)
 			{
-				mRect = GetComponent<UIRect>();
-				if (mRect == null) mRect = GetComponentInChildren<UIRect>();
+				UIRect[] rects = GetComponentsInChildren<UIRect>(true);
+				if (rects.Length > 0) mRect = rects[0];
 			}
 			return mRect;
 		}

@@ -28,7 +28,8 @@ public class UIButtonColor : MonoBehaviour
 	protected void OnInit ()
 	{
 		mInitDone = true;
-		mWidget = GetComponent<UIWidget>();
+		UIWidget[] widgets = GetComponents<UIWidget>();
+		mWidget = widgets.Length > 0 ? widgets[0] : null;
 		mDefaultColor = mWidget != null ? mWidget.color : Color.white;
 	}
 }

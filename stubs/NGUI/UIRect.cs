@@ -103,8 +103,8 @@ public abstract class UIRect : MonoBehaviour
 	/// </summary>
 	static protected Vector3[] GetTargetSides (Transform target, Transform relativeTo)
 	{
-		UIRect rect = target.GetComponent<UIRect>();
-		if (rect != null) return rect.GetSides(relativeTo);
+		UIRect[] rects = target.GetComponents<UIRect>();
+		if (rects.Length > 0) return rects[0].GetSides(relativeTo);
 
 		Vector3 p = relativeTo != null ? relativeTo.InverseTransformPoint(target.position) : target.position;
 		return new Vector3[] { p, p, p, p };

@@ -137,8 +137,9 @@ public class UIWidget : UIRect
 	/// </summary>
 	public void ResizeCollider ()
 	{
-		BoxCollider box = GetComponent<BoxCollider>();
-		if (box == null) return;
+		BoxCollider[] boxes = GetComponents<BoxCollider>();
+		if (boxes.Length == 0) return;
+		BoxCollider box = boxes[0];
 
 		Vector3[] c = localCorners;
 		box.center = Vector3.Lerp(c[0], c[2], 0.5f);
