@@ -1,7 +1,7 @@
 // Stands in for UniWebView (the outside web view plugin). A web view is a native window of the
 // device and there is none here: this component keeps the url it is given and raises the events the
-// page would, OnLoadComplete on the frame after Load, InsetsForScreenOreitation on Show, and
-// OnWebViewShouldClose when the device's back key (Escape) is pressed on its first page.
+// page would: OnLoadComplete on the frame after Load, InsetsForScreenOreitation on Show, and
+// OnWebViewShouldClose when GoBack finds no earlier page, as the device's back key does there.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -49,7 +49,11 @@ public class UniWebView : MonoBehaviour
 	public void GoBack()
 	{
 		if (mHistory.Count < 2)
+		{
+			if (OnWebViewShouldClose != null && OnWebViewShouldClose(this))
+				Hide();
 			return;
+		}
 
 		mHistory.RemoveAt(mHistory.Count - 1);
 		url = mHistory[mHistory.Count - 1];
@@ -63,14 +67,6 @@ public class UniWebView : MonoBehaviour
 			mIsLoading = false;
 			if (OnLoadComplete != null)
 				OnLoadComplete(this, true, null);
-		}
-
-		if (mIsShowing && Input.GetKeyUp(KeyCode.Escape))
-		{
-			if (mHistory.Count > 1)
-				GoBack();
-			else if (OnWebViewShouldClose != null && OnWebViewShouldClose(this))
-				Hide();
 		}
 	}
 }
