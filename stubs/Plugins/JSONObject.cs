@@ -116,7 +116,7 @@ namespace Boomlagoon.JSON
 
             try
             {
-                using (JsonDocument document = JsonDocument.Parse(jsonString))
+                using (JsonDocument document = JsonDocument.Parse(EscapeLineBreaks(jsonString)))
                 {
                     if (document.RootElement.ValueKind != JsonValueKind.Object)
                         return null;
@@ -128,6 +128,35 @@ namespace Boomlagoon.JSON
                 Debug.LogWarning("JSONObject: failed to parse: " + e.Message);
                 return null;
             }
+        }
+
+        // Packet.Parse turns the escaped line breaks of a reply into real ones (isReplace) and reads
+        // on; System.Text.Json takes none inside a string, so there they are escaped again.
+        private static string EscapeLineBreaks(string text)
+        {
+            if (text.IndexOf('\n') < 0 && text.IndexOf('\r') < 0)
+                return text;
+
+            StringBuilder sb = new StringBuilder(text.Length + 16);
+            bool inString = false;
+            for (int i = 0; i < text.Length; ++i)
+            {
+                char c = text[i];
+                if (inString && c == '\\' && i + 1 < text.Length)
+                {
+                    sb.Append(c).Append(text[++i]);
+                    continue;
+                }
+                if (c == '"')
+                    inString = !inString;
+                if (inString && c == '\n')
+                    sb.Append("\\n");
+                else if (inString && c == '\r')
+                    sb.Append("\\r");
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
 
         internal static JSONObject From(JsonElement element)
