@@ -26,4 +26,23 @@ public static class LogManager
             break;
         }
     }
+
+    /// <summary>
+    /// For callers that name Unity's own log types.
+    /// </summary>
+    public static void Log(UnityEngine.LogType type, object message, params object[] args)
+    {
+        switch (type)
+        {
+        case UnityEngine.LogType.Warning:
+            Log(LogType.Warning, message, args);
+            break;
+        case UnityEngine.LogType.Log:
+            Log(LogType.Log, message, args);
+            break;
+        default:
+            Log(LogType.Error, message, args);
+            break;
+        }
+    }
 }

@@ -930,7 +930,7 @@ public enum MessageID
 	eBox_GetEquip = 126002,
 	eBox_GetHero = 126003,
 	/// <summary>
-	/// Values from here are seven digits, far above the other blocks. The largest, 2150005, still
+	/// Values from here are seven digits, far above the other blocks. The largest, 2160020, still
 	/// fits easily in the int that backs the enum.
 	/// </summary>
 	eBlackMarket_Name = 2020309,
@@ -958,9 +958,29 @@ public enum MessageID
 	ePlease_Long_Touch = 2112409,
 	eEC_Event_BossStage = 2141001,
 	eEC_Event_NormalStage = 2141002,
+	eColosseum_Grade_5 = 2150005,
 	/// <summary>
-	/// This is the highest value. A member added after it without an explicit value would get
-	/// 2150006.
+	/// Names the screens use that the list above lacked. The first three share the numbers of
+	/// the difficulty and rarity texts they are counted from; the rest take new numbers from
+	/// 2160001, now the highest block.
 	/// </summary>
-	eColosseum_Grade_5 = 2150005
+	easy = 104001,
+	eDifficulty_Normal = 104002,
+	eRANK_1 = 110006,
+	eAsk_LockCard = 2160001,
+	eAsk_UnLockCard = 2160002,
+	eSuccess_LockCard = 2160003,
+	eSuccess_UnLockCard = 2160004,
+	eEpisode_Area_1 = 2160005,
+	eEvent_LuckyBox_Box_Num = 2160010,
+	eEvent_LuckyBox_Box_Num_Value = 2160011,
+	eHeroTower_Info_Button_Clear = 2160012,
+	eNormal_Common = 2160013,
+	eReward_Unit = 2160014,
+	eSpecialEmploy_On_Remain = 2160015,
+	eSpecialEmploy_Off_Remain = 2160016,
+	eWC_Refresh_Free = 2160017,
+	eWC_Refresh_Pay = 2160018,
+	popup_conquest_battle_2 = 2160019,
+	popup_conquest_battle_6 = 2160020,
 }
