@@ -1,5 +1,5 @@
 /*
-	게임에 등록된 던전 정보 (데일리/장비/마지석 공통)
+	A dungeon of any kind (daily, equip, stone) as its table lists it
 */
 public class DungeonInfo
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /*
-	데일리 던전 테이블 CSV 파일
+	Daily dungeon table file
 */
 public class DungeonTable : TableBase
 {

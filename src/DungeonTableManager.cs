@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /*
-	던전 테이블들이 읽은 던전, 배틀 그룹, 배틀 정보를 모아 두는 곳
+	The dungeons, battle groups and battles that the dungeon tables read
 */
 public class DungeonTableManager
 {
