@@ -52,6 +52,17 @@ public partial class HeroArchive_Item : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// A card in use, the representative card and a locked card can't be sold.
+	/// </summary>
+	public bool IsSellAble
+	{
+		get
+		{
+			return !this.mIsDisable && !this.GetUserCardInfo.IsLock;
+		}
+	}
+
 	public bool IsDisable
 	{
 		get
