@@ -27,7 +27,7 @@ public class ChatUI : UIBase
 				Item = go.GetComponent<Chat_Item>();
 			}
 			
-			Item.SetItem ( Info );
+			Item.SetItem ( Info, false );
 		}
 	}
 	
@@ -153,7 +153,7 @@ public class ChatUI : UIBase
 			var item = new S_ChatInfo();
 
 			item.chat_type = S_ChatInfo.ChatType.eAlarm;
-			int time = TimeManager.Instance.GetRemainingTime( TimerType.CHATTING_BLOCK );
+			int time = TimeManager.Instance.GetRemainingTime( TimerType.CHATTING_BLOCK, 0 );
 			item.text = MessageManager.GetMessage(MessageID.eChatting_Alram_ContinousChat, time );
 			AddChat( item );
 		}

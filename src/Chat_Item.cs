@@ -380,7 +380,7 @@ public class Chat_Item : MonoBehaviour {
         else if ( mChatInfo.sHero  != null ) 
         {
             CardDetailUI cardDetailUI   = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.CardDetailUI) as CardDetailUI;
-            cardDetailUI.SetHero(to:true, hero:mChatInfo.sHero, tf: tf, showBooster:true);
+            cardDetailUI.SetHero(true, mChatInfo.sHero, tf);
         }
     }
 }

@@ -28,7 +28,7 @@ public class Dungeon_Daily : MonoBehaviour
 		mDungeonType 	= (DailyDungeonType)type;
 		
 		// 최근 기록 난이도 설정, Leave에서 다시 되돌아 온경우이다.
-		mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.DAILY_DIFF);
+		mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.DAILY_DIFF, 0);
 		
 		Update_Stage();
 		Update_UI();

@@ -33,10 +33,10 @@ public class Dungeon_Equip : MonoBehaviour
 		switch ( mDungeonType )
 		{
 		case EquipDungeonType.ANCIENT :
-			mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EQUIP_ANCIENT_DIFF);
+			mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EQUIP_ANCIENT_DIFF, 0);
 			break;
 		case EquipDungeonType.CREATION :
-			mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EQUIP_CREATION_DIFF);
+			mSelectDiff = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.EQUIP_CREATION_DIFF, 0);
 			break;
 		default :
 			// Types other than ANCIENT and CREATION have no saved difficulty and start at 0.

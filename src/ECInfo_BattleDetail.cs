@@ -12,7 +12,9 @@ public class ECInfo_BattleDetail : MonoBehaviour
 	{
 		OPEN,
 		CLOSE,
-		CHANGE
+		CHANGE,
+		SHOW = OPEN,
+		SIBLING = CHANGE,
 	}
 
 	[SerializeField]

@@ -334,7 +334,7 @@ public class Hero_Growth : MonoBehaviour
 		for (int i = 0; i < uiSlotCount; ++i) {
 			int index = i + startIndex;
 			if (index <= maxIndex){
-				mSubHeroUI[i].Set_Hero(mSubHeroList[index]);
+				mSubHeroUI[i].Set_Hero(mSubHeroList[index], false, true);
 				mSubHeroUI[i].SetCallUI = mHeroUI.gameObject;
 			} else {
 				mSubHeroUI[i].Clear_UI();

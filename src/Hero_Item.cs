@@ -206,7 +206,7 @@ public class Hero_Item : MonoBehaviour
 
     public void Set_MainCard()
     {
-        mainCard.SetCard(mHeroUI.MainCard.UniqueIndex);
+        mainCard.SetCard(mHeroUI.MainCard, true);
         mHeroUI.GetSlot.UpdateSlot();
 
         NGUITools.SetActive(mainCard.gameObject, true);

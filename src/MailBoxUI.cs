@@ -266,7 +266,7 @@ public class MailBoxUI : UIBase
 						// Confirming still claims everything.
 						if (MonoSingleton<UserInfo>.Instance.FP + nFP > GameInfoTable.MAX_FP)
 						{
-							MonoSingleton<UIManager>.Instance.ShowDialog(MessageManager.GetMessage(MessageID.eMailBox_Warning_FP_MAX), Process_AllRecv, isWarning:true);
+							MonoSingleton<UIManager>.Instance.ShowDialog(MessageManager.GetMessage(MessageID.eMailBox_Warning_FP_MAX), Process_AllRecv, isTwoBtn:true);
 						}
 						else
 						{

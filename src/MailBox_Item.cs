@@ -493,7 +493,7 @@ public class MailBox_Item : MonoBehaviour
 		// FP가 꽉차는 경우
 		if (mSGiftInfo.gift_type == S_GiftInfo.GiftType.ITEM && mSGiftInfo.item_index == 1003 && (MonoSingleton<UserInfo>.Instance.FP + mSGiftInfo.item_quantity) > GameInfoTable.MAX_FP)
 		{
-			MonoSingleton<UIManager>.Instance.ShowDialog(MessageManager.GetMessage(MessageID.eMailBox_Warning_FP_MAX), SendTakeGift, isWarning:true);
+			MonoSingleton<UIManager>.Instance.ShowDialog(MessageManager.GetMessage(MessageID.eMailBox_Warning_FP_MAX), SendTakeGift, isTwoBtn:true);
 			return;
 		}
 

@@ -311,7 +311,7 @@ public class WorldBattleUI : UIBase {
 				enemyData.break_limit = recv.BreakLimitLevel;
 
 				WorldBattleReadyUI wbReadyUI = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.WorldBattleReadyUI) as WorldBattleReadyUI;
-				wbReadyUI.Set_OpenType(mRegion, mSelectEnemyPos);
+				wbReadyUI.Set_OpenType(mRegion, mSelectEnemyPos, 0);
 			}
 		});
 	}
