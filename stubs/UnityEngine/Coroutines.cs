@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: messages by reflection on their names, coroutines and Invoke, and
-// the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation,
-// CustomYieldInstruction).
+// the yield instructions (WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation; any
+// IEnumerator yielded runs nested, a WWW is waited on until done).
 using System;
 using System.Collections;
 using System.Collections.Generic;

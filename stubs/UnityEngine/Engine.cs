@@ -185,13 +185,12 @@ namespace UnityEngine
 
 		static readonly Dictionary<string, Type> sTypes = new Dictionary<string, Type>();
 
-		// A type by its name in any loaded assembly (the global namespace first), of the given base.
-		internal static Type FindType(string name, Type baseType)
+		// A component type by its name in any loaded assembly (the global namespace first).
+		internal static Type FindComponentType(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return null;
-			string key = baseType.FullName + ":" + name;
 			Type found;
-			if (sTypes.TryGetValue(key, out found)) return found;
+			if (sTypes.TryGetValue(name, out found)) return found;
 			Type any = null;
 			LoadAssemblies();
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
@@ -202,14 +201,14 @@ namespace UnityEngine
 				catch (ReflectionTypeLoadException e) { types = e.Types; }
 				foreach (Type t in types)
 				{
-					if (t == null || t.Name != name || !baseType.IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition) continue;
+					if (t == null || t.Name != name || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition) continue;
 					if (t.FullName == name) { found = t; break; }
 					if (any == null) any = t;
 				}
 				if (found != null) break;
 			}
 			if (found == null) found = any;
-			sTypes[key] = found;
+			sTypes[name] = found;
 			return found;
 		}
 
@@ -231,8 +230,6 @@ namespace UnityEngine
 				catch (Exception) { }
 			}
 		}
-
-		internal static Type FindComponentType(string name) { return FindType(name, typeof(Component)); }
 
 		// ---- components and the messages around them ----
 

@@ -14,13 +14,11 @@ namespace UnityEngine
 		internal bool mDestroyed;
 		readonly int mID = ++sNextID;
 
-
 		public virtual string name
 		{
 			get { return mName; }
 			set { mName = value ?? ""; }
 		}
-
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Resources and TextAsset. Unity's prefabs and scenes are editor data
 // and are not written; Resources.Load answers by one rule:
 //   - a data file under Engine.ResourcesPath with that path and any extension but .prefab is a TextAsset;
-//   - asked for art or sound by type (Texture, Texture2D, Sprite, AudioClip, Material, Font, ...), a blank
+//   - asked for art, sound or data by type (Texture, AudioClip, Font, a ScriptableObject ...), a blank
 //     asset of that type named after the path;
 //   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
 //     part, carrying the component of that type name (or the type named in <path>.prefab).
@@ -31,8 +31,21 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
-		internal static void Clear() { sCache.Clear(); }
+		internal static void Clear()
+		{
+			sCache.Clear();
+			sPrefabs.Clear();
+		}
+
+		// One placeholder prefab for each path, whatever type it is asked as.
+		static GameObject Prefab(string path)
+		{
+			GameObject prefab;
+			if (!sPrefabs.TryGetValue(path, out prefab) || prefab == null) sPrefabs[path] = prefab = Placeholders.Prefab(path);
+			return prefab;
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -62,12 +75,8 @@ namespace UnityEngine
 				return ta;
 			}
 			if (type == typeof(TextAsset)) return null;
-			if (type == typeof(Object) || type == typeof(GameObject)) return Placeholders.Prefab(path);
-			if (typeof(Component).IsAssignableFrom(type))
-			{
-				GameObject prefab = Placeholders.Prefab(path);
-				return prefab.GetComponent(type);
-			}
+			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(path);
+			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).GetComponent(type);
 			if (type.IsAbstract) return null;
 			return Blank(type, last);
 		}
