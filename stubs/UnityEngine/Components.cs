@@ -13,8 +13,12 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		internal string mName;
+		internal float mNormalizedTime;
 
 		public bool IsName(string name) { return mName == name; }
+
+		// How far the state has played: 1 once it has ended.
+		public float normalizedTime { get { return mNormalizedTime; } }
 	}
 
 	public class Animator : Behaviour
@@ -23,6 +27,7 @@ namespace UnityEngine
 		readonly Dictionary<string, object> mParams = new Dictionary<string, object>();
 		string mState;
 		int mStateFrame = -1;
+		float mStartTime;
 
 		public float speed { get; set; } = 1f;
 
@@ -32,12 +37,13 @@ namespace UnityEngine
 		{
 			mState = stateName;
 			mStateFrame = Time.frameCount;
+			mStartTime = Mathf.Clamp01(normalizedTime);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			bool playing = mState != null && mStateFrame == Time.frameCount;
-			return new AnimatorStateInfo { mName = playing ? mState : EntryState };
+			return new AnimatorStateInfo { mName = playing ? mState : EntryState, mNormalizedTime = playing ? mStartTime : 1f };
 		}
 
 		public void SetBool(string name, bool value) { mParams[name] = value; }
