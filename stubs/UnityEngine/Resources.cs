@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Resources and TextAsset. Unity's prefabs and scenes are editor data
 // and are not written; Resources.Load answers by one rule:
 //   - a data file under Engine.ResourcesPath with that path and any extension but .prefab is a TextAsset;
-//   - asked for art or sound by type (Texture, Texture2D, Sprite, AudioClip, Material, Font, ...), a blank
+//   - asked for art, sound or data by type (Texture, AudioClip, Font, a ScriptableObject ...), a blank
 //     asset of that type named after the path;
 //   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
 //     part, carrying the component of that type name (or the type named in <path>.prefab).
@@ -16,8 +16,6 @@ namespace UnityEngine
 	{
 		readonly byte[] mBytes;
 
-		public TextAsset() : this(new byte[0]) { }
-
 		internal TextAsset(byte[] bytes) { mBytes = bytes; }
 
 		public string text
@@ -28,23 +26,26 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
 			}
 		}
-
-		public byte[] bytes { get { return mBytes; } }
-
-		public override string ToString() { return text; }
-	}
-
-	public sealed class ResourceRequest : AsyncOperation
-	{
-		internal Object mAsset;
-		public Object asset { get { return mAsset; } }
 	}
 
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
-		internal static void Clear() { sCache.Clear(); }
+		internal static void Clear()
+		{
+			sCache.Clear();
+			sPrefabs.Clear();
+		}
+
+		// One placeholder prefab for each path, whatever type it is asked as.
+		static GameObject Prefab(string path)
+		{
+			GameObject prefab;
+			if (!sPrefabs.TryGetValue(path, out prefab) || prefab == null) sPrefabs[path] = prefab = Placeholders.Prefab(path);
+			return prefab;
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -74,12 +75,8 @@ namespace UnityEngine
 				return ta;
 			}
 			if (type == typeof(TextAsset)) return null;
-			if (type == typeof(Object) || type == typeof(GameObject)) return Placeholders.Prefab(path);
-			if (typeof(Component).IsAssignableFrom(type))
-			{
-				GameObject prefab = Placeholders.Prefab(path);
-				return prefab.GetComponent(type);
-			}
+			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(path);
+			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).GetComponent(type);
 			if (type.IsAbstract) return null;
 			return Blank(type, last);
 		}
@@ -142,43 +139,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T))) if (o is T) list.Add((T)o);
-			return list.ToArray();
-		}
-
-		// The data files in that folder, as TextAssets.
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> list = new List<Object>();
-			string dir = Path.Combine(Engine.ResourcesPath, path ?? "");
-			if (!Directory.Exists(dir)) return list.ToArray();
-			foreach (string f in Directory.GetFiles(dir))
-			{
-				string ext = Path.GetExtension(f).ToLowerInvariant();
-				if (ext == ".prefab" || ext == ".meta") continue;
-				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
-				Object o = Load(rel, systemTypeInstance);
-				if (o != null) list.Add(o);
-			}
-			return list.ToArray();
-		}
-
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest r = new ResourceRequest();
-			r.mAsset = Load(path, type);
-			r.mProgress = 1f;
-			r.mDone = true;
-			return r;
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -187,10 +147,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		public static Object GetBuiltinResource(Type type, string path) { return Blank(type, Path.GetFileNameWithoutExtension(path)); }
-
-		public static T GetBuiltinResource<T>(string path) where T : Object { return (T)GetBuiltinResource(typeof(T), path); }
 	}
 }
