@@ -24,4 +24,10 @@ public enum LoadingType
     COLOSSEUM,              // 콜로세움
 	HERO_TOWER,				// 영웅의 탑 (타르타로스)
 	COUNT,
+	LOADING_TYPE_COLOSSEUM = COLOSSEUM,
+	LOADING_TYPE_WORLD_CONQUEST = WORLD_CONQEUST,
+	SILVERMINE = COLOSSEUM,
+	HOLY_STONE = WORLD_CONQEUST,
+	eColosseum = COLOSSEUM,
+	eWorldConquest = WORLD_CONQEUST,
 }
