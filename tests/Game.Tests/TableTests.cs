@@ -42,7 +42,7 @@ public class TableTests
 	[Fact]
 	public void HeroLookupChainHolds()
 	{
-		foreach (int cardIndex in new[] { 101, 102, 103, 104, 105 })
+		foreach (int cardIndex in new[] { 1001, 1002, 1003, 1004, 1005 })
 		{
 			CardInfo card = CardTable.GetCardInfo(cardIndex);
 			Assert.NotNull(card);
@@ -69,6 +69,18 @@ public class TableTests
 		Assert.Null(CardOriginalEffectTable.GetOriginalEffect(1, 1));
 		Assert.Equal(2, CardOriginalEffectTable.GetOriginalEffect(1, 2).condition);
 		Assert.Equal(3, CardOriginalEffectTable.GetOriginalEffect(1, 5).condition);
+	}
+
+	[Fact]
+	public void SkillUpgradeStepsApplyFromTheirLevel()
+	{
+		// Skill 3011 raises damage at level 2, its effect at level 3 and shortens its cooldown at 4.
+		SkillInfo skill = SkillTable.GetSkillInfo(3011);
+		Assert.Equal(skill.cooldown, skill.GetCoolDown(3));
+		Assert.Equal(skill.cooldown - 1, skill.GetCoolDown(4));
+		Assert.Equal(skill.subEffectInfo[0].value, skill.GetSubValue(0, 2));
+		Assert.Equal(skill.subEffectInfo[0].value + 5, skill.GetSubValue(0, 3));
+		Assert.Equal(skill.subEffectInfo[0].rate, skill.GetSubRate(0, 8));
 	}
 
 	[Fact]
@@ -99,7 +111,7 @@ public class TableTests
 	[Fact]
 	public void LevelFoundFromAccumulatedExp()
 	{
-		CardInfo card = CardTable.GetCardInfo(101);
+		CardInfo card = CardTable.GetCardInfo(1001);
 		int resultLevel;
 
 		// At grade 3 level n takes 300 * n exp: level 5 starts at 3000 and takes 1500, so 3750 is
