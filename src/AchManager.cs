@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class AchManager : MonoSingleton<AchManager>
 {
-	// 탭 순서
+	// Tab order
 	public enum AchievementType
 	{
 		eDaily = 0,
@@ -18,13 +18,13 @@ public class AchManager : MonoSingleton<AchManager>
 		eHeroChallenge,
 	}
 
-	// 정렬 순서: 달성 가능 > 진행 중 > 완료
+	// Sort order: completable, in progress, completed
 	public enum AchievementState
 	{
 		eCompltable = 0,
 		eInProcess,
 		eComplted,
-		eCompltableWait,		// 달성, 서버 확인 대기
+		eCompltableWait,		// reached, waiting for the server
 	}
 
 	public enum RewardType
@@ -41,13 +41,13 @@ public class AchManager : MonoSingleton<AchManager>
 	private Dictionary<AchievementEventType, S_Achievement> mList = new Dictionary<AchievementEventType, S_Achievement>();
 	private Dictionary<AchievementEventType, AchievementInfo> mInfoList = new Dictionary<AchievementEventType, AchievementInfo>();
 
-	public int HC_CurrDay;		// 영웅 도전 진행 일차 (0은 없음)
+	public int HC_CurrDay;		// hero challenge day (0: none running)
 
 	public Dictionary<AchievementEventType, S_Achievement> GetAchievementList	{ get { return mList; } }
 	public bool HC_IsOpen	{ get { return HC_CurrDay > 0; } }
 	public int HC_UnlockDay	{ get { return Mathf.Clamp(HC_CurrDay, 1, HC_MAX_DAY); } }
 
-	/// <summary> 1일차부터 모두 완료한 마지막 일차 </summary>
+	/// <summary> The last day up to which every task is completed </summary>
 	public int HC_ClearDay
 	{
 		get
@@ -69,8 +69,8 @@ public class AchManager : MonoSingleton<AchManager>
 		return true;
 	}
 
-	#region 생성
-	/// <summary> 테이블로 모든 업적을 진행 전 상태로 만든다 </summary>
+	#region Creation
+	/// <summary> Makes every achievement of the tables, not started </summary>
 	public void Create_Achievement()
 	{
 		mList.Clear();
@@ -114,7 +114,7 @@ public class AchManager : MonoSingleton<AchManager>
 		mList[id] = ach;
 	}
 
-	/// <summary> 서버의 진행 상태 </summary>
+	/// <summary> The server's progress </summary>
 	public void Init_Achievement(AchievementEventType id, int count, bool isReward)
 	{
 		S_Achievement ach = GetAchievemenetInfo(id);
@@ -137,14 +137,14 @@ public class AchManager : MonoSingleton<AchManager>
 	}
 	#endregion
 
-	#region 갱신
-	/// <summary> isAdd면 value를 더하고 아니면 value로 둔다. 진행 중이던 업적이면 true </summary>
+	#region Progress
+	/// <summary> isAdd adds value, else the count becomes value; true if it was in progress </summary>
 	public bool Update_Achievement(bool isAdd, AchievementEventType id, int value = 1)
 	{
 		return SetCount(GetAchievemenetInfo(id), isAdd, value, true);
 	}
 
-	/// <summary> 열린 일차의 영웅 도전만 </summary>
+	/// <summary> Only hero challenge tasks of an opened day </summary>
 	public bool Update_HeroChallenge(bool isAdd, int day, AchievementEventType id, int value = 1)
 	{
 		if (!HC_IsOpen || day > HC_CurrDay)
@@ -152,7 +152,7 @@ public class AchManager : MonoSingleton<AchManager>
 		return SetCount(GetAchievemenetInfo(id), isAdd, value, true);
 	}
 
-	/// <summary> 그 캠페인 스테이지를 깨는 시나리오 업적 </summary>
+	/// <summary> Scenario achievements of clearing that campaign stage </summary>
 	public void Update_Scenario(int campaignIndex, int value)
 	{
 		foreach (AchievementInfo info in mInfoList.Values)
@@ -189,7 +189,7 @@ public class AchManager : MonoSingleton<AchManager>
 		});
 	}
 
-	/// <summary> 서버 확인을 기다리는 업적을 다시 보낸다 </summary>
+	/// <summary> Sends again the achievements waiting for the server </summary>
 	public void ReUpdate_Achievement()
 	{
 		foreach (S_Achievement ach in mList.Values)
@@ -199,7 +199,7 @@ public class AchManager : MonoSingleton<AchManager>
 		}
 	}
 
-	/// <summary> 다음 업적이 열렸을 때: 보유 상태를 다시 보고 value만큼 더한다 </summary>
+	/// <summary> When the next task opens: checks holdings again and adds value </summary>
 	public void Refresh_Achievement(bool isSend, bool isCheckHero, bool isCheckEquip, AchievementEventType id, int value)
 	{
 		if (isCheckHero)
@@ -230,8 +230,8 @@ public class AchManager : MonoSingleton<AchManager>
 	}
 	#endregion
 
-	#region 보유 상태 업적
-	/// <summary> 가진 것으로 세는 업적: 친구 수, 재화 </summary>
+	#region Holding achievements
+	/// <summary> Achievements counted from holdings: friends, goods </summary>
 	public void Check_Manual_Achievement()
 	{
 		UserInfo user = MonoSingleton<UserInfo>.Instance;
@@ -254,7 +254,7 @@ public class AchManager : MonoSingleton<AchManager>
 		Check_WearEquip(false);
 	}
 
-	/// <summary> 영웅 보유: temp_value 등급 이상 (한계 돌파는 그 횟수 이상) 영웅의 수 </summary>
+	/// <summary> Hero holding: heroes of grade temp_value or more (limit breaks: that many or more) </summary>
 	public void Check_HaveHero(bool isSend = true)
 	{
 		foreach (AchievementInfo info in mInfoList.Values)
@@ -276,7 +276,7 @@ public class AchManager : MonoSingleton<AchManager>
 		}
 	}
 
-	/// <summary> 장비 보유: temp_value 등급 이상 장비의 수 (가방과 착용) </summary>
+	/// <summary> Equipment holding: pieces of grade temp_value or more (bag and worn) </summary>
 	public void Check_HaveEquip(bool isSend = true)
 	{
 		UserInfo user = MonoSingleton<UserInfo>.Instance;
@@ -289,7 +289,7 @@ public class AchManager : MonoSingleton<AchManager>
 		}
 	}
 
-	/// <summary> 장비 착용: 착용 중인 장비의 수 </summary>
+	/// <summary> Equipment worn: the worn pieces </summary>
 	public void Check_WearEquip(bool isSend = true)
 	{
 		foreach (AchievementInfo info in mInfoList.Values)
@@ -311,8 +311,8 @@ public class AchManager : MonoSingleton<AchManager>
 	}
 	#endregion
 
-	#region 조회
-	/// <summary> 영웅 도전을 뺀 모든 달성 가능 업적 수 </summary>
+	#region Queries
+	/// <summary> Completable achievements, hero challenge aside </summary>
 	public int GetCompletableCount()
 	{
 		int count = 0;
@@ -335,7 +335,7 @@ public class AchManager : MonoSingleton<AchManager>
 		return count;
 	}
 
-	/// <summary> 영웅 도전은 그 일차, 일반/특수는 그 묶음(메인 업적 id)의 달성 가능 수 </summary>
+	/// <summary> Completable tasks of a hero challenge day, or of a normal/special group (main achievement id) </summary>
 	public int GetCompletableCount(AchievementType type, int value)
 	{
 		List<AchievementInfo> list = null;
@@ -363,7 +363,7 @@ public class AchManager : MonoSingleton<AchManager>
 		return GetCompletableCount(type, day) == 0;
 	}
 
-	/// <summary> 앞 단계 업적을 완료했는지 </summary>
+	/// <summary> Whether the previous task is completed </summary>
 	public bool IsPrevClear(S_Achievement ach)
 	{
 		AchievementInfo info;
@@ -374,7 +374,7 @@ public class AchManager : MonoSingleton<AchManager>
 	}
 	#endregion
 
-	/// <summary> 업적을 할 수 있는 화면으로 간다 </summary>
+	/// <summary> Goes to the screen where the achievement is done </summary>
 	public void GoLink(AchievementEventType id)
 	{
 		UI_ID target = UI_ID.None;

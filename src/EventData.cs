@@ -7,5 +7,5 @@ public class EventData
 	public int					eventValue;
 	public int					getCount;
 	public S_EquipInfo			sEquip;
-	public bool					isBoss;			// 보스 보상
+	public bool					isBoss;			// a boss reward
 }

@@ -25,7 +25,7 @@ public class OtherUserInfo : MonoSingleton<OtherUserInfo>
 		return card;
 	}
 
-	/// <summary> 착용 중인 장비만 그 영웅에 입힌다 </summary>
+	/// <summary> Only worn equipment matters: it goes on its card </summary>
 	public void AddEquip(S_EquipInfo equip)
 	{
 		UserCardInfo card = GetCard(equip.equipCard);
@@ -35,7 +35,7 @@ public class OtherUserInfo : MonoSingleton<OtherUserInfo>
 		card.SetTotalStatus();
 	}
 
-	/// <summary> 그 유저의 영웅과 장비를 모두 받은 뒤 방문 화면을 연다 </summary>
+	/// <summary> Loads the user's heroes and equipment, then opens the visit screen </summary>
 	public void Visit_OtherUser(long user_index, int gno, string nick, int level)
 	{
 		UserIndex = user_index;

@@ -8,5 +8,5 @@ public class S_Achievement
 	public AchManager.AchievementState	State = AchManager.AchievementState.eInProcess;
 	public int							Count;
 	public int							NeedCount;
-	public int							Day;			// 영웅 도전 일차 (0은 전체 클리어)
+	public int							Day;			// hero challenge day (0: the clear-all reward)
 }

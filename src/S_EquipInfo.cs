@@ -43,7 +43,7 @@ public class S_EquipInfo
 		}
 	}
 
-	// 패킷 본문에 바로 들어 있는 장비
+	// Equipment whose fields sit in the reply itself
 	public void CreateEquip(Packet packet)
 	{
 		uid				= packet.GetValueToLong("euid");

@@ -9,7 +9,7 @@ public class S_FriendInfo
 	public int		iGameDB;
 	public string	nickName;
 	public int		iLevel;
-	public int		iFriendly;			// 우정 포인트
+	public int		iFriendly;			// friendship points
 	public int		iLeaderCardIndex;
 	public DateTime	dtLastLogin;
 }

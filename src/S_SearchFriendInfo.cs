@@ -7,5 +7,5 @@ public class S_SearchFriendInfo
 	public int		iGameDB;
 	public string	nickName;
 	public int		iLevel;
-	public int		iLeader;			// 대표 영웅 카드 인덱스
+	public int		iLeader;			// leader card index
 }

@@ -12,7 +12,7 @@ public class SortFilter
 	/// </summary>
 	public class HeroSortFilterData
 	{
-		// 저장 위치: SaveDataManager의 덱 저장 칸 (SAVE_DECK_BASE + 종류)
+		// Saved in SaveDataManager's deck slots (SAVE_DECK_BASE + type)
 		const int SAVE_DECK_BASE = 1000;
 
 		public HeroSortType SelectType = HeroSortType.GRADE;
@@ -27,7 +27,7 @@ public class SortFilter
 			SetDefaultSort();
 			SetDefaultFilter();
 
-			// [SelectType, 오름차순 비트, 필터...]
+			// [SelectType, ascending bits, filter masks...]
 			List<long> save = MonoSingleton<SaveDataManager>.Instance.GetUserData_Deck(SAVE_DECK_BASE + (int)type);
 			if (save.Count == 2 + (int)HeroFilterType.END)
 			{
@@ -64,21 +64,21 @@ public class SortFilter
 				mAscending[i] = value;
 		}
 
-		/// <summary> 등급순, 높은 것부터 </summary>
+		/// <summary> By grade, highest first </summary>
 		public void SetDefaultSort()
 		{
 			SelectType = HeroSortType.GRADE;
 			SetAscendingAll(false);
 		}
 
-		/// <summary> 모두 보기 </summary>
+		/// <summary> Show all </summary>
 		public void SetDefaultFilter()
 		{
 			for (int i = 0; i < (int)HeroFilterType.END; ++i)
 				FilterList[(HeroFilterType)i] = long.MaxValue;
 		}
 
-		/// <summary> 빼고 보는 항목이 있다 </summary>
+		/// <summary> Some item is filtered out </summary>
 		public bool IsFilterOn
 		{
 			get
@@ -105,7 +105,7 @@ public class SortFilter
 				FilterList[type] &= ~(1L << index);
 		}
 
-		/// <summary> list에서 필터에 맞는 영웅만 골라 정렬해 result에 담는다 </summary>
+		/// <summary> Puts the heroes of list that pass the filter into result, sorted </summary>
 		public void SortFilterHeroList(List<UserCardInfo> list, ref List<UserCardInfo> result)
 		{
 			SortFilterList(list, result, (UserCardInfo card) => card);
@@ -172,7 +172,7 @@ public class SortFilter
 
 	private static Dictionary<HeroSortFilterType, HeroSortFilterData> mDataList = new Dictionary<HeroSortFilterType, HeroSortFilterData>();
 
-	/// <summary> 그 목록의 정렬, 필터 (처음엔 저장된 값) </summary>
+	/// <summary> The sort and filter of that list (the saved one at first) </summary>
 	public static HeroSortFilterData GetHeroSortFilterData(HeroSortFilterType type = HeroSortFilterType.HERO_SORT_BASE)
 	{
 		HeroSortFilterData data;

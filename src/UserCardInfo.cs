@@ -25,7 +25,7 @@ public class UserCardInfo
 	private CardInfo mCardInfo;
 	private int		mLevel = (int)UserCardLv.START_LEVEL;
 	private int		mBreakLimitCount;
-	private CardStatInfo mFixedStat;		// 적 카드 (테이블 능력치)
+	private CardStatInfo mFixedStat;		// an enemy's stats from its table
 
 	public CardStatInfo Status		{ get; private set; }
 	public CardStatInfo EquipStatus	{ get; private set; }
@@ -58,7 +58,7 @@ public class UserCardInfo
 		set { mBreakLimitCount = value; SetTotalStatus(); }
 	}
 
-	/// <summary> 한계 돌파 능력치 증가 (%) </summary>
+	/// <summary> Stat bonus of the limit breaks (%) </summary>
 	public int BreakLimitStatUp
 	{
 		get
@@ -72,7 +72,7 @@ public class UserCardInfo
 		}
 	}
 
-	/// <summary> 새로 얻은 카드: 1레벨, 테이블의 스킬 </summary>
+	/// <summary> A newly gained card: level 1, the table's skills </summary>
 	public void CreateNewCard(long uid, int cardIndex)
 	{
 		UniqueIndex = uid;
@@ -89,7 +89,7 @@ public class UserCardInfo
 		InitLevel((int)UserCardLv.START_LEVEL);
 	}
 
-	/// <summary> 적 카드: 테이블의 능력치와 스킬 </summary>
+	/// <summary> An enemy card: the table's stats and skills </summary>
 	public void SetInfo(int cardIndex, int level, CardStatInfo stat, CardSkillData[] skill_data)
 	{
 		mFixedStat = stat;
@@ -108,7 +108,7 @@ public class UserCardInfo
 		SetTotalStatus();
 	}
 
-	/// <summary> 레벨 갱신. 레벨이 올랐으면 true </summary>
+	/// <summary> Sets the level; true if it went up </summary>
 	public bool RefreshLevel(int level)
 	{
 		bool isLevelUp = level > mLevel;
@@ -116,7 +116,7 @@ public class UserCardInfo
 		return isLevelUp;
 	}
 
-	/// <summary> 착용 장비의 세트 ID (3개 모두 같은 세트일 때), 없으면 0. exceptUid 장비는 빼고 본다 </summary>
+	/// <summary> The set id when all three worn pieces share it, else 0; exceptUid is left out </summary>
 	public int CheckEquipSetOptionIdx(long exceptUid)
 	{
 		int series = 0;
@@ -134,7 +134,7 @@ public class UserCardInfo
 		return count == 3 ? series : 0;
 	}
 
-	/// <summary> 레벨, 한계 돌파, VIP, 장비로 능력치를 다시 계산 </summary>
+	/// <summary> Recomputes the stats from level, limit breaks, VIP and equipment </summary>
 	public void SetTotalStatus()
 	{
 		Status = GetLevelStatus();
@@ -166,7 +166,7 @@ public class UserCardInfo
 		TotalStatus = total;
 	}
 
-	// 1레벨(stat[0])에서 최대 레벨(stat[1])까지 선형
+	// Linear from level 1 (stat[0]) to max level (stat[1])
 	private CardStatInfo GetLevelStatus()
 	{
 		if (mFixedStat != null)
@@ -189,7 +189,7 @@ public class UserCardInfo
 		return stat;
 	}
 
-	// 공격, 방어, 체력은 기본 능력치의 %, 나머지는 그대로 더함
+	// Attack, defence and HP add a percentage of the base; the rest add flat
 	private void AddOption(CardStatInfo stat, int type, int value)
 	{
 		switch ((SubSkillType)type)

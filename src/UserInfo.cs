@@ -29,11 +29,11 @@ public class UserInfo : MonoSingleton<UserInfo>
 		}
 	}
 
-	const int CARD_SLOT_ADD			= 5;		// 슬롯 확장 1회당
-	const int CAMPAIGN_EPISODE_MAX	= 20;		// 난이도당 에피소드 (진행 비트 배열)
-	const int STAMINA_RECHARGE_TIME	= 300;		// 스태미나 1 충전 시간(초)
+	const int CARD_SLOT_ADD			= 5;		// slots per extension
+	const int CAMPAIGN_EPISODE_MAX	= 20;		// episodes per difficulty in the clear bit array
+	const int STAMINA_RECHARGE_TIME	= 300;		// seconds to recharge one stamina point
 
-	// 계정
+	// Account
 	public long		UserIndex;
 	public int		ServerIndex;
 	public int		SessionID;
@@ -44,9 +44,9 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public int		TotalExp;
 	public bool		IsFirstLogin;
 	public int		LastDailyReward;
-	public long		ProgressUID;				// 진행 중인 전투
+	public long		ProgressUID;				// the battle in progress
 
-	// 재화
+	// Goods
 	public int		Gold;
 	public int		Cash;
 	public int		Energy;
@@ -55,13 +55,13 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public int		FP;
 	public int		Honor;
 	public int		Mileage;
-	public int		CampaignImmediatelyCount;	// 소탕권
+	public int		CampaignImmediatelyCount;	// skip tickets
 	public Dictionary<int, int> ItemList = new Dictionary<int, int>();
 
-	// 영웅, 덱
+	// Heroes, decks
 	public Dictionary<long, UserCardInfo> CardList = new Dictionary<long, UserCardInfo>();
 	public Dictionary<long, UserCardInfo> CardArchiveList = new Dictionary<long, UserCardInfo>();
-	public int		CSB;						// 영웅 슬롯 확장 횟수
+	public int		CSB;						// hero slot extensions bought
 	public int		MaxAddSlot = 20;
 	public int		CardSlot_IncPrice = 10;
 	public int		CardArchiveSlot;
@@ -73,25 +73,25 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public CollectData Collect_5BreakLimit = new CollectData();
 	public CollectData Collect_FirstMaxLevel = new CollectData();
 
-	// 장비 (가방과 착용 중)
+	// Equipment (in the bag and worn)
 	public Dictionary<long, S_EquipInfo> EquipList = new Dictionary<long, S_EquipInfo>();
 	public Dictionary<long, S_EquipInfo> WearEquipList = new Dictionary<long, S_EquipInfo>();
 	public int		EquipSlot;
 
-	// 친구, 선물
+	// Friends, gifts
 	public Dictionary<long, S_FriendInfo> FriendList = new Dictionary<long, S_FriendInfo>();
 	public List<long> RequestFriendList = new List<long>();
 	public List<long> BlockList = new List<long>();
 	public List<S_GiftInfo> GiftList = new List<S_GiftInfo>();
 	public List<S_GiftInfo> GiftFPList = new List<S_GiftInfo>();
 
-	// 캠페인
+	// Campaign
 	public ulong[]	CampaignClearBitArray = new ulong[0];
 	public Dictionary<int, S_CampaignBuff> CampaignBuffList = new Dictionary<int, S_CampaignBuff>();
 	public Dictionary<long, S_CampaignEvent> CampaignEventList = new Dictionary<long, S_CampaignEvent>();
 	public List<S_SpecialAdventure> SpecialAdventureList = new List<S_SpecialAdventure>();
 
-	// 상점
+	// Shops
 	public Dictionary<ShopType, List<S_ShopItemData>> ShopList = new Dictionary<ShopType, List<S_ShopItemData>>();
 	public Dictionary<int, int> BoughtItemList = new Dictionary<int, int>();
 	public Dictionary<int, int> GiftCountList = new Dictionary<int, int>();
@@ -99,7 +99,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public List<Server_HiddenShop_Item> HiddenShopItemList = new List<Server_HiddenShop_Item>();
 	public int		HSRefreshCount;
 
-	// 이벤트, 모드별 정보
+	// Events, per-mode infos
 	public Dictionary<S_EventListInfo.EventType, S_EventListInfo> EventList = new Dictionary<S_EventListInfo.EventType, S_EventListInfo>();
 	public S_VIPInfo VIPInfo = new S_VIPInfo();
 	public Server_New NewInfo = new Server_New();
@@ -112,7 +112,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public List<TutorialType> TutorialList = new List<TutorialType>();
 	public List<TutorialRequestType> TutorialRequestList = new List<TutorialRequestType>();
 
-	#region 재화, 아이템
+	#region Goods, items
 	public int MaxEnergy	{ get { return GetLevelInfo().max_energy; } }
 	public int MaxKey		{ get { return GetLevelInfo().max_key; } }
 
@@ -121,13 +121,13 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return PcLevelTable.GetLevelInfo(Level) ?? new PcLevelInfo();
 	}
 
-	/// <summary> 시간으로 충전되는 재화 (에너지, 열쇠, 검) </summary>
+	/// <summary> Goods that recharge over time (energy, key, sword) </summary>
 	public bool IsStamina(int index)
 	{
 		return index == (int)ItemIndexType.ENERGY || index == (int)ItemIndexType.KEY || index == (int)ItemIndexType.SWORD;
 	}
 
-	/// <summary> 충전 최대치 </summary>
+	/// <summary> The recharge cap </summary>
 	public int GetMaxCount(int index)
 	{
 		switch ((ItemIndexType)index)
@@ -139,7 +139,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return 0;
 	}
 
-	/// <summary> 1 충전 시간(초) </summary>
+	/// <summary> Seconds to recharge one point </summary>
 	public int GetRechargeTime(int index)
 	{
 		return STAMINA_RECHARGE_TIME;
@@ -167,7 +167,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return count;
 	}
 
-	/// <summary> 그 종류, 등급의 아이템 합 </summary>
+	/// <summary> The count of all items of that type and grade </summary>
 	public int GetItemCount(ItemType type, int grade)
 	{
 		int count = 0;
@@ -180,7 +180,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return count;
 	}
 
-	/// <summary> isTotal이면 count가 보유 수량, 아니면 더할 수량 </summary>
+	/// <summary> With isTotal, count is the new total; else it is added </summary>
 	public void SetItemCount(bool isTotal, int index, int count)
 	{
 		if (!isTotal)
@@ -209,19 +209,19 @@ public class UserInfo : MonoSingleton<UserInfo>
 		}
 	}
 
-	/// <summary> 비용만큼 가지고 있는지 </summary>
+	/// <summary> Whether the player has at least count (a cost) </summary>
 	public bool CheckItemCount(int index, int count)
 	{
 		return GetItemCount(index) >= count;
 	}
 	#endregion
 
-	#region 영웅
-	/// <summary> 영웅 슬롯: 레벨의 기본 슬롯 + 확장 </summary>
+	#region Heroes
+	/// <summary> Hero slots: the level's slots plus the bought extensions </summary>
 	public int CardSlot			{ get { return GetLevelInfo().max_card_slot + CSB * CARD_SLOT_ADD; } }
 	public bool IsSlotOverflow	{ get { return CardList.Count > CardSlot; } }
 
-	/// <summary> isArchive면 보관함에. isCheck면 보유 업적을 확인 </summary>
+	/// <summary> isArchive puts it in the archive; isCheck checks the hero achievements </summary>
 	public void AddCard(UserCardInfo card, bool isArchive = false, bool isCheck = true)
 	{
 		Dictionary<long, UserCardInfo> list = isArchive ? CardArchiveList : CardList;
@@ -256,7 +256,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 			WearEquipList.Remove(card.WearEquipList[i].uid);
 	}
 
-	/// <summary> 판매: 서버가 받으면 목록에서 빼고 callback </summary>
+	/// <summary> Sells the cards; once the server agrees they leave the list and callback runs </summary>
 	public void SellCards(Dictionary<long, UserCardInfo> cards, Action callback)
 	{
 		List<UserCardInfo> list = new List<UserCardInfo>(cards.Values);
@@ -272,7 +272,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		});
 	}
 
-	/// <summary> true면 보유 -> 보관함, false면 보관함 -> 보유 </summary>
+	/// <summary> true moves the card into the archive, false back out </summary>
 	public void ArchiveCard(bool isArchive, long uid)
 	{
 		Dictionary<long, UserCardInfo> from = isArchive ? CardList : CardArchiveList;
@@ -285,7 +285,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		}
 	}
 
-	/// <summary> 가지고 있는 영웅인지 (보관함 제외). cardIndex가 있으면 그 영웅이어야 한다 </summary>
+	/// <summary> Whether the player owns the card (not archived); a cardIndex must match too </summary>
 	public bool IsHaveCard(long uid, long cardIndex = 0)
 	{
 		UserCardInfo card;
@@ -309,7 +309,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return GetCard(RepresentativeCard, false);
 	}
 
-	/// <summary> 도감: 수집 상태에 따라 표시 </summary>
+	/// <summary> Hero book: shows the collection marks of the group </summary>
 	public void SetCollectUI(int group_id, GameObject goHave, GameObject goDisable, GameObject goMax, GameObject go6Max, GameObject goGoldFrame)
 	{
 		bool isHave = Collect_Have.IsCollect(group_id);
@@ -321,7 +321,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 	}
 	#endregion
 
-	#region 덱
+	#region Decks
 	public List<long> GetDeck(int deck)
 	{
 		List<long> list;
@@ -339,7 +339,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		DeckList[deck] = list;
 	}
 
-	/// <summary> 덱 뒤에 붙인다 (0은 빈 자리) </summary>
+	/// <summary> Appends to the deck (0 is an empty slot) </summary>
 	public void AddCardDeck(int deck, long uid)
 	{
 		List<long> list = GetDeck(deck);
@@ -351,7 +351,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		list.Add(uid);
 	}
 
-	/// <summary> deck이 0이면 어느 덱이든 </summary>
+	/// <summary> deck 0 means any deck </summary>
 	public bool IsUseCard(long uid, int deck)
 	{
 		if (deck != 0)
@@ -362,7 +362,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return GetUsedDeck(uid) != null;
 	}
 
-	/// <summary> 영웅이 들어 있는 덱들, 없으면 null </summary>
+	/// <summary> The decks holding the card, null if none </summary>
 	public List<int> GetUsedDeck(long uid)
 	{
 		List<int> used = null;
@@ -379,8 +379,8 @@ public class UserInfo : MonoSingleton<UserInfo>
 	}
 	#endregion
 
-	#region 장비
-	/// <summary> 착용 중이면 그 영웅에 입힌다. isCheck면 보유 업적을 확인 </summary>
+	#region Equipment
+	/// <summary> Worn equipment goes on its card; isCheck checks the equipment achievements </summary>
 	public void AddEquip(S_EquipInfo equip, bool isCheck = true)
 	{
 		UserCardInfo card = equip.equipCard > 0 ? GetCard(equip.equipCard, false) : null;
@@ -419,7 +419,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		MonoSingleton<AchManager>.Instance.Check_WearEquip(true);
 	}
 
-	/// <summary> 벗겨서 가방으로 (교체든 해제든) </summary>
+	/// <summary> Takes it off into the bag (a swap or a take-off alike) </summary>
 	public void ReleaseEquip(bool isReplace, long equip_uid)
 	{
 		S_EquipInfo equip;
@@ -438,7 +438,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 	}
 	#endregion
 
-	#region 친구
+	#region Friends
 	public void AddFriend(S_FriendInfo info)
 	{
 		FriendList[info.iUserIndex] = info;
@@ -456,15 +456,15 @@ public class UserInfo : MonoSingleton<UserInfo>
 		return info;
 	}
 
-	/// <summary> 우정 포인트를 보낼 수 있는 친구가 있다 (보낸 뒤 대기 시간 중이 아닌) </summary>
+	/// <summary> Some friend can be sent friendship points (not waiting after the last send) </summary>
 	public bool IsSendableFP
 	{
 		get { return FriendList.Count > MonoSingleton<TimeManager>.Instance.GetTimerCount(TimerType.FRIEND_LIKE_POINT); }
 	}
 	#endregion
 
-	#region 캠페인
-	// 에피소드마다 한 칸, 챕터마다 한 비트
+	#region Campaign
+	// One word per episode, one bit per chapter
 	private bool GetCampaignBit(int difficulty, int episode, int chapter, out int word, out ulong bit)
 	{
 		word = (difficulty - 1) * CAMPAIGN_EPISODE_MAX + (episode - 1);
@@ -492,7 +492,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 		CampaignClearBitArray[word] |= bit;
 	}
 
-	/// <summary> 첫 에피소드이거나 앞 에피소드의 마지막 챕터를 깼다 </summary>
+	/// <summary> The first episode, or the previous episode's last chapter is cleared </summary>
 	public bool IsActiveEpisode(DifficultyType difficulty, int episode)
 	{
 		if (episode <= 1)
@@ -526,7 +526,7 @@ public class UserInfo : MonoSingleton<UserInfo>
 	public bool IsHaveAdventureEvent	{ get { return CampaignEventList.Count > 0; } }
 	#endregion
 
-	/// <summary> 상점 목록에 있는 상품인지 (판매 중지, 기간 만료면 없다) </summary>
+	/// <summary> Whether the shop list has the item (stopped or expired items are gone) </summary>
 	public bool IsValidShopItem(int shop_index)
 	{
 		foreach (List<S_ShopItemData> list in ShopList.Values)
