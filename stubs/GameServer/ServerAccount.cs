@@ -87,7 +87,7 @@ public class ServerAccount
         CampaignClearBits[word] |= 1L << (chapter - 1);
     }
 
-    /// <summary> Goods and their refill times, as the main and session replies read them. </summary>
+    /// <summary> Goods, as the main, session and new-check replies read them. </summary>
     public void AddGoods(JsonObject res)
     {
         res["exp"] = Exp;
@@ -99,9 +99,6 @@ public class ServerAccount
         res["ally_point"] = AllyPoint;
         res["mileage"] = Mileage;
         res["honor"] = Honor;
-        res["eta_cp"] = 300;
-        res["eta_bp"] = 300;
-        res["eta_kp"] = 300;
     }
 }
 

@@ -1,7 +1,8 @@
 // Stand-in for the game server's request handling: a table of handlers keyed by request type. Each
 // reply starts as { error: 0, status: 0 } with empty lists under the keys the client reads without
-// a check, and a handler adds what the client's reply parser reads, from the request and the
-// account, so that what a screen saves is what it later reads back.
+// a check and the account's totals under the keys the replies carry them in; a handler adds what
+// the client's reply parser reads, from the request and the account, so that what a screen saves
+// is what it later reads back.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,10 +53,9 @@ public class ServerHandlers
             // 캠페인
             { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
             { PacketType.Req_Start_Campaign,           StartCampaign },
-            { PacketType.Req_Update_Campaign_Progress, (s, req, res) => Totals(s.Account, res) },
-            { PacketType.Req_End_Campaign_Battle,      (s, req, res) => { res["result"] = (int)req["result"]; Totals(s.Account, res); } },
-            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; Totals(s.Account, res); } },
-            { PacketType.Req_Giveup_Campaign,          (s, req, res) => { s.Account.ProgressUID = 0; Totals(s.Account, res); } },
+            { PacketType.Req_End_Campaign_Battle,      (s, req, res) => res["result"] = (int)req["result"] },
+            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; } },
+            { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
         };
     }
 
@@ -67,17 +67,20 @@ public class ServerHandlers
             ["items"] = new JsonArray(), ["cards"] = new JsonArray(), ["equipments"] = new JsonArray(),
         };
         Action<ServerSession, JsonObject, JsonObject> handler;
-        if (mTable.TryGetValue(type, out handler))
+        mTable.TryGetValue(type, out handler);
+        try
         {
-            try
+            lock (mAccounts)
             {
-                lock (mAccounts)
+                if (handler != null)
                     handler(session, req, res);
+                if (session.Account != null)
+                    Totals(session.Account, res);
             }
-            catch (Exception e)
-            {
-                Console.WriteLine("[Server] {0} : {1}", type, e.Message);
-            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("[Server] {0} : {1}", type, e.Message);
         }
         return res;
     }
@@ -195,7 +198,6 @@ public class ServerHandlers
         foreach (JsonNode uid in (JsonArray)req["card_uid"])
             s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
         res["get_gold"] = 0;
-        res["total_gold"] = s.Account.Gold;
     }
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -204,22 +206,26 @@ public class ServerHandlers
         a.ProgressUID = mNextProgressUid++;
         a.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        res["total_cp"] = a.Energy;
-        res["eta_cp"] = 300;
         res["puid"] = a.ProgressUID;
         // one event a phase: gold, a battle, exp, a battle, a battle
         res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
     }
 
-    /// <summary> The account's totals after a campaign step, as the campaign replies read them. </summary>
+    /// <summary> The account's totals, under the keys the replies carry them in. </summary>
     static void Totals(ServerAccount a, JsonObject res)
     {
         res["level"] = a.Level;
+        res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
+        res["user_exp"] = a.Exp;
+        res["total_gold"] = a.Gold;
+        res["user_gold"] = a.Gold;
         res["total_cp"] = a.Energy;
         res["total_bp"] = a.Key;
         res["total_kp"] = a.Sword;
-        res["total_gold"] = a.Gold;
+        res["total_cash"] = a.Cash;
+        res["total_honor"] = a.Honor;
+        res["total_mil"] = a.Mileage;
         res["eta_cp"] = 300;
         res["eta_bp"] = 300;
         res["eta_kp"] = 300;
