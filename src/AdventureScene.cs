@@ -10,11 +10,6 @@ public class AdventureScene : SceneBase
 	static AdventureScene _instance;
 	public static AdventureScene Instance { get { return _instance == null ? null : _instance; } }
 
-	/// <summary>
-	/// False until the route has been opened once; later starts are returns from a battle.
-	/// </summary>
-	bool mIsStarted = false;
-
 	void Awake()
 	{
 		Time.timeScale = 1f;
@@ -54,11 +49,19 @@ public class AdventureScene : SceneBase
 	}
 
 	/// <summary>
-	/// The first start opens the route; a return from a battle goes on from the slot it was
-	/// fought at.
+	/// A run that has taken no step yet opens its route; a return from a battle (fought at a
+	/// step) goes on from that slot.
 	/// </summary>
 	public override void StartScene()
 	{
+		bool isNewRun = (MonoSingleton<AdventureManager>.Instance.Step == 0);
+		if (isNewRun)
+		{
+			// A run left from its battle scene kept this scene and its screens: they start over.
+			_persType = SceneManager.PersistenceType.Permanent;
+			MonoSingleton<UIManager>.Instance.DestroyUI(UI_ID.AdventureUI);
+		}
+
 		AdventureUI uiAdventure = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.AdventureUI) as AdventureUI;
 		if (TempValue.IsAutoPlay)
 		{
@@ -66,9 +69,8 @@ public class AdventureScene : SceneBase
 			uiAuto.SetUI();
 		}
 
-		if (!mIsStarted)
+		if (isNewRun)
 		{
-			mIsStarted = true;
 			uiAdventure.GetNavigation.Play_UI();
 		}
 		else
