@@ -1,11 +1,24 @@
 using UnityEngine;
 
 /// <summary>
-/// One row of the hero archive's recycled list: five cells, each a hero or an empty slot.
+/// One row of the hero archive's recycled list: Create makes its cells, each then a hero or an
+/// empty slot.
 /// </summary>
 public class HeroArchive_ItemSet : MonoBehaviour
 {
-	[SerializeField] HeroArchive_Item[] items = null;
+	[SerializeField] UIGrid gridRoot = null;
+	[SerializeField] GameObject prefItem = null;
+
+	HeroArchive_Item[] items = new HeroArchive_Item[0];
+
+	public void Create(int count)
+	{
+		items = new HeroArchive_Item[count];
+		for (int i = 0; i < count; ++i)
+			items[i] = UIInvert.AddChild(gridRoot.gameObject, prefItem).GetComponent<HeroArchive_Item>();
+
+		gridRoot.Reposition();
+	}
 
 	public void Clear()
 	{
