@@ -1,0 +1,202 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Plays the tutorials of TutorialTable on the TutorialUI overlay. A step that asks the player to
+/// act (Touch, Long_Touch, Waiting) goes on only when the screen it names calls NextTutorial; the
+/// overlay's own steps (Talk, Focus, Popup) go on through StepProcess. The finished tutorials come
+/// from the main reply (UserInfo.TutorialList) and each one is sent back with TutorialPacket.
+/// </summary>
+public class TutorialManager : MonoSingleton<TutorialManager>
+{
+	public bool IsTutorialPlaying = false;
+	public bool IsTutorialWaiting = false;
+	public int GiftHeroIndex = 0;
+
+	/// <summary>
+	/// The tutorial each one waits for, in the order the main screen starts them.
+	/// </summary>
+	static readonly Dictionary<TutorialType, TutorialType> mPrevTutorial = new Dictionary<TutorialType, TutorialType>
+	{
+		{ TutorialType.SetDeck,				TutorialType.Intro },
+		{ TutorialType.SetDeck_End,			TutorialType.SetDeck },
+		{ TutorialType.EmployHero,			TutorialType.SetDeck_End },
+		{ TutorialType.EmployHero_Luxury,	TutorialType.EmployHero },
+		{ TutorialType.EmployHero_SetDeck,	TutorialType.EmployHero_Luxury },
+		{ TutorialType.EmployHero_End,		TutorialType.EmployHero_SetDeck },
+		{ TutorialType.UpgradeHero,			TutorialType.EmployHero_End },
+		{ TutorialType.UpgradeHero_End,		TutorialType.UpgradeHero },
+		{ TutorialType.MountingEquip,		TutorialType.UpgradeHero_End },
+		{ TutorialType.UpgradeEquip,		TutorialType.MountingEquip },
+		{ TutorialType.XPBooster,			TutorialType.UpgradeEquip },
+		{ TutorialType.GiftHero,			TutorialType.XPBooster },
+		{ TutorialType.HeroDetail,			TutorialType.GiftHero },
+		{ TutorialType.HiddenShop,			TutorialType.HeroDetail },
+		{ TutorialType.EquipDungeon,		TutorialType.HeroDetail },
+		{ TutorialType.DailyDungeon,		TutorialType.HeroDetail },
+		{ TutorialType.WorldConquest,		TutorialType.HeroDetail },
+		{ TutorialType.EmpireConquest,		TutorialType.HeroDetail },
+		{ TutorialType.HeroTower,			TutorialType.HeroDetail },
+		{ TutorialType.AllOpen,				TutorialType.SetDeck_End },
+		{ TutorialType.HiddenShop_Start,	TutorialType.SetDeck_End },
+		{ TutorialType.FindEvent,			TutorialType.SetDeck_End },
+		{ TutorialType.SpecialEvent,		TutorialType.SetDeck_End },
+	};
+
+	int mCurrStep = -1;
+
+	TutorialInfo CurrInfo
+	{
+		get { return IsTutorialPlaying ? TutorialTable.GetTutorialInfo(mCurrStep) : null; }
+	}
+
+	/// <summary>
+	/// True while the current step belongs to one of these tutorials.
+	/// </summary>
+	public bool IsPlaying(params TutorialType[] types)
+	{
+		TutorialInfo info = CurrInfo;
+		if (info == null)
+			return false;
+
+		for (int i = 0; i < types.Length; ++i)
+		{
+			if (types[i] == info.tutorialType)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// Whether the tutorial may start now: none is playing, it is not finished yet and the one
+	/// before it is.
+	/// </summary>
+	public bool CheckTutorialCondition(TutorialType type)
+	{
+		if (IsTutorialPlaying)
+			return false;
+
+		List<TutorialType> endList = MonoSingleton<UserInfo>.Instance.TutorialList;
+		if (endList.Contains(type))
+			return false;
+
+		TutorialType prev;
+		if (mPrevTutorial.TryGetValue(type, out prev) && endList.Contains(prev) == false)
+			return false;
+
+		return true;
+	}
+
+	/// <summary>
+	/// Starts the tutorial at its first step; with isCheck only when CheckTutorialCondition holds,
+	/// so it is played once.
+	/// </summary>
+	public void StartTutorial(TutorialType type, bool isCheck = false)
+	{
+		if (isCheck && CheckTutorialCondition(type) == false)
+			return;
+
+		int step = TutorialTable.GetStartStep(type);
+		if (step < 0)
+		{
+			LogManager.Log(LogType.Warning, "[TutorialManager] no tutorial step : {0}", type);
+			return;
+		}
+
+		mCurrStep = step;
+		ShowStep(true);
+	}
+
+	/// <summary>
+	/// The player did what the current Touch, Long_Touch or Waiting step asked for.
+	/// </summary>
+	public void NextTutorial()
+	{
+		TutorialInfo info = CurrInfo;
+		if (info == null || IsActionStep(info) == false)
+			return;
+
+		GoNextStep(info);
+	}
+
+	/// <summary>
+	/// The overlay finished the current Talk, Focus or Popup step.
+	/// </summary>
+	public void StepProcess()
+	{
+		TutorialInfo info = CurrInfo;
+		if (info == null || IsActionStep(info))
+			return;
+
+		GoNextStep(info);
+	}
+
+	static bool IsActionStep(TutorialInfo info)
+	{
+		return info.actionType == TutorialActionType.Touch
+			|| info.actionType == TutorialActionType.Long_Touch
+			|| info.actionType == TutorialActionType.Waiting;
+	}
+
+	void GoNextStep(TutorialInfo currInfo)
+	{
+		++mCurrStep;
+
+		// A tutorial is finished once the steps move on to another tutorial's.
+		TutorialInfo nextInfo = TutorialTable.GetTutorialInfo(mCurrStep);
+		if (nextInfo == null || nextInfo.tutorialType != currInfo.tutorialType)
+			EndTutorial(currInfo.tutorialType);
+
+		ShowStep(false);
+	}
+
+	void ShowStep(bool isStart)
+	{
+		TutorialInfo info = TutorialTable.GetTutorialInfo(mCurrStep);
+		if (info == null || info.actionType == TutorialActionType.EndTutorial)
+		{
+			if (info != null)
+			{
+				EndTutorial(info.tutorialType);
+				// The overlay closes itself on an EndTutorial step.
+				TutorialUI endUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.TutorialUI) as TutorialUI;
+				if (endUI != null) endUI.StartTutorial(info);
+			}
+
+			mCurrStep = -1;
+			IsTutorialPlaying = false;
+			IsTutorialWaiting = false;
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.TutorialUI, false);
+			return;
+		}
+
+		IsTutorialPlaying = true;
+
+		bool isOpen = MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.TutorialUI);
+		TutorialUI ui = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.TutorialUI, UI_ID.None) as TutorialUI;
+		if (ui == null)
+			return;
+
+		if (isStart || isOpen == false)
+			ui.StartTutorial(info);
+		else
+			ui.StepProcess(info);
+	}
+
+	/// <summary>
+	/// Records a finished tutorial and sends it to the server once.
+	/// </summary>
+	void EndTutorial(TutorialType type)
+	{
+		List<TutorialType> endList = MonoSingleton<UserInfo>.Instance.TutorialList;
+		if (endList.Contains(type))
+			return;
+
+		endList.Add(type);
+
+		TutorialPacket packet = new TutorialPacket((int)type);
+		MonoSingleton<NetworkManager>.Instance.Send(packet, (Packet result) => {
+			new TutorialPacket(result);
+		});
+	}
+}
