@@ -43,6 +43,18 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		{ TutorialType.SpecialEvent,		TutorialType.SetDeck_End },
 	};
 
+	/// <summary>
+	/// What a tutorial asks the server to give before its first step (once an account).
+	/// </summary>
+	static readonly Dictionary<TutorialType, TutorialRequestType> mRequest = new Dictionary<TutorialType, TutorialRequestType>
+	{
+		{ TutorialType.EmployHero,				TutorialRequestType.Request_EmployScroll },
+		{ TutorialType.EmployHero_Luxury_Main,	TutorialRequestType.Request_Luxury_EmployScroll },
+		{ TutorialType.UpgradeHero,				TutorialRequestType.Request_Hero },
+		{ TutorialType.MountingEquip,			TutorialRequestType.Request_Equip },
+		{ TutorialType.GiftHero,				TutorialRequestType.Request_Gift_Hero },
+	};
+
 	int mCurrStep = -1;
 
 	TutorialInfo CurrInfo
@@ -93,7 +105,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 	/// </summary>
 	public void StartTutorial(TutorialType type, bool isCheck = false)
 	{
-		if (isCheck && CheckTutorialCondition(type) == false)
+		if (IsTutorialPlaying || (isCheck && CheckTutorialCondition(type) == false))
 			return;
 
 		int step = TutorialTable.GetStartStep(type);
@@ -104,6 +116,27 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		}
 
 		mCurrStep = step;
+
+		TutorialRequestType request;
+		if (mRequest.TryGetValue(type, out request) && MonoSingleton<UserInfo>.Instance.TutorialRequestList.Contains(request) == false)
+		{
+			// The tutorial waits for its gift; on an error the packet stops it.
+			IsTutorialPlaying = true;
+			TutorialItemPacket packet = new TutorialItemPacket(request);
+			MonoSingleton<NetworkManager>.Instance.Send(packet, (Packet result) => {
+				TutorialItemPacket recv = new TutorialItemPacket(result);
+				if (recv.ErrorCode == 0)
+				{
+					MonoSingleton<UserInfo>.Instance.TutorialRequestList.Add(request);
+					if (request == TutorialRequestType.Request_Gift_Hero)
+						GiftHeroIndex = recv.GiftHeroIndex;
+
+					ShowStep(true);
+				}
+			});
+			return;
+		}
+
 		ShowStep(true);
 	}
 
