@@ -127,7 +127,7 @@ public class CardDetail_Menu : MonoBehaviour
 				{
 					this.Req_Lock(new Action(this.Show_SellUI));
 				}
-			}, true, false, true, "Message");
+			}, true);
 		}
 		else
 		{
@@ -256,7 +256,7 @@ public class CardDetail_Menu : MonoBehaviour
 					}
 				});
 			}
-		}, true, false, true, "Message");
+		}, true);
 	}
 
 	public void OnCheck_Lock()
@@ -272,7 +272,7 @@ public class CardDetail_Menu : MonoBehaviour
 			{
 				this.Req_Lock(null);
 			}
-		}, true, false, true, "Message");
+		}, true);
 	}
 
 	private void Req_Lock(Action callback = null)

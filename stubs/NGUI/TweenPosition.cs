@@ -14,6 +14,12 @@ public class TweenPosition : UITweener
 
 	protected override void OnUpdate (float factor, bool isFinished) { value = from * (1f - factor) + to * factor; }
 
+	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos, bool worldSpace)
+	{
+		if (worldSpace && go.transform.parent != null) pos = go.transform.parent.InverseTransformPoint(pos);
+		return Begin(go, duration, pos);
+	}
+
 	static public TweenPosition Begin (GameObject go, float duration, Vector3 pos)
 	{
 		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);

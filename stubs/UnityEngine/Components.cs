@@ -194,7 +194,11 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Component
+	public class MeshRenderer : Renderer
+	{
+	}
+
+	public class Renderer : Component
 	{
 		Material mMaterial;
 		int mOwnerID; // the renderer that made mMaterial its own (a copied renderer makes its own again)
