@@ -8,7 +8,10 @@
 //     component type by adding it on the first ask.
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
-//     array or List of such a type gets 5 children, named after the field with 0..4 appended. Children's
+//     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
+//     array of a [Serializable] class gets 5 elements: element i's enum fields take the value i, its
+//     first GameObject field is a child named after the element, and its other object fields are
+//     placeholder children of that one. Children's
 //     components are filled the same way, to 3 levels under the component that asked and never again
 //     for a type already being filled further up (so there is no endless nesting). Fields of an
 //     abstract type or interface, which cannot be added, are left null.
@@ -101,6 +104,14 @@ namespace UnityEngine
 					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling), i);
 					f.SetValue(c, arr);
 				}
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()))
+				{
+					Array arr = f.GetValue(c) as Array;
+					if (arr != null && arr.Length > 0) continue;
+					arr = Array.CreateInstance(ft.GetElementType(), ArrayCount);
+					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Element(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), i, depth, filling), i);
+					f.SetValue(c, arr);
+				}
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
 				{
 					IList list = f.GetValue(c) as IList;
@@ -111,6 +122,29 @@ namespace UnityEngine
 				}
 			}
 			filling.Remove(type);
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+				&& t.GetConstructor(Type.EmptyTypes) != null;
+		}
+
+		// Element i of an array of a [Serializable] class: its enum fields take the value i, its first
+		// GameObject field is a child named after the element, and its other GameObject/component
+		// fields are placeholder children of that child.
+		static object Element(GameObject parent, string name, Type type, int index, int depth, List<Type> filling)
+		{
+			object e = Activator.CreateInstance(type);
+			GameObject group = (GameObject)Child(parent, name, typeof(GameObject), depth, filling);
+			bool rootTaken = false;
+			foreach (FieldInfo f in Cloner.SerializedFields(type))
+			{
+				if (f.FieldType.IsEnum) f.SetValue(e, Enum.ToObject(f.FieldType, index));
+				else if (f.FieldType == typeof(GameObject) && !rootTaken) { f.SetValue(e, group); rootTaken = true; }
+				else if (IsObjectType(f.FieldType)) f.SetValue(e, Child(group, Cloner.FieldName(f), f.FieldType, depth, filling));
+			}
+			return e;
 		}
 
 		static object Child(GameObject parent, string name, Type type, int depth, List<Type> filling)
