@@ -2,10 +2,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The NGUI replacement as the game's own items drive it: labels and sprites filled from data, and
-/// a tween played over frames to its end.
+/// The NGUI replacement as the game drives it: an item's labels and sprites filled from its data,
+/// tweens played over frames to their end and a panel closed by its tween's finish.
 /// </summary>
-[Collection("Engine")]
 public class NguiTests
 {
 	static T Spawn<T>(string prefab) where T : Component
@@ -14,15 +13,10 @@ public class NguiTests
 		return go.GetComponent<T>();
 	}
 
-	static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += 1f / 30) Engine.Frame(1f / 30);
-	}
-
 	[Fact]
 	public void ChristmasLetter_SetShowsCountAndPicksAtlasByOwnership()
 	{
-		Engine.Reset();
+		GameHost.Reset();
 		Event_Christmas_Text item = Spawn<Event_Christmas_Text>("Event_Christmas_Text");
 		UILabel lbCount = item.GetComponentInChildren<UILabel>();
 		UISprite spChar = item.GetComponentInChildren<UISprite>();
@@ -42,7 +36,7 @@ public class NguiTests
 	[Fact]
 	public void BingoSlot_NewPageFillsAfterItsDelayAndScalesInToTheEnd()
 	{
-		Engine.Reset();
+		GameHost.Reset();
 		Event_Bingo_Slot slot = Spawn<Event_Bingo_Slot>("Event_Bingo_Slot");
 		UILabel lbNumber = slot.GetComponentInChildren<UILabel>();
 		UISprite spIcon = slot.GetComponentInChildren<UISprite>();
@@ -50,20 +44,41 @@ public class NguiTests
 		twScale.from = Vector3.zero;
 		twScale.to = Vector3.one;
 		twScale.duration = 0.5f;
-		Run(0.1f);
+		GameHost.Run(0.1f);
 
 		slot.SetItem_Slot(3, 4, true);
-		Run(1.5f);
+		GameHost.Run(1.5f);
 		Assert.Equal("", lbNumber.text);
 
-		Run(0.8f);
+		GameHost.Run(0.8f);
 		Assert.Equal("05", lbNumber.text);
 		Assert.Equal("icon_pumpkin_01", spIcon.spriteName);
 		Assert.True(twScale.enabled);
 		Assert.InRange(twScale.transform.localScale.x, 0.01f, 0.99f);
 
-		Run(0.6f);
+		GameHost.Run(0.6f);
 		Assert.False(twScale.enabled);
 		Assert.Equal(Vector3.one, twScale.transform.localScale);
+	}
+
+	[Fact]
+	public void CardDetail_EscClosesOnlyWhenItsShrinkTweenFinishes()
+	{
+		GameHost.Reset();
+		GameManager.AppState = GameManager.AppStateType.None;
+		MonoSingleton<GameManager>.Instance.StartApplication();
+		UIManager uiManager = MonoSingleton<UIManager>.Instance;
+		CardDetailUI ui = uiManager.OpenUI(UI_ID.CardDetailUI) as CardDetailUI;
+		Assert.NotNull(ui);
+		GameHost.Frame();
+
+		ui.Event_ESC();
+		GameHost.Run(0.3f);
+		Assert.True(ui.IsOpen);
+		Assert.Same(ui, uiManager.GetUI(UI_ID.CardDetailUI, false));
+
+		GameHost.Run(0.4f);
+		Assert.False(ui.IsOpen);
+		Assert.Null(uiManager.GetUI(UI_ID.CardDetailUI, false));
 	}
 }
