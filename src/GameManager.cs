@@ -34,10 +34,22 @@ public class GameManager : MonoSingleton<GameManager>
         CreateUIRoot(MonoSingleton<UIManager>.Instance);
     }
 
+    /// <summary>
+    /// A persistent manager is made from its prefab, which holds its parts (the sound manager's
+    /// music source), under the DontDestroy root.
+    /// </summary>
     private static void Create<T>() where T : MonoBehaviour
     {
-        if (SingletonList.IsExist<T>() == false)
-            LogManager.Log(LogType.Normal, "[GameManager] create : {0}", MonoSingleton<T>.Instance.name);
+        if (SingletonList.IsExist<T>())
+            return;
+
+        if (typeof(T) != typeof(DontDestroy))
+        {
+            GameObject go = Object.Instantiate(Resources.Load(typeof(T).Name)) as GameObject;
+            go.name = typeof(T).Name;
+            go.transform.parent = MonoSingleton<DontDestroy>.Instance.transform;
+        }
+        LogManager.Log(LogType.Normal, "[GameManager] create : {0}", MonoSingleton<T>.Instance.name);
     }
 
     /// <summary>

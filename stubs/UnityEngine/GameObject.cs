@@ -123,7 +123,9 @@ namespace UnityEngine
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
-			return Engine.Cast<T>(Engine.ComponentsInChildren(this, typeof(T), includeInactive).ToArray());
+			List<Component> list = Engine.ComponentsInChildren(this, typeof(T), includeInactive);
+			if (list.Count == 0 && mPlaceholder && !mDestroyed && (includeInactive || ActiveInTree)) list = Placeholders.AddAskedChildren(this, typeof(T));
+			return Engine.Cast<T>(list.ToArray());
 		}
 
 		// ---- messages ----

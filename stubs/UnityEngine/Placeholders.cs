@@ -5,7 +5,8 @@
 //   - A scene (Application.LoadLevel / Engine.LoadScene) is a live GameObject named after the scene,
 //     carrying the component of that name, by the same rule.
 //   - A placeholder and its copies answer GetComponent<T>() / GetComponentInChildren<T>() for any
-//     component type by adding it on the first ask.
+//     component type by adding it on the first ask; GetComponentsInChildren<T>() that finds none
+//     adds 5 placeholder children carrying it.
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
@@ -37,6 +38,16 @@ namespace UnityEngine
 			Type t = Engine.FindComponentType(typeName);
 			if (t != null) Add(go, t);
 			return go;
+		}
+
+		// GetComponentsInChildren on a placeholder that finds none: 5 placeholder children carrying
+		// the type, named after it with 0..4 appended, as for an array field.
+		internal static List<Component> AddAskedChildren(GameObject go, Type type)
+		{
+			List<Component> list = new List<Component>();
+			if (Concrete(type) == null) return list;
+			for (int i = 0; i < ArrayCount; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
+			return list;
 		}
 
 		internal static GameObject BuildScene(string name)
