@@ -1,14 +1,19 @@
 // Stand-in for the Unity engine: Resources and TextAsset. Unity's prefabs and scenes are editor data
 // and are not written; Resources.Load answers by one rule:
 //   - a data file under Engine.ResourcesPath with that path and any extension but .prefab is a TextAsset;
+//   - a ScriptableObject with a data file at that path takes its serialized fields from the file's
+//     JSON, as Unity's asset would hold them (an object reference is written as its Resources path);
 //   - asked for art, sound or data by type (Texture, AudioClip, Font, a ScriptableObject ...), a blank
 //     asset of that type named after the path;
 //   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
 //     part, carrying the component of that type name (or the type named in <path>.prefab).
 using System;
 using System.Collections.Generic;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -75,10 +80,52 @@ namespace UnityEngine
 				return ta;
 			}
 			if (type == typeof(TextAsset)) return null;
+			if (file != null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				Object asset = Blank(type, last);
+				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+					ReadFields(asset, doc.RootElement);
+				return asset;
+			}
 			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(path);
 			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).GetComponent(type);
 			if (type.IsAbstract) return null;
 			return Blank(type, last);
+		}
+
+		static void ReadFields(object target, JsonElement json)
+		{
+			foreach (FieldInfo f in Cloner.SerializedFields(target.GetType()))
+			{
+				JsonElement value;
+				if (json.TryGetProperty(Cloner.FieldName(f), out value)) f.SetValue(target, FromJson(value, f.FieldType));
+			}
+		}
+
+		static object FromJson(JsonElement e, Type t)
+		{
+			if (e.ValueKind == JsonValueKind.Null) return null;
+			if (t == typeof(string)) return e.GetString();
+			if (t == typeof(bool)) return e.GetBoolean();
+			if (t.IsEnum) return Enum.ToObject(t, e.GetInt64());
+			if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t);
+			if (typeof(Object).IsAssignableFrom(t)) return Load(e.GetString(), t);
+			if (t.IsArray)
+			{
+				Array arr = Array.CreateInstance(t.GetElementType(), e.GetArrayLength());
+				int i = 0;
+				foreach (JsonElement item in e.EnumerateArray()) arr.SetValue(FromJson(item, t.GetElementType()), i++);
+				return arr;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList list = (IList)Activator.CreateInstance(t);
+				foreach (JsonElement item in e.EnumerateArray()) list.Add(FromJson(item, t.GetGenericArguments()[0]));
+				return list;
+			}
+			object o = Activator.CreateInstance(t, true);
+			ReadFields(o, e);
+			return o;
 		}
 
 		// A blank asset of an art, sound or data type: missing art is a blank placeholder.
