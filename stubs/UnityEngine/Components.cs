@@ -194,7 +194,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Component
+	public class Renderer : Component
 	{
 		Material mMaterial;
 		int mOwnerID; // the renderer that made mMaterial its own (a copied renderer makes its own again)
@@ -217,6 +217,10 @@ namespace UnityEngine
 				mOwnerID = GetHashCode();
 			}
 		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
 	}
 
 	public class ParticleSystem : Component
