@@ -14,6 +14,7 @@ namespace UnityEngine
 		readonly List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
 
 		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
+		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 
 		internal byte[] data
 		{
