@@ -8,7 +8,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -161,7 +160,7 @@ public class GameServer
             return null;
 
         string json;
-        try { json = Decrypt(body); }
+        try { json = Utility.AES_Decrypt128(body, Key); }
         catch (CryptographicException) { json = null; }
         if (json == null || CRC32.getCRC(json + "\0") != header.crc)
         {
@@ -169,30 +168,6 @@ public class GameServer
             return null;
         }
         return json;
-    }
-
-    /// <summary>
-    /// The packet body's AES-128 as Utility.AES_Encrypt128/AES_Decrypt128 do it (CBC, zero IV,
-    /// PKCS7, UTF-8 text); written here while Utility is not yet in the game's build.
-    /// </summary>
-    static byte[] Encrypt(string text)
-    {
-        using (Aes aes = CreateAes())
-            return aes.EncryptCbc(Encoding.UTF8.GetBytes(text), aes.IV);
-    }
-
-    static string Decrypt(byte[] data)
-    {
-        using (Aes aes = CreateAes())
-            return Encoding.UTF8.GetString(aes.DecryptCbc(data, aes.IV));
-    }
-
-    static Aes CreateAes()
-    {
-        Aes aes = Aes.Create();
-        aes.Key = Key;
-        aes.IV = new byte[16];
-        return aes;
     }
 
     static bool ReadAll(Stream stream, byte[] buffer)
@@ -211,7 +186,7 @@ public class GameServer
     /// <summary> Writes header and body in one write; the reply's CRC covers the json text as the client decrypts it. </summary>
     public static void WritePacket(Stream stream, ushort id, ushort seq, string json)
     {
-        byte[] body = Encrypt(json);
+        byte[] body = Utility.AES_Encrypt128(json, Key);
         PacketHeader header = new PacketHeader();
         header.id = id;
         header.seq = seq;
