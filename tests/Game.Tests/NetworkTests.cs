@@ -12,6 +12,16 @@ using Xunit;
 /// </summary>
 public class NetworkTests
 {
+    public static bool IsOpen(UI_ID id)
+    {
+        return SingletonList.IsExist<UIManager>() && MonoSingleton<UIManager>.Instance.IsOpen(id);
+    }
+
+    public static T GetUI<T>(UI_ID id) where T : UIBase
+    {
+        return MonoSingleton<UIManager>.Instance.GetUI(id, false) as T;
+    }
+
     static T Find<T>(Component panel, string name) where T : Component
     {
         foreach (Transform t in panel.GetComponentsInChildren<Transform>(true))
@@ -23,17 +33,17 @@ public class NetworkTests
     /// <summary> From IntroScene to the login screen, choosing the first language on a first start. </summary>
     static void OpenLogin()
     {
-        Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
-        if (ServerFixture.IsOpen(UI_ID.SelectLanguageUI))
-            ServerFixture.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
+        Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
+        if (IsOpen(UI_ID.SelectLanguageUI))
+            GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
         Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
-        ServerFixture.GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
-        Assert.True(ServerFixture.IsOpen(UI_ID.LoginUI));
+        GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
+        Assert.True(IsOpen(UI_ID.LoginUI));
     }
 
     static void AssertMainScreen(ServerAccount account)
     {
-        Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.MainUI) && ServerFixture.IsOpen(UI_ID.TopUI), 60f));
+        Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.MainUI) && IsOpen(UI_ID.TopUI), 60f));
         UserInfo user = MonoSingleton<UserInfo>.Instance;
         Assert.Equal("Tester", user.NickName);
         Assert.Equal(account.Level, user.Level);
@@ -51,24 +61,24 @@ public class NetworkTests
             GameHost.Start();
             server.PointClient();
             OpenLogin();
-            ServerFixture.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+            GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
 
-            Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.TermsUI), 30f));
-            TermsUI terms = ServerFixture.GetUI<TermsUI>(UI_ID.TermsUI);
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.TermsUI), 30f));
+            TermsUI terms = GetUI<TermsUI>(UI_ID.TermsUI);
             Find<UICheckBox>(terms, "checkPrivate").value = true;
             Find<UICheckBox>(terms, "checkService").value = true;
             terms.OnToggle_Event();
 
-            Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.NicknameUI), 30f));
-            NicknameUI nickname = ServerFixture.GetUI<NicknameUI>(UI_ID.NicknameUI);
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.NicknameUI), 30f));
+            NicknameUI nickname = GetUI<NicknameUI>(UI_ID.NicknameUI);
             UIInput input = Find<UIInput>(nickname, "inputNickname");
             nickname.Click_OK();                        // empty: refused, nothing sent
             ServerFixture.RunUntil(() => false, 1f);
-            Assert.False(ServerFixture.IsOpen(UI_ID.DialogUI));
+            Assert.False(IsOpen(UI_ID.DialogUI));
             input.value = "Tester";
             nickname.Click_OK();
-            Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.DialogUI), 30f));
-            ServerFixture.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 30f));
+            GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 
             ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
             AssertMainScreen(account);
@@ -77,18 +87,17 @@ public class NetworkTests
             GameHost.Start(true);
             server.PointClient();
             OpenLogin();
-            ServerFixture.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
-            Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.MainUI) || ServerFixture.IsOpen(UI_ID.TermsUI) || ServerFixture.IsOpen(UI_ID.NicknameUI), 60f));
-            Assert.False(ServerFixture.IsOpen(UI_ID.TermsUI));
-            Assert.False(ServerFixture.IsOpen(UI_ID.NicknameUI));
+            GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.MainUI) || IsOpen(UI_ID.TermsUI) || IsOpen(UI_ID.NicknameUI), 60f));
+            Assert.False(IsOpen(UI_ID.TermsUI));
+            Assert.False(IsOpen(UI_ID.NicknameUI));
             AssertMainScreen(account);
             Assert.Single(server.Server.Handlers.Accounts);
         }
     }
-}
 
-public class NetworkRuleTests
-{
+    // the rules the connection rests on
+
     const string LongReply = "{\"error\":0,\"key\":\"a reply long enough to fill several cipher blocks\"}";
 
     static Packet Received(byte[] bytes)
@@ -200,6 +209,6 @@ public class NetworkRuleTests
         Assert.True(ServerFixture.RunUntil(() => beat != null, 30f));
 
         server.Dispose();
-        Assert.True(ServerFixture.RunUntil(() => ServerFixture.IsOpen(UI_ID.DialogUI), 60f));
+        Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 60f));
     }
 }

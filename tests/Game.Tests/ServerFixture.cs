@@ -31,16 +31,6 @@ public sealed class ServerFixture : IDisposable
         return GameHost.RunUntil(() => { Thread.Sleep(2); return cond(); }, seconds);
     }
 
-    public static bool IsOpen(UI_ID id)
-    {
-        return SingletonList.IsExist<UIManager>() && MonoSingleton<UIManager>.Instance.IsOpen(id);
-    }
-
-    public static T GetUI<T>(UI_ID id) where T : UIBase
-    {
-        return MonoSingleton<UIManager>.Instance.GetUI(id, false) as T;
-    }
-
     public void Dispose()
     {
         Server.Stop();
