@@ -1,10 +1,8 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using UI_ID = UIManager.UI_ID;
 
 /// <summary>
 /// The tutorial as a new account meets it: it starts on the main screen, each step waits for what
@@ -29,11 +27,7 @@ public class TutorialTests : IDisposable
 	/// </summary>
 	void SignIn(string tutorials)
 	{
-		string path = Path.Combine(Path.GetTempPath(), "tutorial-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-		SingletonList.Clear();
+		GameHost.Reset();
 		GameManager.AppState = GameManager.AppStateType.None;
 		MonoSingleton<GameManager>.Instance.StartApplication();
 		MonoSingleton<TableManager>.Instance.AllTableLoad();
@@ -54,17 +48,6 @@ public class TutorialTests : IDisposable
 	{
 		if (mServer != null)
 			mServer.Stop();
-	}
-
-	static bool RunUntil(Func<bool> cond, float seconds)
-	{
-		for (float t = 0; t < seconds; t += 1f / 30f)
-		{
-			if (cond())
-				return true;
-			Engine.Frame(1f / 30f);
-		}
-		return cond();
 	}
 
 	static TutorialUI Overlay
@@ -88,7 +71,31 @@ public class TutorialTests : IDisposable
 
 	static void Talk(int textId)
 	{
-		Assert.True(RunUntil(() => OverlayText == MessageManager.GetMessage(textId), 2f), "talk " + textId);
+		Assert.True(GameHost.RunUntil(() => OverlayText == MessageManager.GetMessage(textId), 4f), "talk " + textId);
+	}
+
+	[Fact]
+	public void ANewAccount_PlaysItsFirstTutorialToItsEnd()
+	{
+		SignIn("[]");
+
+		// As the main screen checks it on opening.
+		Assert.True(Tutorial.CheckTutorialCondition(TutorialType.Intro));
+		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.SetDeck));
+		Tutorial.StartTutorial(TutorialType.Intro);
+
+		Assert.True(Tutorial.IsPlaying(TutorialType.Intro));
+		Talk(399101);
+		Overlay.Next();
+		Talk(399102);
+		Overlay.Next();
+
+		// The focus on the adventure button goes on by itself; the intro is done and the deck
+		// tutorial goes on from it.
+		Talk(399103);
+		Assert.True(Tutorial.IsPlaying(TutorialType.SetDeck));
+		Assert.Contains(TutorialType.Intro, User.TutorialList);
+		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.Intro));
 	}
 
 	[Fact]
@@ -102,14 +109,14 @@ public class TutorialTests : IDisposable
 
 		// A talk does not go on by a screen's action, only by the overlay's tap.
 		Tutorial.NextTutorial();
-		RunUntil(() => false, 0.5f);
+		GameHost.Run(0.5f);
 		Assert.Equal(MessageManager.GetMessage(399103), OverlayText);
 		Overlay.Next();
 
 		// The touch on the deck button does not go on by the overlay's tap.
 		Tutorial.StepProcess();
 		Overlay.Next();
-		RunUntil(() => false, 0.5f);
+		GameHost.Run(0.5f);
 		Assert.NotEqual(MessageManager.GetMessage(399104), OverlayText);
 		Tutorial.NextTutorial();
 		Talk(399104);
