@@ -36,10 +36,16 @@ public class ServerHandlers
             { PacketType.Req_Check_New,               (s, req, res) => s.Account.AddGoods(res) },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
             { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
+            { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
+            { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
+            { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
+            { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => Lists(res, "si", "bi", "pi") },
+            { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
+            { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
-            { PacketType.Req_Get_Card_Collection,     (s, req, res) => res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()) },
+            { PacketType.Req_Get_Card_Collection,     (s, req, res) => { Lists(res, "mlc", "mbllc", "mlfr"); res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()); } },
             { PacketType.Req_Get_Decks,               Decks },
             { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
             { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },
@@ -83,6 +89,13 @@ public class ServerHandlers
             Console.WriteLine("[Server] {0} : {1}", type, e.Message);
         }
         return res;
+    }
+
+    /// <summary> Empty lists under the keys of lists the account has none of. </summary>
+    static void Lists(JsonObject res, params string[] keys)
+    {
+        foreach (string key in keys)
+            res[key] = new JsonArray();
     }
 
     ServerAccount Find(long userIndex)
