@@ -62,6 +62,14 @@ public class ServerHandlers
             { PacketType.Req_End_Campaign_Battle,      (s, req, res) => res["result"] = (int)req["result"] },
             { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; } },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
+
+            // the other battles: a new progress id each start
+            { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
     }
 
@@ -215,13 +223,17 @@ public class ServerHandlers
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
-        ServerAccount a = s.Account;
-        a.ProgressUID = mNextProgressUid++;
-        a.CampaignIndex = (int)req["campaign_index"];
+        Progress(s.Account, res);
+        s.Account.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        res["puid"] = a.ProgressUID;
         // one event a phase: gold, a battle, exp, a battle, a battle
         res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+    }
+
+    void Progress(ServerAccount a, JsonObject res)
+    {
+        a.ProgressUID = mNextProgressUid++;
+        res["puid"] = a.ProgressUID;
     }
 
     /// <summary> The account's totals, under the keys the replies carry them in. </summary>
