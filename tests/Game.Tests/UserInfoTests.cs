@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -10,7 +8,6 @@ using Xunit;
 /// a card's stats with equipment worn, the hero list sorted and filtered, an item count against a
 /// cost.
 /// </summary>
-[Collection("Engine")]
 public class UserInfoTests
 {
 	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
@@ -23,12 +20,7 @@ public class UserInfoTests
 
 	static void LoadAccount()
 	{
-		// A fresh world with its own saved data (the sort filter is kept in PlayerPrefs).
-		string path = Path.Combine(Path.GetTempPath(), "userinfo-tests-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(path);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", path);
-		Engine.Reset();
-		SingletonList.Clear();
+		GameHost.Reset();
 		MonoSingleton<TableManager>.Instance.AllTableLoad();
 
 		new UserMainPacket(Reply(PacketType.Res_Main,
