@@ -36,10 +36,16 @@ public class ServerHandlers
             { PacketType.Req_Check_New,               (s, req, res) => s.Account.AddGoods(res) },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
             { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
+            { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
+            { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
+            { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
+            { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => Lists(res, "si", "bi", "pi") },
+            { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
+            { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
-            { PacketType.Req_Get_Card_Collection,     (s, req, res) => res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()) },
+            { PacketType.Req_Get_Card_Collection,     (s, req, res) => { Lists(res, "mlc", "mbllc", "mlfr"); res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()); } },
             { PacketType.Req_Get_Decks,               Decks },
             { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
             { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },
@@ -56,6 +62,14 @@ public class ServerHandlers
             { PacketType.Req_End_Campaign_Battle,      (s, req, res) => res["result"] = (int)req["result"] },
             { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; } },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
+
+            // the other battles: a new progress id each start
+            { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
+            { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
     }
 
@@ -83,6 +97,13 @@ public class ServerHandlers
             Console.WriteLine("[Server] {0} : {1}", type, e.Message);
         }
         return res;
+    }
+
+    /// <summary> Empty lists under the keys of lists the account has none of. </summary>
+    static void Lists(JsonObject res, params string[] keys)
+    {
+        foreach (string key in keys)
+            res[key] = new JsonArray();
     }
 
     ServerAccount Find(long userIndex)
@@ -202,13 +223,17 @@ public class ServerHandlers
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
-        ServerAccount a = s.Account;
-        a.ProgressUID = mNextProgressUid++;
-        a.CampaignIndex = (int)req["campaign_index"];
+        Progress(s.Account, res);
+        s.Account.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        res["puid"] = a.ProgressUID;
         // one event a phase: gold, a battle, exp, a battle, a battle
         res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+    }
+
+    void Progress(ServerAccount a, JsonObject res)
+    {
+        a.ProgressUID = mNextProgressUid++;
+        res["puid"] = a.ProgressUID;
     }
 
     /// <summary> The account's totals, under the keys the replies carry them in. </summary>
