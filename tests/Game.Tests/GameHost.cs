@@ -30,8 +30,9 @@ public static class GameHost
 
     /// <summary>
     /// A clean world with no scene loaded. Resets the statics the game keeps across a scene load:
-    /// SingletonList and the analytics record. Scene statics (IntroScene's instance) are set again
-    /// when the scene loads.
+    /// SingletonList, GameManager.AppState, TempValue, OptionConfig's content flags and push hours,
+    /// and the analytics record. Scene statics (IntroScene's instance) are set again when the
+    /// scene loads.
     /// </summary>
     public static void Reset(bool keepData = false)
     {
@@ -44,6 +45,29 @@ public static class GameHost
 
         Engine.Reset();
         SingletonList.Clear();
+
+        GameManager.AppState = GameManager.AppStateType.None;
+
+        TempValue.FirstOpenType = TempValue.OpenUIType.HOME;
+        TempValue.FirstOpenType_Extra = 0;
+        TempValue.IsFirstStart = true;
+        TempValue.IsShowNotice = false;
+        TempValue.StarterPackageAlram = false;
+        TempValue.CurrBattleType = default(BattleType);
+        TempValue.BattleIndex = 0;
+        TempValue.IsGold_x2 = false;
+        TempValue.IsAutoPlay = false;
+        TempValue.AutoPlayCount = 0;
+        TempValue.LastCampaignInfo = null;
+        TempValue.SelectDungeonInfo = null;
+        TempValue.TodayDailyType = default(DailyDungeonType);
+        TempValue.SelectAbyssTowerInfo = null;
+        TempValue.SelectHeroTowerInfo = null;
+        TempValue.FirstEnterAbyssTowerStep = 0;
+
+        OptionConfig.ClearContent();
+        OptionConfig.PushNoRecvTime_Start = 0;
+        OptionConfig.PushNoRecvTime_End = 0;
 
         Analytics.Screens.Clear();
         Analytics.Events.Clear();
@@ -72,5 +96,21 @@ public static class GameHost
     public static void Run(float seconds)
     {
         RunUntil(() => false, seconds);
+    }
+
+    /// <summary>
+    /// The panel of that id if UIManager has it (open or not), without making one.
+    /// </summary>
+    public static T GetUI<T>(UI_ID id) where T : UIBase
+    {
+        if (SingletonList.IsExist<UIManager>() == false)
+            return null;
+
+        return MonoSingleton<UIManager>.Instance.GetUI(id, false) as T;
+    }
+
+    public static bool IsOpen(UI_ID id)
+    {
+        return SingletonList.IsExist<UIManager>() && MonoSingleton<UIManager>.Instance.IsOpen(id);
     }
 }
