@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The text table of one language: Resources/text/LANGUAGE holds one "id TAB text" line per
 /// MessageID number ("\n" in a text is a line break). An id the table lacks reads as its name, so
-/// a missing text shows on screen.
+/// a missing text shows on screen; eNone reads empty.
 /// </summary>
 public class SystemText : MonoSingleton<SystemText>
 {
@@ -54,6 +54,10 @@ public class SystemText : MonoSingleton<SystemText>
 
     public string GetMessage(MessageID id, params object[] args)
     {
+        // eNone is no message at all.
+        if (id == MessageID.eNone)
+            return string.Empty;
+
         string text = null;
         if (mTextList.TryGetValue((int)id, out text) == false)
         {
