@@ -40,9 +40,10 @@ public class AdventureManager : MonoSingleton<AdventureManager>
 	[System.NonSerialized] public int TotalExp = 0;
 
 	/// <summary>
-	/// HP of each deck slot (battle key 0 to 4) between battles; 0 is a dead card.
+	/// HP of each deck slot (battle key 0 to 4) between battles; 0 is a dead card. A dying enemy
+	/// (key 5 to 9) is written here too, and never read.
 	/// </summary>
-	[System.NonSerialized] public int[] CardHPList = new int[5];
+	[System.NonSerialized] public Dictionary<int, int> CardHPList = new Dictionary<int, int>();
 	/// <summary>
 	/// Max HP of each deck card by unique index; empty until the run's first battle.
 	/// </summary>
@@ -108,7 +109,7 @@ public class AdventureManager : MonoSingleton<AdventureManager>
 		TotalGold = 0;
 		TotalExp = 0;
 		Step_Process();
-		CardHPList = new int[5];
+		CardHPList.Clear();
 		CardMaxHpList.Clear();
 	}
 
