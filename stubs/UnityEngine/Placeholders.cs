@@ -5,13 +5,17 @@
 //   - A scene (Application.LoadLevel / Engine.LoadScene) is a live GameObject named after the scene,
 //     carrying the component of that name, by the same rule.
 //   - A placeholder and its copies answer GetComponent<T>() / GetComponentInChildren<T>() for any
-//     component type by adding it on the first ask.
+//     component type by adding it on the first ask; GetComponentsInChildren<T>() that finds none
+//     adds 5 placeholder children carrying it.
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
-//     array or List of such a type gets 5 children, named after the field with 0..4 appended. Children's
+//     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
+//     array of a [Serializable] class gets 5 elements: element i's enum fields take the value i, its
+//     first GameObject field is a child named after the element, and its other object fields are
+//     placeholder children of that one. Children's
 //     components are filled the same way, to 3 levels under the component that asked and never again
-//     for a type already being filled further up (so there is no endless nesting). An abstract field
-//     type gets its first concrete subclass by name; interfaces are left null.
+//     for a type already being filled further up (so there is no endless nesting). Fields of an
+//     abstract type or interface, which cannot be added, are left null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +38,16 @@ namespace UnityEngine
 			Type t = Engine.FindComponentType(typeName);
 			if (t != null) Add(go, t);
 			return go;
+		}
+
+		// GetComponentsInChildren on a placeholder that finds none: 5 placeholder children carrying
+		// the type, named after it with 0..4 appended, as for an array field.
+		internal static List<Component> AddAskedChildren(GameObject go, Type type)
+		{
+			List<Component> list = new List<Component>();
+			if (Concrete(type) == null) return list;
+			for (int i = 0; i < ArrayCount; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
+			return list;
 		}
 
 		internal static GameObject BuildScene(string name)
@@ -68,27 +82,11 @@ namespace UnityEngine
 			return c;
 		}
 
-		static readonly Dictionary<Type, Type> sConcrete = new Dictionary<Type, Type>();
-
-		// The type itself, or for an abstract component type its first concrete subclass by name.
+		// A component type that can be added: abstract types and interfaces give null.
 		static Type Concrete(Type type)
 		{
-			if (!typeof(Component).IsAssignableFrom(type)) return null;
-			if (!type.IsAbstract) return type;
-			Type found;
-			if (sConcrete.TryGetValue(type, out found)) return found;
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				if (a.IsDynamic) continue;
-				Type[] types;
-				try { types = a.GetTypes(); }
-				catch (ReflectionTypeLoadException e) { types = e.Types; }
-				foreach (Type t in types)
-					if (t != null && !t.IsAbstract && !t.IsGenericTypeDefinition && type.IsAssignableFrom(t)
-						&& (found == null || string.CompareOrdinal(t.Name, found.Name) < 0)) found = t;
-			}
-			sConcrete[type] = found;
-			return found;
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+			return type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour) ? null : type;
 		}
 
 		static bool IsObjectType(Type t)
@@ -117,6 +115,14 @@ namespace UnityEngine
 					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling), i);
 					f.SetValue(c, arr);
 				}
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()))
+				{
+					Array arr = f.GetValue(c) as Array;
+					if (arr != null && arr.Length > 0) continue;
+					arr = Array.CreateInstance(ft.GetElementType(), ArrayCount);
+					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Element(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), i, depth, filling), i);
+					f.SetValue(c, arr);
+				}
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
 				{
 					IList list = f.GetValue(c) as IList;
@@ -127,6 +133,29 @@ namespace UnityEngine
 				}
 			}
 			filling.Remove(type);
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false)
+				&& t.GetConstructor(Type.EmptyTypes) != null;
+		}
+
+		// Element i of an array of a [Serializable] class: its enum fields take the value i, its first
+		// GameObject field is a child named after the element, and its other GameObject/component
+		// fields are placeholder children of that child.
+		static object Element(GameObject parent, string name, Type type, int index, int depth, List<Type> filling)
+		{
+			object e = Activator.CreateInstance(type);
+			GameObject group = (GameObject)Child(parent, name, typeof(GameObject), depth, filling);
+			bool rootTaken = false;
+			foreach (FieldInfo f in Cloner.SerializedFields(type))
+			{
+				if (f.FieldType.IsEnum) f.SetValue(e, Enum.ToObject(f.FieldType, index));
+				else if (f.FieldType == typeof(GameObject) && !rootTaken) { f.SetValue(e, group); rootTaken = true; }
+				else if (IsObjectType(f.FieldType)) f.SetValue(e, Child(group, Cloner.FieldName(f), f.FieldType, depth, filling));
+			}
+			return e;
 		}
 
 		static object Child(GameObject parent, string name, Type type, int depth, List<Type> filling)

@@ -1,22 +1,25 @@
 // Stand-in for the Unity engine: Resources and TextAsset. Unity's prefabs and scenes are editor data
 // and are not written; Resources.Load answers by one rule:
 //   - a data file under Engine.ResourcesPath with that path and any extension but .prefab is a TextAsset;
-//   - asked for art or sound by type (Texture, Texture2D, Sprite, AudioClip, Material, Font, ...), a blank
+//   - a ScriptableObject with a data file at that path takes its serialized fields from the file's
+//     JSON, as Unity's asset would hold them (an object reference is written as its Resources path);
+//   - asked for art, sound or data by type (Texture, AudioClip, Font, a ScriptableObject ...), a blank
 //     asset of that type named after the path;
 //   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
 //     part, carrying the component of that type name (or the type named in <path>.prefab).
 using System;
 using System.Collections.Generic;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
 		readonly byte[] mBytes;
-
-		public TextAsset() : this(new byte[0]) { }
 
 		internal TextAsset(byte[] bytes) { mBytes = bytes; }
 
@@ -28,23 +31,26 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(mBytes, skip, mBytes.Length - skip);
 			}
 		}
-
-		public byte[] bytes { get { return mBytes; } }
-
-		public override string ToString() { return text; }
-	}
-
-	public sealed class ResourceRequest : AsyncOperation
-	{
-		internal Object mAsset;
-		public Object asset { get { return mAsset; } }
 	}
 
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
+		static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
-		internal static void Clear() { sCache.Clear(); }
+		internal static void Clear()
+		{
+			sCache.Clear();
+			sPrefabs.Clear();
+		}
+
+		// One placeholder prefab for each path, whatever type it is asked as.
+		static GameObject Prefab(string path)
+		{
+			GameObject prefab;
+			if (!sPrefabs.TryGetValue(path, out prefab) || prefab == null) sPrefabs[path] = prefab = Placeholders.Prefab(path);
+			return prefab;
+		}
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -74,14 +80,52 @@ namespace UnityEngine
 				return ta;
 			}
 			if (type == typeof(TextAsset)) return null;
-			if (type == typeof(Object) || type == typeof(GameObject)) return Placeholders.Prefab(path);
-			if (typeof(Component).IsAssignableFrom(type))
+			if (file != null && typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
 			{
-				GameObject prefab = Placeholders.Prefab(path);
-				return prefab.GetComponent(type);
+				Object asset = Blank(type, last);
+				using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+					ReadFields(asset, doc.RootElement);
+				return asset;
 			}
+			if (type == typeof(Object) || type == typeof(GameObject)) return Prefab(path);
+			if (typeof(Component).IsAssignableFrom(type)) return Prefab(path).GetComponent(type);
 			if (type.IsAbstract) return null;
 			return Blank(type, last);
+		}
+
+		static void ReadFields(object target, JsonElement json)
+		{
+			foreach (FieldInfo f in Cloner.SerializedFields(target.GetType()))
+			{
+				JsonElement value;
+				if (json.TryGetProperty(Cloner.FieldName(f), out value)) f.SetValue(target, FromJson(value, f.FieldType));
+			}
+		}
+
+		static object FromJson(JsonElement e, Type t)
+		{
+			if (e.ValueKind == JsonValueKind.Null) return null;
+			if (t == typeof(string)) return e.GetString();
+			if (t == typeof(bool)) return e.GetBoolean();
+			if (t.IsEnum) return Enum.ToObject(t, e.GetInt64());
+			if (t.IsPrimitive) return Convert.ChangeType(e.GetDouble(), t);
+			if (typeof(Object).IsAssignableFrom(t)) return Load(e.GetString(), t);
+			if (t.IsArray)
+			{
+				Array arr = Array.CreateInstance(t.GetElementType(), e.GetArrayLength());
+				int i = 0;
+				foreach (JsonElement item in e.EnumerateArray()) arr.SetValue(FromJson(item, t.GetElementType()), i++);
+				return arr;
+			}
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				IList list = (IList)Activator.CreateInstance(t);
+				foreach (JsonElement item in e.EnumerateArray()) list.Add(FromJson(item, t.GetGenericArguments()[0]));
+				return list;
+			}
+			object o = Activator.CreateInstance(t, true);
+			ReadFields(o, e);
+			return o;
 		}
 
 		// A blank asset of an art, sound or data type: missing art is a blank placeholder.
@@ -142,43 +186,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in LoadAll(path, typeof(T))) if (o is T) list.Add((T)o);
-			return list.ToArray();
-		}
-
-		// The data files in that folder, as TextAssets.
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> list = new List<Object>();
-			string dir = Path.Combine(Engine.ResourcesPath, path ?? "");
-			if (!Directory.Exists(dir)) return list.ToArray();
-			foreach (string f in Directory.GetFiles(dir))
-			{
-				string ext = Path.GetExtension(f).ToLowerInvariant();
-				if (ext == ".prefab" || ext == ".meta") continue;
-				string rel = (string.IsNullOrEmpty(path) ? "" : path.TrimEnd('/') + "/") + Path.GetFileNameWithoutExtension(f);
-				Object o = Load(rel, systemTypeInstance);
-				if (o != null) list.Add(o);
-			}
-			return list.ToArray();
-		}
-
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest r = new ResourceRequest();
-			r.mAsset = Load(path, type);
-			r.mProgress = 1f;
-			r.mDone = true;
-			return r;
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -187,10 +194,6 @@ namespace UnityEngine
 			return op;
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
-
 		public static Object GetBuiltinResource(Type type, string path) { return Blank(type, Path.GetFileNameWithoutExtension(path)); }
-
-		public static T GetBuiltinResource<T>(string path) where T : Object { return (T)GetBuiltinResource(typeof(T), path); }
 	}
 }
