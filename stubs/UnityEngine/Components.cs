@@ -194,10 +194,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer
-	{
-	}
-
 	public class Renderer : Component
 	{
 		Material mMaterial;
@@ -221,6 +217,10 @@ namespace UnityEngine
 				mOwnerID = GetHashCode();
 			}
 		}
+	}
+
+	public class MeshRenderer : Renderer
+	{
 	}
 
 	public class ParticleSystem : Component
