@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using UnityEngine;
 using Xunit;
-using UI_ID = UIManager.UI_ID;
 
 /// <summary>
 /// The tutorial as a new account meets it: it starts on the main screen, each step waits for what
