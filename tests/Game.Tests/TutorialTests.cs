@@ -47,6 +47,7 @@ public class TutorialTests : IDisposable
 	{
 		if (mServer != null)
 			mServer.Stop();
+		TempValue.IsFirstStart = true;
 	}
 
 	static TutorialUI Overlay
@@ -78,10 +79,10 @@ public class TutorialTests : IDisposable
 	{
 		SignIn("[]");
 
-		// As the main screen checks it on opening.
-		Assert.True(Tutorial.CheckTutorialCondition(TutorialType.Intro));
+		// The main screen starts it on opening (the first start's notice and offers seen).
+		TempValue.IsFirstStart = false;
 		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.SetDeck));
-		Tutorial.StartTutorial(TutorialType.Intro);
+		MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.MainUI);
 
 		Assert.True(Tutorial.IsPlaying(TutorialType.Intro));
 		Talk(399101);
