@@ -51,6 +51,13 @@ public class NetworkTests
         Assert.Equal(account.Cards.Count, user.CardList.Count);
         UserCardInfo leader = user.GetRepresentativeCard();
         Assert.Equal(account.RepresentativeCard, leader.UniqueIndex);
+
+        // what MainUI shows: the name, the level and the representative hero's picture
+        MainUI main = GetUI<MainUI>(UI_ID.MainUI);
+        Main_UserInfo info = main.GetComponentsInChildren<Main_UserInfo>(true)[0];
+        Assert.Equal("Tester", Find<UILabel>(info, "lbName").text);
+        Assert.Equal(account.Level.ToString(), Find<UILabel>(info, "lbLevel").text);
+        Assert.EndsWith(leader.GetCardInfo.image_name, Find<UITexture>(main, "texLeader").mainTexture.name);
     }
 
     [Fact]
