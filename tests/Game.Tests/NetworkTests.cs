@@ -217,5 +217,6 @@ public class NetworkTests
 
         server.Dispose();
         Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 60f));
+        Assert.Equal(MessageManager.GetMessage(MessageID.eNotConnectServer), Find<UILabel>(GetUI<DialogUI>(UI_ID.DialogUI), "lbMessage").text);
     }
 }
