@@ -127,7 +127,7 @@ public class CardDetail_Menu : MonoBehaviour
 				{
 					this.Req_Lock(new Action(this.Show_SellUI));
 				}
-			}, true, false, true, "Message");
+			}, true);
 		}
 		else
 		{
@@ -256,7 +256,7 @@ public class CardDetail_Menu : MonoBehaviour
 					}
 				});
 			}
-		}, true, false, true, "Message");
+		}, true);
 	}
 
 	public void OnCheck_Lock()
@@ -272,7 +272,7 @@ public class CardDetail_Menu : MonoBehaviour
 			{
 				this.Req_Lock(null);
 			}
-		}, true, false, true, "Message");
+		}, true);
 	}
 
 	private void Req_Lock(Action callback = null)
@@ -283,10 +283,7 @@ public class CardDetail_Menu : MonoBehaviour
 		{
 			// Parsing the response with this card passed in is what the success message then reads
 			// IsLock from.
-			LockCardPacket lockCardPacket = new LockCardPacket(p, new UserCardInfo[]
-			{
-				this.mUserCardInfo
-			});
+			LockCardPacket lockCardPacket = new LockCardPacket(p, this.mUserCardInfo);
 			if (lockCardPacket.ErrorCode == 0)
 			{
 				// IsLock here is already the new state, so the message matches the toggle just
