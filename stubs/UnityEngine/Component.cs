@@ -29,6 +29,7 @@ namespace UnityEngine
 		// Unity 4 shortcut properties
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		internal override void DestroyNow() { Engine.DestroyComponent(this); }
 	}

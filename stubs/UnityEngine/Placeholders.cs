@@ -10,10 +10,12 @@
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
-//     array of a [Serializable] class gets 5 elements: element i's enum fields take the value i, its
-//     first GameObject field is a child named after the element, and its other object fields are
-//     placeholder children of that one. Children's
-//     components are filled the same way, to 3 levels under the component that asked and never again
+//     array of a [Serializable] class gets 5 elements: an element's first GameObject field is a
+//     child named after the element, and its other object fields are placeholder children of that
+//     one. Where the element type has a serialized field of a top-level enum type (its role: the
+//     item or language it stands for), the array instead gets one element for each distinct value
+//     of that enum, in declared order, with the field set to it. Children's components are filled
+//     the same way, to 3 levels under the component that asked and never again
 //     for a type already being filled further up (so there is no endless nesting). Fields of an
 //     abstract type or interface, which cannot be added, are left null.
 using System;
@@ -111,16 +113,30 @@ namespace UnityEngine
 				{
 					Array arr = f.GetValue(c) as Array;
 					if (arr != null && arr.Length > 0) continue;
-					arr = Array.CreateInstance(ft.GetElementType(), ArrayCount);
-					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling), i);
+					FieldInfo key = KeyField(ft.GetElementType());
+					Array keys = KeyValues(key);
+					arr = Array.CreateInstance(ft.GetElementType(), keys.Length);
+					for (int i = 0; i < keys.Length; i++)
+					{
+						object child = Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling);
+						if (key != null && child != null) key.SetValue(child, keys.GetValue(i));
+						arr.SetValue(child, i);
+					}
 					f.SetValue(c, arr);
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()))
 				{
 					Array arr = f.GetValue(c) as Array;
 					if (arr != null && arr.Length > 0) continue;
-					arr = Array.CreateInstance(ft.GetElementType(), ArrayCount);
-					for (int i = 0; i < ArrayCount; i++) arr.SetValue(Element(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), i, depth, filling), i);
+					FieldInfo key = KeyField(ft.GetElementType());
+					Array keys = KeyValues(key);
+					arr = Array.CreateInstance(ft.GetElementType(), keys.Length);
+					for (int i = 0; i < keys.Length; i++)
+					{
+						object element = Element(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling);
+						if (key != null) key.SetValue(element, keys.GetValue(i));
+						arr.SetValue(element, i);
+					}
 					f.SetValue(c, arr);
 				}
 				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
@@ -141,18 +157,37 @@ namespace UnityEngine
 				&& t.GetConstructor(Type.EmptyTypes) != null;
 		}
 
-		// Element i of an array of a [Serializable] class: its enum fields take the value i, its first
-		// GameObject field is a child named after the element, and its other GameObject/component
-		// fields are placeholder children of that child.
-		static object Element(GameObject parent, string name, Type type, int index, int depth, List<Type> filling)
+		// The key of an array's elements: the element type's first serialized field of a top-level enum
+		// type (the element's role, such as the item or language it stands for).
+		static FieldInfo KeyField(Type elementType)
+		{
+			if (elementType == typeof(GameObject)) return null;
+			foreach (FieldInfo f in Cloner.SerializedFields(elementType))
+				if (f.FieldType.IsEnum && f.FieldType.DeclaringType == null) return f;
+			return null;
+		}
+
+		// One element for each distinct value of the key's enum, in declared order; without a key, 5.
+		static Array KeyValues(FieldInfo key)
+		{
+			if (key == null) return new object[ArrayCount];
+			List<object> values = new List<object>();
+			foreach (object v in Enum.GetValues(key.FieldType))
+				if (!values.Contains(v)) values.Add(v);
+			return values.ToArray();
+		}
+
+		// An element of an array of a [Serializable] class: its first GameObject field is a child
+		// named after the element, and its other GameObject/component fields are placeholder
+		// children of that child.
+		static object Element(GameObject parent, string name, Type type, int depth, List<Type> filling)
 		{
 			object e = Activator.CreateInstance(type);
 			GameObject group = (GameObject)Child(parent, name, typeof(GameObject), depth, filling);
 			bool rootTaken = false;
 			foreach (FieldInfo f in Cloner.SerializedFields(type))
 			{
-				if (f.FieldType.IsEnum) f.SetValue(e, Enum.ToObject(f.FieldType, index));
-				else if (f.FieldType == typeof(GameObject) && !rootTaken) { f.SetValue(e, group); rootTaken = true; }
+				if (f.FieldType == typeof(GameObject) && !rootTaken) { f.SetValue(e, group); rootTaken = true; }
 				else if (IsObjectType(f.FieldType)) f.SetValue(e, Child(group, Cloner.FieldName(f), f.FieldType, depth, filling));
 			}
 			return e;
