@@ -8,9 +8,14 @@ using Xunit;
 /// it asks for, and a finished tutorial is recorded on the server and not started again.
 /// </summary>
 [Collection("Engine")]
-public class TutorialTests : IDisposable
+public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 {
-	GameServer mServer;
+	readonly ServerFixture mServer;
+
+	public TutorialTests(ServerFixture server)
+	{
+		mServer = server;
+	}
 
 	static TutorialManager Tutorial { get { return MonoSingleton<TutorialManager>.Instance; } }
 	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
@@ -31,10 +36,8 @@ public class TutorialTests : IDisposable
 		MonoSingleton<GameManager>.Instance.StartApplication();
 		MonoSingleton<TableManager>.Instance.AllTableLoad();
 
-		mServer = new GameServer("127.0.0.1", 0);
-		mServer.Start();
-		MonoSingleton<NetworkManager>.Instance.GameServerIP = "127.0.0.1";
-		MonoSingleton<NetworkManager>.Instance.GameServerPort = mServer.Port;
+		mServer.PointClient();
+		MonoSingleton<GameSetting>.Instance.LoginServerIP = MonoSingleton<GameSetting>.Instance.ServerIP;
 
 		new UserMainPacket(Reply(PacketType.Res_Main,
 			"{'error':0,'status':0,'nick':'Tester','level':1,'exp':0,'last_deck_num':1,'rcu':11,'csb':0," +
@@ -45,8 +48,6 @@ public class TutorialTests : IDisposable
 
 	public void Dispose()
 	{
-		if (mServer != null)
-			mServer.Stop();
 		TempValue.IsFirstStart = true;
 	}
 
@@ -71,7 +72,7 @@ public class TutorialTests : IDisposable
 
 	static void Talk(int textId)
 	{
-		Assert.True(GameHost.RunUntil(() => OverlayText == MessageManager.GetMessage(textId), 4f), "talk " + textId);
+		Assert.True(ServerFixture.RunUntil(() => OverlayText == MessageManager.GetMessage(textId), 4f), "talk " + textId);
 	}
 
 	[Fact]
