@@ -189,12 +189,7 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		if (info == null || info.actionType == TutorialActionType.EndTutorial)
 		{
 			if (info != null)
-			{
 				EndTutorial(info.tutorialType);
-				// The overlay closes itself on an EndTutorial step.
-				TutorialUI endUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.TutorialUI) as TutorialUI;
-				if (endUI != null) endUI.StartTutorial(info);
-			}
 
 			mCurrStep = -1;
 			IsTutorialPlaying = false;
