@@ -43,6 +43,8 @@ public class ServerAccount
     public readonly List<ServerCard> Cards = new List<ServerCard>();
     public readonly Dictionary<int, List<long>> Decks = new Dictionary<int, List<long>>();
     public readonly List<long> CampaignClearBits = new List<long>();
+    public readonly List<int> Tutorials = new List<int>();          // the finished tutorials
+    public readonly List<int> TutorialItems = new List<int>();      // the tutorial gifts given
 
     public ServerAccount(long userIndex)
     {

@@ -34,6 +34,8 @@ public class ServerHandlers
             { PacketType.Req_Init_Data,               (s, req, res) => Find((long)req["user_index"]).Nick = (string)req["nick"] },
             { PacketType.Req_Heart_Beat,              (s, req, res) => res["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
             { PacketType.Req_Check_New,               (s, req, res) => s.Account.AddGoods(res) },
+            { PacketType.Req_Update_Tutorial,         (s, req, res) => s.Account.Tutorials.Add((int)req["tutorial"]) },
+            { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
             { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
             { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
@@ -161,10 +163,38 @@ public class ServerHandlers
         a.AddGoods(res);
         res["vl"] = 0;
         res["vp"] = 0;
-        // the account is past every tutorial
-        res["tutorials"] = new JsonArray(Enum.GetValues(typeof(TutorialType)).Cast<int>().Select(i => (JsonNode)i).ToArray());
-        res["ti"] = new JsonArray();
+        res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
+        res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
         res["ct"] = new JsonArray(1, 1, 1);
+    }
+
+    /// <summary> A tutorial's gift, once: a hero, an equipment or hiring scrolls. </summary>
+    void TutorialItem(ServerSession s, JsonObject req, JsonObject res)
+    {
+        int type = (int)req["type"];
+        res["type"] = type;
+        if (s.Account.TutorialItems.Contains(type))
+            return;
+        s.Account.TutorialItems.Add(type);
+        switch ((TutorialRequestType)type)
+        {
+            case TutorialRequestType.Request_Hero:
+            case TutorialRequestType.Request_Gift_Hero:
+                ServerCard card = s.Account.AddCard(ServerTables.StartHeroes(4)[3]);
+                res["ci"] = card.Index;
+                res["cui"] = card.Uid;
+                break;
+            case TutorialRequestType.Request_Equip:
+                res["euid"] = s.Account.NextUid++;
+                res["ei"] = ServerTables.FirstIndex("EquipTable");
+                res["mot"] = 1;
+                res["mov"] = 10;
+                break;
+            default:
+                res["ii"] = (int)(type == (int)TutorialRequestType.Request_EmployScroll ? ItemIndexType.NORMAL_SCROLL : ItemIndexType.LUXURY_SCROLL);
+                res["iq"] = 1;
+                break;
+        }
     }
 
     void UserCards(ServerSession s, JsonObject req, JsonObject res)

@@ -21,6 +21,14 @@ public static class ServerTables
         }
     }
 
+    /// <summary> The index of a table's first row. </summary>
+    public static int FirstIndex(string table)
+    {
+        foreach (string[] row in Rows(table))
+            return int.Parse(row[0]);
+        return 0;
+    }
+
     /// <summary> Card indices of the first rows of the card table: the starting heroes. </summary>
     public static List<int> StartHeroes(int count)
     {

@@ -86,6 +86,8 @@ public class NetworkTests
             nickname.Click_OK();
             Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 30f));
             GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.PrologueUI), 30f));   // a new account's prologue
+            GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
 
             ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
             AssertMainScreen(account);
