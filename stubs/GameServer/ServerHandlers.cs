@@ -61,7 +61,7 @@ public class ServerHandlers
             // 캠페인
             { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
             { PacketType.Req_Start_Campaign,           StartCampaign },
-            { PacketType.Req_End_Campaign_Battle,      (s, req, res) => res["result"] = (int)req["result"] },
+            { PacketType.Req_End_Campaign_Battle,      EndCampaignBattle },
             { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; } },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
 
@@ -256,8 +256,16 @@ public class ServerHandlers
         Progress(s.Account, res);
         s.Account.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        // one event a phase: gold, a battle, exp, a battle, a battle
-        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+        // one event a slot of the route's six: gold, a battle, exp, a battle, a battle, an empty slot
+        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21, 0 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+    }
+
+    // The deck's cards with their level and exp after the battle.
+    void EndCampaignBattle(ServerSession s, JsonObject req, JsonObject res)
+    {
+        res["result"] = (int)req["result"];
+        res["cards"] = new JsonArray(s.Account.Decks[s.Account.BaseDeck].Select(uid => s.Account.GetCard(uid)).Where(c => c != null)
+            .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = 0 }).ToArray());
     }
 
     void Progress(ServerAccount a, JsonObject res)

@@ -5,8 +5,11 @@
 //   - A scene (Application.LoadLevel / Engine.LoadScene) is a live GameObject named after the scene,
 //     carrying the component of that name, by the same rule.
 //   - A placeholder and its copies answer GetComponent<T>() / GetComponentInChildren<T>() for any
-//     component type by adding it on the first ask; GetComponentsInChildren<T>() that finds none
-//     adds 5 placeholder children carrying it.
+//     component type by adding it on the first ask, except that a placeholder child whose placeholder
+//     parent carries a T answers with the parent's (a component made a child for its field finds
+//     the component that made it, as parts of one prefab object do). GetComponentsInChildren<T>()
+//     that finds none adds 10 placeholder children carrying it (a row of digits 0..9 is the
+//     longest row the game indexes).
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
@@ -28,6 +31,7 @@ namespace UnityEngine
 	internal static class Placeholders
 	{
 		const int ArrayCount = 5;
+		const int ChildrenCount = 10;
 		const int MaxDepth = 3;
 
 		internal static GameObject Prefab(string path)
@@ -42,13 +46,13 @@ namespace UnityEngine
 			return go;
 		}
 
-		// GetComponentsInChildren on a placeholder that finds none: 5 placeholder children carrying
-		// the type, named after it with 0..4 appended, as for an array field.
+		// GetComponentsInChildren on a placeholder that finds none: 10 placeholder children carrying
+		// the type, named after it with 0..9 appended.
 		internal static List<Component> AddAskedChildren(GameObject go, Type type)
 		{
 			List<Component> list = new List<Component>();
 			if (Concrete(type) == null) return list;
-			for (int i = 0; i < ArrayCount; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
+			for (int i = 0; i < ChildrenCount; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
 			return list;
 		}
 
@@ -65,10 +69,15 @@ namespace UnityEngine
 		}
 
 		// GetComponent on a placeholder: the component is added on the first ask.
+		// A placeholder child asked for a type its placeholder parent carries gets the parent's: the
+		// child was made for a field of that object, and the two stand for one object of the prefab.
 		internal static Component AddAsked(GameObject go, Type type)
 		{
 			Type t = Concrete(type);
 			if (t == null) return null;
+			Transform parent = go.transform.parent;
+			if (parent != null && parent.gameObject.mPlaceholder)
+				foreach (Component pc in parent.gameObject.GetComponents(type)) return pc;
 			Component c = Engine.AddComponent(go, t, false);
 			if (c == null) return null;
 			Fill(c, 0, new List<Type>());
