@@ -6,6 +6,7 @@ using Xunit;
 /// The campaign battle as BattleScene starts it: the deck against the stage's enemies, turn by
 /// turn through BattleManager and SkillManager, the player picking targets by hand.
 /// </summary>
+[Collection("Engine")]
 public class BattleTests
 {
 	/// <summary>
@@ -81,5 +82,80 @@ public class BattleTests
 		Assert.Equal(5, adventure.CardMaxHpList.Count);
 		foreach (BattleCard card in bm.GetCardList.Values)
 			Assert.Equal(card.Max_HP, adventure.CardMaxHpList[card.GetUserCardInfo.UniqueIndex]);
+	}
+
+	// the rules the battle rests on
+
+	/// <summary> The battle loaded from the stage, before its first turn is played. </summary>
+	static BattleManager LoadBattle()
+	{
+		StartCampaign();
+		Engine.LoadScene("BattleScene");
+		Assert.True(GameHost.RunUntil(() => SingletonList.IsExist<BattleManager>() && First(MonoSingleton<BattleManager>.Instance, false) != null
+			&& First(MonoSingleton<BattleManager>.Instance, true) != null, 30f));
+		return MonoSingleton<BattleManager>.Instance;
+	}
+
+	static BattleCard First(BattleManager bm, bool enemy)
+	{
+		foreach (BattleCard card in bm.GetCardList.Values)
+			if (card.IsEnemy == enemy && card.HP > 0 && card.HudItem != null)
+				return card;
+		return null;
+	}
+
+	/// <summary>
+	/// The hit's damage: the skill's share of attack, spread by 0.85..1.15, cut by defence as
+	/// C / (C + def) and scaled by the army matchup; a critical hit multiplies it by the critical
+	/// damage in percent.
+	/// </summary>
+	[Fact]
+	public void AHitDealsAttackCutByDefenceAndACriticalHitMultipliesIt()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard attacker = First(bm, false);
+		BattleCard target = First(bm, true);
+		SkillInfo skill = SkillTable.GetSkillInfo(attacker.GetUserCardInfo.GetCardInfo.base_skill_index);
+		target.GetUserCardInfo.TotalStatus.hp = 1000000;
+		target.HP = 1000000;
+		double damage = skill.GetSkillDamage(attacker, target, 1)
+			* DamageOperationTable.DEFENCE_CONST / (DamageOperationTable.DEFENCE_CONST + target.GetTotalStatValue(SubSkillType.eDef))
+			* DamageOperationTable.GetCompatibility_Damage(attacker, target);
+		Assert.True(damage > 0);
+
+		attacker.GetUserCardInfo.TotalStatus.cri_rate = 0;
+		Assert.False(bm.Attack(attacker, target, skill, 1));
+		int hit = 1000000 - target.HP;
+		Assert.InRange(hit, (int)(damage * 0.85) - 1, (int)(damage * 1.15) + 1);
+
+		attacker.GetUserCardInfo.TotalStatus.cri_rate = 100;
+		attacker.GetUserCardInfo.TotalStatus.cri_damage = 200;
+		target.HP = 1000000;
+		Assert.True(bm.Attack(attacker, target, skill, 1));
+		hit = 1000000 - target.HP;
+		Assert.InRange(hit, (int)(damage * 2 * 0.85) - 1, (int)(damage * 2 * 1.15) + 1);
+	}
+
+	/// <summary> A buff raises its stat for its turns and is gone at the end of its last turn. </summary>
+	[Fact]
+	public void ABuffLastsItsTurns()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard card = First(bm, false);
+		int atk = card.GetTotalStatValue(SubSkillType.eAtk);
+		int raised = card.GetSubSkillData(SubSkillType.eAtk, false).value + 50;     // with the leader's and the campaign's
+		SkillSubInfo attackUp = new SkillSubInfo();
+		attackUp.sub_type = (int)SubSkillType.eAtk;
+		attackUp.buff_type = SkillSubInfo.BuffType.BUFF;
+
+		card.SubSkillProcess(card.Key, attackUp, 2, 50);
+		Assert.Equal((int)(card.GetUserCardInfo.TotalStatus.atk * (1 + raised * 0.01)), card.GetTotalStatValue(SubSkillType.eAtk));
+		card.StartTurnProcess();
+		card.Check_RemainTurn();
+		Assert.True(card.HasBuff(true, SubSkillType.eAtk));
+		card.StartTurnProcess();
+		card.Check_RemainTurn();
+		Assert.False(card.HasBuff(true, SubSkillType.eAtk));
+		Assert.Equal(atk, card.GetTotalStatValue(SubSkillType.eAtk));
 	}
 }
