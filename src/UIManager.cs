@@ -253,9 +253,9 @@ public class UIManager : MonoSingleton<UIManager>
 		if (ui != null && isCreate == true) 
 		{
 			NGUITools.SetActive(ui.gameObject, false);
-			// Only reached after the TryGetValue miss or removal above, so Add does not meet a
-			// duplicate key.
-			_uiList.Add(id, ui);
+			// A panel's Create may already have registered it by asking for itself (AdventureUI's
+			// Adventure_Info does), so the entry is set rather than added.
+			_uiList[id] = ui;
 		}
 
         return ui;

@@ -256,8 +256,9 @@ public class ServerHandlers
         Progress(s.Account, res);
         s.Account.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        // one event a slot of the route's six: gold, a battle, exp, a battle, a battle, an empty slot
-        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21, 0 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+        // one event a slot of the route (the placeholder route has ten): gold, a battle, exp, a battle,
+        // a battle, then empty slots
+        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21, 0, 0, 0, 0, 0 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
     }
 
     // The deck's cards with their level and exp after the battle.

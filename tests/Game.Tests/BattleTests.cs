@@ -158,4 +158,116 @@ public class BattleTests
 		Assert.False(card.HasBuff(true, SubSkillType.eAtk));
 		Assert.Equal(atk, card.GetTotalStatValue(SubSkillType.eAtk));
 	}
+
+	static bool IsOpen(UI_ID id)
+	{
+		UIBase ui = MonoSingleton<UIManager>.Instance.GetUI(id, false);
+		return ui != null && ui.IsOpen;
+	}
+
+	static T Find<T>(Component panel, string name) where T : Component
+	{
+		foreach (T c in panel.GetComponentsInChildren<T>(true))
+			if (c.name == name)
+				return c;
+		return null;
+	}
+
+	static T GetUI<T>(UI_ID id) where T : UIBase
+	{
+		return MonoSingleton<UIManager>.Instance.GetUI(id, false) as T;
+	}
+
+	/// <summary>
+	/// A new account signed in on the server stand-in, from the first start to the main screen.
+	/// </summary>
+	static void SignIn(ServerFixture server)
+	{
+		GameHost.Start();
+		server.PointClient();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		if (IsOpen(UI_ID.SelectLanguageUI))
+			GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
+		GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.TermsUI), 30f));
+		TermsUI terms = GetUI<TermsUI>(UI_ID.TermsUI);
+		foreach (UICheckBox box in terms.GetComponentsInChildren<UICheckBox>(true))
+			box.value = true;
+		terms.OnToggle_Event();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.NicknameUI), 30f));
+		NicknameUI nickname = GetUI<NicknameUI>(UI_ID.NicknameUI);
+		nickname.GetComponentsInChildren<UIInput>(true)[0].value = "Tester";
+		nickname.Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 30f));
+		GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.PrologueUI), 30f));
+		GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
+		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.MainUI), 60f));
+	}
+
+	/// <summary>
+	/// The first chapter started on BattleReadyUI walks the map's events and battles to
+	/// AdventureResultUI, and the run's gold reaches the account.
+	/// </summary>
+	[Fact]
+	public void TheFirstChapterRunsFromBattleReadyToTheAdventureResult()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server);
+			// the starting heroes at their top level, on the server and in the client
+			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
+			foreach (UserCardInfo card in MonoSingleton<UserInfo>.Instance.CardList.Values)
+			{
+				card.InitLevel(card.GetCardInfo.max_level);
+				account.GetCard(card.UniqueIndex).Level = card.Level;
+			}
+			TempValue.CurrBattleType = BattleType.CAMPAIGN;
+			BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
+			ready.Set_Campaign(CampaignTable.GetCampaignInfo(10101));
+			ready.Click_BattleStart();
+
+			// The map's start is pressed once, then it walks by itself (its auto toggle on); the
+			// boss's talk is skipped.
+			OptionConfig.IsADAuto = true;
+			bool started = false;
+			bool picked = false;
+			bool reached = ServerFixture.RunUntil(() =>
+			{
+				AdventureUI map = GetUI<AdventureUI>(UI_ID.AdventureUI);
+				if (!started && map != null && map.IsOpen && Find<UILabel>(map, "lbProgress").text == MessageManager.GetMessage(MessageID.eBattleReady_Start))
+				{
+					started = true;
+					map.GetInfo.Click_Process();
+				}
+				if (IsOpen(UI_ID.ConversationUI))
+					GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
+				if (SingletonList.IsExist<BattleManager>())
+				{
+					BattleManager bm = MonoSingleton<BattleManager>.Instance;
+					if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET)
+						picked = false;
+					else if (!picked)
+					{
+						foreach (BattleCard card in bm.GetCardList.Values)
+						{
+							if (card.IsEnemy && card.HP > 0)
+							{
+								picked = true;
+								bm.Select_Target(card);
+								break;
+							}
+						}
+					}
+				}
+				return IsOpen(UI_ID.AdventureResultUI);
+			}, 600f);
+			Assert.True(reached);
+			// the boss beaten: the chapter's reward asked for and the chapter cleared on the server
+			Assert.NotEqual(0L, account.CampaignClearBits[0]);
+			Assert.Equal(0L, account.ProgressUID);
+		}
+	}
 }
