@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The campaign battle as BattleScene starts it: the deck against the stage's enemies, turn by
-/// turn through BattleManager and SkillManager, the player picking targets by hand.
+/// The campaign: a chapter from BattleReadyUI over the map and its battles to the result, the
+/// player picking targets by hand; then the rules of a hit and a buff the battles rest on.
 /// </summary>
 [Collection("Engine")]
 public class BattleTests
@@ -37,51 +37,28 @@ public class BattleTests
 		GameHost.Frame();
 	}
 
-	/// <summary>
-	/// Runs the battle, picking the first living enemy whenever a player card waits for a target,
-	/// until one side is out.
-	/// </summary>
-	static BattleManager RunBattle(float seconds)
+	static bool sPicked;
+
+	/// <summary> Picks the first living enemy, once, whenever a player card waits for a target. </summary>
+	static void PickTarget()
 	{
-		Engine.LoadScene("BattleScene");
-		bool picked = false;
-		GameHost.RunUntil(() =>
+		if (!SingletonList.IsExist<BattleManager>())
+			return;
+		BattleManager bm = MonoSingleton<BattleManager>.Instance;
+		if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET)
+			sPicked = false;
+		else if (!sPicked)
 		{
-			if (!SingletonList.IsExist<BattleManager>())
-				return false;
-			BattleManager bm = MonoSingleton<BattleManager>.Instance;
-			if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET)
-				picked = false;
-			else if (!picked)
+			foreach (BattleCard card in bm.GetCardList.Values)
 			{
-				foreach (BattleCard card in bm.GetCardList.Values)
+				if (card.IsEnemy && card.HP > 0)
 				{
-					if (card.IsEnemy && card.HP > 0)
-					{
-						picked = true;
-						bm.Select_Target(card);
-						break;
-					}
+					sPicked = true;
+					bm.Select_Target(card);
+					break;
 				}
 			}
-			return bm.GetCardList.Count > 0 && (bm.GetAllyCount == 0 || bm.GetEnemyCount == 0);
-		}, seconds);
-		return MonoSingleton<BattleManager>.Instance;
-	}
-
-	[Fact]
-	public void CampaignBattleIsWonTurnByTurn()
-	{
-		StartCampaign();
-		BattleManager bm = RunBattle(300f);
-
-		Assert.Equal(0, bm.GetEnemyCount);
-		Assert.True(bm.GetAllyCount > 0);
-		// The deck's HP went into the run at the battle's start: every card had its full HP.
-		AdventureManager adventure = MonoSingleton<AdventureManager>.Instance;
-		Assert.Equal(5, adventure.CardMaxHpList.Count);
-		foreach (BattleCard card in bm.GetCardList.Values)
-			Assert.Equal(card.Max_HP, adventure.CardMaxHpList[card.GetUserCardInfo.UniqueIndex]);
+		}
 	}
 
 	// the rules the battle rests on
@@ -233,7 +210,6 @@ public class BattleTests
 			// boss's talk is skipped.
 			OptionConfig.IsADAuto = true;
 			bool started = false;
-			bool picked = false;
 			bool reached = ServerFixture.RunUntil(() =>
 			{
 				AdventureUI map = GetUI<AdventureUI>(UI_ID.AdventureUI);
@@ -244,24 +220,7 @@ public class BattleTests
 				}
 				if (IsOpen(UI_ID.ConversationUI))
 					GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
-				if (SingletonList.IsExist<BattleManager>())
-				{
-					BattleManager bm = MonoSingleton<BattleManager>.Instance;
-					if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET)
-						picked = false;
-					else if (!picked)
-					{
-						foreach (BattleCard card in bm.GetCardList.Values)
-						{
-							if (card.IsEnemy && card.HP > 0)
-							{
-								picked = true;
-								bm.Select_Target(card);
-								break;
-							}
-						}
-					}
-				}
+				PickTarget();
 				return IsOpen(UI_ID.AdventureResultUI);
 			}, 600f);
 			Assert.True(reached);
