@@ -185,8 +185,39 @@ public class BattleTests
 	}
 
 	/// <summary>
+	/// The first chapter started on BattleReadyUI and played until AdventureResultUI opens: the
+	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
+	/// skipped; eachFrame runs in every frame.
+	/// </summary>
+	static bool RunChapter(System.Action eachFrame)
+	{
+		TempValue.CurrBattleType = BattleType.CAMPAIGN;
+		BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
+		ready.Set_Campaign(CampaignTable.GetCampaignInfo(10101));
+		ready.Click_BattleStart();
+
+		OptionConfig.IsADAuto = true;
+		bool started = false;
+		return ServerFixture.RunUntil(() =>
+		{
+			AdventureUI map = GetUI<AdventureUI>(UI_ID.AdventureUI);
+			if (!started && map != null && map.IsOpen && Find<UILabel>(map, "lbProgress").text == MessageManager.GetMessage(MessageID.eBattleReady_Start))
+			{
+				started = true;
+				map.GetInfo.Click_Process();
+			}
+			if (IsOpen(UI_ID.ConversationUI))
+				GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
+			PickTarget();
+			if (eachFrame != null)
+				eachFrame();
+			return IsOpen(UI_ID.AdventureResultUI);
+		}, 600f);
+	}
+
+	/// <summary>
 	/// The first chapter started on BattleReadyUI walks the map's events and battles to
-	/// AdventureResultUI, and the run's gold reaches the account.
+	/// AdventureResultUI, and the chapter is cleared.
 	/// </summary>
 	[Fact]
 	public void TheFirstChapterRunsFromBattleReadyToTheAdventureResult()
@@ -201,32 +232,36 @@ public class BattleTests
 				card.InitLevel(card.GetCardInfo.max_level);
 				account.GetCard(card.UniqueIndex).Level = card.Level;
 			}
-			TempValue.CurrBattleType = BattleType.CAMPAIGN;
-			BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
-			ready.Set_Campaign(CampaignTable.GetCampaignInfo(10101));
-			ready.Click_BattleStart();
-
-			// The map's start is pressed once, then it walks by itself (its auto toggle on); the
-			// boss's talk is skipped.
-			OptionConfig.IsADAuto = true;
-			bool started = false;
-			bool reached = ServerFixture.RunUntil(() =>
-			{
-				AdventureUI map = GetUI<AdventureUI>(UI_ID.AdventureUI);
-				if (!started && map != null && map.IsOpen && Find<UILabel>(map, "lbProgress").text == MessageManager.GetMessage(MessageID.eBattleReady_Start))
-				{
-					started = true;
-					map.GetInfo.Click_Process();
-				}
-				if (IsOpen(UI_ID.ConversationUI))
-					GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
-				PickTarget();
-				return IsOpen(UI_ID.AdventureResultUI);
-			}, 600f);
-			Assert.True(reached);
+			Assert.True(RunChapter(null));
 			// the boss beaten: the chapter's reward asked for and the chapter cleared on the server
 			Assert.NotEqual(0L, account.CampaignClearBits[0]);
 			Assert.Equal(0L, account.ProgressUID);
+		}
+	}
+
+	/// <summary>
+	/// A battle whose heroes all fall (struck down to 1 HP at its start) is lost: the run ends on
+	/// AdventureResultUI and the chapter is not cleared.
+	/// </summary>
+	[Fact]
+	public void ABattleWhoseHeroesAllFallEndsTheRunUncleared()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server);
+			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
+			bool struck = false;
+			Assert.True(RunChapter(() =>
+			{
+				if (struck || !SingletonList.IsExist<BattleManager>() || First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				foreach (BattleCard ally in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
+					if (!ally.IsEnemy)
+						ally.HP = 1;
+				struck = true;
+			}));
+			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetAllyCount);
+			Assert.Empty(System.Linq.Enumerable.Where(account.CampaignClearBits, b => b != 0));
 		}
 	}
 }
