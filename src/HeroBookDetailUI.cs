@@ -9,7 +9,7 @@ public class HeroBookDetailUI : UIBase
 	[SerializeField] UITexture texHero = null;
 	[SerializeField] UILabel lbName = null;
 	[SerializeField] UISprite spStar = null;
-	[SerializeField] UILabel lbArmy = null;
+	[SerializeField] UISprite spArmyType = null;
 	[SerializeField] UILabel lbMaxLevel = null;
 
 	CardInfo mCardInfo;
@@ -21,7 +21,7 @@ public class HeroBookDetailUI : UIBase
 		ImageManager.LoadHeroMiniImage(texHero, cardInfo.index);
 		lbName.text = cardInfo.GetName;
 		Utility.SetCardStar(spStar, cardInfo, 0);
-		lbArmy.text = Utility.GetArmyTypeName((ArmyType)cardInfo.army_index);
+		spArmyType.spriteName = Utility.GetArmyTypeName((ArmyType)cardInfo.army_index);
 		lbMaxLevel.text = cardInfo.max_level.ToString();
 	}
 

@@ -57,6 +57,7 @@ public class ServerHandlers
             // 월드정복
             { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
             { PacketType.Req_Save_WorldConquest_Defend_Deck, (s, req, res) => SaveDeck(s.Account, 100 + (int)req["region"], req) },
+            { PacketType.Req_Get_WorldConquest_Ranking,      Ranking },
 
             // 캠페인
             { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
@@ -226,6 +227,16 @@ public class ServerHandlers
                 cards.Add(new JsonObject { ["ci"] = card.Index, ["cu"] = card.Uid, ["cl"] = card.Level, ["bll"] = 0 });
         }
         res["cards"] = cards;
+    }
+
+    /// <summary> A region's ranking: every account with a name, in the order they joined. </summary>
+    void Ranking(ServerSession s, JsonObject req, JsonObject res)
+    {
+        List<ServerAccount> users = mAccounts.Values.Where(a => a.Nick != null).ToList();
+        res["users"] = new JsonArray(users.Select((a, i) => (JsonNode)new JsonObject {
+            ["r"] = i + 1, ["ui"] = a.UserIndex, ["gno"] = 1, ["nick"] = a.Nick, ["ul"] = a.Level,
+            ["lci"] = a.GetCard(a.RepresentativeCard)?.Index ?? 0, ["win"] = 0, ["lose"] = 0, ["p"] = 0,
+        }).ToArray());
     }
 
     /// <summary> A deck as SaveDeckPacket sends it: card_uid_1 … card_uid_5. </summary>
