@@ -14,7 +14,7 @@
 //     child named after the element, and its other object fields are placeholder children of that
 //     one. Where the element type has a serialized field of a top-level enum type (its role: the
 //     item or language it stands for), the array instead gets one element for each distinct value
-//     of that enum, in declared order, with the field set to it. Children's components are filled
+//     of that enum (in Enum.GetValues order), with the field set to it. Children's components are filled
 //     the same way, to 3 levels under the component that asked and never again
 //     for a type already being filled further up (so there is no endless nesting). Fields of an
 //     abstract type or interface, which cannot be added, are left null.
@@ -167,7 +167,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// One element for each distinct value of the key's enum, in declared order; without a key, 5.
+		// One element for each distinct value of the key's enum, in Enum.GetValues order; without a key, 5.
 		static Array KeyValues(FieldInfo key)
 		{
 			if (key == null) return new object[ArrayCount];
