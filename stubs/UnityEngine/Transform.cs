@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Transform (the hierarchy, and local/world position, rotation and scale
-// computed through the parents).
+// computed through the parents). A placeholder (see Placeholders.cs) asked Find/FindChild for a child
+// name it doesn't have answers with a new placeholder child of that name, as the prefab would hold it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,10 +74,20 @@ namespace UnityEngine
 				Transform found = null;
 				foreach (Transform c in t.mChildren)
 					if (c.name == part) { found = c; break; }
-				if (found == null) return null;
-				t = found;
+				if (found == null && (!t.mGameObject.mPlaceholder || t.mGameObject.mDestroyed)) return null;
+				t = found ?? t.PlaceholderChild(part);
 			}
 			return t;
+		}
+
+		Transform PlaceholderChild(string n)
+		{
+			GameObject go = new GameObject(n);
+			go.mPlaceholder = true;
+			go.mActiveSelf = false;
+			go.transform.SetParent(this, false);
+			go.SetActive(true);
+			return go.transform;
 		}
 
 		[Obsolete("use Find")]

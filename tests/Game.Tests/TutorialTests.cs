@@ -151,4 +151,85 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.True(Tutorial.CheckTutorialCondition(TutorialType.SetDeck_End));
 		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.EmployHero));
 	}
+
+	/// <summary> From IntroScene through Google sign-in to the main screen (a new account: terms, nickname, prologue). </summary>
+	void SignInToMain(bool second)
+	{
+		GameHost.Start(second);
+		mServer.PointClient();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		if (NetworkTests.IsOpen(UI_ID.SelectLanguageUI))
+			NetworkTests.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		NetworkTests.GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
+		NetworkTests.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI) || NetworkTests.IsOpen(UI_ID.TermsUI), 60f));
+		if (second)
+			return;
+		TermsUI terms = NetworkTests.GetUI<TermsUI>(UI_ID.TermsUI);
+		foreach (UICheckBox box in terms.GetComponentsInChildren<UICheckBox>(true))
+			box.value = true;
+		terms.OnToggle_Event();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.NicknameUI), 30f));
+		NicknameUI nickname = NetworkTests.GetUI<NicknameUI>(UI_ID.NicknameUI);
+		nickname.GetComponentsInChildren<UIInput>(true)[0].value = "Runner";
+		nickname.Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.DialogUI), 30f));
+		NetworkTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.PrologueUI), 30f));
+		NetworkTests.GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI), 60f));
+	}
+
+	static void CloseNotices()
+	{
+		while (ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.WebViewUI), 2f))
+			NetworkTests.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
+	}
+
+	[Fact]
+	public void ANewAccount_RunsItsFirstTutorialsThroughTheirScreens()
+	{
+		SignInToMain(false);
+		ServerAccount account = System.Linq.Enumerable.Single(mServer.Server.Handlers.Accounts, a => a.Nick == "Runner");
+
+		// The first start's notices closed, the intro starts: two talks, then the adventure
+		// button's focus goes on by itself.
+		CloseNotices();
+		Assert.True(Tutorial.IsPlaying(TutorialType.Intro), OpenUIs());
+		Talk(399101);
+		Overlay.Next();
+		Talk(399102);
+		Overlay.Next();
+		Talk(399103);
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.Intro), 10f));
+
+		// The deck: the deck button, a hero placed, the deck saved, each when the step asks for it.
+		Overlay.Next();
+		MainUI main = NetworkTests.GetUI<MainUI>(UI_ID.MainUI);
+		main.GetComponentsInChildren<Main_MainMenu>(true)[0].Click_DeckSetting();
+		Talk(399104);
+		Overlay.Next();
+		DeckSettingUI deck = NetworkTests.GetUI<DeckSettingUI>(UI_ID.DeckSettingUI);
+		// The new account's heroes all stand in its deck: one taken out does not move the step,
+		// placed again it does.
+		UserCardInfo hero = System.Linq.Enumerable.First(User.CardList.Values);
+		deck.Click_SlotItem(hero);
+		deck.Click_SlotItem(hero);
+		GameHost.Run(0.5f);
+		Assert.NotEqual(MessageManager.GetMessage(399105), OverlayText);
+		deck.Click_Save();
+		Talk(399105);
+		Overlay.Next();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck), 10f));
+		Assert.False(Tutorial.IsPlaying(TutorialType.SetDeck));
+
+		// A second start against the same server starts neither again.
+		SignInToMain(true);
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI), 60f));
+		GameHost.Run(2f);
+		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck));
+		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck }, account.Tutorials);
+	}
+	static string OpenUIs() { string r = ""; foreach (UI_ID id in Enum.GetValues(typeof(UI_ID))) if (NetworkTests.IsOpen(id)) r += id + " "; return r + TempValue.IsFirstStart; }
 }
