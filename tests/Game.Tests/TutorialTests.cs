@@ -196,7 +196,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		// The first start's notices closed, the intro starts: two talks, then the adventure
 		// button's focus goes on by itself.
 		CloseNotices();
-		Assert.True(Tutorial.IsPlaying(TutorialType.Intro), OpenUIs());
+		Assert.True(Tutorial.IsPlaying(TutorialType.Intro));
 		Talk(399101);
 		Overlay.Next();
 		Talk(399102);
@@ -224,12 +224,36 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck), 10f));
 		Assert.False(Tutorial.IsPlaying(TutorialType.SetDeck));
 
-		// A second start against the same server starts neither again.
+		// Back on the main screen the next one starts: the adventure button, then the campaign.
+		NetworkTests.GetUI<QuickMenuUI>(UI_ID.QuickMenuUI).Click_Home();
+		Assert.True(ServerFixture.RunUntil(() => Tutorial.IsPlaying(TutorialType.SetDeck_End), 10f));
+		Talk(399106);
+		Overlay.Next();
+		NetworkTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Adventure();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.CampaignUI), 10f));
+		CampaignUI campaign = NetworkTests.GetUI<CampaignUI>(UI_ID.CampaignUI);
+		// The chapter panel's prefab holds eleven slots; the placeholder's five are copied up to that.
+		Campaign_Chapter_Item[] slots = campaign.GetChapter.GetComponentsInChildren<Campaign_Chapter_Item>(true);
+		for (int i = slots.Length; i < 11; ++i)
+			((GameObject)UnityEngine.Object.Instantiate(slots[0].gameObject)).transform.parent = slots[0].transform.parent;
+		campaign.GetChapter.Init_UI();
+		campaign.Click_EpisodeTab(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Episode_Item>(true), e => e.GetEpisodeInfo != null));
+		GameHost.Run(1f);
+		campaign.GetChapter.Select_Chapter(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Chapter_Item>(true), c => c.GetCampaignInfo != null));
+		campaign.GetChapter.Click_AdventureReady();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.BattleReadyUI), 10f));
+		Assert.True(Tutorial.IsPlaying(TutorialType.SetDeck_End));
+		NetworkTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck_End), 10f));
+
+		// A second start against the same server starts none of them again.
 		SignInToMain(true);
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI), 60f));
+		CloseNotices();
 		GameHost.Run(2f);
-		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck));
-		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck }, account.Tutorials);
+		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
+		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End));
+		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End }, account.Tutorials);
+		// The one after them starts instead.
+		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero));
 	}
-	static string OpenUIs() { string r = ""; foreach (UI_ID id in Enum.GetValues(typeof(UI_ID))) if (NetworkTests.IsOpen(id)) r += id + " "; return r + TempValue.IsFirstStart; }
 }
