@@ -151,4 +151,109 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.True(Tutorial.CheckTutorialCondition(TutorialType.SetDeck_End));
 		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.EmployHero));
 	}
+
+	/// <summary> From IntroScene through Google sign-in to the main screen (a new account: terms, nickname, prologue). </summary>
+	void SignInToMain(bool second)
+	{
+		GameHost.Start(second);
+		mServer.PointClient();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		if (NetworkTests.IsOpen(UI_ID.SelectLanguageUI))
+			NetworkTests.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
+		NetworkTests.GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
+		NetworkTests.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI) || NetworkTests.IsOpen(UI_ID.TermsUI), 60f));
+		if (second)
+			return;
+		TermsUI terms = NetworkTests.GetUI<TermsUI>(UI_ID.TermsUI);
+		foreach (UICheckBox box in terms.GetComponentsInChildren<UICheckBox>(true))
+			box.value = true;
+		terms.OnToggle_Event();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.NicknameUI), 30f));
+		NicknameUI nickname = NetworkTests.GetUI<NicknameUI>(UI_ID.NicknameUI);
+		nickname.GetComponentsInChildren<UIInput>(true)[0].value = "Runner";
+		nickname.Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.DialogUI), 30f));
+		NetworkTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.PrologueUI), 30f));
+		NetworkTests.GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI), 60f));
+	}
+
+	static void CloseNotices()
+	{
+		while (ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.WebViewUI), 2f))
+			NetworkTests.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
+	}
+
+	[Fact]
+	public void ANewAccount_RunsItsFirstTutorialsThroughTheirScreens()
+	{
+		SignInToMain(false);
+		ServerAccount account = System.Linq.Enumerable.Single(mServer.Server.Handlers.Accounts, a => a.Nick == "Runner");
+
+		// The first start's notices closed, the intro starts: two talks, then the adventure
+		// button's focus goes on by itself.
+		CloseNotices();
+		Assert.True(Tutorial.IsPlaying(TutorialType.Intro));
+		Talk(399101);
+		Overlay.Next();
+		Talk(399102);
+		Overlay.Next();
+		Talk(399103);
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.Intro), 10f));
+
+		// The deck: the deck button, a hero placed, the deck saved, each when the step asks for it.
+		Overlay.Next();
+		MainUI main = NetworkTests.GetUI<MainUI>(UI_ID.MainUI);
+		main.GetComponentsInChildren<Main_MainMenu>(true)[0].Click_DeckSetting();
+		Talk(399104);
+		Overlay.Next();
+		DeckSettingUI deck = NetworkTests.GetUI<DeckSettingUI>(UI_ID.DeckSettingUI);
+		// The new account's heroes all stand in its deck: one taken out does not move the step,
+		// placed again it does.
+		UserCardInfo hero = System.Linq.Enumerable.First(User.CardList.Values);
+		deck.Click_SlotItem(hero);
+		deck.Click_SlotItem(hero);
+		GameHost.Run(0.5f);
+		Assert.NotEqual(MessageManager.GetMessage(399105), OverlayText);
+		deck.Click_Save();
+		Talk(399105);
+		Overlay.Next();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck), 10f));
+		Assert.False(Tutorial.IsPlaying(TutorialType.SetDeck));
+
+		// Back on the main screen the next one starts: the adventure button, then the campaign.
+		NetworkTests.GetUI<QuickMenuUI>(UI_ID.QuickMenuUI).Click_Home();
+		Assert.True(ServerFixture.RunUntil(() => Tutorial.IsPlaying(TutorialType.SetDeck_End), 10f));
+		Talk(399106);
+		Overlay.Next();
+		NetworkTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Adventure();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.CampaignUI), 10f));
+		CampaignUI campaign = NetworkTests.GetUI<CampaignUI>(UI_ID.CampaignUI);
+		// The chapter panel's prefab holds eleven slots; the placeholder's five are copied up to that.
+		Campaign_Chapter_Item[] slots = campaign.GetChapter.GetComponentsInChildren<Campaign_Chapter_Item>(true);
+		for (int i = slots.Length; i < 11; ++i)
+			((GameObject)UnityEngine.Object.Instantiate(slots[0].gameObject)).transform.parent = slots[0].transform.parent;
+		campaign.GetChapter.Init_UI();
+		campaign.Click_EpisodeTab(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Episode_Item>(true), e => e.GetEpisodeInfo != null));
+		GameHost.Run(1f);
+		campaign.GetChapter.Select_Chapter(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Chapter_Item>(true), c => c.GetCampaignInfo != null));
+		campaign.GetChapter.Click_AdventureReady();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.BattleReadyUI), 10f));
+		Assert.True(Tutorial.IsPlaying(TutorialType.SetDeck_End));
+		NetworkTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck_End), 10f));
+
+		// A second start against the same server starts none of them again.
+		SignInToMain(true);
+		CloseNotices();
+		GameHost.Run(2f);
+		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
+		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End));
+		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End }, account.Tutorials);
+		// The one after them starts instead.
+		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero));
+	}
 }
