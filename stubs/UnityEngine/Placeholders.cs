@@ -118,32 +118,19 @@ namespace UnityEngine
 				{
 					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
-				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsObjectType(ft.GetElementType()))
+				else if (ft.IsArray && ft.GetArrayRank() == 1 && (IsObjectType(ft.GetElementType()) || IsSerializableClass(ft.GetElementType())))
 				{
 					Array arr = f.GetValue(c) as Array;
 					if (arr != null && arr.Length > 0) continue;
-					FieldInfo key = KeyField(ft.GetElementType());
+					Type et = ft.GetElementType();
+					FieldInfo key = KeyField(et);
 					Array keys = KeyValues(key);
-					arr = Array.CreateInstance(ft.GetElementType(), keys.Length);
+					arr = Array.CreateInstance(et, keys.Length);
 					for (int i = 0; i < keys.Length; i++)
 					{
-						object child = Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling);
-						if (key != null && child != null) key.SetValue(child, keys.GetValue(i));
-						arr.SetValue(child, i);
-					}
-					f.SetValue(c, arr);
-				}
-				else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializableClass(ft.GetElementType()))
-				{
-					Array arr = f.GetValue(c) as Array;
-					if (arr != null && arr.Length > 0) continue;
-					FieldInfo key = KeyField(ft.GetElementType());
-					Array keys = KeyValues(key);
-					arr = Array.CreateInstance(ft.GetElementType(), keys.Length);
-					for (int i = 0; i < keys.Length; i++)
-					{
-						object element = Element(c.gameObject, Cloner.FieldName(f) + i, ft.GetElementType(), depth, filling);
-						if (key != null) key.SetValue(element, keys.GetValue(i));
+						string name = Cloner.FieldName(f) + i;
+						object element = IsObjectType(et) ? Child(c.gameObject, name, et, depth, filling) : Element(c.gameObject, name, et, depth, filling);
+						if (key != null && element != null) key.SetValue(element, keys.GetValue(i));
 						arr.SetValue(element, i);
 					}
 					f.SetValue(c, arr);
