@@ -136,6 +136,66 @@ public class BattleTests
 		Assert.Equal(atk, card.GetTotalStatValue(SubSkillType.eAtk));
 	}
 
+	/// <summary>
+	/// A debuff's sub-skill lands by the chance 85 + effect hit - effect resist: a target that
+	/// resists it fully never takes it; one that doesn't takes it.
+	/// </summary>
+	[Fact]
+	public void ADebuffTheTargetResistsIsNotApplied()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard attacker = First(bm, false);
+		BattleCard target = First(bm, true);
+		SkillInfo skill = new SkillInfo();
+		skill.subEffectInfo[0] = new SkillInfo.SubEffectInfo { link_index = 211, value = -30, rate = 100, duration = 2 };     // defence down
+
+		attacker.GetUserCardInfo.TotalStatus.effect_hit = 0;
+		target.GetUserCardInfo.TotalStatus.effect_res = 100;
+		for (int i = 0; i < 20; i++)
+			Assert.False(bm.CheckSubSkill(0, skill, 1, attacker, target));
+		Assert.False(target.HasBuff(false, SubSkillType.eDef));
+
+		attacker.GetUserCardInfo.TotalStatus.effect_hit = 100;
+		target.GetUserCardInfo.TotalStatus.effect_res = 0;
+		bool hit = false;
+		for (int i = 0; i < 20 && !hit; i++)
+			hit = bm.CheckSubSkill(0, skill, 1, attacker, target);
+		Assert.True(hit);
+		Assert.True(target.HasBuff(false, SubSkillType.eDef));
+	}
+
+	/// <summary>
+	/// The turn order: each tick adds a card's speed to its gauge and the faster card fills it
+	/// first; two gauges full in the same tick go by speed.
+	/// </summary>
+	[Fact]
+	public void TheFasterCardActsFirst()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard fast = First(bm, true);
+		BattleCard slow = First(bm, false);
+		foreach (BattleCard card in bm.GetCardList.Values)
+		{
+			card.AG = 0;
+			card.GetUserCardInfo.TotalStatus.atk_speed = 10;
+		}
+		fast.GetUserCardInfo.TotalStatus.atk_speed = 400;
+		slow.GetUserCardInfo.TotalStatus.atk_speed = 200;
+		bm.Update_TurnOrder(false);
+		Assert.Equal(fast.Key, bm.GetTurnOrder[0]);
+		Assert.Contains(slow.Key, bm.GetTurnOrder);
+		Assert.True(bm.GetTurnOrder.IndexOf(slow.Key) > 0);
+
+		// both gauges full in the same tick: the faster goes first
+		foreach (BattleCard card in bm.GetCardList.Values)
+			card.AG = 0;
+		fast.AG = DamageOperationTable.AG_CHARGE_POINT - fast.GetTotalStatValue(SubSkillType.eAttackSpeed);
+		slow.AG = DamageOperationTable.AG_CHARGE_POINT - slow.GetTotalStatValue(SubSkillType.eAttackSpeed);
+		bm.Update_TurnOrder(false);
+		Assert.Equal(fast.Key, bm.GetTurnOrder[0]);
+		Assert.Equal(slow.Key, bm.GetTurnOrder[1]);
+	}
+
 	static bool IsOpen(UI_ID id)
 	{
 		UIBase ui = MonoSingleton<UIManager>.Instance.GetUI(id, false);
