@@ -247,9 +247,9 @@ public class BattleTests
 	/// <summary>
 	/// The first chapter started on BattleReadyUI and played until AdventureResultUI opens: the
 	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
-	/// skipped; eachFrame runs in every frame.
+	/// skipped; eachFrame runs in every frame; until, when given, ends the run instead.
 	/// </summary>
-	static bool RunChapter(System.Action eachFrame)
+	static bool RunChapter(System.Action eachFrame, System.Func<bool> until = null)
 	{
 		TempValue.CurrBattleType = BattleType.CAMPAIGN;
 		BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
@@ -271,7 +271,7 @@ public class BattleTests
 			PickTarget();
 			if (eachFrame != null)
 				eachFrame();
-			return IsOpen(UI_ID.AdventureResultUI);
+			return until != null ? until() : IsOpen(UI_ID.AdventureResultUI);
 		}, 600f);
 	}
 
@@ -321,6 +321,35 @@ public class BattleTests
 				struck = true;
 			}));
 			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetAllyCount);
+			Assert.Empty(System.Linq.Enumerable.Where(account.CampaignClearBits, b => b != 0));
+		}
+	}
+
+	/// <summary>
+	/// Giving up in the first battle (BattleStopUI's exit, confirmed) asks the server to end the
+	/// run and returns to the main scene on the campaign's list; the chapter is not cleared.
+	/// </summary>
+	[Fact]
+	public void GivingUpInABattleEndsTheRunUncleared()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server);
+			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
+			bool stopped = false;
+			Assert.True(RunChapter(() =>
+			{
+				if (stopped || !IsOpen(UI_ID.BattleUI) || !SingletonList.IsExist<BattleManager>() || First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				Assert.NotEqual(0L, account.ProgressUID);
+				GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
+				GetUI<BattleStopUI>(UI_ID.BattleStopUI).Click_Exit();
+				GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+				stopped = true;
+			}, () => stopped && MonoSingleton<SceneManager>.Instance.GetCurrScene == SceneManager.SceneType.MainScene && IsOpen(UI_ID.CampaignUI)));
+			Assert.True(MonoSingleton<AdventureManager>.Instance.IsGiveUp);
+			Assert.False(IsOpen(UI_ID.AdventureResultUI));
+			Assert.Equal(0L, account.ProgressUID);
 			Assert.Empty(System.Linq.Enumerable.Where(account.CampaignClearBits, b => b != 0));
 		}
 	}
