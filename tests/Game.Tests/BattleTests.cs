@@ -136,6 +136,66 @@ public class BattleTests
 		Assert.Equal(atk, card.GetTotalStatValue(SubSkillType.eAtk));
 	}
 
+	/// <summary>
+	/// A debuff's sub-skill lands by the chance 85 + effect hit - effect resist: a target that
+	/// resists it fully never takes it; one that doesn't takes it.
+	/// </summary>
+	[Fact]
+	public void ADebuffTheTargetResistsIsNotApplied()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard attacker = First(bm, false);
+		BattleCard target = First(bm, true);
+		SkillInfo skill = new SkillInfo();
+		skill.subEffectInfo[0] = new SkillInfo.SubEffectInfo { link_index = 211, value = -30, rate = 100, duration = 2 };     // defence down
+
+		attacker.GetUserCardInfo.TotalStatus.effect_hit = 0;
+		target.GetUserCardInfo.TotalStatus.effect_res = 100;
+		for (int i = 0; i < 20; i++)
+			Assert.False(bm.CheckSubSkill(0, skill, 1, attacker, target));
+		Assert.False(target.HasBuff(false, SubSkillType.eDef));
+
+		attacker.GetUserCardInfo.TotalStatus.effect_hit = 100;
+		target.GetUserCardInfo.TotalStatus.effect_res = 0;
+		bool hit = false;
+		for (int i = 0; i < 20 && !hit; i++)
+			hit = bm.CheckSubSkill(0, skill, 1, attacker, target);
+		Assert.True(hit);
+		Assert.True(target.HasBuff(false, SubSkillType.eDef));
+	}
+
+	/// <summary>
+	/// The turn order: each tick adds a card's speed to its gauge and the faster card fills it
+	/// first; two gauges full in the same tick go by speed.
+	/// </summary>
+	[Fact]
+	public void TheFasterCardActsFirst()
+	{
+		BattleManager bm = LoadBattle();
+		BattleCard fast = First(bm, true);
+		BattleCard slow = First(bm, false);
+		foreach (BattleCard card in bm.GetCardList.Values)
+		{
+			card.AG = 0;
+			card.GetUserCardInfo.TotalStatus.atk_speed = 10;
+		}
+		fast.GetUserCardInfo.TotalStatus.atk_speed = 400;
+		slow.GetUserCardInfo.TotalStatus.atk_speed = 200;
+		bm.Update_TurnOrder(false);
+		Assert.Equal(fast.Key, bm.GetTurnOrder[0]);
+		Assert.Contains(slow.Key, bm.GetTurnOrder);
+		Assert.True(bm.GetTurnOrder.IndexOf(slow.Key) > 0);
+
+		// both gauges full in the same tick: the faster goes first
+		foreach (BattleCard card in bm.GetCardList.Values)
+			card.AG = 0;
+		fast.AG = DamageOperationTable.AG_CHARGE_POINT - fast.GetTotalStatValue(SubSkillType.eAttackSpeed);
+		slow.AG = DamageOperationTable.AG_CHARGE_POINT - slow.GetTotalStatValue(SubSkillType.eAttackSpeed);
+		bm.Update_TurnOrder(false);
+		Assert.Equal(fast.Key, bm.GetTurnOrder[0]);
+		Assert.Equal(slow.Key, bm.GetTurnOrder[1]);
+	}
+
 	static bool IsOpen(UI_ID id)
 	{
 		UIBase ui = MonoSingleton<UIManager>.Instance.GetUI(id, false);
@@ -187,9 +247,9 @@ public class BattleTests
 	/// <summary>
 	/// The first chapter started on BattleReadyUI and played until AdventureResultUI opens: the
 	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
-	/// skipped; eachFrame runs in every frame.
+	/// skipped; eachFrame runs in every frame; until, when given, ends the run instead.
 	/// </summary>
-	static bool RunChapter(System.Action eachFrame)
+	static bool RunChapter(System.Action eachFrame, System.Func<bool> until = null)
 	{
 		TempValue.CurrBattleType = BattleType.CAMPAIGN;
 		BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
@@ -211,7 +271,7 @@ public class BattleTests
 			PickTarget();
 			if (eachFrame != null)
 				eachFrame();
-			return IsOpen(UI_ID.AdventureResultUI);
+			return until != null ? until() : IsOpen(UI_ID.AdventureResultUI);
 		}, 600f);
 	}
 
@@ -261,6 +321,35 @@ public class BattleTests
 				struck = true;
 			}));
 			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetAllyCount);
+			Assert.Empty(System.Linq.Enumerable.Where(account.CampaignClearBits, b => b != 0));
+		}
+	}
+
+	/// <summary>
+	/// Giving up in the first battle (BattleStopUI's exit, confirmed) asks the server to end the
+	/// run and returns to the main scene on the campaign's list; the chapter is not cleared.
+	/// </summary>
+	[Fact]
+	public void GivingUpInABattleEndsTheRunUncleared()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server);
+			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
+			bool stopped = false;
+			Assert.True(RunChapter(() =>
+			{
+				if (stopped || !IsOpen(UI_ID.BattleUI) || !SingletonList.IsExist<BattleManager>() || First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				Assert.NotEqual(0L, account.ProgressUID);
+				GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
+				GetUI<BattleStopUI>(UI_ID.BattleStopUI).Click_Exit();
+				GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+				stopped = true;
+			}, () => stopped && MonoSingleton<SceneManager>.Instance.GetCurrScene == SceneManager.SceneType.MainScene && IsOpen(UI_ID.CampaignUI)));
+			Assert.True(MonoSingleton<AdventureManager>.Instance.IsGiveUp);
+			Assert.False(IsOpen(UI_ID.AdventureResultUI));
+			Assert.Equal(0L, account.ProgressUID);
 			Assert.Empty(System.Linq.Enumerable.Where(account.CampaignClearBits, b => b != 0));
 		}
 	}
