@@ -187,6 +187,46 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 			NetworkTests.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
 	}
 
+	/// <summary>
+	/// The chapter started from BattleReadyUI played to AdventureResultUI: the map's start pressed
+	/// once, then it walks by itself; the boss's talk skipped; the first living enemy picked.
+	/// </summary>
+	static bool RunToResult()
+	{
+		OptionConfig.IsADAuto = true;
+		bool started = false, picked = false;
+		return ServerFixture.RunUntil(() =>
+		{
+			AdventureUI map = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.AdventureUI, false) as AdventureUI;
+			if (!started && map != null && map.IsOpen)
+			{
+				foreach (UILabel label in map.GetComponentsInChildren<UILabel>(true))
+					if (label.name == "lbProgress" && label.text == MessageManager.GetMessage(MessageID.eBattleReady_Start))
+					{
+						started = true;
+						map.GetInfo.Click_Process();
+					}
+			}
+			if (NetworkTests.IsOpen(UI_ID.ConversationUI))
+				NetworkTests.GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
+			if (SingletonList.IsExist<BattleManager>())
+			{
+				BattleManager bm = MonoSingleton<BattleManager>.Instance;
+				if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET)
+					picked = false;
+				else if (!picked)
+					foreach (BattleCard card in bm.GetCardList.Values)
+						if (card.IsEnemy && card.HP > 0)
+						{
+							picked = true;
+							bm.Select_Target(card);
+							break;
+						}
+			}
+			return NetworkTests.IsOpen(UI_ID.AdventureResultUI);
+		}, 600f);
+	}
+
 	[Fact]
 	public void ANewAccount_RunsItsFirstTutorialsThroughTheirScreens()
 	{
@@ -246,13 +286,28 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		NetworkTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
 		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.SetDeck_End), 10f));
 
+		// The first battle's tutorial waits through the chapter (won as BattleTests wins it) for
+		// the result, then talks and waits for the touch on the result's stop.
+		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero_Start));
+		foreach (UserCardInfo card in User.CardList.Values)
+		{
+			card.InitLevel(card.GetCardInfo.max_level);
+			account.GetCard(card.UniqueIndex).Level = card.Level;
+		}
+		Assert.True(RunToResult());
+		Talk(399107);
+		Assert.DoesNotContain((int)TutorialType.EmployHero_Start, account.Tutorials);
+		Overlay.Next();
+		NetworkTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Stop();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.EmployHero_Start), 10f));
+
 		// A second start against the same server starts none of them again.
 		SignInToMain(true);
 		CloseNotices();
 		GameHost.Run(2f);
 		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
-		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End));
-		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End }, account.Tutorials);
+		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End, TutorialType.EmployHero_Start));
+		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End, (int)TutorialType.EmployHero_Start }, account.Tutorials);
 		// The one after them starts instead.
 		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero));
 	}
