@@ -41,7 +41,7 @@ public class ServerHandlers
             { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
-            { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => Lists(res, "si", "bi", "pi") },
+            { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
             { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 

@@ -301,6 +301,16 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		NetworkTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Stop();
 		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.EmployHero_Start), 10f));
 
+		// Home again, hiring starts: its talk, then the shop's button.
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI) && Tutorial.IsPlaying(TutorialType.EmployHero), 30f));
+		Talk(399108);
+		Overlay.Next();
+		NetworkTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Shop();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.ShopUI), 10f));
+		ShopUI shop = NetworkTests.GetUI<ShopUI>(UI_ID.ShopUI);
+		// The hire offered on the shop's hero tab.
+		Assert.True(ServerFixture.RunUntil(() => System.Linq.Enumerable.Any(shop.GetComponentsInChildren<Shop_Item>(true), i => i.GetCurrInfo != null), 10f));
+
 		// A second start against the same server starts none of them again.
 		SignInToMain(true);
 		CloseNotices();
