@@ -31,7 +31,7 @@ public class ServerAccount
     public int Energy = 30;             // cp
     public int Key = 5;                 // bp
     public int Sword = 5;               // kp
-    public int AllyPoint = 0;
+    public int AllyPoint = 1000;        // a first hire's worth of friendship points
     public int Mileage = 0;
     public int Honor = 0;
     public int BaseDeck = 1;
@@ -39,12 +39,15 @@ public class ServerAccount
     public long GuestId;
     public long ProgressUID;
     public int CampaignIndex;           // the campaign of ProgressUID
+    public int[] CampaignEvents = new int[0];   // its route, a slot each
+    public int BossDrop;                // the card its boss dropped, given with the reward
     public long NextUid = 1;
     public readonly List<ServerCard> Cards = new List<ServerCard>();
     public readonly Dictionary<int, List<long>> Decks = new Dictionary<int, List<long>>();
     public readonly List<long> CampaignClearBits = new List<long>();
     public readonly List<int> Tutorials = new List<int>();          // the finished tutorials
     public readonly List<int> TutorialItems = new List<int>();      // the tutorial gifts given
+    public readonly Dictionary<int, int> Items = new Dictionary<int, int>();    // the other items' counts
 
     public ServerAccount(long userIndex)
     {
@@ -69,6 +72,13 @@ public class ServerAccount
         return card;
     }
 
+    /// <summary> Exp gained, and the level the total reaches. </summary>
+    public void AddExp(int exp)
+    {
+        Exp += exp;
+        Level = ServerTables.Level(Exp);
+    }
+
     public ServerCard GetCard(long uid)
     {
         return Cards.Find(c => c.Uid == uid);
@@ -87,6 +97,41 @@ public class ServerAccount
         while (CampaignClearBits.Count <= word)
             CampaignClearBits.Add(0);
         CampaignClearBits[word] |= 1L << (chapter - 1);
+    }
+
+    /// <summary> The count of an item: the goods by their ItemIndexType, the others from Items. </summary>
+    public int GetItem(int index)
+    {
+        switch ((ItemIndexType)index)
+        {
+            case ItemIndexType.GOLD: return Gold;
+            case ItemIndexType.DIAMOND: return Cash;
+            case ItemIndexType.FP: return AllyPoint;
+            case ItemIndexType.HONOR: return Honor;
+            case ItemIndexType.ENERGY: return Energy;
+            case ItemIndexType.KEY: return Key;
+            case ItemIndexType.SWORD: return Sword;
+            case ItemIndexType.MILEAGE: return Mileage;
+        }
+        int count;
+        Items.TryGetValue(index, out count);
+        return count;
+    }
+
+    public void SetItem(int index, int count)
+    {
+        switch ((ItemIndexType)index)
+        {
+            case ItemIndexType.GOLD: Gold = count; return;
+            case ItemIndexType.DIAMOND: Cash = count; return;
+            case ItemIndexType.FP: AllyPoint = count; return;
+            case ItemIndexType.HONOR: Honor = count; return;
+            case ItemIndexType.ENERGY: Energy = count; return;
+            case ItemIndexType.KEY: Key = count; return;
+            case ItemIndexType.SWORD: Sword = count; return;
+            case ItemIndexType.MILEAGE: Mileage = count; return;
+        }
+        Items[index] = count;
     }
 
     /// <summary> Goods, as the main, session and new-check replies read them. </summary>

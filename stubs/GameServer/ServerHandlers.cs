@@ -17,6 +17,7 @@ public class ServerHandlers
 
     public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
     long mNextProgressUid = 1;
+    readonly Random mRandom = new Random();
 
     public ServerHandlers(GameServer server)
     {
@@ -42,6 +43,7 @@ public class ServerHandlers
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
+            { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
             { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
             { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
@@ -62,8 +64,9 @@ public class ServerHandlers
             // 캠페인
             { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
             { PacketType.Req_Start_Campaign,           StartCampaign },
+            { PacketType.Req_Update_Campaign_Progress, UpdateCampaign },
             { PacketType.Req_End_Campaign_Battle,      EndCampaignBattle },
-            { PacketType.Req_Request_Campaign_Reward,  (s, req, res) => { s.Account.SetCampaignClear(s.Account.CampaignIndex); s.Account.ProgressUID = 0; } },
+            { PacketType.Req_Request_Campaign_Reward,  CampaignReward },
             { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
 
             // the other battles: a new progress id each start
@@ -164,6 +167,7 @@ public class ServerHandlers
         a.AddGoods(res);
         res["vl"] = 0;
         res["vp"] = 0;
+        res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
         res["ct"] = new JsonArray(1, 1, 1);
@@ -192,10 +196,62 @@ public class ServerHandlers
                 res["mov"] = 10;
                 break;
             default:
-                res["ii"] = (int)(type == (int)TutorialRequestType.Request_EmployScroll ? ItemIndexType.NORMAL_SCROLL : ItemIndexType.LUXURY_SCROLL);
-                res["iq"] = 1;
+                int scroll = (int)(type == (int)TutorialRequestType.Request_EmployScroll ? ItemIndexType.NORMAL_SCROLL : ItemIndexType.LUXURY_SCROLL);
+                s.Account.SetItem(scroll, s.Account.GetItem(scroll) + 1);
+                res["ii"] = scroll;
+                res["iq"] = s.Account.GetItem(scroll);
                 break;
         }
+    }
+
+    /// <summary>
+    /// A shop entry bought with the account's goods (ShopTable: product type, index and value, the
+    /// two prices; a set is ten): status 1 for an entry it has none of, 2 for too few goods.
+    /// </summary>
+    void PurchaseShopItem(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        string[] row = ServerTables.Row("ShopTable", (int)req["sii"]);
+        int count = (int)req["s"] == 1 ? 10 : 1;
+        if (row == null || (int.Parse(row[4]) != (int)ProductType.ITEM && int.Parse(row[4]) != (int)ProductType.HERO))
+        {
+            res["status"] = 1;
+            return;
+        }
+        int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * count);
+        int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * count;
+        if ((priceType != 0 && a.GetItem(priceType) < price) || (priceType2 != 0 && a.GetItem(priceType2) < price2))
+        {
+            res["status"] = 2;
+            return;
+        }
+        JsonArray used = new JsonArray();
+        foreach (int[] p in new[] { new[] { priceType, price }, new[] { priceType2, price2 } }.Where(p => p[0] != 0))
+        {
+            a.SetItem(p[0], a.GetItem(p[0]) - p[1]);
+            used.Add(new JsonObject { ["uii"] = p[0], ["tiq"] = a.GetItem(p[0]) });
+        }
+        JsonArray got = new JsonArray();
+        int product = int.Parse(row[5]), value = int.Parse(row[6]);
+        if (int.Parse(row[4]) == (int)ProductType.HERO)
+        {
+            List<int> heroes = ServerTables.Heroes();
+            for (int i = 0; i < count * value; i++)
+            {
+                ServerCard card = a.AddCard(heroes[mRandom.Next(heroes.Count)]);
+                got.Add(new JsonObject { ["ii"] = card.Index, ["uid"] = card.Uid });
+            }
+        }
+        else
+        {
+            a.SetItem(product, a.GetItem(product) + value * count);
+            got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.GetItem(product) });
+        }
+        res["ui"] = used;
+        res["gi"] = got;
+        res["vl"] = 0;
+        res["tvp"] = 0;
+        res["gpc"] = 0;
     }
 
     void UserCards(ServerSession s, JsonObject req, JsonObject res)
@@ -262,22 +318,81 @@ public class ServerHandlers
         res["get_gold"] = 0;
     }
 
+    // The stand-in's amounts, which no table of the client holds: a gold or exp event's, a won
+    // battle's, and an energy event's.
+    const int EventGold = 100, EventExp = 50, BattleGold = 50, BattleExp = 20, EventEnergy = 5;
+
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
         Progress(s.Account, res);
         s.Account.CampaignIndex = (int)req["campaign_index"];
         res["used_cp"] = 0;
-        // one event a slot of the route (the placeholder route has ten): gold, a battle, exp, a battle,
-        // a battle, then empty slots
-        res["cam_events"] = new JsonArray(new[] { 1, 21, 2, 21, 21, 0, 0, 0, 0, 0 }.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+        // one event a slot of the route (the placeholder route has eleven): gold, a battle, exp,
+        // energy, a battle, a battle, then empty slots
+        s.Account.CampaignEvents = new[] { 1, 21, 2, 3, 21, 21, 0, 0, 0, 0, 0 };
+        res["cam_events"] = new JsonArray(s.Account.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
     }
 
-    // The deck's cards with their level and exp after the battle.
+    /// <summary> The route's next event (step s counts its events from 1): what it gives. </summary>
+    void UpdateCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int[] events = a.CampaignEvents.Where(t => t != 0).ToArray();
+        int step = (int)req["s"];
+        switch (step >= 1 && step <= events.Length ? (Adventure_EventType)events[step - 1] : Adventure_EventType.eEmpty)
+        {
+            case Adventure_EventType.eGold:
+                a.Gold += EventGold;
+                res["get_gold"] = EventGold;
+                break;
+            case Adventure_EventType.eExp:
+                a.AddExp(EventExp);
+                res["get_exp"] = EventExp;
+                break;
+            case Adventure_EventType.eEnergy:
+                a.Energy += EventEnergy;
+                res["get_cp"] = EventEnergy;
+                break;
+        }
+    }
+
+    // A won battle's gold and exp, and the boss's drop (step 99); the deck's cards with their level
+    // and exp after the battle.
     void EndCampaignBattle(ServerSession s, JsonObject req, JsonObject res)
     {
+        ServerAccount a = s.Account;
         res["result"] = (int)req["result"];
-        res["cards"] = new JsonArray(s.Account.Decks[s.Account.BaseDeck].Select(uid => s.Account.GetCard(uid)).Where(c => c != null)
+        if ((int)req["result"] == 1)
+        {
+            a.Gold += BattleGold;
+            a.AddExp(BattleExp);
+            res["get_gold"] = BattleGold;
+            res["get_exp"] = BattleExp;
+            List<int> drops = ServerTables.BossDrops(a.CampaignIndex);
+            if ((int)req["step"] == 99 && drops.Count > 0)
+            {
+                a.BossDrop = drops[mRandom.Next(drops.Count)];
+                res["get_item_type"] = 1;
+                res["get_item_index"] = a.BossDrop;
+                res["get_item_quantity"] = 1;
+            }
+        }
+        res["cards"] = new JsonArray(a.Decks[a.BaseDeck].Select(uid => a.GetCard(uid)).Where(c => c != null)
             .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = 0 }).ToArray());
+    }
+
+    /// <summary> The chapter cleared, and the boss's card given. </summary>
+    void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.SetCampaignClear(a.CampaignIndex);
+        a.ProgressUID = 0;
+        if (a.BossDrop != 0)
+        {
+            ServerCard card = a.AddCard(a.BossDrop);
+            res["cards"] = new JsonArray(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
+            a.BossDrop = 0;
+        }
     }
 
     void Progress(ServerAccount a, JsonObject res)

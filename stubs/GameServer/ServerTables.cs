@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 public static class ServerTables
 {
@@ -37,6 +38,58 @@ public static class ServerTables
             if (heroes.Count < count)
                 heroes.Add(int.Parse(row[0]));
         return heroes;
+    }
+
+    /// <summary> A table's row of that index, or null. </summary>
+    public static string[] Row(string table, int index)
+    {
+        foreach (string[] row in Rows(table))
+            if (int.Parse(row[0]) == index)
+                return row;
+        return null;
+    }
+
+    /// <summary> The hero cards a hire picks from: the card table numbers its monsters from 9001. </summary>
+    public static List<int> Heroes()
+    {
+        List<int> heroes = new List<int>();
+        foreach (string[] row in Rows("CardTable"))
+            if (int.Parse(row[0]) < 9001)
+                heroes.Add(int.Parse(row[0]));
+        return heroes;
+    }
+
+    /// <summary> The level an account's total exp reaches (PcLevelTable: level, exp, accumulated exp). </summary>
+    public static int Level(int exp)
+    {
+        int level = 1;
+        foreach (string[] row in Rows("PcLevelTable"))
+            if (int.Parse(row[2]) <= exp)
+                level = int.Parse(row[0]);
+        return level;
+    }
+
+    /// <summary>
+    /// The hero cards a campaign's boss may drop, as Campaign_Chapter shows them: the boss battle
+    /// (CampaignTable column 12), its boss (CampaignBattleTable column 1), the boss's first drop
+    /// pair of type 1 (CampaignBossTable columns 17 to 26) and that row of CardDropTable.
+    /// </summary>
+    public static List<int> BossDrops(int campaignIndex)
+    {
+        List<int> cards = new List<int>();
+        string[] campaign = Row("CampaignTable", campaignIndex);
+        string[] battle = campaign == null ? null : Row("CampaignBattleTable", int.Parse(campaign[12]));
+        string[] boss = battle == null ? null : Row("CampaignBossTable", int.Parse(battle[1]));
+        for (int i = 17; boss != null && i + 1 < boss.Length; i += 2)
+        {
+            if (int.Parse(boss[i]) != 1)
+                continue;
+            foreach (string[] row in Rows("CardDropTable"))
+                if (int.Parse(row[0]) == int.Parse(boss[i + 1]) && int.Parse(row[1]) == 1)
+                    cards.AddRange(row.Skip(2).Select(int.Parse).Where(c => c != 0));
+            break;
+        }
+        return cards;
     }
 
     /// <summary> A campaign's difficulty, episode and chapter (CampaignTable columns 3 to 5). </summary>

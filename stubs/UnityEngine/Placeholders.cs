@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: the placeholders that stand for Unity's prefabs and scenes.
 //   - A prefab (Resources.Load) is a GameObject named after the path's last part, carrying the component
 //     of that type name where a loaded assembly has one, or the type named in Resources/<path>.prefab.
+//     That file's further lines, "field Type Type ...", give a field its children, one carrying each
+//     named component in turn (an item row's prefab of each kind).
 //     It is an asset: not in the scene, its Awake never runs; Instantiate makes the live copy.
 //   - A scene (Application.LoadLevel / Engine.LoadScene) is a live GameObject named after the scene,
 //     carrying the component of that name, by the same rule.
@@ -8,8 +10,8 @@
 //     component type by adding it on the first ask, except that a placeholder child whose placeholder
 //     parent carries a T answers with the parent's (a component made a child for its field finds
 //     the component that made it, as parts of one prefab object do). GetComponentsInChildren<T>()
-//     that finds none adds 10 placeholder children carrying it (a row of digits 0..9 is the
-//     longest row the game indexes).
+//     that finds none adds 11 placeholder children carrying it (a campaign's eleven chapters are
+//     the longest row the game indexes).
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
@@ -31,7 +33,7 @@ namespace UnityEngine
 	internal static class Placeholders
 	{
 		const int ArrayCount = 5;
-		const int ChildrenCount = 10;
+		const int ChildrenCount = 11;
 		const int MaxDepth = 3;
 
 		internal static GameObject Prefab(string path)
@@ -42,12 +44,16 @@ namespace UnityEngine
 			go.mAsset = true;
 			go.mPlaceholder = true;
 			Type t = Engine.FindComponentType(typeName);
-			if (t != null) Add(go, t);
+			if (t != null)
+			{
+				Component c = Engine.AddComponent(go, t, false);
+				if (c != null) Fill(c, 0, new List<Type>(), Resources.PrefabFieldTypes(path));
+			}
 			return go;
 		}
 
-		// GetComponentsInChildren on a placeholder that finds none: 10 placeholder children carrying
-		// the type, named after it with 0..9 appended.
+		// GetComponentsInChildren on a placeholder that finds none: 11 placeholder children carrying
+		// the type, named after it with 0..10 appended.
 		internal static List<Component> AddAskedChildren(GameObject go, Type type)
 		{
 			List<Component> list = new List<Component>();
@@ -106,7 +112,8 @@ namespace UnityEngine
 		}
 
 		// Fills the null GameObject/component fields of c with placeholder children.
-		static void Fill(Component c, int depth, List<Type> filling)
+		// A prefab's data file may name the components of a field's children (fieldTypes).
+		static void Fill(Component c, int depth, List<Type> filling, Dictionary<string, string[]> fieldTypes = null)
 		{
 			Type type = c.GetType();
 			if (type.Assembly == typeof(Engine).Assembly || depth > MaxDepth || filling.Contains(type)) return;
@@ -114,7 +121,19 @@ namespace UnityEngine
 			foreach (FieldInfo f in Cloner.SerializedFields(type))
 			{
 				Type ft = f.FieldType;
-				if (IsObjectType(ft))
+				string[] named;
+				if (fieldTypes != null && fieldTypes.TryGetValue(Cloner.FieldName(f), out named))
+				{
+					Type et = ft.IsArray ? ft.GetElementType() : ft;
+					Array arr = Array.CreateInstance(et, named.Length);
+					for (int i = 0; i < named.Length; i++)
+					{
+						Component nc = (Component)Child(c.gameObject, Cloner.FieldName(f) + (ft.IsArray ? i.ToString() : ""), Engine.FindComponentType(named[i]), depth, filling);
+						arr.SetValue(et == typeof(GameObject) ? (object)nc.gameObject : nc, i);
+					}
+					f.SetValue(c, ft.IsArray ? arr : arr.GetValue(0));
+				}
+				else if (IsObjectType(ft))
 				{
 					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}

@@ -6,10 +6,12 @@
 //   - asked for art, sound or data by type (Texture, AudioClip, Font, a ScriptableObject ...), a blank
 //     asset of that type named after the path;
 //   - otherwise a placeholder prefab (see Placeholders.cs): a GameObject named after the path's last
-//     part, carrying the component of that type name (or the type named in <path>.prefab).
+//     part, carrying the component of that type name (or the type named in <path>.prefab, whose
+//     further lines name the components of a field's placeholder children).
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -159,21 +161,39 @@ namespace UnityEngine
 			return null;
 		}
 
-		// The one line of src/Resources/<path>.prefab: the component type the prefab carries.
+		// The first line of src/Resources/<path>.prefab: the component type the prefab carries.
 		internal static string PrefabComponentName(string path)
+		{
+			string[] lines = PrefabLines(path);
+			return lines.Length > 0 ? lines[0] : null;
+		}
+
+		// The further lines of src/Resources/<path>.prefab, "field Type Type ...": the placeholder
+		// children that the field of the prefab's component holds, one carrying each type in turn.
+		internal static Dictionary<string, string[]> PrefabFieldTypes(string path)
+		{
+			Dictionary<string, string[]> fields = new Dictionary<string, string[]>();
+			string[] lines = PrefabLines(path);
+			for (int i = 1; i < lines.Length; i++)
+			{
+				string[] words = lines[i].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+				fields[words[0]] = words.Skip(1).ToArray();
+			}
+			return fields;
+		}
+
+		static string[] PrefabLines(string path)
 		{
 			string[] parts = path.Split('/');
 			string dir = Engine.ResourcesPath;
 			for (int i = 0; i < parts.Length - 1; i++)
 			{
 				dir = Entry(dir, parts[i], true);
-				if (dir == null) return null;
+				if (dir == null) return new string[0];
 			}
 			string f = Entry(dir, parts[parts.Length - 1] + ".prefab", false);
-			if (f == null) return null;
-			foreach (string line in File.ReadAllLines(f))
-				if (line.Trim().Length > 0) return line.Trim();
-			return null;
+			if (f == null) return new string[0];
+			return File.ReadAllLines(f).Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
 		}
 
 		static string Entry(string dir, string name, bool directory)

@@ -247,7 +247,7 @@ public class BattleTests
 	/// <summary>
 	/// The first chapter started on BattleReadyUI and played until AdventureResultUI opens: the
 	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
-	/// skipped; eachFrame runs in every frame; until, when given, ends the run instead.
+	/// skipped, a level-up closed; eachFrame runs in every frame; until, when given, ends the run instead.
 	/// </summary>
 	static bool RunChapter(System.Action eachFrame, System.Func<bool> until = null)
 	{
@@ -268,6 +268,8 @@ public class BattleTests
 			}
 			if (IsOpen(UI_ID.ConversationUI))
 				GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
+			if (IsOpen(UI_ID.UserLevelUpUI))
+				GetUI<UserLevelUpUI>(UI_ID.UserLevelUpUI).Event_ESC();
 			PickTarget();
 			if (eachFrame != null)
 				eachFrame();
@@ -292,10 +294,23 @@ public class BattleTests
 				card.InitLevel(card.GetCardInfo.max_level);
 				account.GetCard(card.UniqueIndex).Level = card.Level;
 			}
+			int gold = account.Gold, exp = account.Exp, heroes = account.Cards.Count;
 			Assert.True(RunChapter(null));
 			// the boss beaten: the chapter's reward asked for and the chapter cleared on the server
 			Assert.NotEqual(0L, account.CampaignClearBits[0]);
 			Assert.Equal(0L, account.ProgressUID);
+			// the gold and exp of the route's events and won battles, shown on the result and held
+			// by the account; the energy found on the way listed; the boss's card among the heroes
+			AdventureManager adventure = MonoSingleton<AdventureManager>.Instance;
+			Assert.True(adventure.TotalGold > 0 && adventure.TotalExp > 0);
+			Assert.Equal(gold + adventure.TotalGold, account.Gold);
+			Assert.Equal(exp + adventure.TotalExp, account.Exp);
+			Assert.Equal(Utility.InsertComma(adventure.TotalGold), Find<UILabel>(GetUI<AdventureResultUI>(UI_ID.AdventureResultUI), "lbTotalGold").text);
+			Assert.Equal(account.Gold, MonoSingleton<UserInfo>.Instance.Gold);
+			Assert.Contains(adventure.GetEventList, e => e.eventType == Adventure_EventType.eEnergy);
+			Assert.Equal(heroes + 1, account.Cards.Count);
+			Assert.Contains(adventure.GetEventList, e => e.isBoss && e.eventValue == account.Cards[heroes].Index);
+			Assert.NotNull(MonoSingleton<UserInfo>.Instance.GetCard(account.Cards[heroes].Uid));
 		}
 	}
 

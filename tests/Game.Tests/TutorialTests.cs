@@ -189,7 +189,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 
 	/// <summary>
 	/// The chapter started from BattleReadyUI played to AdventureResultUI: the map's start pressed
-	/// once, then it walks by itself; the boss's talk skipped; the first living enemy picked.
+	/// once, then it walks by itself; the boss's talk skipped, a level-up closed; the first living enemy picked.
 	/// </summary>
 	static bool RunToResult()
 	{
@@ -209,6 +209,8 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 			}
 			if (NetworkTests.IsOpen(UI_ID.ConversationUI))
 				NetworkTests.GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
+			if (NetworkTests.IsOpen(UI_ID.UserLevelUpUI))
+				NetworkTests.GetUI<UserLevelUpUI>(UI_ID.UserLevelUpUI).Event_ESC();
 			if (SingletonList.IsExist<BattleManager>())
 			{
 				BattleManager bm = MonoSingleton<BattleManager>.Instance;
@@ -272,11 +274,6 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		NetworkTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Adventure();
 		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.CampaignUI), 10f));
 		CampaignUI campaign = NetworkTests.GetUI<CampaignUI>(UI_ID.CampaignUI);
-		// The chapter panel's prefab holds eleven slots; the placeholder's five are copied up to that.
-		Campaign_Chapter_Item[] slots = campaign.GetChapter.GetComponentsInChildren<Campaign_Chapter_Item>(true);
-		for (int i = slots.Length; i < 11; ++i)
-			((GameObject)UnityEngine.Object.Instantiate(slots[0].gameObject)).transform.parent = slots[0].transform.parent;
-		campaign.GetChapter.Init_UI();
 		campaign.Click_EpisodeTab(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Episode_Item>(true), e => e.GetEpisodeInfo != null));
 		GameHost.Run(1f);
 		campaign.GetChapter.Select_Chapter(System.Linq.Enumerable.First(campaign.GetComponentsInChildren<Campaign_Chapter_Item>(true), c => c.GetCampaignInfo != null));
@@ -309,16 +306,27 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.ShopUI), 10f));
 		ShopUI shop = NetworkTests.GetUI<ShopUI>(UI_ID.ShopUI);
 		// The hire offered on the shop's hero tab.
-		Assert.True(ServerFixture.RunUntil(() => System.Linq.Enumerable.Any(shop.GetComponentsInChildren<Shop_Item>(true), i => i.GetCurrInfo != null), 10f));
+		Assert.True(ServerFixture.RunUntil(() => System.Linq.Enumerable.Any(shop.GetComponentsInChildren<Shop_Item_Hero>(true), i => i.GetCurrInfo != null), 10f));
+
+		// The hire bought at once, the hero shown, its card closed: the talk, then hiring is recorded.
+		int heroes = account.Cards.Count;
+		System.Linq.Enumerable.First(shop.GetComponentsInChildren<Shop_Item_Hero>(true), i => i.GetCurrInfo != null).Click_ShopItem();
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.ShopGachaUI), 10f));
+		Assert.Equal(heroes + 1, account.Cards.Count);
+		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.CardDetailUI) && !NetworkTests.IsOpen(UI_ID.ShopGachaUI), 20f));
+		NetworkTests.GetUI<CardDetailUI>(UI_ID.CardDetailUI).Event_ESC();
+		Talk(399109);
+		Overlay.Next();
+		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.EmployHero), 10f));
 
 		// A second start against the same server starts none of them again.
 		SignInToMain(true);
 		CloseNotices();
 		GameHost.Run(2f);
 		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
-		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End, TutorialType.EmployHero_Start));
-		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End, (int)TutorialType.EmployHero_Start }, account.Tutorials);
+		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End, TutorialType.EmployHero_Start, TutorialType.EmployHero));
+		Assert.Equal(new[] { (int)TutorialType.Intro, (int)TutorialType.SetDeck, (int)TutorialType.SetDeck_End, (int)TutorialType.EmployHero_Start, (int)TutorialType.EmployHero }, account.Tutorials);
 		// The one after them starts instead.
-		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero));
+		Assert.True(Tutorial.IsPlaying(TutorialType.EmployHero_Luxury_Main));
 	}
 }
