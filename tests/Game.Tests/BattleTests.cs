@@ -270,9 +270,9 @@ public class BattleTests
 				GetUI<ConversationUI>(UI_ID.ConversationUI).Skip_Scenario();
 			if (IsOpen(UI_ID.UserLevelUpUI))
 				GetUI<UserLevelUpUI>(UI_ID.UserLevelUpUI).Event_ESC();
-			PickTarget();
 			if (eachFrame != null)
 				eachFrame();
+			PickTarget();
 			return until != null ? until() : IsOpen(UI_ID.AdventureResultUI);
 		}, 600f);
 	}
@@ -307,10 +307,37 @@ public class BattleTests
 			Assert.Equal(exp + adventure.TotalExp, account.Exp);
 			Assert.Equal(Utility.InsertComma(adventure.TotalGold), Find<UILabel>(GetUI<AdventureResultUI>(UI_ID.AdventureResultUI), "lbTotalGold").text);
 			Assert.Equal(account.Gold, MonoSingleton<UserInfo>.Instance.Gold);
+			Assert.True(MonoSingleton<UserInfo>.Instance.IsCampaignClear(1, 1, 1));
 			Assert.Contains(adventure.GetEventList, e => e.eventType == Adventure_EventType.eEnergy);
 			Assert.Equal(heroes + 1, account.Cards.Count);
 			Assert.Contains(adventure.GetEventList, e => e.isBoss && e.eventValue == account.Cards[heroes].Index);
 			Assert.NotNull(MonoSingleton<UserInfo>.Instance.GetCard(account.Cards[heroes].Uid));
+		}
+	}
+
+	/// <summary>
+	/// A hero's first skill picked by hand on its turn (the skill bar's icon, then a target) is
+	/// cast: its cooldown starts.
+	/// </summary>
+	[Fact]
+	public void ASkillPickedByHandIsCast()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server);
+			BattleCard hero = null;
+			Assert.True(RunChapter(() =>
+			{
+				if (hero != null || !SingletonList.IsExist<BattleManager>() || !IsOpen(UI_ID.BattleUI))
+					return;
+				BattleManager bm = MonoSingleton<BattleManager>.Instance;
+				if (bm.BattleState != BattleManager.BattleStateType.SELECT_TARGET || bm.GetCurrTurn.IsEnemy || bm.GetCurrTurn.SkillCoolDown[0] != 0)
+					return;
+				hero = bm.GetCurrTurn;
+				// icon 0 is the plain attack, icon 1 the first skill
+				GetUI<BattleUI>(UI_ID.BattleUI).GetComponentsInChildren<Battle_SkillIcon>(true)[1].Click_Icon();
+			}, () => (hero != null && hero.SkillCoolDown[0] > 0) || IsOpen(UI_ID.AdventureResultUI)));
+			Assert.True(hero.SkillCoolDown[0] > 0);
 		}
 	}
 
