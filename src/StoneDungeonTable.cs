@@ -9,6 +9,12 @@ public class StoneDungeonTable: TableBase
 	{
 	}
 
+	/// <summary> The dungeon type the rows are filed under. </summary>
+	protected virtual DungeonType Type
+	{
+		get { return DungeonType.STONE; }
+	}
+
 	/// <summary>
 	/// Same leading columns as EquipDungeonTable, but the enemy slots are followed by one reward
 	/// item and its count range instead of drop lists.
@@ -21,7 +27,7 @@ public class StoneDungeonTable: TableBase
 		int splitIndex = 0;
 		
 		// 진행 생명 보상
-		info.type = DungeonType.STONE;
+		info.type = Type;
 		info.index = int.Parse(split[splitIndex++]); 
 		info.subType = int.Parse(split[splitIndex++]); 
 		info.diff = int.Parse(split[splitIndex++]); 
