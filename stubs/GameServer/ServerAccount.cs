@@ -1,6 +1,7 @@
 // Stand-in for the game server's account store: one small in-memory account per sign-in key, made
 // from a starting account (a few heroes, a deck, some goods), and the session a connection holds.
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Text.Json.Nodes;
 
 public class ServerCard
@@ -99,39 +100,21 @@ public class ServerAccount
         CampaignClearBits[word] |= 1L << (chapter - 1);
     }
 
-    /// <summary> The count of an item: the goods by their ItemIndexType, the others from Items. </summary>
-    public int GetItem(int index)
+    /// <summary> The count of an item: the goods by their ItemIndexType, the others in Items. </summary>
+    public ref int Item(int index)
     {
         switch ((ItemIndexType)index)
         {
-            case ItemIndexType.GOLD: return Gold;
-            case ItemIndexType.DIAMOND: return Cash;
-            case ItemIndexType.FP: return AllyPoint;
-            case ItemIndexType.HONOR: return Honor;
-            case ItemIndexType.ENERGY: return Energy;
-            case ItemIndexType.KEY: return Key;
-            case ItemIndexType.SWORD: return Sword;
-            case ItemIndexType.MILEAGE: return Mileage;
+            case ItemIndexType.GOLD: return ref Gold;
+            case ItemIndexType.DIAMOND: return ref Cash;
+            case ItemIndexType.FP: return ref AllyPoint;
+            case ItemIndexType.HONOR: return ref Honor;
+            case ItemIndexType.ENERGY: return ref Energy;
+            case ItemIndexType.KEY: return ref Key;
+            case ItemIndexType.SWORD: return ref Sword;
+            case ItemIndexType.MILEAGE: return ref Mileage;
         }
-        int count;
-        Items.TryGetValue(index, out count);
-        return count;
-    }
-
-    public void SetItem(int index, int count)
-    {
-        switch ((ItemIndexType)index)
-        {
-            case ItemIndexType.GOLD: Gold = count; return;
-            case ItemIndexType.DIAMOND: Cash = count; return;
-            case ItemIndexType.FP: AllyPoint = count; return;
-            case ItemIndexType.HONOR: Honor = count; return;
-            case ItemIndexType.ENERGY: Energy = count; return;
-            case ItemIndexType.KEY: Key = count; return;
-            case ItemIndexType.SWORD: Sword = count; return;
-            case ItemIndexType.MILEAGE: Mileage = count; return;
-        }
-        Items[index] = count;
+        return ref CollectionsMarshal.GetValueRefOrAddDefault(Items, index, out _);
     }
 
     /// <summary> Goods, as the main, session and new-check replies read them. </summary>

@@ -197,9 +197,9 @@ public class ServerHandlers
                 break;
             default:
                 int scroll = (int)(type == (int)TutorialRequestType.Request_EmployScroll ? ItemIndexType.NORMAL_SCROLL : ItemIndexType.LUXURY_SCROLL);
-                s.Account.SetItem(scroll, s.Account.GetItem(scroll) + 1);
+                s.Account.Item(scroll) += 1;
                 res["ii"] = scroll;
-                res["iq"] = s.Account.GetItem(scroll);
+                res["iq"] = s.Account.Item(scroll);
                 break;
         }
     }
@@ -213,14 +213,15 @@ public class ServerHandlers
         ServerAccount a = s.Account;
         string[] row = ServerTables.Row("ShopTable", (int)req["sii"]);
         int count = (int)req["s"] == 1 ? 10 : 1;
-        if (row == null || (int.Parse(row[4]) != (int)ProductType.ITEM && int.Parse(row[4]) != (int)ProductType.HERO))
+        ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
+        if (type != ProductType.ITEM && type != ProductType.HERO)
         {
             res["status"] = 1;
             return;
         }
         int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * count);
         int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * count;
-        if ((priceType != 0 && a.GetItem(priceType) < price) || (priceType2 != 0 && a.GetItem(priceType2) < price2))
+        if ((priceType != 0 && a.Item(priceType) < price) || (priceType2 != 0 && a.Item(priceType2) < price2))
         {
             res["status"] = 2;
             return;
@@ -228,12 +229,12 @@ public class ServerHandlers
         JsonArray used = new JsonArray();
         foreach (int[] p in new[] { new[] { priceType, price }, new[] { priceType2, price2 } }.Where(p => p[0] != 0))
         {
-            a.SetItem(p[0], a.GetItem(p[0]) - p[1]);
-            used.Add(new JsonObject { ["uii"] = p[0], ["tiq"] = a.GetItem(p[0]) });
+            a.Item(p[0]) -= p[1];
+            used.Add(new JsonObject { ["uii"] = p[0], ["tiq"] = a.Item(p[0]) });
         }
         JsonArray got = new JsonArray();
         int product = int.Parse(row[5]), value = int.Parse(row[6]);
-        if (int.Parse(row[4]) == (int)ProductType.HERO)
+        if (type == ProductType.HERO)
         {
             List<int> heroes = ServerTables.Heroes();
             for (int i = 0; i < count * value; i++)
@@ -244,8 +245,8 @@ public class ServerHandlers
         }
         else
         {
-            a.SetItem(product, a.GetItem(product) + value * count);
-            got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.GetItem(product) });
+            a.Item(product) += value * count;
+            got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.Item(product) });
         }
         res["ui"] = used;
         res["gi"] = got;
@@ -368,8 +369,8 @@ public class ServerHandlers
             a.AddExp(BattleExp);
             res["get_gold"] = BattleGold;
             res["get_exp"] = BattleExp;
-            List<int> drops = ServerTables.BossDrops(a.CampaignIndex);
-            if ((int)req["step"] == 99 && drops.Count > 0)
+            List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.CampaignIndex) : new List<int>();
+            if (drops.Count > 0)
             {
                 a.BossDrop = drops[mRandom.Next(drops.Count)];
                 res["get_item_type"] = 1;
