@@ -21,7 +21,7 @@ public class ServerCard
     }
 }
 
-public class ServerAccount
+public partial class ServerAccount
 {
     public long UserIndex;
     public string Nick;                 // null until the nickname is chosen

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-public class ServerHandlers
+public partial class ServerHandlers
 {
     readonly GameServer mServer;
     readonly Dictionary<string, ServerAccount> mAccounts = new Dictionary<string, ServerAccount>();

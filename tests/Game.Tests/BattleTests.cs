@@ -216,35 +216,6 @@ public class BattleTests
 	}
 
 	/// <summary>
-	/// A new account signed in on the server stand-in, from the first start to the main screen.
-	/// </summary>
-	static void SignIn(ServerFixture server)
-	{
-		GameHost.Start();
-		server.PointClient();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
-		if (IsOpen(UI_ID.SelectLanguageUI))
-			GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
-		Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
-		GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
-		GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.TermsUI), 30f));
-		TermsUI terms = GetUI<TermsUI>(UI_ID.TermsUI);
-		foreach (UICheckBox box in terms.GetComponentsInChildren<UICheckBox>(true))
-			box.value = true;
-		terms.OnToggle_Event();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.NicknameUI), 30f));
-		NicknameUI nickname = GetUI<NicknameUI>(UI_ID.NicknameUI);
-		nickname.GetComponentsInChildren<UIInput>(true)[0].value = "Tester";
-		nickname.Click_OK();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.DialogUI), 30f));
-		GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.PrologueUI), 30f));
-		GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
-		Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.MainUI), 60f));
-	}
-
-	/// <summary>
 	/// The first chapter started on BattleReadyUI and played until AdventureResultUI opens: the
 	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
 	/// skipped, a level-up closed; eachFrame runs in every frame; until, when given, ends the run instead.
@@ -286,7 +257,7 @@ public class BattleTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			SignIn(server);
+			server.SignIn();
 			// the starting heroes at their top level, on the server and in the client
 			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
 			foreach (UserCardInfo card in MonoSingleton<UserInfo>.Instance.CardList.Values)
@@ -324,7 +295,7 @@ public class BattleTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			SignIn(server);
+			server.SignIn();
 			BattleCard hero = null;
 			Assert.True(RunChapter(() =>
 			{
@@ -350,7 +321,7 @@ public class BattleTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			SignIn(server);
+			server.SignIn();
 			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
 			bool struck = false;
 			Assert.True(RunChapter(() =>
@@ -376,7 +347,7 @@ public class BattleTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			SignIn(server);
+			server.SignIn();
 			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
 			bool stopped = false;
 			Assert.True(RunChapter(() =>

@@ -152,35 +152,6 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.EmployHero));
 	}
 
-	/// <summary> From IntroScene through Google sign-in to the main screen (a new account: terms, nickname, prologue). </summary>
-	void SignInToMain(bool second)
-	{
-		GameHost.Start(second);
-		mServer.PointClient();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.SelectLanguageUI) || GameManager.AppState == GameManager.AppStateType.Running, 30f));
-		if (NetworkTests.IsOpen(UI_ID.SelectLanguageUI))
-			NetworkTests.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
-		Assert.True(ServerFixture.RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
-		NetworkTests.GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
-		NetworkTests.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI) || NetworkTests.IsOpen(UI_ID.TermsUI), 60f));
-		if (second)
-			return;
-		TermsUI terms = NetworkTests.GetUI<TermsUI>(UI_ID.TermsUI);
-		foreach (UICheckBox box in terms.GetComponentsInChildren<UICheckBox>(true))
-			box.value = true;
-		terms.OnToggle_Event();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.NicknameUI), 30f));
-		NicknameUI nickname = NetworkTests.GetUI<NicknameUI>(UI_ID.NicknameUI);
-		nickname.GetComponentsInChildren<UIInput>(true)[0].value = "Runner";
-		nickname.Click_OK();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.DialogUI), 30f));
-		NetworkTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.PrologueUI), 30f));
-		NetworkTests.GetUI<PrologueUI>(UI_ID.PrologueUI).Click_Next();
-		Assert.True(ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.MainUI), 60f));
-	}
-
 	static void CloseNotices()
 	{
 		while (ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.WebViewUI), 2f))
@@ -232,7 +203,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 	[Fact]
 	public void ANewAccount_RunsItsFirstTutorialsThroughTheirScreens()
 	{
-		SignInToMain(false);
+		mServer.SignIn("Runner");
 		ServerAccount account = System.Linq.Enumerable.Single(mServer.Server.Handlers.Accounts, a => a.Nick == "Runner");
 
 		// The first start's notices closed, the intro starts: two talks, then the adventure
@@ -320,7 +291,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.True(ServerFixture.RunUntil(() => account.Tutorials.Contains((int)TutorialType.EmployHero), 10f));
 
 		// A second start against the same server starts none of them again.
-		SignInToMain(true);
+		mServer.SignIn("Runner", true);
 		CloseNotices();
 		GameHost.Run(2f);
 		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
