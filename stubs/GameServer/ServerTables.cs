@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-public static class ServerTables
+public static partial class ServerTables
 {
     /// <summary> The rows of a table file whose first column is an index. </summary>
     static IEnumerable<string[]> Rows(string table)
