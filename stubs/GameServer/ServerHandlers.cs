@@ -77,6 +77,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddEquipmentHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -161,7 +162,7 @@ public partial class ServerHandlers
         res["rcu"] = a.RepresentativeCard;
         res["csb"] = 0;
         res["cas"] = 0;
-        res["equip_slot"] = 0;
+        res["equip_slot"] = a.EquipSlot;
         res["lard"] = 0;
         res["lre"] = false;
         a.AddGoods(res);
@@ -190,10 +191,7 @@ public partial class ServerHandlers
                 res["cui"] = card.Uid;
                 break;
             case TutorialRequestType.Request_Equip:
-                res["euid"] = s.Account.NextUid++;
-                res["ei"] = ServerTables.FirstIndex("EquipTable");
-                res["mot"] = 1;
-                res["mov"] = 10;
+                s.Account.AddEquip(ServerTables.FirstIndex("EquipTable")).Write(res);
                 break;
             default:
                 int scroll = (int)(type == (int)TutorialRequestType.Request_EmployScroll ? ItemIndexType.NORMAL_SCROLL : ItemIndexType.LUXURY_SCROLL);
@@ -214,7 +212,7 @@ public partial class ServerHandlers
         string[] row = ServerTables.Row("ShopTable", (int)req["sii"]);
         int count = (int)req["s"] == 1 ? 10 : 1;
         ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
-        if (type != ProductType.ITEM && type != ProductType.HERO)
+        if (type != ProductType.ITEM && type != ProductType.HERO && type != ProductType.EQUIP)
         {
             res["status"] = 1;
             return;
@@ -243,6 +241,8 @@ public partial class ServerHandlers
                 got.Add(new JsonObject { ["ii"] = card.Index, ["uid"] = card.Uid });
             }
         }
+        else if (type == ProductType.EQUIP)
+            got = BuyEquips(a, count * value);
         else
         {
             a.Item(product) += value * count;
