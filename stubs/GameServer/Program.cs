@@ -1,6 +1,6 @@
 // Stand-in for the game's server: the console start. Listens on 127.0.0.1 at the login server
 // port of the client's settings file (src/Resources, copied beside the build), or at --port N;
-// --settings PATH reads another settings file.
+// --settings PATH reads another settings file; --level N starts each new account at level N.
 using System;
 using System.Threading;
 
@@ -9,17 +9,19 @@ public static class Program
     public static void Main(string[] args)
     {
         string settings = null;
-        int port = -1;
+        int port = -1, level = 1;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             if (args[i] == "--settings") settings = args[i + 1];
+            if (args[i] == "--level") level = int.Parse(args[i + 1]);
         }
 
         string host;
         int settingsPort;
         ServerSettings.Read(settings, out host, out settingsPort);
         GameServer server = new GameServer(host, port >= 0 ? port : settingsPort);
+        server.Handlers.StartLevel = level;
         server.Start();
         Thread.Sleep(Timeout.Infinite);
     }

@@ -16,6 +16,7 @@ public partial class ServerHandlers
     long mNextUserIndex = 10001;
 
     public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
+    public int StartLevel = 1;          // the level a new account starts at (--level)
     long mNextProgressUid = 1;
     readonly Random mRandom = new Random();
 
@@ -123,6 +124,7 @@ public partial class ServerHandlers
         if (!mAccounts.TryGetValue(key, out account))
         {
             account = new ServerAccount(mNextUserIndex++);
+            account.AddExp(ServerTables.LevelExp(StartLevel));
             mAccounts.Add(key, account);
         }
         session.Account = account;

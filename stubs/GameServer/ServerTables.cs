@@ -69,6 +69,13 @@ public static partial class ServerTables
         return level;
     }
 
+    /// <summary> The accumulated exp a level starts at (PcLevelTable). </summary>
+    public static int LevelExp(int level)
+    {
+        string[] row = Row("PcLevelTable", level);
+        return row == null ? 0 : int.Parse(row[2]);
+    }
+
     /// <summary>
     /// The hero cards a campaign's boss may drop, as Campaign_Chapter shows them: the boss battle
     /// (CampaignTable column 12), its boss (CampaignBattleTable column 1), the boss's first drop

@@ -3,7 +3,9 @@
 //   screen                  prints each open panel with its active labels, inputs and buttons
 //   click PATH [METHOD]     a touch on the object at PATH (NGUI's OnClick and the button's
 //                           delegates); with METHOD, that public handler on the object's components
-//                           (or its parents'), standing in for the prefab's button wiring
+//                           (or its parents'), standing in for the prefab's button wiring; a
+//                           handler with one parameter is handed the clicked object's component
+//                           of that type (or its Transform or GameObject)
 //   input PATH TEXT         sets that input's value
 //   wait SECONDS            runs frames for that long
 //   quit
@@ -16,6 +18,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
 
 static class Program
 {
@@ -68,7 +72,7 @@ static class Program
 		} while (clock.Elapsed.TotalSeconds < until);
 	}
 
-	static bool Execute(string command)
+	internal static bool Execute(string command)
 	{
 		if (command.Length == 0) return true;
 		string[] parts = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -156,15 +160,24 @@ static class Program
 		return t.gameObject;
 	}
 
+	// The handler with no parameter, or with one, which is handed the clicked object's component of
+	// its type (or its Transform or GameObject), as NGUI's button wiring hands a handler its item.
 	static void CallHandler(GameObject go, string method)
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
 			foreach (MonoBehaviour mb in t.GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = mb.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+				MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+					.FirstOrDefault(h => h.Name == method && h.GetParameters().Length <= 1);
 				if (m == null) continue;
-				object r = m.Invoke(mb, null);
+				object[] args = null;
+				if (m.GetParameters().Length == 1)
+				{
+					Type p = m.GetParameters()[0].ParameterType;
+					args = new object[] { p == typeof(GameObject) ? go : (object)go.GetComponent(p) };
+				}
+				object r = m.Invoke(mb, args);
 				if (r is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
 				return;
 			}

@@ -56,6 +56,7 @@ namespace UnityEngine
 			GameObject go = new GameObject(src.name);
 			go.mActiveSelf = false;
 			go.mPlaceholder = src.mPlaceholder;
+			go.mPrefabPath = src.mPrefabPath;
 			go.layer = src.layer;
 			map[src] = go;
 			Transform st = src.transform, dt = go.transform;

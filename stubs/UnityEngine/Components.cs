@@ -3,6 +3,11 @@
 // state the code sets and reads and simulate nothing: no rendering, no sound, no physics. There are no
 // animation or sound clips, so a clip ends as soon as it starts: what is played is playing for the
 // frame it was started in, and an Animator is back in its entry state ("idle") the frame after.
+// A clip's animation events are prefab data: a line "event Clip Method [Arg]" of the data file of a
+// placeholder prefab the animated object stands in (Resources/<path>.prefab) sends Method, with Arg
+// where given, in the frame after the clip is played, to the first object from the animated one up
+// that has it (a placeholder's parts stand for one object of the prefab). Clip "-" is the clip
+// that plays by itself when the prefab's copy is shown.
 using System;
 using System.Collections.Generic;
 
@@ -38,6 +43,7 @@ namespace UnityEngine
 			mState = stateName;
 			mStateFrame = Time.frameCount;
 			mStartTime = Mathf.Clamp01(normalizedTime);
+			AnimationEvents.Played(gameObject, stateName);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -62,7 +68,52 @@ namespace UnityEngine
 		{
 			mPlaying = animation;
 			mPlayFrame = Time.frameCount;
+			AnimationEvents.Played(gameObject, animation);
 			return true;
+		}
+	}
+
+	internal static class AnimationEvents
+	{
+		class Pending
+		{
+			public GameObject go;
+			public string method;
+			public object arg;
+			public int frame;
+		}
+
+		static readonly List<Pending> sAll = new List<Pending>();
+
+		internal static void Clear() { sAll.Clear(); }
+
+		// The clip's events, due in the next frame.
+		internal static void Played(GameObject go, string clip)
+		{
+			foreach (string[] words in Resources.PrefabData(go, "event"))
+			{
+				if (words[0] != clip) continue;
+				int number;
+				object arg = words.Length < 3 ? null : int.TryParse(words[2], out number) ? number : (object)words[2];
+				sAll.Add(new Pending { go = go, method = words[1], arg = arg, frame = Time.frameCount });
+			}
+		}
+
+		// A prefab's copy shown: its clip that plays by itself.
+		internal static void Shown(GameObject go)
+		{
+			if (go.mPrefabPath != null && !go.IsAsset) Played(go, "-");
+		}
+
+		internal static void Run()
+		{
+			foreach (Pending p in sAll.ToArray())
+			{
+				if (p.frame >= Time.frameCount) continue;
+				sAll.Remove(p);
+				for (Transform t = p.go.transform; t != null; t = t.parent)
+					if (Messages.Send(t.gameObject, p.method, p.arg)) break;
+			}
 		}
 	}
 

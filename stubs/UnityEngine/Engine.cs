@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine: the engine's own part, with the host API that the Player and the
 // tests use (Engine.ResourcesPath, Reset, LoadScene, Frame). It keeps the scene's objects, runs the
 // messages in Unity's order and does the frame loop:
-//   pending Starts, FixedUpdate (fixed steps of scaled time), Update, Invoke, coroutines, LateUpdate,
-//   end-of-frame coroutines, Destroy()ed objects, then queued level loads.
+//   pending Starts, FixedUpdate (fixed steps of scaled time), Update, Invoke, animation events,
+//   coroutines, LateUpdate, end-of-frame coroutines, Destroy()ed objects, then queued level loads.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +62,7 @@ namespace UnityEngine
 			sFixedAccumulator = 0f;
 			Coroutines.Clear();
 			Invokes.Clear();
+			AnimationEvents.Clear();
 			Resources.Clear();
 			Time.Reset();
 			PlayerPrefs.Reload();
@@ -83,6 +84,7 @@ namespace UnityEngine
 			}
 			CallOnAll("Update");
 			Invokes.Run();
+			AnimationEvents.Run();
 			Coroutines.RunFrame();
 			RunStarts();
 			CallOnAll("LateUpdate");
@@ -287,6 +289,7 @@ namespace UnityEngine
 		internal static void Activate(GameObject go)
 		{
 			if (go.mDestroyed || !go.activeInHierarchy) return;
+			AnimationEvents.Shown(go);
 			foreach (Component c in go.mComponents.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;

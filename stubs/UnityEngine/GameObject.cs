@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal bool mDontDestroy;
 		internal bool mAsset;       // a prefab asset (Resources.Load): not in the scene, never awoken
 		internal bool mPlaceholder; // built by the placeholder rule: GetComponent adds what is asked for
+		internal string mPrefabPath; // the placeholder prefab's path, whose data file's lines apply under it
 		readonly Transform mTransform;
 
 		public GameObject() : this("New Game Object") { }

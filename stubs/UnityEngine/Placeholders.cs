@@ -19,7 +19,13 @@
 //     child named after the element, and its other object fields are placeholder children of that
 //     one. Where the element type has a serialized field of a top-level enum type (its role: the
 //     item or language it stands for), the array instead gets one element for each distinct value
-//     of that enum (in Enum.GetValues order), with the field set to it. Children's components are filled
+//     of that enum (in Enum.GetValues order), with the field set to it. A List of such a class stays
+//     empty, unless the prefab's data gives its count.
+//   - The prefab's data file (Resources/<path>.prefab) may say more of it, a line each:
+//       children Type N     GetComponentsInChildren<Type> under it that finds none adds N children
+//       count field N       an array or List field under it gets N elements (the 5 above)
+//       value field VALUE   the prefab's component's serialized field holds VALUE
+//       event Clip Method [Arg]   an animation event (see Components.cs) Children's components are filled
 //     the same way, to 3 levels under the component that asked and never again
 //     for a type already being filled further up (so there is no endless nesting). Fields of an
 //     abstract type or interface, which cannot be added, are left null.
@@ -43,22 +49,45 @@ namespace UnityEngine
 			GameObject go = new GameObject(last);
 			go.mAsset = true;
 			go.mPlaceholder = true;
+			go.mPrefabPath = path;
 			Type t = Engine.FindComponentType(typeName);
 			if (t != null)
 			{
 				Component c = Engine.AddComponent(go, t, false);
 				if (c != null) Fill(c, 0, new List<Type>(), Resources.PrefabFieldTypes(path));
+				foreach (string[] words in Resources.PrefabData(path, "value"))
+					SetValue(c, words[0], words[1]);
 			}
 			return go;
 		}
 
+		// A "value field VALUE" line: the serialized field of the prefab's component set from its text.
+		static void SetValue(Component c, string field, string value)
+		{
+			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))
+			{
+				if (Cloner.FieldName(f) != field) continue;
+				Type ft = f.FieldType;
+				f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+			}
+		}
+
+		// The count a "children Type N" or "count field N" line of the prefab data gives, or the default.
+		static int DataCount(GameObject go, string keyword, string name, int count)
+		{
+			foreach (string[] words in Resources.PrefabData(go, keyword))
+				if (words[0] == name) return int.Parse(words[1]);
+			return count;
+		}
+
 		// GetComponentsInChildren on a placeholder that finds none: 11 placeholder children carrying
-		// the type, named after it with 0..10 appended.
+		// the type (or as many as a "children Type N" line says), named after it with 0..10 appended.
 		internal static List<Component> AddAskedChildren(GameObject go, Type type)
 		{
 			List<Component> list = new List<Component>();
 			if (Concrete(type) == null) return list;
-			for (int i = 0; i < ChildrenCount; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
+			int count = DataCount(go, "children", type.Name, ChildrenCount);
+			for (int i = 0; i < count; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
 			return list;
 		}
 
@@ -143,7 +172,7 @@ namespace UnityEngine
 					if (arr != null && arr.Length > 0) continue;
 					Type et = ft.GetElementType();
 					FieldInfo key = KeyField(et);
-					Array keys = KeyValues(key);
+					Array keys = KeyValues(key, DataCount(c.gameObject, "count", Cloner.FieldName(f), ArrayCount));
 					arr = Array.CreateInstance(et, keys.Length);
 					for (int i = 0; i < keys.Length; i++)
 					{
@@ -154,12 +183,15 @@ namespace UnityEngine
 					}
 					f.SetValue(c, arr);
 				}
-				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
+				else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && (IsObjectType(ft.GetGenericArguments()[0]) || IsSerializableClass(ft.GetGenericArguments()[0])))
 				{
 					IList list = f.GetValue(c) as IList;
 					if (list != null && list.Count > 0) continue;
 					if (list == null) list = (IList)Activator.CreateInstance(ft);
-					for (int i = 0; i < ArrayCount; i++) list.Add(Child(c.gameObject, Cloner.FieldName(f) + i, ft.GetGenericArguments()[0], depth, filling));
+					Type et = ft.GetGenericArguments()[0];
+					int count = DataCount(c.gameObject, "count", Cloner.FieldName(f), IsObjectType(et) ? ArrayCount : 0);
+					for (int i = 0; i < count; i++)
+						list.Add(IsObjectType(et) ? Child(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling) : Element(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling));
 					f.SetValue(c, list);
 				}
 			}
@@ -182,10 +214,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		// One element for each distinct value of the key's enum, in Enum.GetValues order; without a key, 5.
-		static Array KeyValues(FieldInfo key)
+		// One element for each distinct value of the key's enum, in Enum.GetValues order; without a
+		// key, count (5, or what a "count field N" line says).
+		static Array KeyValues(FieldInfo key, int count)
 		{
-			if (key == null) return new object[ArrayCount];
+			if (key == null) return new object[count];
 			List<object> values = new List<object>();
 			foreach (object v in Enum.GetValues(key.FieldType))
 				if (!values.Contains(v)) values.Add(v);

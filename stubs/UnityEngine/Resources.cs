@@ -173,13 +173,33 @@ namespace UnityEngine
 		internal static Dictionary<string, string[]> PrefabFieldTypes(string path)
 		{
 			Dictionary<string, string[]> fields = new Dictionary<string, string[]>();
+			foreach (string[] words in PrefabData(path, null))
+				fields[words[0]] = words.Skip(1).ToArray();
+			return fields;
+		}
+
+		static readonly string[] DataKeywords = { "children", "count", "value", "event" };
+
+		// The data lines of src/Resources/<path>.prefab that start with the keyword (without it), or
+		// with a null keyword the field lines.
+		internal static IEnumerable<string[]> PrefabData(string path, string keyword)
+		{
 			string[] lines = PrefabLines(path);
 			for (int i = 1; i < lines.Length; i++)
 			{
 				string[] words = lines[i].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-				fields[words[0]] = words.Skip(1).ToArray();
+				if (keyword == null ? !DataKeywords.Contains(words[0]) : words[0] == keyword)
+					yield return keyword == null ? words : words.Skip(1).ToArray();
 			}
-			return fields;
+		}
+
+		// The keyword's data lines of the placeholder prefabs that go stands in, nearest first.
+		internal static IEnumerable<string[]> PrefabData(GameObject go, string keyword)
+		{
+			for (Transform t = go.transform; t != null; t = t.parent)
+				if (t.mGameObject.mPrefabPath != null)
+					foreach (string[] words in PrefabData(t.mGameObject.mPrefabPath, keyword))
+						yield return words;
 		}
 
 		static string[] PrefabLines(string path)
