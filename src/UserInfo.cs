@@ -267,6 +267,15 @@ public class UserInfo : MonoSingleton<UserInfo>
 				return;
 			for (int i = 0; i < list.Count; ++i)
 				RemoveCard(list[i]);
+			HeroUI heroUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.HeroUI, false) as HeroUI;
+			if (heroUI != null)
+				heroUI.Res_Sell_Card(cards.Keys);
+			DeckSettingUI deckSettingUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.DeckSettingUI, false) as DeckSettingUI;
+			if (deckSettingUI != null)
+				deckSettingUI.Res_Sell_Card(cards.Keys);
+			HeroArchiveUI heroArchiveUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.HeroArchiveUI, false) as HeroArchiveUI;
+			if (heroArchiveUI != null)
+				heroArchiveUI.Res_Sell_Card();
 			if (callback != null)
 				callback();
 		});

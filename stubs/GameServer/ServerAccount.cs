@@ -9,14 +9,17 @@ public class ServerCard
     public long Uid;
     public int Index;
     public int Level = 1;
+    public int Exp;
+    public int BreakLimit;
+    public int[] SkillLevel = { 1, 1, 1 };
     public bool Lock;
 
     /// <summary> A card as GetCardListPacket reads it. </summary>
     public JsonObject ToJson()
     {
         return new JsonObject {
-            ["cu"] = Uid, ["ci"] = Index, ["cl"] = Level, ["ce"] = 0, ["bll"] = 0,
-            ["sl_1"] = 1, ["sl_2"] = 1, ["sl_3"] = 1, ["l"] = Lock,
+            ["cu"] = Uid, ["ci"] = Index, ["cl"] = Level, ["ce"] = Exp, ["bll"] = BreakLimit,
+            ["sl_1"] = SkillLevel[0], ["sl_2"] = SkillLevel[1], ["sl_3"] = SkillLevel[2], ["l"] = Lock,
         };
     }
 }

@@ -54,7 +54,6 @@ public partial class ServerHandlers
             { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
             { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },
             { PacketType.Req_Lock_Card,               LockCard },
-            { PacketType.Req_Sell_Card,               SellCard },
 
             // 월드정복
             { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
@@ -77,6 +76,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddHeroesHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -159,8 +159,8 @@ public partial class ServerHandlers
         res["level"] = a.Level;
         res["last_deck_num"] = a.BaseDeck;
         res["rcu"] = a.RepresentativeCard;
-        res["csb"] = 0;
-        res["cas"] = 0;
+        res["csb"] = a.CardSlotBonus;
+        res["cas"] = a.ArchiveSlot;
         res["equip_slot"] = 0;
         res["lard"] = 0;
         res["lre"] = false;
@@ -259,7 +259,7 @@ public partial class ServerHandlers
     {
         ServerAccount a = Find((long)req["user_index"]);
         bool archived = (int)req["a"] == 1;
-        res["cards"] = archived ? new JsonArray() : new JsonArray(a.Cards.Select(c => (JsonNode)c.ToJson()).ToArray());
+        res["cards"] = new JsonArray((archived ? a.ArchivedCards : a.Cards).Select(c => (JsonNode)c.ToJson()).ToArray());
     }
 
     void Decks(ServerSession s, JsonObject req, JsonObject res)
@@ -310,13 +310,6 @@ public partial class ServerHandlers
         ServerCard card = s.Account.GetCard((long)req["cu"]);
         card.Lock = (int)req["lock"] == 1;
         res["lock"] = card.Lock;
-    }
-
-    void SellCard(ServerSession s, JsonObject req, JsonObject res)
-    {
-        foreach (JsonNode uid in (JsonArray)req["card_uid"])
-            s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
-        res["get_gold"] = 0;
     }
 
     // The stand-in's amounts, which no table of the client holds: a gold or exp event's, a won
