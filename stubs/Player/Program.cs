@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: the host's part only. It builds the first scene, runs frames in
 // real time and, since there is no screen and no touch, takes plain commands on standard input:
 //   screen                  prints each open panel with its active labels, inputs and buttons
+//                           (an object's name with "#N" for the Nth of that name beside it)
 //   click PATH [METHOD]     a touch on the object at PATH (NGUI's OnClick and the button's
 //                           delegates); with METHOD, that public handler on the object's components
 //                           (or its parents'), standing in for the prefab's button wiring; a
@@ -139,8 +140,18 @@ static class Program
 	static string PathOf(Transform t, Transform panel)
 	{
 		var names = new List<string>();
-		for (; t != null && t != panel.parent; t = t.parent) names.Insert(0, t.name);
+		for (; t != null && t != panel.parent; t = t.parent) names.Insert(0, NameOf(t));
 		return string.Join("/", names);
+	}
+
+	// An object's name, with "#N" after it for the Nth of the active ones of that name beside it.
+	static string NameOf(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int n = 0;
+		for (int c = 0; c < t.parent.childCount && t.parent.GetChild(c) != t; c++)
+			if (t.parent.GetChild(c).name == t.name && t.parent.GetChild(c).gameObject.activeInHierarchy) n++;
+		return n == 0 ? t.name : t.name + "#" + n;
 	}
 
 	static GameObject Find(string path)
@@ -153,7 +164,7 @@ static class Program
 		{
 			Transform next = null;
 			for (int c = 0; c < t.childCount && next == null; c++)
-				if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
+				if (NameOf(t.GetChild(c)) == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
 			if (next == null) throw new Exception("not found: " + path);
 			t = next;
 		}
