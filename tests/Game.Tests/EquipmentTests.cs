@@ -108,6 +108,11 @@ public class EquipmentTests
 			Confirm(() => sword.CardUid == cardUid && card.WearEquipList.Count == 1);
 			Assert.Equal(atk + card.Status.atk * sword.MainValue / 100, card.TotalStatus.atk);
 			Assert.False(User.EquipList.ContainsKey(sword.Uid));
+
+			// the hero's details show the equipment's part of its attack
+			Assert.True(card.EquipStatus.atk > 0);
+			GameHost.GetUI<HeroUI>(UI_ID.HeroUI).GetComponentsInChildren<Card_Slot_Item>(true).First(s => s.GetUserCardInfo == card).Show_Detail();
+			Assert.True(Shows(GameHost.GetUI<UIBase>(UI_ID.CardDetailUI), "+" + card.EquipStatus.atk));
 		}
 	}
 
