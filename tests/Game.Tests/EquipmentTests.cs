@@ -117,6 +117,27 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void WearingOntoAFullSlot_AsksWhichToReplace_AndSwaps()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerEquip worn = null, other = null;
+			Hero_Item tab = Start(server, "Swap", a => { worn = a.AddEquip(2001); worn.CardUid = a.Cards[0].Uid; other = a.AddEquip(2001); });
+			UserCardInfo card = User.GetCard(worn.CardUid);
+
+			Slot(tab, other.Uid).Click_Equip();
+			Tip(tab, 1).Click_Wear();
+			Assert.True(tab.IsSlotSelectMode);
+			tab.GetComponentsInChildren<Hero_Item_Wear>(true).Single(w => w.transform.parent.name == "tfEquipSlotSelect").Click_Equip();
+			Assert.True(Shows(GameHost.GetUI<UIBase>(UI_ID.DialogUI), MessageManager.GetMessage(MessageID.eAsk_Equip_Replace)));
+			Confirm(() => User.EquipList.ContainsKey(worn.Uid));
+			Assert.Equal(other.Uid, Assert.Single(card.WearEquipList).uid);
+			Assert.Equal(card.UniqueIndex, other.CardUid);
+			Assert.Equal(0, worn.CardUid);
+		}
+	}
+
+	[Fact]
 	public void AWornPiece_TakenOffForItsPrice_GoesBackToTheBag()
 	{
 		using (ServerFixture server = new ServerFixture())
