@@ -64,6 +64,7 @@ public partial class ServerAccount
             deck.Add(0);
         Decks[1] = deck;
         RepresentativeCard = Cards.Count > 0 ? Cards[0].Uid : 0;
+        StartEvents();
     }
 
     public ServerCard AddCard(int index)

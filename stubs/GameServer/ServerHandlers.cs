@@ -39,13 +39,11 @@ public partial class ServerHandlers
             { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
             { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
-            { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
             { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
-            { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
@@ -77,6 +75,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddEventsHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>

@@ -1,0 +1,346 @@
+// Stand-in for the game server's achievements, hero challenge and events: the account's progress of
+// each achievement of the client's tables and its rewards, the hero challenge's days, and the events
+// the stand-in runs (their lists, pages and tries), from the request and the account.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class ServerHandlers
+{
+    // The stand-in's events and amounts, which no table of the client holds: the events it runs and
+    // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
+    // rows), the hero challenge's days from an account's making, the event items a new account
+    // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily
+    // missions (each counted by a daily achievement), the chuseok exchange (index, price, most
+    // exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a box's
+    // prizes (item, count), and a try's status when the account has too few of the event's items.
+    static readonly Dictionary<S_EventListInfo.EventType, int> EventDays = new Dictionary<S_EventListInfo.EventType, int> {
+        { S_EventListInfo.EventType.CHUSEOK, 7 }, { S_EventListInfo.EventType.BINGO, 7 },
+        { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
+    };
+    const int MileageShopDays = 7, HeroChallengeDays = 7, ChuseokDailyLimit = 100;
+    public static readonly Dictionary<int, int> EventStartItems = new Dictionary<int, int> {
+        { (int)ItemIndexType.SONGPYEON, 10 }, { (int)ItemIndexType.LUCKY_BOX, 1 },
+        { (int)ItemIndexType.CHRISTMAS_M, 1 }, { (int)ItemIndexType.CHRISTMAS_E, 1 }, { (int)ItemIndexType.CHRISTMAS_R, 1 },
+        { (int)ItemIndexType.CHRISTMAS_Y, 1 }, { (int)ItemIndexType.CHRISTMAS_C, 1 }, { (int)ItemIndexType.CHRISTMAS_H, 1 },
+        { (int)ItemIndexType.CHRISTMAS_I, 1 }, { (int)ItemIndexType.CHRISTMAS_S, 1 }, { (int)ItemIndexType.CHRISTMAS_T, 1 },
+        { (int)ItemIndexType.CHRISTMAS_A, 1 },
+    };
+    static readonly Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> BingoMissions = new Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> {
+        { S_Event_Bingo.MissionDetail.MissionType.EMPLOY, AchievementEventType.eDAILY_HIRE_HERO },
+        { S_Event_Bingo.MissionDetail.MissionType.KEY, AchievementEventType.eDAILY_USE_KEY },
+    };
+    static readonly int[][] ChuseokExchanges = {
+        new[] { 1, 5, 5, (int)ItemIndexType.GOLD, 1000 },
+        new[] { 2, 10, 3, (int)ItemIndexType.DIAMOND, 50 },
+        new[] { 3, 30, 1, (int)ItemIndexType.LUXURY_SCROLL, 1 },
+    };
+    static readonly int[][] LuckyBoxGifts = {
+        new[] { 1, 1, (int)ItemIndexType.GOLD, 1000 },
+        new[] { 2, 5, (int)ItemIndexType.DIAMOND, 50 },
+        new[] { 3, 10, (int)ItemIndexType.LUXURY_SCROLL, 1 },
+    };
+    static readonly int[][] BoxPrizes = {
+        new[] { (int)ItemIndexType.GOLD, 500 }, new[] { (int)ItemIndexType.DIAMOND, 10 }, new[] { (int)ItemIndexType.NORMAL_SCROLL, 1 },
+    };
+    const int TooFewItems = 2;
+
+    readonly DateTimeOffset mStarted = DateTimeOffset.UtcNow;
+    readonly Dictionary<int, ServerAchievementRow> mAchievements = ServerTables.Achievements();
+
+    void AddEventsHandlers()
+    {
+        mTable[PacketType.Req_Get_Achievement_List] = AchievementList;
+        mTable[PacketType.Req_Update_Achievement] = UpdateAchievement;
+        mTable[PacketType.Req_Request_Achievement_Reward] = AchievementReward;
+        mTable[PacketType.Req_Get_User_Event_List] = (s, req, res) =>
+            res["etl"] = new JsonArray(EventDays.Keys.Select(t => (JsonNode)new JsonObject { ["et"] = (int)t, ["eta"] = EventSeconds(EventDays[t]) }).ToArray());
+        mTable[PacketType.Req_Get_User_Event_List_Detail] = EventDetail;
+        mTable[PacketType.Req_Try_User_Event] = TryEvent;
+    }
+
+    /// <summary> The seconds left of an event that runs that many days from the server's start. </summary>
+    int EventSeconds(int days)
+    {
+        return Math.Max(0, (int)(mStarted.AddDays(days) - DateTimeOffset.UtcNow).TotalSeconds);
+    }
+
+    /// <summary> The seconds left of the mileage shop's event (the shop list's msps). </summary>
+    public int MileageShopSeconds { get { return EventSeconds(MileageShopDays); } }
+
+    /// <summary>
+    /// Every achievement of the tables with the account's count and taken reward; the hero
+    /// challenge's whole reward counts the challenge's tasks whose rewards are taken. While the
+    /// challenge runs, its day and the seconds it has left.
+    /// </summary>
+    void AchievementList(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        res["ach"] = new JsonArray(mAchievements.Keys.Select(ai => (JsonNode)new JsonObject {
+            ["ai"] = ai, ["cc"] = AchievementCount(a, ai), ["r"] = a.AchievementRewards.Contains(ai),
+        }).ToArray());
+        TimeSpan since = DateTimeOffset.UtcNow - a.HeroChallengeStart;
+        if (since.TotalDays < HeroChallengeDays)
+        {
+            res["hcd"] = (int)since.TotalDays + 1;
+            res["eta_hc"] = (int)(TimeSpan.FromDays(HeroChallengeDays) - since).TotalSeconds;
+        }
+    }
+
+    int AchievementCount(ServerAccount a, int ai)
+    {
+        if (ai == (int)AchievementEventType.eHC_CLEAR_ALL)
+            return mAchievements.Count(r => r.Value.Day > 0 && a.AchievementRewards.Contains(r.Key));
+        int count;
+        a.AchievementCounts.TryGetValue(ai, out count);
+        return count;
+    }
+
+    /// <summary> The client sends an achievement when its count reaches the table's need. </summary>
+    void UpdateAchievement(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAchievementRow row;
+        if (mAchievements.TryGetValue((int)req["ai"], out row))
+            s.Account.AchievementCounts[(int)req["ai"]] = row.Need;
+    }
+
+    /// <summary> An achievement's two rewards, once it is reached: error 350 before, 351 once taken. </summary>
+    void AchievementReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int ai = (int)req["ai"];
+        ServerAchievementRow row;
+        if (!mAchievements.TryGetValue(ai, out row) || AchievementCount(a, ai) < row.Need)
+        {
+            res["error"] = 350;
+            return;
+        }
+        if (!a.AchievementRewards.Add(ai))
+        {
+            res["error"] = 351;
+            return;
+        }
+        JsonArray got = new JsonArray();
+        foreach (int[] reward in row.Rewards.Where(r => r[0] != 0))
+        {
+            if (reward[0] == (int)AchievementInfo.RewardType.eExp)
+            {
+                a.AddExp(reward[2]);
+                got.Add(new JsonObject { ["it"] = reward[0], ["ue"] = a.Exp, ["ul"] = a.Level });
+            }
+            else
+                got.Add(Give(a, reward));
+        }
+        res["gi"] = got;
+    }
+
+    /// <summary> An item (type 1) or a hero (type 2) given: the reward's row as the replies read it. </summary>
+    static JsonObject Give(ServerAccount a, int[] reward)
+    {
+        if (reward[0] == (int)RewardType.HERO)
+        {
+            ServerCard card = a.AddCard(reward[1]);
+            return new JsonObject { ["it"] = reward[0], ["ii"] = card.Index, ["cu"] = card.Uid };
+        }
+        a.Item(reward[1]) += reward[2];
+        return new JsonObject { ["it"] = reward[0], ["ii"] = reward[1], ["iq"] = reward[2], ["tiq"] = a.Item(reward[1]) };
+    }
+
+    /// <summary> An event's page; status 1 for one the stand-in does not run. </summary>
+    void EventDetail(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        S_EventListInfo.EventType type = (S_EventListInfo.EventType)(int)req["et"];
+        if (!EventDays.ContainsKey(type) || EventSeconds(EventDays[type]) == 0)
+        {
+            res["status"] = 1;
+            return;
+        }
+        res["et"] = (int)type;
+        switch (type)
+        {
+            case S_EventListInfo.EventType.CHUSEOK:
+                res["eii"] = -1;
+                res["eiq"] = a.Item((int)ItemIndexType.SONGPYEON);
+                res["geiq"] = 0;
+                res["mgeiq"] = ChuseokDailyLimit;
+                res["ril"] = new JsonArray(ChuseokExchanges.Select(e => (JsonNode)new JsonObject {
+                    ["ri"] = e[0], ["nv"] = e[1], ["mrp"] = e[2], ["rc"] = Exchanges(a, type, e[0]),
+                }).ToArray());
+                break;
+            case S_EventListInfo.EventType.BINGO:
+                res["pbnc"] = BingoCandies(a).Count;
+                res["bpn"] = a.BingoPage;
+                res["bsb"] = a.BingoMap;
+                res["brsb"] = a.BingoRewardMap;
+                res["daily_mission"] = new JsonArray(BingoMissions.Keys.Select(m => (JsonNode)new JsonObject {
+                    ["mi"] = (int)m, ["mv"] = AchievementCount(a, (int)BingoMissions[m]), ["mmv"] = mAchievements[(int)BingoMissions[m]].Need,
+                    ["used"] = a.BingoMissionsUsed.Contains((int)m),
+                }).ToArray());
+                break;
+            case S_EventListInfo.EventType.LUCKY_BOX:
+                res["eii"] = (int)ItemIndexType.LUCKY_BOX;
+                res["eiq"] = a.Item((int)ItemIndexType.LUCKY_BOX);
+                res["eigc"] = a.LuckyBoxesOpened;
+                res["ril"] = new JsonArray(LuckyBoxGifts.Select(g => (JsonNode)new JsonObject {
+                    ["ri"] = g[0], ["nv"] = g[1], ["rc"] = Exchanges(a, type, g[0]),
+                }).ToArray());
+                break;
+            case S_EventListInfo.EventType.CHRISTMAS:
+                res["eigc"] = a.ChristmasBoxesOpened;
+                res["ril"] = new JsonArray(ServerTables.ChristmasPrices().Select(p => (JsonNode)new JsonObject {
+                    ["nv"] = p, ["rc"] = Exchanges(a, type, p),
+                }).ToArray());
+                break;
+        }
+    }
+
+    static int Exchanges(ServerAccount a, S_EventListInfo.EventType type, int index)
+    {
+        int count;
+        a.EventExchanges.TryGetValue(type + ":" + index, out count);
+        return count;
+    }
+
+    /// <summary> The bingo's missions reached and not yet turned into a number: a candy each. </summary>
+    List<int> BingoCandies(ServerAccount a)
+    {
+        return BingoMissions.Where(m => AchievementCount(a, (int)m.Value) >= mAchievements[(int)m.Value].Need && !a.BingoMissionsUsed.Contains((int)m.Key))
+            .Select(m => (int)m.Key).ToList();
+    }
+
+    /// <summary>
+    /// One try of an event (et, est, sli): an exchange, a bingo number, a line's or page's reward, a
+    /// box opened, a gift taken. Status 1 for an event the stand-in does not run, TooFewItems when
+    /// the account has too few of what it costs; the rewards go to the account's goods.
+    /// </summary>
+    void TryEvent(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        S_EventListInfo.EventType type = (S_EventListInfo.EventType)(int)req["et"];
+        int est = (int)req["est"], sli = (int)req["sli"];
+        if (!EventDays.ContainsKey(type) || EventSeconds(EventDays[type]) == 0)
+        {
+            res["status"] = 1;
+            return;
+        }
+        res["est"] = est;
+        bool done = false;
+        switch (type)
+        {
+            case S_EventListInfo.EventType.CHUSEOK:
+                done = Exchange(a, type, ChuseokExchanges.FirstOrDefault(e => e[0] == sli), (int)ItemIndexType.SONGPYEON, res);
+                res["eiq"] = a.Item((int)ItemIndexType.SONGPYEON);
+                break;
+            case S_EventListInfo.EventType.BINGO:
+                done = TryBingo(a, est, sli, res);
+                break;
+            case S_EventListInfo.EventType.LUCKY_BOX:
+                if (est == (int)S_Event_LuckyBox.SendEventSubType.BOX_OPEN)
+                {
+                    done = OpenBox(a, new[] { (int)ItemIndexType.LUCKY_BOX }, res);
+                    a.LuckyBoxesOpened += done ? 1 : 0;
+                    res["eiq"] = a.Item((int)ItemIndexType.LUCKY_BOX);
+                }
+                else
+                {
+                    int[] gift = LuckyBoxGifts.FirstOrDefault(g => g[0] == sli);
+                    done = gift != null && a.LuckyBoxesOpened >= gift[1] && Exchange(a, type, new[] { gift[0], 0, 1, gift[2], gift[3] }, 0, res);
+                }
+                break;
+            case S_EventListInfo.EventType.CHRISTMAS:
+                if (est == (int)S_Event_Christmas.SendEventSubType.BOX_OPEN)
+                {
+                    done = OpenBox(a, Enumerable.Range((int)ItemIndexType.CHRISTMAS_M, ItemIndexType.CHRISTMAS_L - ItemIndexType.CHRISTMAS_M + 1).ToArray(), res);
+                    a.ChristmasBoxesOpened += done ? 1 : 0;
+                }
+                else
+                {
+                    List<int[]> rewards = ServerTables.ChristmasRewards(sli);
+                    done = rewards != null && a.ChristmasBoxesOpened >= sli && Exchange(a, type, new[] { sli, 0, 1, 0, 0 }, 0, res);
+                    foreach (int[] reward in done ? rewards.Where(r => r[0] == (int)RewardType.ITEM || r[0] == (int)RewardType.HERO) : new int[0][])
+                        Give(a, reward);
+                }
+                break;
+        }
+        if (!done)
+            res["status"] = TooFewItems;
+    }
+
+    /// <summary> An exchange (index, price, most, item, count) paid with the event's item: ri and rc. </summary>
+    static bool Exchange(ServerAccount a, S_EventListInfo.EventType type, int[] exchange, int payItem, JsonObject res)
+    {
+        if (exchange == null || Exchanges(a, type, exchange[0]) >= exchange[2] || (payItem != 0 && a.Item(payItem) < exchange[1]))
+            return false;
+        if (payItem != 0)
+            a.Item(payItem) -= exchange[1];
+        a.EventExchanges[type + ":" + exchange[0]] = Exchanges(a, type, exchange[0]) + 1;
+        if (exchange[3] != 0)
+            a.Item(exchange[3]) += exchange[4];
+        res["ri"] = exchange[0];
+        res["rc"] = Exchanges(a, type, exchange[0]);
+        return true;
+    }
+
+    /// <summary> A box opened with one of each of the items: a prize of BoxPrizes, gii and giq. </summary>
+    bool OpenBox(ServerAccount a, int[] items, JsonObject res)
+    {
+        if (items.Any(i => a.Item(i) < 1))
+            return false;
+        foreach (int i in items)
+            a.Item(i) -= 1;
+        int[] prize = BoxPrizes[mRandom.Next(BoxPrizes.Length)];
+        a.Item(prize[0]) += prize[1];
+        res["gii"] = prize[0];
+        res["giq"] = prize[1];
+        return true;
+    }
+
+    /// <summary>
+    /// A candy (est 1) puts a random number of the board under a reached mission's candy (lpbn, umi);
+    /// a line's reward (2, sli its bit) once the line is full; the page's (3) once the board is,
+    /// which starts the next page (cp). Each answers the board and the rewards taken.
+    /// </summary>
+    bool TryBingo(ServerAccount a, int est, int sli, JsonObject res)
+    {
+        S_Event_Bingo board = new S_Event_Bingo { map = a.BingoMap, reward_map = a.BingoRewardMap, page = a.BingoPage };
+        bool done = false;
+        switch ((S_Event_Bingo.SendEventSubType)est)
+        {
+            case S_Event_Bingo.SendEventSubType.GET_CANDY:
+                List<int> candies = BingoCandies(a);
+                List<int> free = Enumerable.Range(0, 25).Where(n => !board.isOnCandy(n)).ToList();
+                if (candies.Count == 0 || free.Count == 0)
+                    break;
+                int number = free[mRandom.Next(free.Count)];
+                a.BingoMap |= 1 << number;
+                a.BingoMissionsUsed.Add(candies[0]);
+                res["lpbn"] = number + 1;
+                res["umi"] = candies[0];
+                res["pbnc"] = candies.Count - 1;
+                done = true;
+                break;
+            case S_Event_Bingo.SendEventSubType.LINE_REWARD:
+                int line = Enumerable.Range(0, 10).FirstOrDefault(l => 1 << l == sli, -1);
+                if (line < 0 || !board.isLineClear(line) || (a.BingoRewardMap & sli) != 0)
+                    break;
+                a.BingoRewardMap |= sli;
+                Give(a, ServerTables.BingoReward(a.BingoPage, line));
+                done = true;
+                break;
+            case S_Event_Bingo.SendEventSubType.ALL_REWARD:
+                if (!board.isAllClear())
+                    break;
+                Give(a, ServerTables.BingoReward(a.BingoPage, -1));
+                a.BingoPage++;
+                a.BingoMap = a.BingoRewardMap = 0;
+                res["cp"] = a.BingoPage;
+                done = true;
+                break;
+        }
+        res["bsb"] = a.BingoMap;
+        res["brsb"] = a.BingoRewardMap;
+        return done;
+    }
+}

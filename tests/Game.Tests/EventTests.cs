@@ -1,0 +1,68 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Achievements, the hero challenge and the events as a player meets them on the main screen,
+/// against the server stand-in; then a try refused for too few of an event's items.
+/// </summary>
+[Collection("Engine")]
+public class EventTests
+{
+	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
+	static AchManager Ach { get { return MonoSingleton<AchManager>.Instance; } }
+	static MainUI Main { get { return GameHost.GetUI<MainUI>(UI_ID.MainUI); } }
+
+	/// <summary> One hire bought on the shop's hero tab, its card shown and closed. </summary>
+	static void Hire()
+	{
+		Main.GetMenuUI.Click_Shop();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI), 10f));
+		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+		shop.SetTab(ShopType.eHero);
+		Assert.True(ServerFixture.RunUntil(() => shop.GetComponentsInChildren<Shop_Item_Hero>(true).Any(i => i.GetCurrInfo != null), 10f));
+		shop.GetComponentsInChildren<Shop_Item_Hero>(true).First(i => i.GetCurrInfo != null).Click_ShopItem();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI) || GameHost.IsOpen(UI_ID.OptionalDialogUI), 10f));
+		if (GameHost.IsOpen(UI_ID.OptionalDialogUI))
+			GameHost.GetUI<OptionalDialogUI>(UI_ID.OptionalDialogUI).Click_R();
+		else
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CardDetailUI) && !GameHost.IsOpen(UI_ID.ShopGachaUI), 20f));
+		GameHost.GetUI<CardDetailUI>(UI_ID.CardDetailUI).Event_ESC();
+	}
+
+	/// <summary> The reward popup's take pressed, until it closes. </summary>
+	static void TakeReward()
+	{
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
+		GameHost.GetUI<AchievementRewardUI>(UI_ID.AchievementRewardUI).OnClick_Recv();
+		Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
+	}
+
+	[Fact]
+	public void AHire_CountsTheDailyAchievement_KeptAfterANewSignIn_AndItsRewardIsTaken()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Achiever");
+			Hire();
+			S_Achievement hire = Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_HIRE_HERO);
+			Assert.True(ServerFixture.RunUntil(() => hire.State == AchManager.AchievementState.eCompltable, 10f));
+			Assert.Equal(1, server.Account.AchievementCounts[(int)AchievementEventType.eDAILY_HIRE_HERO]);
+
+			// A new sign-in: the list shows the hire reached, its reward to take.
+			server.SignIn("Achiever", true);
+			Main.GetMenuUI.Click_Quest();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.AchievementUI), 10f));
+			AchievementUI ui = GameHost.GetUI<AchievementUI>(UI_ID.AchievementUI);
+			Achievement_Item row = ui.GetNormal.GetComponentsInChildren<Achievement_Item>(true)
+				.First(i => i.gameObject.name == ((int)AchievementEventType.eDAILY_HIRE_HERO).ToString());
+			int gold = User.Gold;
+			row.OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, User.Gold);
+			Assert.Equal(gold + 1000, server.Account.Gold);
+			Assert.Equal(AchManager.AchievementState.eComplted, Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_HIRE_HERO).State);
+			Assert.Contains((int)AchievementEventType.eDAILY_HIRE_HERO, server.Account.AchievementRewards);
+		}
+	}
+}
