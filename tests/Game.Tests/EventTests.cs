@@ -38,6 +38,12 @@ public class EventTests
 		Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
 	}
 
+	/// <summary> Whether the placeholder child a component's field holds is shown. </summary>
+	static bool Shown(UnityEngine.Component c, string field)
+	{
+		return c.transform.Find(field).gameObject.activeSelf;
+	}
+
 	[Fact]
 	public void AHire_CountsTheDailyAchievement_KeptAfterANewSignIn_AndItsRewardIsTaken()
 	{
@@ -63,6 +69,59 @@ public class EventTests
 			Assert.Equal(gold + 1000, server.Account.Gold);
 			Assert.Equal(AchManager.AchievementState.eComplted, Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_HIRE_HERO).State);
 			Assert.Contains((int)AchievementEventType.eDAILY_HIRE_HERO, server.Account.AchievementRewards);
+		}
+	}
+
+	[Fact]
+	public void TheHeroChallenge_ShowsItsDays_CountsATask_AndGivesItsRewardOnceItsTasksAreDone()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Challenger");
+			Assert.Equal(1, Ach.HC_CurrDay);
+			Assert.True(Shown(Main, "goHeroChallenge"));
+
+			// Friendship points sent count the first day's task, as the like reply counts them.
+			Ach.Update_HeroChallenge(true, 1, AchievementEventType.eHC_1D_SEND_FP, 1);
+			Assert.True(ServerFixture.RunUntil(() => server.Account.AchievementCounts.ContainsKey((int)AchievementEventType.eHC_1D_SEND_FP), 10f));
+			Main.OnClick_HeroChallenge();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroChallengeUI), 10f));
+			HeroChallengeUI ui = GameHost.GetUI<HeroChallengeUI>(UI_ID.HeroChallengeUI);
+			HeroChallenge_Tab[] tabs = ui.GetComponentsInChildren<HeroChallenge_Tab>(true);
+			Assert.True(tabs[0].IsOn);
+			Assert.False(Shown(tabs[0], "goLock"));
+			Assert.True(Shown(tabs[1], "goLock"));
+			string title = HeroChallengeTable.GetHeroChallengeInfo(1, AchievementEventType.eHC_1D_SEND_FP).GetTitle;
+			HeroChallenge_Item row = ui.GetComponentsInChildren<HeroChallenge_Item>(true).Single(i => i.gameObject.activeSelf && i.transform.Find("lbTitle").GetComponent<UILabel>().text == title);
+			Assert.True(Shown(row, "goActive"));
+			int gold = User.Gold;
+			row.OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, User.Gold);
+			Assert.True(Shown(row, "goCompleted"));
+			Assert.False(Shown(ui, "goGetRewardBtn"));
+
+			// A day later, the other tasks done: the second day opens and the whole reward's hero is taken.
+			ServerAccount account = server.Account;
+			account.HeroChallengeStart = account.HeroChallengeStart.AddDays(-1);
+			foreach (AchievementEventType task in new[] { AchievementEventType.eHC_1D_CLEAR_EPISODE, AchievementEventType.eHC_1D_HAVE_HERO, AchievementEventType.eHC_2D_CLEAR_STONE_DUNGEON, AchievementEventType.eHC_2D_GET_STONE })
+			{
+				account.AchievementCounts[(int)task] = 1;
+				account.AchievementRewards.Add((int)task);
+			}
+			server.SignIn("Challenger", true);
+			Assert.Equal(2, Ach.HC_CurrDay);
+			Main.OnClick_HeroChallenge();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroChallengeUI), 10f));
+			ui = GameHost.GetUI<HeroChallengeUI>(UI_ID.HeroChallengeUI);
+			Assert.False(Shown(ui.GetComponentsInChildren<HeroChallenge_Tab>(true)[1], "goLock"));
+			Assert.True(Shown(ui, "goGetRewardBtn"));
+			int heroes = User.CardList.Count;
+			ui.OnClick_GetReward();
+			Assert.True(ServerFixture.RunUntil(() => User.CardList.Count == heroes + 1, 10f));
+			Assert.Contains(User.CardList.Values, c => c.CardIndex == 1003);
+			Assert.False(Shown(ui, "goGetRewardBtn"));
+			Assert.Contains((int)AchievementEventType.eHC_CLEAR_ALL, account.AchievementRewards);
 		}
 	}
 }
