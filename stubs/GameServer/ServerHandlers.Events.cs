@@ -12,7 +12,7 @@ public partial class ServerHandlers
     // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
     // rows), the hero challenge's days from an account's making, the event items a new account
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily
-    // missions (each counted by a daily achievement), the chuseok exchange (index, price, most
+    // missions (each counted by the daily achievement of the same deed), the chuseok exchange (index, price, most
     // exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a box's
     // prizes (item, count), and a try's status when the account has too few of the event's items.
     static readonly Dictionary<S_EventListInfo.EventType, int> EventDays = new Dictionary<S_EventListInfo.EventType, int> {
@@ -29,7 +29,6 @@ public partial class ServerHandlers
     };
     static readonly Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> BingoMissions = new Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> {
         { S_Event_Bingo.MissionDetail.MissionType.EMPLOY, AchievementEventType.eDAILY_HIRE_HERO },
-        { S_Event_Bingo.MissionDetail.MissionType.KEY, AchievementEventType.eDAILY_USE_KEY },
     };
     static readonly int[][] ChuseokExchanges = {
         new[] { 1, 5, 5, (int)ItemIndexType.GOLD, 1000 },

@@ -44,6 +44,15 @@ public class EventTests
 		return c.transform.Find(field).gameObject.activeSelf;
 	}
 
+	/// <summary> An event's page as its icon opens it: EventUI's page of that component. </summary>
+	static T OpenEvent<T>(System.Action click) where T : EventField
+	{
+		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.EventUI);
+		click();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EventUI), 10f));
+		return GameHost.GetUI<EventUI>(UI_ID.EventUI).transform.Find("goRoot").GetComponentsInChildren<T>(true).Single();
+	}
+
 	[Fact]
 	public void AHire_CountsTheDailyAchievement_KeptAfterANewSignIn_AndItsRewardIsTaken()
 	{
@@ -122,6 +131,42 @@ public class EventTests
 			Assert.Contains(User.CardList.Values, c => c.CardIndex == 1003);
 			Assert.False(Shown(ui, "goGetRewardBtn"));
 			Assert.Contains((int)AchievementEventType.eHC_CLEAR_ALL, account.AchievementRewards);
+		}
+	}
+
+	[Fact]
+	public void EachEvent_ShowsItsIcon_OpensWithItsData_AndOneTryGivesItsResult()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Player");
+			ServerAccount account = server.Account;
+			foreach (string icon in new[] { "goBingoEvent", "goChristmasEvent", "goChuseokEvent", "goLuckyBoxEvent" })
+				Assert.True(Shown(Main, icon));
+
+			// The bingo: a hire reaches its daily mission, whose candy puts a number on the board.
+			Hire();
+			Event_Bingo bingo = OpenEvent<Event_Bingo>(Main.OnClick_Event_Bingo);
+			Assert.True(bingo.transform.Find("btnGetCandy").GetComponent<UIButton>().isEnabled);
+			Assert.False(Shown(bingo, "goNoCandy"));
+			bingo.OnClick_GetCandy();
+			Assert.True(ServerFixture.RunUntil(() => Shown(bingo, "goNoCandy"), 10f));
+			Assert.False(Shown(bingo, "btnGetCandy"));
+			Assert.Equal(1, System.Numerics.BitOperations.PopCount((uint)account.BingoMap));
+			Assert.Contains((int)S_Event_Bingo.MissionDetail.MissionType.EMPLOY, account.BingoMissionsUsed);
+
+			// The lucky box: the account's box opened for a prize, its first gift reached.
+			Event_LuckyBox box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
+			Assert.Equal(1, box.GetInfo.curr_point);
+			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.NONE, box.GetInfo.itemList[0].state);
+			int gold = account.Gold, cash = account.Cash, scrolls = account.Item((int)ItemIndexType.NORMAL_SCROLL);
+			box.onClick_OpenBox();
+			Assert.True(ServerFixture.RunUntil(() => box.GetInfo.curr_point == 0, 10f));
+			Assert.Equal(0, account.Item((int)ItemIndexType.LUCKY_BOX));
+			Assert.True(account.Gold > gold || account.Cash > cash || account.Item((int)ItemIndexType.NORMAL_SCROLL) > scrolls);
+			// Opened again, the page shows the first gift reached.
+			box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
+			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.SALE, box.GetInfo.itemList[0].state);
 		}
 	}
 }
