@@ -12,20 +12,19 @@ public class EventTests
 	static AchManager Ach { get { return MonoSingleton<AchManager>.Instance; } }
 	static MainUI Main { get { return GameHost.GetUI<MainUI>(UI_ID.MainUI); } }
 
-	/// <summary> One hire bought on the shop's hero tab, its card shown and closed. </summary>
+	/// <summary>
+	/// One hire bought on the shop's hero tab, its card shown and closed. (The shop is opened on
+	/// that tab: its package page, where the menu's button opens it, is a prefab of a table asset
+	/// that an earlier test's reset leaves destroyed.)
+	/// </summary>
 	static void Hire()
 	{
-		Main.GetMenuUI.Click_Shop();
-		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI), 10f));
-		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+		ShopUI shop = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.ShopUI, UI_ID.MainUI) as ShopUI;
 		shop.SetTab(ShopType.eHero);
 		Assert.True(ServerFixture.RunUntil(() => shop.GetComponentsInChildren<Shop_Item_Hero>(true).Any(i => i.GetCurrInfo != null), 10f));
 		shop.GetComponentsInChildren<Shop_Item_Hero>(true).First(i => i.GetCurrInfo != null).Click_ShopItem();
-		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI) || GameHost.IsOpen(UI_ID.OptionalDialogUI), 10f));
-		if (GameHost.IsOpen(UI_ID.OptionalDialogUI))
-			GameHost.GetUI<OptionalDialogUI>(UI_ID.OptionalDialogUI).Click_R();
-		else
-			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
+		GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CardDetailUI) && !GameHost.IsOpen(UI_ID.ShopGachaUI), 20f));
 		GameHost.GetUI<CardDetailUI>(UI_ID.CardDetailUI).Event_ESC();
 	}
@@ -51,6 +50,14 @@ public class EventTests
 		click();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EventUI), 10f));
 		return GameHost.GetUI<EventUI>(UI_ID.EventUI).transform.Find("goRoot").GetComponentsInChildren<T>(true).Single();
+	}
+
+	/// <summary> An exchange row's buy pressed and its question answered yes. </summary>
+	static void Exchange(Event_Chuseok_Item row)
+	{
+		row.onClick_Buy();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
+		GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 	}
 
 	[Fact]
@@ -167,6 +174,44 @@ public class EventTests
 			// Opened again, the page shows the first gift reached.
 			box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
 			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.SALE, box.GetInfo.itemList[0].state);
+
+			// Christmas: the box opened with one of each letter.
+			Event_Christmas christmas = OpenEvent<Event_Christmas>(Main.OnClick_Event_Christmas);
+			Assert.Equal(1, User.GetItemCount((int)ItemIndexType.CHRISTMAS_M));
+			christmas.onClick_Box();
+			Assert.True(ServerFixture.RunUntil(() => User.GetItemCount((int)ItemIndexType.CHRISTMAS_M) == 0, 10f));
+			Assert.Equal(1, account.ChristmasBoxesOpened);
+			Assert.Equal(0, account.Item((int)ItemIndexType.CHRISTMAS_A));
+
+			// Chuseok: songpyeon exchanged for the first row's gold.
+			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
+			Event_Chuseok_Item first = chuseok.GetComponentsInChildren<Event_Chuseok_Item>(true)[0];
+			Assert.Equal(1, first.GetInfo.index);
+			gold = account.Gold;
+			Exchange(first);
+			Assert.True(ServerFixture.RunUntil(() => first.GetInfo.exchangeCount == 1, 10f));
+			Assert.Equal(5, account.Item((int)ItemIndexType.SONGPYEON));
+			Assert.Equal(gold + 1000, account.Gold);
+		}
+	}
+
+	[Fact]
+	public void AnExchange_IsRefusedForTooFewSongpyeon()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Short");
+			ServerAccount account = server.Account;
+			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
+			Event_Chuseok_Item last = chuseok.GetComponentsInChildren<Event_Chuseok_Item>(true)[2];
+			Assert.True(last.GetInfo.price > account.Item((int)ItemIndexType.SONGPYEON));
+			int scrolls = account.Item((int)ItemIndexType.LUXURY_SCROLL);
+			Exchange(last);
+			GameHost.Run(2f);
+			Assert.Equal(0, last.GetInfo.exchangeCount);
+			Assert.Equal(10, account.Item((int)ItemIndexType.SONGPYEON));
+			Assert.Equal(scrolls, account.Item((int)ItemIndexType.LUXURY_SCROLL));
+			Assert.Empty(account.EventExchanges);
 		}
 	}
 }
