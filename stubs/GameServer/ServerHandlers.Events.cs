@@ -212,7 +212,8 @@ public partial class ServerHandlers
     /// <summary>
     /// One try of an event (et, est, sli): an exchange, a bingo number, a line's or page's reward, a
     /// box opened, a gift taken. Status 1 for an event the stand-in does not run, TooFewItems when
-    /// the account has too few of what it costs; the rewards go to the account's goods.
+    /// the account has too few of what it costs (or the gift is not reached or already taken); the
+    /// rewards go to the account's goods.
     /// </summary>
     void TryEvent(ServerSession s, JsonObject req, JsonObject res)
     {
