@@ -11,15 +11,17 @@ public partial class ServerHandlers
     // The stand-in's events and amounts, which no table of the client holds: the events it runs and
     // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
     // rows), the hero challenge's days from an account's making, the event items a new account
-    // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily
-    // missions (each counted by the daily achievement of the same deed), the chuseok exchange (index, price, most
-    // exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a box's
-    // prizes (item, count), and a try's status when the account has too few of the event's items.
+    // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
+    // (each counted by the daily achievement of the same deed), the chuseok exchange (index, price,
+    // most exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a
+    // box's prizes (item, count), and a try's status when the account has too few of the event's
+    // items.
     static readonly Dictionary<S_EventListInfo.EventType, int> EventDays = new Dictionary<S_EventListInfo.EventType, int> {
         { S_EventListInfo.EventType.CHUSEOK, 7 }, { S_EventListInfo.EventType.BINGO, 7 },
         { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
     };
-    const int MileageShopDays = 7, HeroChallengeDays = 7, ChuseokDailyLimit = 100;
+    public const int MileageShopDays = 7;
+    const int HeroChallengeDays = 7, ChuseokDailyLimit = 100;
     public static readonly Dictionary<int, int> EventStartItems = new Dictionary<int, int> {
         { (int)ItemIndexType.SONGPYEON, 10 }, { (int)ItemIndexType.LUCKY_BOX, 1 },
         { (int)ItemIndexType.CHRISTMAS_M, 1 }, { (int)ItemIndexType.CHRISTMAS_E, 1 }, { (int)ItemIndexType.CHRISTMAS_R, 1 },
@@ -54,9 +56,15 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Update_Achievement] = UpdateAchievement;
         mTable[PacketType.Req_Request_Achievement_Reward] = AchievementReward;
         mTable[PacketType.Req_Get_User_Event_List] = (s, req, res) =>
-            res["etl"] = new JsonArray(EventDays.Keys.Select(t => (JsonNode)new JsonObject { ["et"] = (int)t, ["eta"] = EventSeconds(EventDays[t]) }).ToArray());
+            res["etl"] = new JsonArray(EventDays.Keys.Where(Runs).Select(t => (JsonNode)new JsonObject { ["et"] = (int)t, ["eta"] = EventSeconds(EventDays[t]) }).ToArray());
         mTable[PacketType.Req_Get_User_Event_List_Detail] = EventDetail;
         mTable[PacketType.Req_Try_User_Event] = TryEvent;
+    }
+
+    /// <summary> Whether the stand-in runs the event now. </summary>
+    bool Runs(S_EventListInfo.EventType type)
+    {
+        return EventDays.ContainsKey(type) && EventSeconds(EventDays[type]) > 0;
     }
 
     /// <summary> The seconds left of an event that runs that many days from the server's start. </summary>
@@ -65,7 +73,10 @@ public partial class ServerHandlers
         return Math.Max(0, (int)(mStarted.AddDays(days) - DateTimeOffset.UtcNow).TotalSeconds);
     }
 
-    /// <summary> The seconds left of the mileage shop's event (the shop list's msps). </summary>
+    /// <summary>
+    /// The seconds left of the mileage shop's event: the shop list's mileage rows while it runs, with
+    /// this as their ee (and MileageShopDays in seconds as msps).
+    /// </summary>
     public int MileageShopSeconds { get { return EventSeconds(MileageShopDays); } }
 
     /// <summary>
@@ -151,7 +162,7 @@ public partial class ServerHandlers
     {
         ServerAccount a = s.Account;
         S_EventListInfo.EventType type = (S_EventListInfo.EventType)(int)req["et"];
-        if (!EventDays.ContainsKey(type) || EventSeconds(EventDays[type]) == 0)
+        if (!Runs(type))
         {
             res["status"] = 1;
             return;
@@ -213,14 +224,15 @@ public partial class ServerHandlers
     /// One try of an event (et, est, sli): an exchange, a bingo number, a line's or page's reward, a
     /// box opened, a gift taken. Status 1 for an event the stand-in does not run, TooFewItems when
     /// the account has too few of what it costs (or the gift is not reached or already taken); the
-    /// rewards go to the account's goods.
+    /// rewards go to the account's goods (of a Christmas gift its items and heroes, not its buff,
+    /// box or set).
     /// </summary>
     void TryEvent(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         S_EventListInfo.EventType type = (S_EventListInfo.EventType)(int)req["et"];
         int est = (int)req["est"], sli = (int)req["sli"];
-        if (!EventDays.ContainsKey(type) || EventSeconds(EventDays[type]) == 0)
+        if (!Runs(type))
         {
             res["status"] = 1;
             return;
@@ -259,8 +271,9 @@ public partial class ServerHandlers
                 {
                     List<int[]> rewards = ServerTables.ChristmasRewards(sli);
                     done = rewards != null && a.ChristmasBoxesOpened >= sli && Exchange(a, type, new[] { sli, 0, 1, 0, 0 }, 0, res);
-                    foreach (int[] reward in done ? rewards.Where(r => r[0] == (int)RewardType.ITEM || r[0] == (int)RewardType.HERO) : new int[0][])
-                        Give(a, reward);
+                    if (done)
+                        foreach (int[] reward in rewards.Where(r => r[0] == (int)RewardType.ITEM || r[0] == (int)RewardType.HERO))
+                            Give(a, reward);
                 }
                 break;
         }
@@ -330,9 +343,10 @@ public partial class ServerHandlers
                 done = true;
                 break;
             case S_Event_Bingo.SendEventSubType.ALL_REWARD:
-                if (!board.isAllClear())
+                int[] page = ServerTables.BingoReward(a.BingoPage, -1);
+                if (!board.isAllClear() || page == null)
                     break;
-                Give(a, ServerTables.BingoReward(a.BingoPage, -1));
+                Give(a, page);
                 a.BingoPage++;
                 a.BingoMap = a.BingoRewardMap = 0;
                 res["cp"] = a.BingoPage;
