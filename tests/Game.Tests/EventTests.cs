@@ -1,0 +1,217 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Achievements, the hero challenge and the events as a player meets them on the main screen,
+/// against the server stand-in; then a try refused for too few of an event's items.
+/// </summary>
+[Collection("Engine")]
+public class EventTests
+{
+	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
+	static AchManager Ach { get { return MonoSingleton<AchManager>.Instance; } }
+	static MainUI Main { get { return GameHost.GetUI<MainUI>(UI_ID.MainUI); } }
+
+	/// <summary>
+	/// One hire bought on the shop's hero tab, its card shown and closed. (The shop is opened on
+	/// that tab: its package page, where the menu's button opens it, is a prefab of a table asset
+	/// that an earlier test's reset leaves destroyed.)
+	/// </summary>
+	static void Hire()
+	{
+		ShopUI shop = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.ShopUI, UI_ID.MainUI) as ShopUI;
+		shop.SetTab(ShopType.eHero);
+		Assert.True(ServerFixture.RunUntil(() => shop.GetComponentsInChildren<Shop_Item_Hero>(true).Any(i => i.GetCurrInfo != null), 10f));
+		shop.GetComponentsInChildren<Shop_Item_Hero>(true).First(i => i.GetCurrInfo != null).Click_ShopItem();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
+		GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CardDetailUI) && !GameHost.IsOpen(UI_ID.ShopGachaUI), 20f));
+		GameHost.GetUI<CardDetailUI>(UI_ID.CardDetailUI).Event_ESC();
+	}
+
+	/// <summary> The reward popup's take pressed, until it closes. </summary>
+	static void TakeReward()
+	{
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
+		GameHost.GetUI<AchievementRewardUI>(UI_ID.AchievementRewardUI).OnClick_Recv();
+		Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
+	}
+
+	/// <summary> Whether the placeholder child a component's field holds is shown. </summary>
+	static bool Shown(UnityEngine.Component c, string field)
+	{
+		return c.transform.Find(field).gameObject.activeSelf;
+	}
+
+	/// <summary> An event's page as its icon opens it: EventUI's page of that component. </summary>
+	static T OpenEvent<T>(System.Action click) where T : EventField
+	{
+		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.EventUI);
+		click();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EventUI), 10f));
+		return GameHost.GetUI<EventUI>(UI_ID.EventUI).transform.Find("goRoot").GetComponentsInChildren<T>(true).Single();
+	}
+
+	/// <summary> An exchange row's buy pressed and its question answered yes. </summary>
+	static void Exchange(Event_Chuseok_Item row)
+	{
+		row.onClick_Buy();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
+		GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+	}
+
+	[Fact]
+	public void AHire_CountsTheDailyAchievement_KeptAfterANewSignIn_AndItsRewardIsTaken()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Achiever");
+			Hire();
+			S_Achievement hire = Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_HIRE_HERO);
+			Assert.True(ServerFixture.RunUntil(() => hire.State == AchManager.AchievementState.eCompltable, 10f));
+			Assert.Equal(1, server.Account.AchievementCounts[(int)AchievementEventType.eDAILY_HIRE_HERO]);
+
+			// A new sign-in: the list shows the hire reached, its reward to take.
+			server.SignIn("Achiever", true);
+			Main.GetMenuUI.Click_Quest();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.AchievementUI), 10f));
+			AchievementUI ui = GameHost.GetUI<AchievementUI>(UI_ID.AchievementUI);
+			Achievement_Item row = ui.GetNormal.GetComponentsInChildren<Achievement_Item>(true)
+				.First(i => i.gameObject.name == ((int)AchievementEventType.eDAILY_HIRE_HERO).ToString());
+			int gold = User.Gold;
+			row.OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, User.Gold);
+			Assert.Equal(gold + 1000, server.Account.Gold);
+			Assert.Equal(AchManager.AchievementState.eComplted, Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_HIRE_HERO).State);
+			Assert.Contains((int)AchievementEventType.eDAILY_HIRE_HERO, server.Account.AchievementRewards);
+		}
+	}
+
+	[Fact]
+	public void TheHeroChallenge_ShowsItsDays_CountsATask_AndGivesItsRewardOnceItsTasksAreDone()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Challenger");
+			Assert.Equal(1, Ach.HC_CurrDay);
+			Assert.True(Shown(Main, "goHeroChallenge"));
+
+			// Friendship points sent count the first day's task, as the like reply counts them.
+			Ach.Update_HeroChallenge(true, 1, AchievementEventType.eHC_1D_SEND_FP, 1);
+			Assert.True(ServerFixture.RunUntil(() => server.Account.AchievementCounts.ContainsKey((int)AchievementEventType.eHC_1D_SEND_FP), 10f));
+			Main.OnClick_HeroChallenge();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroChallengeUI), 10f));
+			HeroChallengeUI ui = GameHost.GetUI<HeroChallengeUI>(UI_ID.HeroChallengeUI);
+			HeroChallenge_Tab[] tabs = ui.GetComponentsInChildren<HeroChallenge_Tab>(true);
+			Assert.True(tabs[0].IsOn);
+			Assert.False(Shown(tabs[0], "goLock"));
+			Assert.True(Shown(tabs[1], "goLock"));
+			string title = HeroChallengeTable.GetHeroChallengeInfo(1, AchievementEventType.eHC_1D_SEND_FP).GetTitle;
+			HeroChallenge_Item row = ui.GetComponentsInChildren<HeroChallenge_Item>(true).Single(i => i.gameObject.activeSelf && i.transform.Find("lbTitle").GetComponent<UILabel>().text == title);
+			Assert.True(Shown(row, "goActive"));
+			int gold = User.Gold;
+			row.OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, User.Gold);
+			Assert.True(Shown(row, "goCompleted"));
+			Assert.False(Shown(ui, "goGetRewardBtn"));
+
+			// A day later, the other tasks done: the second day opens and the whole reward's hero is taken.
+			ServerAccount account = server.Account;
+			account.HeroChallengeStart = account.HeroChallengeStart.AddDays(-1);
+			foreach (AchievementEventType task in new[] { AchievementEventType.eHC_1D_CLEAR_EPISODE, AchievementEventType.eHC_1D_HAVE_HERO, AchievementEventType.eHC_2D_CLEAR_STONE_DUNGEON, AchievementEventType.eHC_2D_GET_STONE })
+			{
+				account.AchievementCounts[(int)task] = 1;
+				account.AchievementRewards.Add((int)task);
+			}
+			server.SignIn("Challenger", true);
+			Assert.Equal(2, Ach.HC_CurrDay);
+			Main.OnClick_HeroChallenge();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroChallengeUI), 10f));
+			ui = GameHost.GetUI<HeroChallengeUI>(UI_ID.HeroChallengeUI);
+			Assert.False(Shown(ui.GetComponentsInChildren<HeroChallenge_Tab>(true)[1], "goLock"));
+			Assert.True(Shown(ui, "goGetRewardBtn"));
+			int heroes = User.CardList.Count;
+			ui.OnClick_GetReward();
+			Assert.True(ServerFixture.RunUntil(() => User.CardList.Count == heroes + 1, 10f));
+			Assert.Contains(User.CardList.Values, c => c.CardIndex == 1003);
+			Assert.False(Shown(ui, "goGetRewardBtn"));
+			Assert.Contains((int)AchievementEventType.eHC_CLEAR_ALL, account.AchievementRewards);
+		}
+	}
+
+	[Fact]
+	public void EachEvent_ShowsItsIcon_OpensWithItsData_AndOneTryGivesItsResult()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Player");
+			ServerAccount account = server.Account;
+			foreach (string icon in new[] { "goBingoEvent", "goChristmasEvent", "goChuseokEvent", "goLuckyBoxEvent" })
+				Assert.True(Shown(Main, icon));
+
+			// The bingo: a hire reaches its daily mission, whose candy puts a number on the board.
+			Hire();
+			Event_Bingo bingo = OpenEvent<Event_Bingo>(Main.OnClick_Event_Bingo);
+			Assert.True(bingo.transform.Find("btnGetCandy").GetComponent<UIButton>().isEnabled);
+			Assert.False(Shown(bingo, "goNoCandy"));
+			bingo.OnClick_GetCandy();
+			Assert.True(ServerFixture.RunUntil(() => Shown(bingo, "goNoCandy"), 10f));
+			Assert.False(Shown(bingo, "btnGetCandy"));
+			Assert.Equal(1, System.Numerics.BitOperations.PopCount((uint)account.BingoMap));
+			Assert.Contains((int)S_Event_Bingo.MissionDetail.MissionType.EMPLOY, account.BingoMissionsUsed);
+
+			// The lucky box: the account's box opened for a prize, its first gift reached.
+			Event_LuckyBox box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
+			Assert.Equal(1, box.GetInfo.curr_point);
+			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.NONE, box.GetInfo.itemList[0].state);
+			int gold = account.Gold, cash = account.Cash, scrolls = account.Item((int)ItemIndexType.NORMAL_SCROLL);
+			box.onClick_OpenBox();
+			Assert.True(ServerFixture.RunUntil(() => box.GetInfo.curr_point == 0, 10f));
+			Assert.Equal(0, account.Item((int)ItemIndexType.LUCKY_BOX));
+			Assert.True(account.Gold > gold || account.Cash > cash || account.Item((int)ItemIndexType.NORMAL_SCROLL) > scrolls);
+			// Opened again, the page shows the first gift reached.
+			box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
+			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.SALE, box.GetInfo.itemList[0].state);
+
+			// Christmas: the box opened with one of each letter.
+			Event_Christmas christmas = OpenEvent<Event_Christmas>(Main.OnClick_Event_Christmas);
+			Assert.Equal(1, User.GetItemCount((int)ItemIndexType.CHRISTMAS_M));
+			christmas.onClick_Box();
+			Assert.True(ServerFixture.RunUntil(() => User.GetItemCount((int)ItemIndexType.CHRISTMAS_M) == 0, 10f));
+			Assert.Equal(1, account.ChristmasBoxesOpened);
+			Assert.Equal(0, account.Item((int)ItemIndexType.CHRISTMAS_A));
+
+			// Chuseok: songpyeon exchanged for the first row's gold.
+			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
+			Event_Chuseok_Item first = chuseok.GetComponentsInChildren<Event_Chuseok_Item>(true)[0];
+			Assert.Equal(1, first.GetInfo.index);
+			gold = account.Gold;
+			Exchange(first);
+			Assert.True(ServerFixture.RunUntil(() => first.GetInfo.exchangeCount == 1, 10f));
+			Assert.Equal(5, account.Item((int)ItemIndexType.SONGPYEON));
+			Assert.Equal(gold + 1000, account.Gold);
+		}
+	}
+
+	[Fact]
+	public void AnExchange_IsRefusedForTooFewSongpyeon()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Short");
+			ServerAccount account = server.Account;
+			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
+			Event_Chuseok_Item last = chuseok.GetComponentsInChildren<Event_Chuseok_Item>(true)[2];
+			Assert.True(last.GetInfo.price > account.Item((int)ItemIndexType.SONGPYEON));
+			int scrolls = account.Item((int)ItemIndexType.LUXURY_SCROLL);
+			Exchange(last);
+			GameHost.Run(2f);
+			Assert.Equal(0, last.GetInfo.exchangeCount);
+			Assert.Equal(10, account.Item((int)ItemIndexType.SONGPYEON));
+			Assert.Equal(scrolls, account.Item((int)ItemIndexType.LUXURY_SCROLL));
+			Assert.Empty(account.EventExchanges);
+		}
+	}
+}
