@@ -57,11 +57,16 @@ public class ServerEquip
     /// <summary> The piece's keys, as S_EquipInfo.CreateEquip reads them, written into o. </summary>
     public JsonObject Write(JsonObject o)
     {
-        o["ii"] = Index;
         o["euid"] = Uid;
         o["ei"] = Index;
-        o["ul"] = Level;
         o["cuid"] = CardUid;
+        return WriteOptions(o);
+    }
+
+    /// <summary> Its level and options, as UpgradeEquipPacket reads them. </summary>
+    public JsonObject WriteOptions(JsonObject o)
+    {
+        o["ul"] = Level;
         o["mot"] = MainType;
         o["mov"] = MainValue;
         for (int i = 0; i < 3; i++)

@@ -77,7 +77,7 @@ public partial class ServerHandlers
             return;
         a.Gold -= price;
         equip.Upgrade();
-        equip.Write(res);
+        equip.WriteOptions(res);
         res["use_gold"] = price;
     }
 
@@ -111,7 +111,10 @@ public partial class ServerHandlers
         List<int> equips = ServerTables.Equips();
         JsonArray got = new JsonArray();
         for (int i = 0; i < count; i++)
-            got.Add(a.AddEquip(equips[mRandom.Next(equips.Count)]).Write(new JsonObject()));
+        {
+            ServerEquip equip = a.AddEquip(equips[mRandom.Next(equips.Count)]);
+            got.Add(equip.Write(new JsonObject { ["ii"] = equip.Index }));
+        }
         return got;
     }
 }
