@@ -40,8 +40,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> sCache = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		static readonly Dictionary<string, GameObject> sPrefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
+		// A new world: the assets loaded in the last are gone with it, so statics that hold one load anew.
 		internal static void Clear()
 		{
+			foreach (Object asset in sCache.Values) asset.mDestroyed = true;
 			sCache.Clear();
 			sPrefabs.Clear();
 		}

@@ -13,9 +13,7 @@ public class EventTests
 	static MainUI Main { get { return GameHost.GetUI<MainUI>(UI_ID.MainUI); } }
 
 	/// <summary>
-	/// One hire bought on the shop's hero tab, its card shown and closed. (The shop is opened on
-	/// that tab: its package page, where the menu's button opens it, is a prefab of a table asset
-	/// that an earlier test's reset leaves destroyed.)
+	/// One hire bought on the shop's hero tab, its card shown and closed.
 	/// </summary>
 	static void Hire()
 	{
