@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// Build and server settings. They are read once from the settings file Resources/GameSetting
 /// (lines of Name=Value, named after the fields of BuildInfo and BuildTypeInfo) into those two
-/// assets; no address is written in code.
+/// assets, and WebPort, the port of the web pages on ServerIP; no address is written in code.
 /// </summary>
 public class GameSetting : MonoSingleton<GameSetting>
 {
@@ -25,6 +25,11 @@ public class GameSetting : MonoSingleton<GameSetting>
     // 로그인 서버 (시작할 때 ServerIP/ServerPort로 채워짐)
     public string   LoginServerIP;
     public int      LoginServerPort;
+
+    // 웹 페이지 서버 (ServerIP의 WebPort): 텍스트의 URL이 가리킨다
+    public int      WebPort;
+
+    public string WebURL { get { return string.Format("http://{0}:{1}", ServerIP, WebPort); } }
 
     private BuildInfo mBuildInfo;
 
@@ -91,6 +96,7 @@ public class GameSetting : MonoSingleton<GameSetting>
         case "ServerPort":      typeInfo.ServerPort         = int.Parse(value);         break;
         case "PatchURL":        typeInfo.PatchURL           = value;                    break;
         case "ConfigURL":       typeInfo.ConfigURL          = value;                    break;
+        case "WebPort":         WebPort                     = int.Parse(value);         break;
         case "ValidLanguageList":
             foreach (string lang in value.Split(','))
             {

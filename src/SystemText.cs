@@ -5,11 +5,13 @@ using UnityEngine;
 /// <summary>
 /// The text table of one language: Resources/text/LANGUAGE holds one "id TAB text" line per
 /// MessageID number ("\n" in a text is a line break). An id the table lacks reads as its name, so
-/// a missing text shows on screen; eNone reads empty.
+/// a missing text shows on screen; eNone reads empty. WEB_ADDRESS in a text (the web addresses
+/// 99001-99021) stands for the web server of the settings, GameSetting.WebURL.
 /// </summary>
 public class SystemText : MonoSingleton<SystemText>
 {
     public const string TEXT_PATH = "text/";
+    public const string WEB_ADDRESS = "%WEB%";
 
     private LanguageType mLanguage = LanguageType.NONE;
     private Dictionary<int, string> mTextList = new Dictionary<int, string>();
@@ -63,6 +65,8 @@ public class SystemText : MonoSingleton<SystemText>
         {
             return id.ToString();
         }
+        if (text.Contains(WEB_ADDRESS))
+            text = text.Replace(WEB_ADDRESS, MonoSingleton<GameSetting>.Instance.WebURL);
 
         if (args != null && args.Length > 0)
         {

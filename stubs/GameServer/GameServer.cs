@@ -1,7 +1,8 @@
 // Stand-in for the game's server: listens for the client on one port and for chat on a second,
 // speaks the client's framing (16-byte PacketHeader, AES body, CRC32 of the json text) and answers
 // each request with its reply type (Res = Req + 1), built by ServerHandlers from one in-memory
-// account per sign-in. No game rules beyond handing back what the client asked for.
+// account per sign-in; ServerWeb answers the web pages on a third port. No game rules beyond handing
+// back what the client asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,10 +21,12 @@ public class GameServer
     readonly List<TcpClient> mClients = new List<TcpClient>();
     readonly List<ChatMember> mChatMembers = new List<ChatMember>();
     public readonly ServerHandlers Handlers;
+    public readonly ServerWeb Web;
 
     public string Host { get; private set; }
     public int Port { get { return ((IPEndPoint)mGame.LocalEndpoint).Port; } }
     public int ChatPort { get { return ((IPEndPoint)mChat.LocalEndpoint).Port; } }
+    public int WebPort { get { return Web.Port; } }
 
     /// <summary> A chat connection and what its join told about the user. </summary>
     class ChatMember
@@ -33,27 +36,31 @@ public class GameServer
         public int Channel = -1;
     }
 
-    public GameServer(string host, int port)
+    /// <summary> A webPort of 0 takes a free port. </summary>
+    public GameServer(string host, int port, int webPort = 0)
     {
         Host = host;
         mGame = new TcpListener(IPAddress.Parse(host), port);
         mChat = new TcpListener(IPAddress.Parse(host), 0);
         Handlers = new ServerHandlers(this);
+        Web = new ServerWeb(host, webPort);
     }
 
     public void Start()
     {
         mGame.Start();
         mChat.Start();
+        Web.Start();
         new Thread(() => AcceptLoop(mGame, false)) { IsBackground = true }.Start();
         new Thread(() => AcceptLoop(mChat, true)) { IsBackground = true }.Start();
-        Console.WriteLine("[Server] game {0}:{1}, chat {0}:{2}", Host, Port, ChatPort);
+        Console.WriteLine("[Server] game {0}:{1}, chat {0}:{2}, web {0}:{3}", Host, Port, ChatPort, WebPort);
     }
 
     public void Stop()
     {
         mGame.Stop();
         mChat.Stop();
+        Web.Stop();
         lock (mClients)
         {
             foreach (TcpClient c in mClients)

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the console start. Listens on 127.0.0.1 at the login server
-// port of the client's settings file (src/Resources, copied beside the build), or at --port N;
-// --settings PATH reads another settings file.
+// port of the client's settings file (src/Resources, copied beside the build), or at --port N, and
+// answers the web pages at its WebPort, or at --web-port N; --settings PATH reads another settings
+// file.
 using System;
 using System.Threading;
 
@@ -10,16 +11,19 @@ public static class Program
     {
         string settings = null;
         int port = -1;
+        int webPort = -1;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
+            if (args[i] == "--web-port") webPort = int.Parse(args[i + 1]);
             if (args[i] == "--settings") settings = args[i + 1];
         }
 
         string host;
         int settingsPort;
-        ServerSettings.Read(settings, out host, out settingsPort);
-        GameServer server = new GameServer(host, port >= 0 ? port : settingsPort);
+        int settingsWebPort;
+        ServerSettings.Read(settings, out host, out settingsPort, out settingsWebPort);
+        GameServer server = new GameServer(host, port >= 0 ? port : settingsPort, webPort >= 0 ? webPort : settingsWebPort);
         server.Start();
         Thread.Sleep(Timeout.Infinite);
     }

@@ -1,7 +1,8 @@
 // Stands in for UniWebView (the outside web view plugin). A web view is a native window of the
-// device and there is none here: this component keeps the url it is given and raises the events the
-// page would: OnLoadComplete on the frame after Load, InsetsForScreenOreitation on Show, and
-// OnWebViewShouldClose when GoBack finds no earlier page, as the device's back key does there.
+// device and there is none here: this component keeps the url it is given, loads the page with a real
+// request (the engine's WWW) and raises the events the page would: OnLoadComplete when the answer is
+// in, a success or the request's error, InsetsForScreenOreitation on Show, and OnWebViewShouldClose
+// when GoBack finds no earlier page, as the device's back key does there.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,7 +21,7 @@ public class UniWebView : MonoBehaviour
 
 	private bool mShowSpinnerWhenLoading = true;
 	private bool mIsShowing;
-	private bool mIsLoading;
+	private WWW mLoading;
 	private List<string> mHistory = new List<string>();
 
 	public void SetShowSpinnerWhenLoading(bool show)
@@ -31,7 +32,7 @@ public class UniWebView : MonoBehaviour
 	public void Load()
 	{
 		mHistory.Add(url);
-		mIsLoading = true;
+		mLoading = new WWW(url);
 	}
 
 	public void Show()
@@ -57,16 +58,17 @@ public class UniWebView : MonoBehaviour
 
 		mHistory.RemoveAt(mHistory.Count - 1);
 		url = mHistory[mHistory.Count - 1];
-		mIsLoading = true;
+		mLoading = new WWW(url);
 	}
 
 	void Update()
 	{
-		if (mIsLoading)
+		if (mLoading != null && mLoading.isDone)
 		{
-			mIsLoading = false;
+			string error = mLoading.error;
+			mLoading = null;
 			if (OnLoadComplete != null)
-				OnLoadComplete(this, true, null);
+				OnLoadComplete(this, string.IsNullOrEmpty(error), error);
 		}
 	}
 }

@@ -24,6 +24,7 @@ public sealed class ServerFixture : IDisposable
     {
         MonoSingleton<GameSetting>.Instance.ServerPort = Server.Port;
         MonoSingleton<GameSetting>.Instance.LoginServerPort = Server.Port;
+        MonoSingleton<GameSetting>.Instance.WebPort = Server.WebPort;
     }
 
     /// <summary> Like GameHost.RunUntil, but frames keep pace with the socket threads. </summary>

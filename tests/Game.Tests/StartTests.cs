@@ -32,7 +32,7 @@ public class StartTests
 		SelectLanguageUI select = GameHost.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI);
 		foreach (SelectLanguageUI.LanguageInfo info in LanguageEntries(select))
 		{
-			bool valid = info.type == LanguageType.ENGLISH || info.type == LanguageType.KOREAN;
+			bool valid = info.type == LanguageType.ENGLISH;
 			Assert.Equal(valid, info.goRoot.activeSelf);
 		}
 
@@ -61,15 +61,15 @@ public class StartTests
 	{
 		GameHost.Start();
 		Assert.True(GameHost.RunUntil(() => GameHost.IsOpen(UI_ID.SelectLanguageUI), 3f));
-		ChooseLanguage(LanguageType.KOREAN);
+		ChooseLanguage(LanguageType.ENGLISH);
 		Assert.True(GameHost.RunUntil(() => GameHost.IsOpen(UI_ID.IntroUI), 5f));
 
 		GameHost.Start(true);
 
 		Assert.True(GameHost.RunUntil(() => GameHost.IsOpen(UI_ID.IntroUI), 5f));
 		Assert.Null(GameHost.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI));
-		Assert.Equal(LanguageType.KOREAN, OptionConfig.Language);
-		Assert.Equal("확인", MessageManager.GetMessage(MessageID.eConfirm));
+		Assert.Equal(LanguageType.ENGLISH, OptionConfig.Language);
+		Assert.Equal("OK", MessageManager.GetMessage(MessageID.eConfirm));
 	}
 
 	[Fact]
@@ -80,7 +80,7 @@ public class StartTests
 
 		Assert.Equal("Use \"Ann\" as your name?", MessageManager.GetMessage(MessageID.eConfirmNickName, "Ann"));
 		Assert.Equal("Use \"Ann\" as your name?", MessageManager.GetMessage((int)MessageID.eConfirmNickName, "Ann"));
-		Assert.Equal("eShop_TenHire", MessageManager.GetMessage(MessageID.eShop_TenHire));
+		Assert.Equal("eHero_Enchant", MessageManager.GetMessage(MessageID.eHero_Enchant));
 	}
 
 	[Fact]
