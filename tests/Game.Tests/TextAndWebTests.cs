@@ -60,6 +60,22 @@ public class TextAndWebTests
 	}
 
 	[Fact]
+	public void AtSignIn_TheFirstNoticeOpensTheStandInsPage_AndTheChatShowsItsNotice()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Reader");
+
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 10f));
+			UniWebView view = MonoSingleton<WebViewManager>.Instance.GetComponentInChildren<UniWebView>();
+			Assert.Equal(string.Format("http://{0}:{1}/notice.html", server.Server.Host, server.Server.WebPort), view.url);
+
+			ChatUI chat = UI.OpenUI(UI_ID.ChatUI) as ChatUI;
+			Assert.StartsWith("Notice: Welcome to the chat", chat.transform.Find("lbNotice").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
 	public void AReviewWrittenOnAHerosBookPage_ShowsWhenItsPageOpensAgain_AndOnlyThere()
 	{
 		using (ServerFixture server = new ServerFixture())
