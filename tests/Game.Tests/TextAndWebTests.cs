@@ -98,6 +98,26 @@ public class TextAndWebTests
 			first = OpenReviews(0);
 			Assert.True(ServerFixture.RunUntil(() => Shown(first).Count > 0, 10f));
 			Assert.Equal(new[] { "A fine hero & brave" }, Shown(first));
+
+			// The writer deletes it: it leaves the list, and the button asks for a new one.
+			first.GetComponentsInChildren<HeroBookReviewItem>(true).First(i => i.Info != null).Click_Delete();
+			Assert.True(IsEmpty(first));
+			Assert.Equal("Write a review", first.transform.Find("lbWriteButton").GetComponent<UILabel>().text);
+		}
+	}
+
+	[Fact]
+	public void WithoutTheWebServer_TheReviewsTellTheyCouldNotBeLoaded()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Offline");
+			server.Server.Web.Stop();
+
+			OpenReviews(0);
+
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.NoticeUI), 10f));
+			Assert.Contains("The reviews could not be loaded. Try again later.", GameHost.GetUI<NoticeUI>(UI_ID.NoticeUI).transform.Find("lbText").GetComponent<UILabel>().text);
 		}
 	}
 }
