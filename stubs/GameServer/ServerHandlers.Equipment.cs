@@ -40,15 +40,17 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// A worn piece back to the bag for EquipReleasePriceTable's gold: status 1 when asked for free
-    /// (the stand-in runs no free-release event), 3 for too little gold, 4 for a full bag.
+    /// A worn piece back to the bag for EquipReleasePriceTable's gold, or free (fef) while the
+    /// free-release event runs: status 1 when asked free with no such event running, 3 for too
+    /// little gold, 4 for a full bag.
     /// </summary>
     void TakeOffEquipment(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         ServerEquip equip = a.GetEquip((long)req["euid"]);
-        int price = ServerTables.EquipReleasePrice(equip.Index);
-        if ((bool)req["fef"])
+        bool free = (bool)req["fef"];
+        int price = free ? 0 : ServerTables.EquipReleasePrice(equip.Index);
+        if (free && !Runs(S_EventListInfo.EventType.EQUIP_RELEASE))
             res["status"] = 1;
         else if (a.Gold < price)
             res["status"] = 3;
