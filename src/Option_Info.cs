@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Account tab of the options: nickname, user number, the way the account signs in, and the
-/// version.
+/// Account tab of the options: nickname, user number, the way the account signs in (and linking
+/// another), the version, and the coupon entry.
 /// </summary>
 public class Option_Info : MonoBehaviour
 {
@@ -24,5 +24,15 @@ public class Option_Info : MonoBehaviour
 	public void Update_Type()
 	{
 		lbLoginType.text = MonoSingleton<LoginManager>.Instance.GetLoginType.ToString().Substring(1);
+	}
+
+	public void OnClick_Interlock()
+	{
+		MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.InterlockUI);
+	}
+
+	public void OnClick_Coupon()
+	{
+		MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.CouponUI);
 	}
 }

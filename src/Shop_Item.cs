@@ -290,6 +290,19 @@ public class Shop_Item : MonoBehaviour
 		}, true );
 	}
 
+	/// <summary>
+	/// Sends one of the gifts the shop list counts for this entry (GiftCountList) to a friend or a
+	/// searched player; the entry is redrawn once it is sent.
+	/// </summary>
+	public void Click_Gift()
+	{
+		if( !MonoSingleton<UserInfo>.Instance.GiftCountList.ContainsKey( mCurrInfo.index ) )
+			return;
+
+		UserSelectUI ui = MonoSingleton<UIManager>.Instance.OpenUI( UI_ID.UserSelectUI, UI_ID.None ) as UserSelectUI;
+		ui.SetUI( mCurrInfo.index, SetDetailInfo );
+	}
+
 	protected void Send_PurchaseItem()
 	{
 		// The player's own chat broadcast is held back during the purchase. It is released here

@@ -79,6 +79,7 @@ public class UIManager : MonoSingleton<UIManager>
         HeroTowerUI,
         HeroUI,
         ImmediatelyCompleteUI,
+        InterlockUI,
         IntroUI,
         LetterConfirmUI,
         LetterUI,

@@ -77,6 +77,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddSocialHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
