@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -131,6 +132,67 @@ public class SocialTests
 			Assert.Empty(b.Gifts);
 			Assert.Equal(fp + 10, b.AllyPoint);
 			Assert.Equal(b.AllyPoint, User.FP);
+		}
+	}
+
+	/// <summary>
+	/// Exp taken from the mailbox raises the level to 3: UserLevelUpUI asks for the level's reward
+	/// and shows its gift, the mailbox then holds the gifts of levels 2 and 3 (PcLevelTable: 50
+	/// diamonds, a buff), and taking them all gives the diamonds and starts the buff.
+	/// </summary>
+	[Fact]
+	public void ALevelUpMailsTheLevelsGiftsThatAreAllTaken()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			ServerAccount a = server.Account;
+			a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Dev_Only0, 0, (int)ItemIndexType.EXP, 300, "GM");
+			MailBoxUI mail = OpenMailBox();
+			MailBox_Item exp = null;
+			Assert.True(RunUntil(() => (exp = Row<MailBox_Item>(mail, "GM")) != null));
+			exp.Click_Recv();
+			// the level-up gift's tutorial, tapped through
+			TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
+			Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
+			Assert.Equal(3, User.Level);
+			RandomBoxOpenUI box = GameHost.GetUI<RandomBoxOpenUI>(UI_ID.RandomBoxOpenUI);
+			box.BoxOpen();
+			box.Event_ESC();
+			GameHost.GetUI<UserLevelUpUI>(UI_ID.UserLevelUpUI).Event_ESC();
+			Assert.Equal(new[] { (int)ItemIndexType.DIAMOND, 1 }, a.Gifts.Select(g => g.ItemIndex));
+
+			int cash = a.Cash;
+			mail.Event_ESC();
+			mail = OpenMailBox();
+			Assert.Equal(2, User.GiftList.Count);
+			mail.Click_AllRecv();
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(RunUntil(() => User.GiftList.Count == 0));
+			Assert.Empty(a.Gifts);
+			Assert.Equal(cash + 50, a.Cash);
+			Assert.Equal(a.Cash, User.Cash);
+			Assert.True(User.CampaignBuffList.ContainsKey(1));
+			Assert.True(a.Buffs.ContainsKey(1));
+		}
+	}
+
+	/// <summary>
+	/// A buff the account holds (as the campaign's buff event gives it) comes with the new-check
+	/// on the main screen and shows in its buff list with the time left.
+	/// </summary>
+	[Fact]
+	public void ABuffShowsOnTheMainScreenWithItsTime()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			server.Account.AddBuff(2);
+			server.SignIn(null, true);
+			Assert.True(RunUntil(() => User.CampaignBuffList.ContainsKey(2)));
+			Main_BuffList_Item item = null;
+			Assert.True(RunUntil(() => (item = Row<Main_BuffList_Item>(Main.GetBuffUI, "00:")) != null));
+			Assert.StartsWith("00:29:", item.GetComponentsInChildren<UILabel>(true)[0].text);
 		}
 	}
 }
