@@ -33,10 +33,10 @@ public sealed class ServerFixture : IDisposable
     }
 
     /// <summary>
-    /// From IntroScene through Google sign-in to the main screen. A new device makes a new account
-    /// (terms, nickname, prologue); with second, the last start's device signs in again.
+    /// From IntroScene through Google (or Facebook) sign-in to the main screen. A new device makes a
+    /// new account (terms, nickname, prologue); with second, the last start's device signs in again.
     /// </summary>
-    public void SignIn(string nick = "Tester", bool second = false)
+    public void SignIn(string nick = "Tester", bool second = false, bool facebook = false)
     {
         GameHost.Start(second);
         PointClient();
@@ -45,7 +45,10 @@ public sealed class ServerFixture : IDisposable
             GameHost.GetUI<SelectLanguageUI>(UI_ID.SelectLanguageUI).OnClick_OK();
         Assert.True(RunUntil(() => GameManager.AppState == GameManager.AppStateType.Running, 30f));
         GameHost.GetUI<IntroUI>(UI_ID.IntroUI).OnClick_TouchScreen();
-        GameHost.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
+        if (facebook)
+            GameHost.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Facebook();
+        else
+            GameHost.GetUI<LoginUI>(UI_ID.LoginUI).OnClick_Google();
         Assert.True(RunUntil(() => GameHost.IsOpen(UI_ID.MainUI) || GameHost.IsOpen(UI_ID.TermsUI), 60f));
         if (second)
             return;

@@ -41,6 +41,17 @@ public class SocialTests
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 60f));
 	}
 
+	/// <summary> Alice, then Bob on a new device; the ids of their Google accounts, Alice's first. </summary>
+	static string[] SignInAliceAndBob(ServerFixture server, out ServerAccount alice, out ServerAccount bob)
+	{
+		server.SignIn("Alice");
+		string aliceId = PlayerPrefs.GetString("SignIn_Google");
+		alice = server.Account;
+		server.SignIn("Bob");
+		bob = server.Account;
+		return new[] { aliceId, PlayerPrefs.GetString("SignIn_Google") };
+	}
+
 	/// <summary> The active row of that type whose labels show the text. </summary>
 	static T Row<T>(Component panel, string text) where T : Component
 	{
@@ -89,12 +100,8 @@ public class SocialTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Alice");
-			string alice = PlayerPrefs.GetString("SignIn_Google");
-			ServerAccount a = server.Account;
-			server.SignIn("Bob");
-			ServerAccount b = server.Account;
-			string bob = PlayerPrefs.GetString("SignIn_Google");
+			ServerAccount a, b;
+			string[] google = SignInAliceAndBob(server, out a, out b);
 
 			FriendUI friends = OpenFriends(1);
 			Friend_GameFriendAdd_Recommend recommended = null;
@@ -102,7 +109,7 @@ public class SocialTests
 			recommended.Click_Request();
 			Assert.True(RunUntil(() => User.RequestFriendList.Contains(a.UserIndex)));
 
-			SignInAs(server, alice);
+			SignInAs(server, google[0]);
 			friends = OpenFriends(1);
 			Friend_GameFriendAdd_Wait waiting = null;
 			Assert.True(RunUntil(() => (waiting = Row<Friend_GameFriendAdd_Wait>(friends, "Bob")) != null));
@@ -119,7 +126,7 @@ public class SocialTests
 			Assert.True(RunUntil(() => MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.FRIEND_LIKE_POINT, b.UserIndex)));
 			Assert.Single(b.Gifts);
 
-			SignInAs(server, bob);
+			SignInAs(server, google[1]);
 			Assert.True(User.FriendList.ContainsKey(a.UserIndex));
 			Assert.Equal(a.Leader, User.FriendList[a.UserIndex].iLeaderCardIndex);
 			int fp = b.AllyPoint;
@@ -193,6 +200,168 @@ public class SocialTests
 			Main_BuffList_Item item = null;
 			Assert.True(RunUntil(() => (item = Row<Main_BuffList_Item>(Main.GetBuffUI, "00:")) != null));
 			Assert.StartsWith("00:29:", item.GetComponentsInChildren<UILabel>(true)[0].text);
+		}
+	}
+
+	/// <summary> The option screen's account tab. </summary>
+	static Option_Info OpenAccountOptions()
+	{
+		Main.GetUserInfoUI.Click_Option();
+		OptionUI option = GameHost.GetUI<OptionUI>(UI_ID.OptionUI);
+		option.GetComponentsInChildren<Tab_Item>(true)[2].Click_Tab();
+		return option.GetInfo;
+	}
+
+	static bool DialogSays(MessageID id)
+	{
+		return GameHost.IsOpen(UI_ID.DialogUI) && Row<UILabel>(GameHost.GetUI<DialogUI>(UI_ID.DialogUI), MessageManager.GetMessage(id)) != null;
+	}
+
+	/// <summary>
+	/// A coupon code entered on the option screen's coupon entry mails its reward; a code the
+	/// server does not know and a code used before are refused with their dialogs.
+	/// </summary>
+	[Fact]
+	public void ACouponMailsItsRewardAndAWrongOrUsedCodeIsRefused()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			ServerAccount a = server.Account;
+			OpenAccountOptions().OnClick_Coupon();
+			CouponUI coupon = GameHost.GetUI<CouponUI>(UI_ID.CouponUI);
+			UIInput input = coupon.GetComponentsInChildren<UIInput>(true)[0];
+
+			input.value = "NOSUCHCODE";
+			coupon.OnClick_Confirm();
+			Assert.True(RunUntil(() => DialogSays(MessageID.eCoupon_Error)));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.Empty(a.Gifts);
+
+			input.value = "welcome";
+			coupon.OnClick_Confirm();
+			Assert.True(RunUntil(() => !GameHost.IsOpen(UI_ID.CouponUI)));
+			Assert.True(User.NewInfo.IsGiftBox);
+			ServerGift gift = Assert.Single(a.Gifts);
+			Assert.Equal((int)S_GiftInfo.SendType.Gift_Coupon, gift.EventType);
+			Assert.Equal((int)ItemIndexType.DIAMOND, gift.ItemIndex);
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+
+			OpenAccountOptions().OnClick_Coupon();
+			input.value = "WELCOME";
+			coupon.OnClick_Confirm();
+			Assert.True(RunUntil(() => DialogSays(MessageID.eCoupon_Error_Used)));
+			Assert.Single(a.Gifts);
+		}
+	}
+
+	/// <summary>
+	/// A Google account links Facebook on the option screen; signing in with Facebook then reaches
+	/// the same account.
+	/// </summary>
+	[Fact]
+	public void AGoogleAccountLinksFacebookAndSignsInWithIt()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			long alice = User.UserIndex;
+			OpenAccountOptions().OnClick_Interlock();
+			GameHost.GetUI<InterlockUI>(UI_ID.InterlockUI).OnClick_Facebook();
+			Assert.True(RunUntil(() => MonoSingleton<LoginManager>.Instance.GetLoginType == LoginManager.LoginType.eFacebook));
+
+			server.SignIn(null, true, true);
+			Assert.True(GameHost.IsOpen(UI_ID.MainUI));
+			Assert.Equal(alice, User.UserIndex);
+			Assert.Equal(LoginManager.LoginType.eFacebook, MonoSingleton<LoginManager>.Instance.GetLoginType);
+		}
+	}
+
+	/// <summary> Linking a Facebook account that another account already has gets the overlap answer. </summary>
+	[Fact]
+	public void LinkingASignInOfAnotherAccountGetsTheOverlapAnswer()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice", false, true);
+			string facebook = PlayerPrefs.GetString("SignIn_Facebook");
+			server.SignIn("Bob");
+			PlayerPrefs.SetString("SignIn_Facebook", facebook);
+
+			OpenAccountOptions().OnClick_Interlock();
+			GameHost.GetUI<InterlockUI>(UI_ID.InterlockUI).OnClick_Facebook();
+			Assert.True(RunUntil(() => DialogSays(MessageID.eInterlock_Overlap)));
+			Assert.Equal(LoginManager.LoginType.eGoogle, MonoSingleton<LoginManager>.Instance.GetLoginType);
+		}
+	}
+
+	/// <summary> A search on the friend screen for a name no one has gets the not-found notice. </summary>
+	[Fact]
+	public void ASearchForANameNoOneHasIsNotFound()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			FriendUI friends = OpenFriends(1);
+			friends.GetGameFriendAdd.GetComponentsInChildren<UIInput>(true)[0].value = "Nobody";
+			friends.GetGameFriendAdd.Click_Search();
+			Assert.True(RunUntil(() => Row<UILabel>(MonoSingleton<UIManager>.Instance, MessageManager.GetMessage(MessageID.eNotFoundNickName)) != null));
+		}
+	}
+
+	/// <summary>
+	/// Bob sends a shop entry's gift, with a letter, to his friend Alice: picked on UserSelectUI,
+	/// written on AttachLetterUI, confirmed on LetterConfirmUI. Alice's mailbox then holds it from
+	/// him, with the letter, and she takes it.
+	/// </summary>
+	[Fact]
+	public void AGiftFromTheShopIsSentToAFriendAndArrives()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			string[] google = SignInAliceAndBob(server, out a, out b);
+			// friends, as the friend job above makes them, and a gift count for the shop's hire
+			// (the shop list's bi[].ap)
+			a.Friends.Add(b.UserIndex);
+			b.Friends.Add(a.UserIndex);
+			server.SignIn(null, true);
+			User.GiftCountList[301] = 1;
+
+			Main.GetMenuUI.Click_Shop();
+			ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+			shop.SetTab(ShopType.eHero);
+			Shop_Item hire = null;
+			Assert.True(RunUntil(() => (hire = shop.GetComponentsInChildren<Shop_Item>(true).FirstOrDefault(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 301)) != null));
+			hire.Click_Gift();
+			UserSelectUI select = GameHost.GetUI<UserSelectUI>(UI_ID.UserSelectUI);
+			UserSelect_Item friend = null;
+			Assert.True(RunUntil(() => (friend = Row<UserSelect_Item>(select, "Alice")) != null));
+			friend.onClick_Select();
+			AttachLetterUI attach = GameHost.GetUI<AttachLetterUI>(UI_ID.AttachLetterUI);
+			attach.GetComponentsInChildren<UIInput>(true)[0].value = "For you";
+			attach.onClick_Done();
+			GameHost.GetUI<LetterConfirmUI>(UI_ID.LetterConfirmUI).OnClick_OK();
+			Assert.True(RunUntil(() => !User.GiftCountList.ContainsKey(301)));
+			Assert.False(GameHost.IsOpen(UI_ID.UserSelectUI));
+
+			SignInAs(server, google[0]);
+			MailBoxUI mail = OpenMailBox();
+			Assert.Equal(2, User.GiftList.Count);
+			// the rows in the list's order: the letter (a gift card from Bob), then the hero
+			S_GiftInfo[] gifts = User.GiftList.ToArray();
+			Assert.Equal(new[] { S_GiftInfo.GiftType.GIFT_CARD, S_GiftInfo.GiftType.HERO }, gifts.Select(g => g.gift_type));
+			Assert.Equal("Bob", gifts[0].message);
+			MailBox_Item[] rows = mail.GetComponentsInChildren<MailBox_Item>(true).Where(i => i.gameObject.activeInHierarchy).ToArray();
+			rows[0].Click_Recv();
+			Assert.True(GameHost.IsOpen(UI_ID.LetterUI));
+			Assert.NotNull(Row<UILabel>(GameHost.GetUI<LetterUI>(UI_ID.LetterUI), "For you"));
+			GameHost.GetUI<LetterUI>(UI_ID.LetterUI).Event_ESC();
+			int heroes = a.Cards.Count;
+			rows[1].Click_Recv();
+			Assert.True(RunUntil(() => User.GiftList.Count == 1));
+			Assert.Equal(heroes + 1, a.Cards.Count);
+			Assert.NotNull(User.GetCard(a.Cards[heroes].Uid));
 		}
 	}
 }
