@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -362,6 +363,32 @@ public class SocialTests
 			Assert.True(RunUntil(() => User.GiftList.Count == 1));
 			Assert.Equal(heroes + 1, a.Cards.Count);
 			Assert.NotNull(User.GetCard(a.Cards[heroes].Uid));
+		}
+	}
+
+	/// <summary>
+	/// Alice's line in Bob's chat: touching her name shows her profile from the server, and the
+	/// friend request made there reaches her.
+	/// </summary>
+	[Fact]
+	public void AProfileShowsFromTheChatAndItsFriendRequestReachesTheOther()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			SignInAliceAndBob(server, out a, out b);
+			// Alice's line as the chat server relays it to the channel
+			string line = "{\"user_index\":" + a.UserIndex + ",\"gno\":1,\"colo_grade\":0,\"user_nick\":\"Alice\",\"msg\":\"Hello there\"}";
+			MonoSingleton<ChattingManager>.Instance.Res_ChatMessage(new Packet(Encoding.UTF8.GetBytes(line), PacketType.Res_Send_ChatMessage));
+			Chat_Item chat = null;
+			Assert.True(RunUntil(() => (chat = Row<Chat_Item>(MonoSingleton<UIManager>.Instance, "Hello there")) != null));
+			chat.Touch_Name();
+			Assert.True(RunUntil(() => GameHost.IsOpen(UI_ID.UserProfileUI)));
+			UserProfileUI profile = GameHost.GetUI<UserProfileUI>(UI_ID.UserProfileUI);
+			Assert.NotNull(Row<UILabel>(profile, "Alice"));
+			Assert.NotNull(Row<UILabel>(profile, a.Level.ToString()));
+			profile.OnClick_RequestFriend();
+			Assert.True(RunUntil(() => a.Asks.Contains(b.UserIndex)));
 		}
 	}
 }
