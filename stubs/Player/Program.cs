@@ -1,9 +1,12 @@
 // Stand-in for the Unity player: the host's part only. It builds the first scene, runs frames in
 // real time and, since there is no screen and no touch, takes plain commands on standard input:
 //   screen                  prints each open panel with its active labels, inputs and buttons
+//                           (an object's name with "#N" for the Nth of that name beside it)
 //   click PATH [METHOD]     a touch on the object at PATH (NGUI's OnClick and the button's
 //                           delegates); with METHOD, that public handler on the object's components
-//                           (or its parents'), standing in for the prefab's button wiring
+//                           (or its parents'), standing in for the prefab's button wiring; a
+//                           handler with one parameter is handed the clicked object's component
+//                           of that type (or its Transform or GameObject)
 //   input PATH TEXT         sets that input's value
 //   wait SECONDS            runs frames for that long
 //   quit
@@ -16,6 +19,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Game.Tests")]
 
 static class Program
 {
@@ -68,7 +73,7 @@ static class Program
 		} while (clock.Elapsed.TotalSeconds < until);
 	}
 
-	static bool Execute(string command)
+	internal static bool Execute(string command)
 	{
 		if (command.Length == 0) return true;
 		string[] parts = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
@@ -135,8 +140,18 @@ static class Program
 	static string PathOf(Transform t, Transform panel)
 	{
 		var names = new List<string>();
-		for (; t != null && t != panel.parent; t = t.parent) names.Insert(0, t.name);
+		for (; t != null && t != panel.parent; t = t.parent) names.Insert(0, NameOf(t));
 		return string.Join("/", names);
+	}
+
+	// An object's name, with "#N" after it for the Nth of the active ones of that name beside it.
+	static string NameOf(Transform t)
+	{
+		if (t.parent == null) return t.name;
+		int n = 0;
+		for (int c = 0; c < t.parent.childCount && t.parent.GetChild(c) != t; c++)
+			if (t.parent.GetChild(c).name == t.name && t.parent.GetChild(c).gameObject.activeInHierarchy) n++;
+		return n == 0 ? t.name : t.name + "#" + n;
 	}
 
 	static GameObject Find(string path)
@@ -149,22 +164,31 @@ static class Program
 		{
 			Transform next = null;
 			for (int c = 0; c < t.childCount && next == null; c++)
-				if (t.GetChild(c).name == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
+				if (NameOf(t.GetChild(c)) == names[i] && t.GetChild(c).gameObject.activeInHierarchy) next = t.GetChild(c);
 			if (next == null) throw new Exception("not found: " + path);
 			t = next;
 		}
 		return t.gameObject;
 	}
 
+	// The handler with no parameter, or with one, which is handed the clicked object's component of
+	// its type (or its Transform or GameObject), as NGUI's button wiring hands a handler its item.
 	static void CallHandler(GameObject go, string method)
 	{
 		for (Transform t = go.transform; t != null; t = t.parent)
 		{
 			foreach (MonoBehaviour mb in t.GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = mb.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+				MethodInfo m = mb.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+					.FirstOrDefault(h => h.Name == method && h.GetParameters().Length <= 1);
 				if (m == null) continue;
-				object r = m.Invoke(mb, null);
+				object[] args = null;
+				if (m.GetParameters().Length == 1)
+				{
+					Type p = m.GetParameters()[0].ParameterType;
+					args = new object[] { p == typeof(GameObject) ? go : (object)go.GetComponent(p) };
+				}
+				object r = m.Invoke(mb, args);
 				if (r is System.Collections.IEnumerator routine) mb.StartCoroutine(routine);
 				return;
 			}

@@ -164,9 +164,9 @@ public class SocialTests
 			TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
 			Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
 			Assert.Equal(3, User.Level);
+			// closed once its opening has played
 			RandomBoxOpenUI box = GameHost.GetUI<RandomBoxOpenUI>(UI_ID.RandomBoxOpenUI);
-			box.BoxOpen();
-			box.Event_ESC();
+			Assert.True(RunUntil(() => { box.Event_ESC(); return !GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
 			GameHost.GetUI<UserLevelUpUI>(UI_ID.UserLevelUpUI).Event_ESC();
 			Assert.Equal(new[] { (int)ItemIndexType.DIAMOND, 1 }, a.Gifts.Select(g => g.ItemIndex));
 
