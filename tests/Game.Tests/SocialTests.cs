@@ -329,8 +329,8 @@ public class SocialTests
 			server.SignIn(null, true);
 			User.GiftCountList[301] = 1;
 
-			Main.GetMenuUI.Click_Shop();
-			ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+			// the shop on its hero tab
+			ShopUI shop = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.ShopUI, UI_ID.MainUI) as ShopUI;
 			shop.SetTab(ShopType.eHero);
 			Shop_Item hire = null;
 			Assert.True(RunUntil(() => (hire = shop.GetComponentsInChildren<Shop_Item>(true).FirstOrDefault(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 301)) != null));
