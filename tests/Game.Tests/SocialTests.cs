@@ -94,7 +94,7 @@ public class SocialTests
 	/// <summary>
 	/// Bob asks Alice, recommended on his friend screen; Alice accepts on hers, and each lists the
 	/// other with level and leader; Alice likes Bob, whose mailbox then holds her friendship
-	/// points, which he takes.
+	/// points, which he takes; he likes all his friends back.
 	/// </summary>
 	[Fact]
 	public void AFriendRequestAcceptedAndALikeMailsFriendshipPoints()
@@ -140,6 +140,15 @@ public class SocialTests
 			Assert.Empty(b.Gifts);
 			Assert.Equal(fp + 10, b.AllyPoint);
 			Assert.Equal(b.AllyPoint, User.FP);
+
+			// Bob likes all his friends back: Alice's mailbox gets his points
+			mail.Event_ESC();
+			friends = OpenFriends(0);
+			friends.GetGameFriend.Click_Send_FP_All();
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			ConfirmIfAsked();
+			Assert.True(RunUntil(() => MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.FRIEND_LIKE_POINT, a.UserIndex)));
+			Assert.Equal(b.Nick, Assert.Single(a.Gifts).Message);
 		}
 	}
 
@@ -389,6 +398,29 @@ public class SocialTests
 			Assert.NotNull(Row<UILabel>(profile, a.Level.ToString()));
 			profile.OnClick_RequestFriend();
 			Assert.True(RunUntil(() => a.Asks.Contains(b.UserIndex)));
+		}
+	}
+
+	/// <summary> A friend deleted on the friend screen leaves both friend lists. </summary>
+	[Fact]
+	public void AFriendDeletedLeavesBothLists()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			SignInAliceAndBob(server, out a, out b);
+			a.Friends.Add(b.UserIndex);
+			b.Friends.Add(a.UserIndex);
+			server.SignIn(null, true);
+			FriendUI friends = OpenFriends(0);
+			friends.GetGameFriend.Click_DeleteMode();
+			Friend_GameFriend_Item item = null;
+			Assert.True(RunUntil(() => (item = Row<Friend_GameFriend_Item>(friends, "Alice")) != null));
+			item.Click_Delete();
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(RunUntil(() => !User.FriendList.ContainsKey(a.UserIndex)));
+			Assert.Empty(b.Friends);
+			Assert.Empty(a.Friends);
 		}
 	}
 }
