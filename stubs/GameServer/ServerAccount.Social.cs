@@ -3,6 +3,7 @@
 // its buffs, the coupons it has used and the last level whose gift it was sent.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 public class ServerGift
@@ -53,6 +54,12 @@ public partial class ServerAccount
     public void AddBuff(int buffIndex)
     {
         Buffs[buffIndex] = DateTime.UtcNow.AddSeconds(ServerTables.BuffDuration(buffIndex));
+    }
+
+    /// <summary> The gifts not yet expired. </summary>
+    public IEnumerable<ServerGift> Mailbox
+    {
+        get { return Gifts.Where(g => g.Expire > DateTime.UtcNow); }
     }
 
     /// <summary> The leader's card index, as friend lists and profiles show it. </summary>

@@ -25,7 +25,7 @@ public partial class ServerHandlers
     void AddSocialHandlers()
     {
         mTable[PacketType.Req_Check_New] = CheckNew;
-        mTable[PacketType.Req_Get_GiftBox] = (s, req, res) => { MailLevelGifts(s.Account); res["gifts"] = new JsonArray(s.Account.Gifts.Where(g => g.Expire > DateTime.UtcNow).Select(g => (JsonNode)g.ToJson()).ToArray()); };
+        mTable[PacketType.Req_Get_GiftBox] = (s, req, res) => { MailLevelGifts(s.Account); res["gifts"] = new JsonArray(s.Account.Mailbox.Select(g => (JsonNode)g.ToJson()).ToArray()); };
         mTable[PacketType.Req_Take_Gift] = TakeGift;
         mTable[PacketType.Req_Request_Levelup_Reward] = (s, req, res) => MailLevelGifts(s.Account);
         mTable[PacketType.Req_Send_Present] = SendPresent;
@@ -55,7 +55,7 @@ public partial class ServerHandlers
         a.AddGoods(res);
         a.LastAct = DateTime.UtcNow;
         MailLevelGifts(a);
-        res["gb"] = a.Gifts.Count > 0;
+        res["gb"] = a.Mailbox.Any();
         res["f"] = a.Asks.Count > 0;
         foreach (int ended in a.Buffs.Where(b => b.Value <= DateTime.UtcNow).Select(b => b.Key).ToList())
             a.Buffs.Remove(ended);
@@ -82,14 +82,14 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// A gift taken from the mailbox: an item (exp raises the level), a hero, a buff, or a letter
-    /// (taking it deletes it). Status 1 for a gift no longer there, 2 for one this stand-in does
+    /// A gift taken from the mailbox: an item (exp raises the level; friendship points stop at
+    /// max_fp, as the mailbox warns), a hero, a buff, or a letter (taking it deletes it). Status 1 for a gift no longer there, 2 for one this stand-in does
     /// not hand out (equipment, boxes, the black market).
     /// </summary>
     void TakeGift(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
-        ServerGift gift = a.Gifts.Find(g => g.Uid == (long)req["gu"]);
+        ServerGift gift = a.Mailbox.FirstOrDefault(g => g.Uid == (long)req["gu"]);
         if (gift == null)
         {
             res["status"] = 1;
@@ -106,6 +106,11 @@ public partial class ServerHandlers
                     a.AddExp(gift.Quantity);
                     res["ul"] = a.Level;
                     res["tiq"] = a.Exp;
+                }
+                else if (gift.ItemIndex == (int)ItemIndexType.FRIENDSHIP_POINT)
+                {
+                    a.AllyPoint = Math.Min(a.AllyPoint + gift.Quantity, Math.Max(ServerTables.GameInfo("max_fp"), a.AllyPoint));
+                    res["tiq"] = a.AllyPoint;
                 }
                 else
                 {

@@ -126,11 +126,15 @@ public class SocialTests
 			ConfirmIfAsked();
 			Assert.True(RunUntil(() => MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.FRIEND_LIKE_POINT, b.UserIndex)));
 			Assert.Single(b.Gifts);
+			// Alice, at max_fp already, gains no more for it
+			Assert.Equal(GameInfoTable.MAX_FP, a.AllyPoint);
+			Assert.Equal(a.AllyPoint, User.FP);
 
+			// Bob, having spent his points, signs in again
+			b.AllyPoint = 0;
 			SignInAs(server, google[1]);
 			Assert.True(User.FriendList.ContainsKey(a.UserIndex));
 			Assert.Equal(a.Leader, User.FriendList[a.UserIndex].iLeaderCardIndex);
-			int fp = b.AllyPoint;
 			MailBoxUI mail = OpenMailBox();
 			MailBox_Item gift = null;
 			Assert.True(RunUntil(() => (gift = Row<MailBox_Item>(mail, "Alice")) != null));
@@ -138,7 +142,7 @@ public class SocialTests
 			ConfirmIfAsked();
 			Assert.True(RunUntil(() => User.GiftFPList.Count == 0));
 			Assert.Empty(b.Gifts);
-			Assert.Equal(fp + 10, b.AllyPoint);
+			Assert.Equal(10, b.AllyPoint);
 			Assert.Equal(b.AllyPoint, User.FP);
 
 			// Bob likes all his friends back: Alice's mailbox gets his points
