@@ -36,7 +36,7 @@ public partial class ServerAccount
     public readonly Dictionary<long, DateTime> Likes = new Dictionary<long, DateTime>();    // when a friend was last liked
     public readonly Dictionary<int, DateTime> Buffs = new Dictionary<int, DateTime>();      // a buff's end
     public readonly List<string> Coupons = new List<string>();                  // the codes used
-    public int GiftedLevel = 1;         // the last level whose PcLevelTable gift is in the mailbox
+    public int GiftedLevel = 1;         // the last level whose PcLevelTable gift was mailed (a new account's own level)
     public DateTime LastAct = DateTime.UtcNow;
 
     /// <summary> A gift put in the mailbox; its event type (S_GiftInfo.SendType) tells who sent it. </summary>

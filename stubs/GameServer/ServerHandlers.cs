@@ -126,6 +126,7 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
         session.Account = account;
