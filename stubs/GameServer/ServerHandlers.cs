@@ -78,6 +78,7 @@ public partial class ServerHandlers
         AddHeroesHandlers();
         AddEquipmentHandlers();
         AddEventsHandlers();
+        AddSocialHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -125,6 +126,7 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
         session.Account = account;
