@@ -135,7 +135,8 @@ public class BattleSelectUI : UIBase
 					MonoSingleton<TutorialManager>.Instance.NextTutorial();
 				}
 
-				MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.WorldUI, UI_ID.BattleSelectUI);
+				WorldBattleUI worldUI = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.WorldUI, UI_ID.BattleSelectUI) as WorldBattleUI;
+				worldUI.Set_OpenType(RegionType.EAST);
 				// The next screen is opened before this one is closed, with BattleSelectUI given
 				// as the screen to return to.
 				MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.BattleSelectUI, false);

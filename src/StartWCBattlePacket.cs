@@ -36,6 +36,7 @@ public class StartWCBattlePacket : Packet
             if (Status == 0)
             {
                 MonoSingleton<UserInfo>.Instance.ProgressUID = GetValueToLong("puid");
+                ParsingCard();
             }
             else if (Status == 1)
             {
@@ -45,6 +46,26 @@ public class StartWCBattlePacket : Packet
         else
         {
             ShowErrorMessage();
+        }
+    }
+
+    /// <summary> The opponent's defend deck, a card a slot (index 0 where empty), as the battle's enemies. </summary>
+    private void ParsingCard()
+    {
+        MonoSingleton<OtherUserInfo>.Instance.CardList.Clear();
+        MonoSingleton<OtherUserInfo>.Instance.BaseDeck.Clear();
+        JSONArray cards = GetJSONArray("cards");
+        for (int i = 0; cards != null && i < cards.Length; ++i)
+        {
+            JSONObject data = cards[i].Obj;
+            if (data.GetInt("ci") == 0)
+                continue;
+            UserCardInfo card = new UserCardInfo();
+            card.CreateNewCard(data.GetLong("cu"), data.GetInt("ci"));
+            card.InitLevel(data.GetInt("cl"));
+            card.BreakLimitCount = data.GetInt("bll");
+            MonoSingleton<OtherUserInfo>.Instance.AddCard(card);
+            MonoSingleton<OtherUserInfo>.Instance.BaseDeck.Add(card.UniqueIndex);
         }
     }
 }

@@ -41,7 +41,6 @@ public partial class ServerHandlers
             { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
             { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
-            { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
             { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
@@ -75,8 +74,8 @@ public partial class ServerHandlers
             { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddConquestHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -273,26 +272,16 @@ public partial class ServerHandlers
 
     void DefendDeck(ServerSession s, JsonObject req, JsonObject res)
     {
-        ServerAccount a = Find((long)req["user_index"]);
-        List<long> deck;
-        a.Decks.TryGetValue(100 + (int)req["region"], out deck);
-        JsonArray cards = new JsonArray();
-        foreach (long uid in deck ?? new List<long>())
-        {
-            ServerCard card = a.GetCard(uid);
-            if (card != null)
-                cards.Add(new JsonObject { ["ci"] = card.Index, ["cu"] = card.Uid, ["cl"] = card.Level, ["bll"] = 0 });
-        }
-        res["cards"] = cards;
+        res["cards"] = DefendDeckJson(Find((long)req["user_index"]), (int)req["region"]);
     }
 
-    /// <summary> A region's ranking: every account with a name, in the order they joined. </summary>
+    /// <summary> A region's ranking: every account with a name, by its points in the region. </summary>
     void Ranking(ServerSession s, JsonObject req, JsonObject res)
     {
-        List<ServerAccount> users = mAccounts.Values.Where(a => a.Nick != null).ToList();
-        res["users"] = new JsonArray(users.Select((a, i) => (JsonNode)new JsonObject {
-            ["r"] = i + 1, ["ui"] = a.UserIndex, ["gno"] = 1, ["nick"] = a.Nick, ["ul"] = a.Level,
-            ["lci"] = a.GetCard(a.RepresentativeCard)?.Index ?? 0, ["win"] = 0, ["lose"] = 0, ["p"] = 0,
+        int region = (int)req["region"];
+        res["users"] = new JsonArray(RankedBy(region).Select((a, i) => (JsonNode)new JsonObject {
+            ["r"] = i + 1, ["ui"] = a.UserIndex, ["gno"] = 1, ["nick"] = a.Nick, ["ul"] = a.Level, ["lci"] = Leader(a),
+            ["win"] = a.WCRegion(region).Win, ["lose"] = a.WCRegion(region).Lose, ["p"] = a.WCRegion(region).Point,
         }).ToArray());
     }
 

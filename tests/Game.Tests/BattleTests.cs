@@ -40,7 +40,7 @@ public class BattleTests
 	static bool sPicked;
 
 	/// <summary> Picks the first living enemy, once, whenever a player card waits for a target. </summary>
-	static void PickTarget()
+	internal static void PickTarget()
 	{
 		if (!SingletonList.IsExist<BattleManager>())
 			return;

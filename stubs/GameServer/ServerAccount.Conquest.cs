@@ -1,0 +1,47 @@
+// Stand-in for the game server's account store: an account's world conquest (points, grade, wins
+// and losses a region, its opponents and match records, the colosseum's notice) and its empire
+// conquest (the stages it opened, their progress and damage, the rewards taken).
+using System.Collections.Generic;
+
+/// <summary> An account's standing in one world conquest region. </summary>
+public class ServerWCRegion
+{
+    public int Point;
+    public int Grade = 1;
+    public int OldGrade = 1;
+    public int Win;
+    public int Lose;
+    public readonly List<long> Opponents = new List<long>();            // user indices, the list's order
+    public readonly Dictionary<long, int> Results = new Dictionary<long, int>();   // S_WorldConquest.ResultType a fought opponent
+    public long RefreshEnd;                 // unix seconds the paid refresh's wait ends
+}
+
+/// <summary> A world conquest match as either side records it. </summary>
+public class ServerWCMatch
+{
+    public long Uid;
+    public int Region;
+    public long OpponentIndex;
+    public int Point;                       // the points it gave or took
+    public int Result;                      // S_WorldConquest.ResultType, this side's
+    public long Time;                       // unix seconds
+    public bool Revenged;
+}
+
+public partial class ServerAccount
+{
+    public readonly Dictionary<int, ServerWCRegion> WCRegions = new Dictionary<int, ServerWCRegion>();
+    public readonly List<ServerWCMatch> WCMatches = new List<ServerWCMatch>();
+    public int WCBattleRegion;              // the region and opponent of ProgressUID's battle
+    public long WCBattleOpponent;
+    public bool ColosseumEntry;             // cf: a region's first place reached
+    public bool ColosseumAlarm;             // calarm: until the notice is confirmed
+
+    public ServerWCRegion WCRegion(int region)
+    {
+        ServerWCRegion r;
+        if (!WCRegions.TryGetValue(region, out r))
+            WCRegions[region] = r = new ServerWCRegion();
+        return r;
+    }
+}
