@@ -88,6 +88,27 @@ public class ConquestTests
 	}
 
 	/// <summary>
+	/// Alpha signs in and saves its defend deck of the east; then Bravo, at the level world conquest
+	/// opens at, saves its own and opens the arena from the main menu, which lists Alpha.
+	/// </summary>
+	static void OpenArena(ServerFixture server, out ServerAccount a, out ServerAccount b)
+	{
+		server.SignIn("Alpha");
+		SaveDefendDeck(RegionType.EAST);
+		a = server.Account;
+		server.SignIn("Bravo");
+		b = server.Account;
+		SetLevel(server, GameInfoTable.WORLDBATTLE_LIMIT);
+		SaveDefendDeck(RegionType.EAST);
+
+		GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Battle();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BattleSelectUI), 30f));
+		GetUI<BattleSelectUI>(UI_ID.BattleSelectUI).Click_Conquest();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldUI)
+			&& MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponentList(RegionType.EAST).Count == 1, 30f));
+	}
+
+	/// <summary>
 	/// The arena (BattleSelectUI's conquest) lists the other account with the defend deck it saved;
 	/// a battle against it is won and a second lost, the opponents are refreshed once and a third
 	/// battle given up: the points, grade and records of both accounts change and show in the
@@ -98,19 +119,8 @@ public class ConquestTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Alpha");
-			SaveDefendDeck(RegionType.EAST);
-			ServerAccount a = server.Account;
-			server.SignIn("Bravo");
-			ServerAccount b = server.Account;
-			SetLevel(server, GameInfoTable.WORLDBATTLE_LIMIT);
-			SaveDefendDeck(RegionType.EAST);
-
-			GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Battle();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BattleSelectUI), 30f));
-			GetUI<BattleSelectUI>(UI_ID.BattleSelectUI).Click_Conquest();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldUI)
-				&& MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponentList(RegionType.EAST).Count == 1, 30f));
+			ServerAccount a, b;
+			OpenArena(server, out a, out b);
 			WorldBattleUI arena = GetUI<WorldBattleUI>(UI_ID.WorldUI);
 			Assert.Equal("Alpha", Find<UILabel>(arena.GetComponentsInChildren<WorldBattle_Enemy>(true)[0], "lbName").text);
 
@@ -160,6 +170,40 @@ public class ConquestTests
 			List<S_WorldConquest.RankingData> ranking = MonoSingleton<UserInfo>.Instance.WCInfo.GetRankingList(RegionType.EAST);
 			Assert.Equal(new[] { "Alpha", "Bravo" }, ranking.Select(r => r.nick));
 			Assert.Equal(new[] { aEast.Point, bEast.Point }, ranking.Select(r => r.point));
+		}
+	}
+
+	/// <summary>
+	/// A won battle puts the account first in the region, which opens the colosseum: at the next
+	/// sign-in the main screen shows ColosseumNotifyUI, which confirms the notice, and the battle
+	/// select shows the colosseum open.
+	/// </summary>
+	[Fact]
+	public void FirstPlaceOpensTheColosseumWithItsNotice()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			OpenArena(server, out a, out b);
+			GetUI<WorldBattleUI>(UI_ID.WorldUI).Click_BattleReady();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleReadyUI), 30f));
+			Battle(true);
+			Assert.True(b.ColosseumAlarm);
+
+			server.SignIn("Bravo", true);
+			// the first start's notice closed, the colosseum's follows
+			Assert.True(ServerFixture.RunUntil(() =>
+			{
+				if (GameHost.IsOpen(UI_ID.WebViewUI))
+					GetUI<WebViewUI>(UI_ID.WebViewUI).Event_ESC();
+				return GameHost.IsOpen(UI_ID.ColosseumNotifyUI);
+			}, 30f));
+			Assert.True(ServerFixture.RunUntil(() => !MonoSingleton<UserInfo>.Instance.WCInfo.IsColosseumNotify, 30f));
+			Assert.False(b.ColosseumAlarm);
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.ColosseumNotifyUI);
+			GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Battle();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BattleSelectUI), 30f));
+			Assert.False(Find<Transform>(GetUI<BattleSelectUI>(UI_ID.BattleSelectUI), "goColosseumOff").gameObject.activeSelf);
 		}
 	}
 }
