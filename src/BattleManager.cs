@@ -504,7 +504,7 @@ public class BattleManager : MonoSingleton<BattleManager> {
 		switch (TempValue.CurrBattleType) {
 		case BattleType.CAMPAIGN:			mapName = MonoSingleton<AdventureManager>.Instance.GetCampaignInfo.battle_map_name;	break;
 		case BattleType.SPECIAL_CAMPAIGN:	mapName = MonoSingleton<AdventureManager>.Instance.GetSpecialCampaignInfo.battle_map_name;	break;
-		case BattleType.EMPIRE_CONQUEST:	mapName = mECStageInfo.map_name;						break;
+		case BattleType.EMPIRE_CONQUEST:	mapName = ECStageTable.GetECStageInfo(MonoSingleton<UserInfo>.Instance.ECInfo.CurrEmpire.stage).map_name;	break;
 		case BattleType.DUNGEON:			mapName = TempValue.SelectDungeonInfo.map_name;			break;
 		case BattleType.ABYSS_TOWER:		mapName = TempValue.SelectAbyssTowerInfo.map_name[0];	break;
 		case BattleType.HERO_TOWER:			mapName = TempValue.SelectHeroTowerInfo.map_name;		break;

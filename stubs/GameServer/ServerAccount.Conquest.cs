@@ -45,3 +45,37 @@ public partial class ServerAccount
         return r;
     }
 }
+
+/// <summary> An empire conquest stage opened by its owner: its enemies' HP and the attacks on it. </summary>
+public class ServerECBattle
+{
+    public long Duid;
+    public int Stage;
+    public ServerAccount Owner;
+    public long Expire;                     // unix seconds its time ends
+    public int[] Hp;                        // each enemy slot's HP left
+    public readonly List<ServerECAttack> Log = new List<ServerECAttack>();
+    public readonly HashSet<long> Rewarded = new HashSet<long>();   // who took its reward
+
+    public bool Clear { get { return System.Linq.Enumerable.Sum(Hp) == 0; } }
+    public long End { get { return Clear ? Log[Log.Count - 1].Time : Expire; } }
+}
+
+/// <summary> One battle fought in a stage: who, with which cards, and its damage. </summary>
+public class ServerECAttack
+{
+    public ServerAccount User;
+    public int No;
+    public int[] Cards;
+    public int Damage;
+    public long Time;                       // unix seconds
+}
+
+public partial class ServerAccount
+{
+    public long ECClearBits;                // a bit a cleared stage, stage 1 the lowest
+    public int ECCashCount;                 // stages opened with diamonds this season
+    public ServerECBattle ECBattle;         // the stage of ProgressUID's battle
+    public int[] ECCards = new int[0];      // its cards
+    public readonly HashSet<int> ECFirstRewards = new HashSet<int>();  // stages whose first clear's reward was given
+}

@@ -14,6 +14,9 @@ public partial class ServerHandlers
     // is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the paid refresh's wait.
     const int SeasonDays = 7, SeasonBreakDays = 1, WCWinPoint = 20, WCLosePoint = 10, WCGradePoint = 20, WCTopGrade = 5;
     const int WCWinHonor = 10, WCLoseHonor = 2, WCRefreshSeconds = 600, WCOpponentCount = 5;
+    // An opened empire conquest stage runs ECBattleSeconds (as the client's own timer counts) and
+    // its reward waits ECRewardSeconds after it ends.
+    const int ECBattleSeconds = 3600, ECRewardSeconds = 172800;
     static readonly long sSeasonEnd = Now + SeasonDays * 86400L;
 
     static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -30,6 +33,18 @@ public partial class ServerHandlers
         mTable[PacketType.Req_GiveUp_WorldConquest_Battle] = (s, req, res) => WCResult(s.Account, (int)S_WorldConquest.ResultType.LOSE, res);
         mTable[PacketType.Req_Get_WorldConquest_Match_Result] = WCMatches;
         mTable[PacketType.Req_Confirm_Colosseum_Alarm] = (s, req, res) => s.Account.ColosseumAlarm = false;
+
+        mTable[PacketType.Req_Get_EC_Progress_Detail] = ECDetail;
+        mTable[PacketType.Req_Get_All_EC_Battle_Progress] = ECProgress;
+        mTable[PacketType.Req_Open_EC] = ECOpen;
+        mTable[PacketType.Req_Get_EC_Friend_Cards] = ECFriendCards;
+        mTable[PacketType.Req_Start_EC_Battle] = ECStart;
+        mTable[PacketType.Req_End_EC_Battle] = ECEnd;
+        mTable[PacketType.Req_Giveup_EC_Battle] = (s, req, res) => s.Account.ProgressUID = 0;
+        mTable[PacketType.Req_Get_Specific_EC_Battle_Progress] = ECParticipants;
+        mTable[PacketType.Req_Get_EC_Battle_Participant_Attack_Log] = ECAttackLog;
+        mTable[PacketType.Req_Request_EC_Reward] = ECReward;
+        mTable[PacketType.Req_Init_EC_Friend_Wait_Time] = (s, req, res) => { res["ulp"] = 0; res["uc"] = 0; res["tlp"] = s.Account.AllyPoint; res["tc"] = s.Account.Cash; };
     }
 
     /// <summary> The running season: its number, its end and the next one's start. </summary>
@@ -223,5 +238,189 @@ public partial class ServerHandlers
                 ["p"] = m.Point, ["mr"] = m.Result, ["ps"] = Now - m.Time, ["ra"] = m.Revenged,
             };
         }).ToArray());
+    }
+
+    // 제국정벌: the stages opened on the server, every account's
+
+    readonly List<ServerECBattle> mECBattles = new List<ServerECBattle>();
+
+    bool Running(ServerECBattle b)
+    {
+        return !b.Clear && b.Expire > Now;
+    }
+
+    /// <summary>
+    /// The season, the account's cleared stages and diamond openings, its running stage, whether a
+    /// reward waits, and how many of the others' stages run at each stage.
+    /// </summary>
+    void ECDetail(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        Season(res);
+        res["bit"] = a.ECClearBits;
+        res["cc"] = a.ECCashCount;
+        res["my_stage"] = mECBattles.Where(b => b.Owner == a && Running(b)).Select(b => b.Stage).FirstOrDefault();
+        res["r"] = mECBattles.Any(b => Rewardable(a, b));
+        res["pi"] = new JsonArray(mECBattles.Where(b => b.Owner != a && Running(b)).GroupBy(b => b.Stage)
+            .Select(g => (JsonNode)new JsonObject { ["si"] = g.Key, ["oc"] = g.Count() }).ToArray());
+    }
+
+    /// <summary> An ended stage the account owned or fought in, whose reward it has not taken. </summary>
+    bool Rewardable(ServerAccount a, ServerECBattle b)
+    {
+        return !Running(b) && (b.Owner == a || b.Log.Any(l => l.User == a)) && !b.Rewarded.Contains(a.UserIndex)
+            && b.End + ECRewardSeconds > Now;
+    }
+
+    /// <summary>
+    /// Status 0: the stage's running battles, with the time they have left; status 1: the ended
+    /// ones whose reward waits, with the time since they ended.
+    /// </summary>
+    void ECProgress(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        bool running = (int)req["status"] == 0;
+        IEnumerable<ServerECBattle> list = running ? mECBattles.Where(b => Running(b) && b.Stage == (int)req["stage"]) : mECBattles.Where(b => Rewardable(a, b));
+        res["d"] = new JsonArray(list.Select(b =>
+        {
+            JsonObject d = new JsonObject {
+                ["duid"] = b.Duid, ["stage"] = b.Stage, ["oui"] = b.Owner.UserIndex, ["ogno"] = 1, ["onick"] = b.Owner.Nick,
+            };
+            if (running)
+            {
+                d["eta_expire"] = b.Expire - Now;
+                d["pf"] = mAccounts.Values.Any(u => u.ECBattle == b && u.ProgressUID != 0);
+                d["rh_total"] = b.Hp.Sum();
+            }
+            else
+            {
+                d["eta_expire"] = Math.Max(1, Now - b.End);        // the client counts the reward's wait from it
+                d["clear"] = b.Clear;
+            }
+            return (JsonNode)d;
+        }).ToArray());
+    }
+
+    /// <summary>
+    /// A stage opened with a ticket or, with cash 1, with diamonds (ECOpenPriceTable: the price of
+    /// the area by the season's diamond openings); its enemies' HP from ECBattleTable.
+    /// </summary>
+    void ECOpen(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int stage = (int)req["stage"];
+        if ((int)req["cash"] == 1)
+        {
+            a.Cash -= ServerTables.ECOpenPrice(a.ECCashCount, ServerTables.ECStageArea(stage));
+            a.ECCashCount++;
+        }
+        else
+            a.Item((int)ItemIndexType.EC_TICKET) -= 1;
+        ServerECBattle b = new ServerECBattle { Duid = mNextProgressUid++, Stage = stage, Owner = a, Expire = Now + ECBattleSeconds, Hp = ServerTables.ECStageHp(stage) };
+        mECBattles.Add(b);
+        res["duid"] = b.Duid;
+        res["cc"] = a.ECCashCount;
+    }
+
+    /// <summary> The other accounts' representative cards, none waiting (the client keeps its friends'). </summary>
+    void ECFriendCards(ServerSession s, JsonObject req, JsonObject res)
+    {
+        res["card"] = new JsonArray(mAccounts.Values.Where(o => o != s.Account && o.GetCard(o.RepresentativeCard) != null).Select(o =>
+        {
+            ServerCard c = o.GetCard(o.RepresentativeCard);
+            return (JsonNode)new JsonObject {
+                ["coui"] = o.UserIndex, ["cogno"] = 1, ["cuid"] = c.Uid, ["ci"] = c.Index, ["cl"] = c.Level, ["bll"] = 0, ["eta"] = 0,
+            };
+        }).ToArray());
+    }
+
+    /// <summary> A battle in a running stage for the stage's keys (status 4 for too few): its enemies' HP left. </summary>
+    void ECStart(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        ServerECBattle b = mECBattles.FirstOrDefault(x => x.Duid == (long)req["duid"]);
+        int keys = ServerTables.ECStageKeys(b.Stage);
+        if (!Running(b))
+        {
+            res["status"] = 5;
+            return;
+        }
+        if (a.Key < keys)
+        {
+            res["status"] = 4;
+            return;
+        }
+        a.Key -= keys;
+        a.ECBattle = b;
+        a.ECCards = ((JsonArray)req["card_uid"]).Select(uid => a.GetCard((long)uid)?.Index ?? 0).ToArray();
+        Progress(a, res);
+        res["rh"] = new JsonArray(b.Hp.Select(hp => (JsonNode)hp).ToArray());
+        res["use_bp"] = keys;
+        res["tlp"] = 0;
+    }
+
+    /// <summary> The damage done (rh_delta a slot) taken from the stage's HP and logged; the account's total. </summary>
+    void ECEnd(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        ServerECBattle b = a.ECBattle;
+        JsonArray delta = (JsonArray)req["rh_delta"];
+        for (int i = 0; i < b.Hp.Length; i++)
+            b.Hp[i] = Math.Max(0, b.Hp[i] + (int)delta[i]);
+        b.Log.Add(new ServerECAttack { User = a, No = b.Log.Count + 1, Cards = a.ECCards, Damage = (int)req["dd"], Time = Now });
+        if (b.Clear)
+            b.Owner.ECClearBits |= 1L << (b.Stage - 1);
+        a.ProgressUID = 0;
+        res["total_dd"] = b.Log.Where(l => l.User == a).Sum(l => l.Damage);
+    }
+
+    /// <summary> Everyone who fought in the stage, with their damage, and whether they fight now. </summary>
+    void ECParticipants(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerECBattle b = mECBattles.First(x => x.Duid == (long)req["duid"]);
+        res["p"] = new JsonArray(b.Log.Select(l => l.User).Distinct().Select(u => (JsonNode)new JsonObject {
+            ["ui"] = u.UserIndex, ["gno"] = 1, ["nick"] = u.Nick, ["rci"] = Leader(u),
+            ["dd"] = b.Log.Where(l => l.User == u).Sum(l => l.Damage), ["a"] = u.ECBattle == b && u.ProgressUID != 0,
+        }).ToArray());
+    }
+
+    /// <summary> A participant's battles in the stage, all on one page. </summary>
+    void ECAttackLog(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerECBattle b = mECBattles.First(x => x.Duid == (long)req["duid"]);
+        res["log"] = new JsonArray(b.Log.Where(l => l.User.UserIndex == (long)req["pui"]).Select(l => (JsonNode)new JsonObject {
+            ["no"] = l.No, ["ci"] = new JsonArray(l.Cards.Select(c => (JsonNode)c).ToArray()), ["dd"] = l.Damage,
+        }).ToArray());
+    }
+
+    /// <summary>
+    /// An ended stage's reward, once: for a clear the stage's first-clear reward (ECStageTable's
+    /// first reward, the owner's first clear of it) and its clear reward (the second; a helper's is
+    /// the support reward), each an ECRewardTable row's item.
+    /// </summary>
+    void ECReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        ServerECBattle b = mECBattles.First(x => x.Duid == (long)req["duid"]);
+        JsonArray items = new JsonArray();
+        if (Rewardable(a, b) && b.Clear)
+        {
+            int[] rewards = ServerTables.ECStageRewards(b.Stage);
+            if (b.Owner == a && a.ECFirstRewards.Add(b.Stage))
+                items.Add(ECRewardItem(a, rewards[0], S_ECRewardItem.RewardType.FIRST_CLEAR));
+            items.Add(ECRewardItem(a, rewards[1], b.Owner == a ? S_ECRewardItem.RewardType.CLEAR : S_ECRewardItem.RewardType.SUPPORT));
+        }
+        b.Rewarded.Add(a.UserIndex);
+        res["items"] = items;
+    }
+
+    static JsonNode ECRewardItem(ServerAccount a, int reward, S_ECRewardItem.RewardType type)
+    {
+        int[] item = ServerTables.ECReward(reward);
+        a.Item(item[0]) += item[1];
+        return new JsonObject {
+            ["type"] = (int)S_ECRewardItem.ItemType.ITEM, ["rt"] = (int)type, ["cb"] = 0,
+            ["gii"] = item[0], ["giq"] = item[1], ["tiq"] = a.Item(item[0]),
+        };
     }
 }

@@ -73,7 +73,6 @@ public partial class ServerHandlers
             { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
         };
         AddConquestHandlers();
     }
