@@ -20,6 +20,13 @@ public class ConquestTests
 		return panel.GetComponentsInChildren<T>(true).FirstOrDefault(c => c.name == name);
 	}
 
+	/// <summary> The first row a list made under its grid, null before it made one. </summary>
+	static T Row<T>(Component panel, string grid) where T : Component
+	{
+		Transform root = Find<Transform>(panel, grid);
+		return root.childCount == 0 ? null : root.GetComponentsInChildren<T>().FirstOrDefault();
+	}
+
 	/// <summary> A packet sent as the screens send it, run until its reply is read. </summary>
 	static void Send(Packet packet, System.Action<Packet> read)
 	{
@@ -47,18 +54,18 @@ public class ConquestTests
 	}
 
 	/// <summary>
-	/// From WorldBattleReadyUI (the starting heroes put in the attack deck) through the battle to
-	/// WorldBattleResultUI. At the battle's start strike either the enemies or the heroes down to
-	/// 1 HP, or give up on BattleStopUI; the result screen is closed back to the arena.
+	/// The starting heroes put in a ready screen's deck (deckNum, the deck it keeps), and its start
+	/// clicked; then the battle played until the result: once its enemies show, strike does its
+	/// part; the empire conquest's story is skipped, targets picked, and a won world conquest
+	/// battle's rewards closed by the player.
 	/// </summary>
-	static void Battle(bool win, bool giveUp = false)
+	static void Fight(int deckNum, System.Action<UserCardInfo> slot, System.Action start, System.Action strike, UI_ID result)
 	{
-		WorldBattleReadyUI ready = GetUI<WorldBattleReadyUI>(UI_ID.WorldBattleReadyUI);
-		List<long> deck = MonoSingleton<UserInfo>.Instance.GetDeck(201);
+		List<long> deck = MonoSingleton<UserInfo>.Instance.GetDeck(deckNum);
 		foreach (UserCardInfo card in MonoSingleton<UserInfo>.Instance.CardList.Values.Take(3))
 			if (!deck.Contains(card.UniqueIndex))
-				ready.Click_SlotItem(card);
-		ready.Click_Start();
+				slot(card);
+		start();
 		bool struck = false;
 		Assert.True(ServerFixture.RunUntil(() =>
 		{
@@ -66,23 +73,43 @@ public class ConquestTests
 				&& MonoSingleton<BattleManager>.Instance.GetCardList.Values.Any(c => c.IsEnemy && c.HudItem != null))
 			{
 				struck = true;
-				if (giveUp)
-				{
-					GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
-					GetUI<BattleStopUI>(UI_ID.BattleStopUI).Click_Exit();
-					GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
-				}
-				else
-					foreach (BattleCard card in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
-						if (card.IsEnemy == win)
-							card.HP = 1;
+				strike();
 			}
+			if (GameHost.IsOpen(UI_ID.EmpireConquestStoryUI))
+				GetUI<EmpireConquestStoryUI>(UI_ID.EmpireConquestStoryUI).Skip_Story();
 			BattleTests.PickTarget();
-			// a won battle shows its rewards first, closed by the player
 			if (GameHost.IsOpen(UI_ID.BattleResultUI) && !GameHost.IsOpen(UI_ID.LockUI))
 				GetUI<BattleResultUI>(UI_ID.BattleResultUI).Event_ESC();
-			return struck && GameHost.IsOpen(UI_ID.WorldBattleResultUI);
+			return struck && GameHost.IsOpen(result);
 		}, 600f));
+	}
+
+	/// <summary> The enemies (or the heroes) struck down to 1 HP. </summary>
+	static void StrikeDown(bool enemies)
+	{
+		foreach (BattleCard card in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
+			if (card.IsEnemy == enemies)
+				card.HP = 1;
+	}
+
+	/// <summary>
+	/// A world conquest battle from WorldBattleReadyUI to WorldBattleResultUI: the enemies or the
+	/// heroes struck down, or given up on BattleStopUI; the result closed back to the arena.
+	/// </summary>
+	static void Battle(bool win, bool giveUp = false)
+	{
+		WorldBattleReadyUI ready = GetUI<WorldBattleReadyUI>(UI_ID.WorldBattleReadyUI);
+		Fight(201, ready.Click_SlotItem, ready.Click_Start, () =>
+		{
+			if (giveUp)
+			{
+				GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
+				GetUI<BattleStopUI>(UI_ID.BattleStopUI).Click_Exit();
+				GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			}
+			else
+				StrikeDown(win);
+		}, UI_ID.WorldBattleResultUI);
 		GetUI<WorldBattleResultUI>(UI_ID.WorldBattleResultUI).Event_ESC();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleUI), 60f));
 	}
@@ -204,6 +231,78 @@ public class ConquestTests
 			GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Battle();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BattleSelectUI), 30f));
 			Assert.False(Find<Transform>(GetUI<BattleSelectUI>(UI_ID.BattleSelectUI), "goColosseumOff").gameObject.activeSelf);
+		}
+	}
+
+	/// <summary>
+	/// Empire conquest from the dungeon select: the season and the areas show, stage 1 is opened
+	/// with diamonds, a battle in it is won (its enemies struck down to 1 HP) and the stage is
+	/// cleared; the ended stage's record shows the damage and its attack log, its reward is taken;
+	/// and the screen asks nothing while it stands.
+	/// </summary>
+	[Fact]
+	public void EmpireConquestStageIsOpenedFoughtAndRewarded()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alpha");
+			ServerAccount a = server.Account;
+			SetLevel(server, GameInfoTable.EMPIRE_CONQUEST_LIMIT);
+			int cash = a.Cash, gold = a.Gold;
+
+			GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DungeonSelectUI), 30f));
+			GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_EmpireConquest();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestUI), 30f));
+			EmpireConquestUI ec = GetUI<EmpireConquestUI>(UI_ID.EmpireConquestUI);
+			Assert.NotEqual("-", Find<UILabel>(ec, "lbClearRemain").text);
+			Assert.False(Find<Transform>(ec, "goClose").gameObject.activeSelf);
+			Assert.Equal(MessageManager.GetMessage((MessageID)122901), Find<UILabel>(ec, "lbAreaName").text);
+
+			// stage 1 opened with diamonds
+			ec.GetComponentsInChildren<EC_Stage>(true)[0].OnClick_Stage();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestInfoUI)
+				&& Find<UILabel>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "lbCost").text == "-" + ServerTables.ECOpenPrice(0, 1), 30f));
+			Find<ECInfo_Challenge>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scChallenge").OnClick_Challenge();
+			GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.ECInfo.MyStage == 1, 30f));
+			Assert.Equal(cash - ServerTables.ECOpenPrice(0, 1), a.Cash);
+
+			// fought from its ready screen and won
+			Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.LockUI), 30f));
+			Find<ECInfo_BattleList_Item>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scMyBattle").OnClick_Support();
+			EmpireConquestReadyUI ready = GetUI<EmpireConquestReadyUI>(UI_ID.EmpireConquestReadyUI);
+			Fight(300, ready.Click_SlotItem, ready.Click_Start, () => StrikeDown(true), UI_ID.EmpireConquestResultUI);
+			int hp = ServerTables.ECStageHp(1).Sum();
+			Assert.Equal(Utility.InsertComma(hp), Find<UILabel>(GetUI<EmpireConquestResultUI>(UI_ID.EmpireConquestResultUI), "lbTotalPoint").text);
+			Assert.Equal(1L, a.ECClearBits);
+			GetUI<EmpireConquestResultUI>(UI_ID.EmpireConquestResultUI).Event_ESC();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestUI) && MonoSingleton<UserInfo>.Instance.ECInfo.HasReward, 60f));
+
+			// the ended stage's record: its damage, then the attack log; the reward taken
+			ec = GetUI<EmpireConquestUI>(UI_ID.EmpireConquestUI);
+			ec.Click_RecvReward();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestRecvUI), 30f));
+			ECRecv_Item recv = Row<ECRecv_Item>(GetUI<EmpireConquestRecvUI>(UI_ID.EmpireConquestRecvUI), "gridList");
+			recv.OnClick_Record();
+			Assert.True(ServerFixture.RunUntil(() => Row<ECInfo_BattleDetail_Item>(GetUI<EmpireConquestRecvUI>(UI_ID.EmpireConquestRecvUI), "gridDetail") != null, 30f));
+			ECInfo_BattleDetail_Item detail = Row<ECInfo_BattleDetail_Item>(GetUI<EmpireConquestRecvUI>(UI_ID.EmpireConquestRecvUI), "gridDetail");
+			Assert.Equal("Alpha", Find<UILabel>(detail, "lbName").text);
+			Assert.Equal(Utility.InsertComma(hp) + " (100%)", Find<UILabel>(detail, "lbPoint").text);
+			detail.OnClick_BattleInfo();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestStatusUI)
+				&& Row<ECStatus_Item>(GetUI<EmpireConquestStatusUI>(UI_ID.EmpireConquestStatusUI), "gridList") != null, 30f));
+			Assert.Equal(Utility.InsertComma(hp), Find<UILabel>(Row<ECStatus_Item>(GetUI<EmpireConquestStatusUI>(UI_ID.EmpireConquestStatusUI), "gridList"), "lbScore").text);
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.EmpireConquestStatusUI);
+			recv.OnClick_Recv();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestGetUI), 30f));
+			Assert.Equal(gold + ServerTables.ECReward(1)[1], a.Gold);
+			Assert.False(MonoSingleton<UserInfo>.Instance.ECInfo.HasReward);
+
+			// nothing asked while the screen stands
+			int details = MonoSingleton<UserInfo>.Instance.ECInfo.SetCount;
+			GameHost.Run(5f);
+			Assert.Equal(details, MonoSingleton<UserInfo>.Instance.ECInfo.SetCount);
 		}
 	}
 }
