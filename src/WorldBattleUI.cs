@@ -242,10 +242,11 @@ public class WorldBattleUI : UIBase {
 		if(MonoSingleton<TutorialManager>.Instance.IsPlaying(TutorialType.WorldConquest))
 			MonoSingleton<TutorialManager>.Instance.NextTutorial();
 
-		DeckSettingUI deckUI = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.DeckSettingUI, UI_ID.WorldBattleUI) as DeckSettingUI;
+		// The deck screen returns to this panel, whether it was opened as WorldBattleUI or WorldUI.
+		DeckSettingUI deckUI = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.DeckSettingUI, ID) as DeckSettingUI;
 		deckUI.Set_OpenType(mRegion);
 
-		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.WorldBattleUI, false);
+		MonoSingleton<UIManager>.Instance.CloseUI(ID, false);
 	}
 
 	/// <summary> 월드 기록 보기 </summary>
