@@ -68,10 +68,12 @@ public class TextAndWebTests
 
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 10f));
 			UniWebView view = MonoSingleton<WebViewManager>.Instance.GetComponentInChildren<UniWebView>();
-			Assert.Equal(string.Format("http://{0}:{1}/notice.html", server.Server.Host, server.Server.WebPort), view.url);
+			string notice = string.Format("http://{0}:{1}/notice.html", server.Server.Host, server.Server.WebPort);
+			Assert.True(ServerFixture.RunUntil(() => view.url == notice, 10f), view.url);
 
 			ChatUI chat = UI.OpenUI(UI_ID.ChatUI) as ChatUI;
-			Assert.StartsWith("Notice: Welcome to the chat", chat.transform.Find("lbNotice").GetComponent<UILabel>().text);
+			UILabel label = chat.transform.Find("lbNotice").GetComponent<UILabel>();
+			Assert.True(ServerFixture.RunUntil(() => label.text.StartsWith("Notice: Welcome to the chat"), 10f), label.text);
 		}
 	}
 
