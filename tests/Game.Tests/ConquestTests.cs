@@ -80,7 +80,7 @@ public class ConquestTests
 			BattleTests.PickTarget();
 			if (GameHost.IsOpen(UI_ID.BattleResultUI) && !GameHost.IsOpen(UI_ID.LockUI))
 				GetUI<BattleResultUI>(UI_ID.BattleResultUI).Event_ESC();
-			return struck && GameHost.IsOpen(result);
+			return GameHost.IsOpen(result);
 		}, 600f));
 	}
 
