@@ -115,13 +115,15 @@ public class ConquestTests
 	}
 
 	/// <summary>
-	/// Alpha signs in and saves its defend deck of the east; then Bravo, at the level world conquest
-	/// opens at, saves its own and opens the arena from the main menu, which lists Alpha.
+	/// Alpha signs in (and, with alphaDefends, saves its defend deck of the east); then Bravo, at
+	/// the level world conquest opens at, saves its own and opens the arena from the main menu,
+	/// which draws its opponents.
 	/// </summary>
-	static void OpenArena(ServerFixture server, out ServerAccount a, out ServerAccount b)
+	static void OpenArena(ServerFixture server, bool alphaDefends, out ServerAccount a, out ServerAccount b)
 	{
 		server.SignIn("Alpha");
-		SaveDefendDeck(RegionType.EAST);
+		if (alphaDefends)
+			SaveDefendDeck(RegionType.EAST);
 		a = server.Account;
 		server.SignIn("Bravo");
 		b = server.Account;
@@ -131,8 +133,9 @@ public class ConquestTests
 		GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Battle();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BattleSelectUI), 30f));
 		GetUI<BattleSelectUI>(UI_ID.BattleSelectUI).Click_Conquest();
-		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldUI)
-			&& MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponentList(RegionType.EAST).Count == 1, 30f));
+		ServerWCRegion east = b.WCRegion((int)RegionType.EAST);
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldUI) && east.RefreshEnd > 0, 30f));
+		GameHost.Run(1f);
 	}
 
 	/// <summary>
@@ -147,7 +150,8 @@ public class ConquestTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			ServerAccount a, b;
-			OpenArena(server, out a, out b);
+			OpenArena(server, true, out a, out b);
+			Assert.Single(MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponentList(RegionType.EAST));
 			WorldBattleUI arena = GetUI<WorldBattleUI>(UI_ID.WorldUI);
 			Assert.Equal("Alpha", Find<UILabel>(arena.GetComponentsInChildren<WorldBattle_Enemy>(true)[0], "lbName").text);
 
@@ -201,6 +205,22 @@ public class ConquestTests
 	}
 
 	/// <summary>
+	/// The arena's opponents are the other accounts that saved a defend deck of the region: one
+	/// that saved none is not listed.
+	/// </summary>
+	[Fact]
+	public void AnAccountWithoutADefendDeckIsNoOpponent()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			OpenArena(server, false, out a, out b);
+			Assert.Empty(MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponentList(RegionType.EAST));
+			Assert.Equal("", Find<UILabel>(GetUI<WorldBattleUI>(UI_ID.WorldUI).GetComponentsInChildren<WorldBattle_Enemy>(true)[0], "lbName").text);
+		}
+	}
+
+	/// <summary>
 	/// A won battle puts the account first in the region, which opens the colosseum: at the next
 	/// sign-in the main screen shows ColosseumNotifyUI, which confirms the notice, and the battle
 	/// select shows the colosseum open.
@@ -211,7 +231,7 @@ public class ConquestTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			ServerAccount a, b;
-			OpenArena(server, out a, out b);
+			OpenArena(server, true, out a, out b);
 			GetUI<WorldBattleUI>(UI_ID.WorldUI).Click_BattleReady();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleReadyUI), 30f));
 			Battle(true);
