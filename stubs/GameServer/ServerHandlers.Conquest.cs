@@ -11,7 +11,8 @@ public partial class ServerHandlers
     // The stand-in's season and amounts, which no table of the client holds: a season runs
     // SeasonDays from the server's start and the next starts SeasonBreakDays after it; a won world
     // conquest battle gives WCWinPoint and the loser loses WCLosePoint (not below 0), a grade (star)
-    // is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the paid refresh's wait.
+    // is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the wait after a free
+    // refresh, during which a refresh is the paid one.
     const int SeasonDays = 7, SeasonBreakDays = 1, WCWinPoint = 20, WCLosePoint = 10, WCGradePoint = 20, WCTopGrade = 5;
     const int WCWinHonor = 10, WCLoseHonor = 2, WCRefreshSeconds = 600, WCOpponentCount = 5;
     // An opened empire conquest stage runs ECBattleSeconds (as the client's own timer counts) and
@@ -100,7 +101,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// New opponents: the other named accounts that saved a defend deck for the region. A free
-    /// refresh starts the wait before the next; a paid one asks none.
+    /// refresh starts the wait; a paid one (within it) takes nothing, as its reply carries no goods
+    /// the client reads.
     /// </summary>
     void WCRefresh(ServerSession s, JsonObject req, JsonObject res)
     {
