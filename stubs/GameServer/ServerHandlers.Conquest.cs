@@ -111,7 +111,7 @@ public partial class ServerHandlers
         ServerWCRegion wc = a.WCRegion(region);
         wc.Opponents.Clear();
         wc.Results.Clear();
-        wc.Opponents.AddRange(mAccounts.Values.Where(o => o != a && o.Nick != null && DefendDeck(o, region).Any(c => c != null))
+        wc.Opponents.AddRange(Accounts.Where(o => o != a && o.Nick != null && DefendDeck(o, region).Any(c => c != null))
             .OrderBy(o => mRandom.Next()).Take(WCOpponentCount).Select(o => o.UserIndex));
         if ((int)req["free"] == 1)
             wc.RefreshEnd = Now + WCRefreshSeconds;
@@ -225,7 +225,7 @@ public partial class ServerHandlers
     /// <summary> The named accounts by their points in the region, the most first. </summary>
     List<ServerAccount> RankedBy(int region)
     {
-        return mAccounts.Values.Where(a => a.Nick != null).OrderByDescending(a => a.WCRegion(region).Point).ToList();
+        return Accounts.Where(a => a.Nick != null).OrderByDescending(a => a.WCRegion(region).Point).ToList();
     }
 
     /// <summary> The region's matches of the account, the latest first. </summary>
@@ -327,7 +327,7 @@ public partial class ServerHandlers
     /// <summary> The other accounts' representative cards, none waiting (the client keeps its friends'). </summary>
     void ECFriendCards(ServerSession s, JsonObject req, JsonObject res)
     {
-        res["card"] = new JsonArray(mAccounts.Values.Where(o => o != s.Account && o.GetCard(o.RepresentativeCard) != null).Select(o =>
+        res["card"] = new JsonArray(Accounts.Where(o => o != s.Account && o.GetCard(o.RepresentativeCard) != null).Select(o =>
         {
             ServerCard c = o.GetCard(o.RepresentativeCard);
             return (JsonNode)new JsonObject {

@@ -182,7 +182,7 @@ public partial class ServerHandlers
         switch ((int)req["status"])
         {
             case 0: users = a.Friends.Select(User); break;
-            case 1: users = mAccounts.Values.Distinct().Where(u => u.Asks.Contains(a.UserIndex)); break;
+            case 1: users = Accounts.Where(u => u.Asks.Contains(a.UserIndex)); break;
             default: users = a.Asks.Select(User); break;
         }
         res["alliances"] = new JsonArray(users.Where(u => u != null).Select(u => (JsonNode)Ally(a, u, "ally_point")).ToArray());
@@ -302,7 +302,7 @@ public partial class ServerHandlers
     void Recommend(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
-        res["users"] = new JsonArray(mAccounts.Values.Distinct()
+        res["users"] = new JsonArray(Accounts
             .Where(u => u.Nick != null && u != a && !a.Friends.Contains(u.UserIndex) && !u.Asks.Contains(a.UserIndex))
             .Take(RecommendCount)
             .Select(u => (JsonNode)new JsonObject { ["frnd_index"] = u.UserIndex, ["gno"] = 1, ["frnd_nick"] = u.Nick, ["leader"] = u.Leader, ["frnd_level"] = u.Level })

@@ -15,7 +15,8 @@ public partial class ServerHandlers
     readonly Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> mTable;
     long mNextUserIndex = 10001;
 
-    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
+    // each account once, though a linked sign-in is a second key for it
+    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values.Distinct().ToList(); } }
     public int StartLevel = 1;          // the level a new account starts at (--level)
     long mNextProgressUid = 1;
     readonly Random mRandom = new Random();
