@@ -1,6 +1,7 @@
 // Stand-in for the game server's achievements, hero challenge and events: the account's progress of
 // each achievement of the client's tables and its rewards, the hero challenge's days, and the events
-// the stand-in runs (their lists, pages and tries), from the request and the account.
+// the stand-in runs (their lists, pages and tries, whose rewards go by mail), from the request and
+// the account.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +15,10 @@ public partial class ServerHandlers
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
     // (each counted by the daily achievement of the same deed), the chuseok exchange (index, price,
     // most exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a
-    // box's prizes (item, count), and a try's status when the account has too few of the event's
-    // items.
+    // box's prizes (item, count), a try's status when the account has too few of the event's
+    // items, and the message each event's rewards are mailed with (the mailbox shows it as the
+    // sender, one text for every language; no S_GiftInfo.SendType names these events, so their
+    // event type is 0).
     static readonly Dictionary<S_EventListInfo.EventType, int> EventDays = new Dictionary<S_EventListInfo.EventType, int> {
         { S_EventListInfo.EventType.CHUSEOK, 7 }, { S_EventListInfo.EventType.BINGO, 7 },
         { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
@@ -46,6 +49,12 @@ public partial class ServerHandlers
         new[] { (int)ItemIndexType.GOLD, 500 }, new[] { (int)ItemIndexType.DIAMOND, 10 }, new[] { (int)ItemIndexType.NORMAL_SCROLL, 1 },
     };
     const int TooFewItems = 2;
+    static readonly Dictionary<S_EventListInfo.EventType, string> EventMailMessages = new Dictionary<S_EventListInfo.EventType, string> {
+        { S_EventListInfo.EventType.CHUSEOK, "Chuseok event reward" },
+        { S_EventListInfo.EventType.BINGO, "Bingo event reward" },
+        { S_EventListInfo.EventType.LUCKY_BOX, "Lucky box event reward" },
+        { S_EventListInfo.EventType.CHRISTMAS, "Christmas event reward" },
+    };
 
     readonly DateTimeOffset mStarted = DateTimeOffset.UtcNow;
     readonly Dictionary<int, ServerAchievementRow> mAchievements = ServerTables.Achievements();
@@ -223,9 +232,8 @@ public partial class ServerHandlers
     /// <summary>
     /// One try of an event (et, est, sli): an exchange, a bingo number, a line's or page's reward, a
     /// box opened, a gift taken. Status 1 for an event the stand-in does not run, TooFewItems when
-    /// the account has too few of what it costs (or the gift is not reached or already taken); the
-    /// rewards go to the account's goods (of a Christmas gift its items and heroes, not its buff,
-    /// box or set).
+    /// the account has too few of what it costs (or the gift is not reached or already taken); what
+    /// it costs is taken at once, its rewards are mailed (TryUserEventPacket marks the mailbox).
     /// </summary>
     void TryEvent(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -246,12 +254,12 @@ public partial class ServerHandlers
                 res["eiq"] = a.Item((int)ItemIndexType.SONGPYEON);
                 break;
             case S_EventListInfo.EventType.BINGO:
-                done = TryBingo(a, est, sli, res);
+                done = TryBingo(a, type, est, sli, res);
                 break;
             case S_EventListInfo.EventType.LUCKY_BOX:
                 if (est == (int)S_Event_LuckyBox.SendEventSubType.BOX_OPEN)
                 {
-                    done = OpenBox(a, new[] { (int)ItemIndexType.LUCKY_BOX }, res);
+                    done = OpenBox(a, type, new[] { (int)ItemIndexType.LUCKY_BOX }, res);
                     a.LuckyBoxesOpened += done ? 1 : 0;
                     res["eiq"] = a.Item((int)ItemIndexType.LUCKY_BOX);
                 }
@@ -264,7 +272,7 @@ public partial class ServerHandlers
             case S_EventListInfo.EventType.CHRISTMAS:
                 if (est == (int)S_Event_Christmas.SendEventSubType.BOX_OPEN)
                 {
-                    done = OpenBox(a, Enumerable.Range((int)ItemIndexType.CHRISTMAS_M, ItemIndexType.CHRISTMAS_L - ItemIndexType.CHRISTMAS_M + 1).ToArray(), res);
+                    done = OpenBox(a, type, Enumerable.Range((int)ItemIndexType.CHRISTMAS_M, ItemIndexType.CHRISTMAS_L - ItemIndexType.CHRISTMAS_M + 1).ToArray(), res);
                     a.ChristmasBoxesOpened += done ? 1 : 0;
                 }
                 else
@@ -272,8 +280,8 @@ public partial class ServerHandlers
                     List<int[]> rewards = ServerTables.ChristmasRewards(sli);
                     done = rewards != null && a.ChristmasBoxesOpened >= sli && Exchange(a, type, new[] { sli, 0, 1, 0, 0 }, 0, res);
                     if (done)
-                        foreach (int[] reward in rewards.Where(r => r[0] == (int)RewardType.ITEM || r[0] == (int)RewardType.HERO))
-                            Give(a, reward);
+                        foreach (int[] reward in rewards)
+                            MailReward(a, type, reward);
                 }
                 break;
         }
@@ -290,21 +298,21 @@ public partial class ServerHandlers
             a.Item(payItem) -= exchange[1];
         a.EventExchanges[type + ":" + exchange[0]] = Exchanges(a, type, exchange[0]) + 1;
         if (exchange[3] != 0)
-            a.Item(exchange[3]) += exchange[4];
+            MailReward(a, type, new[] { (int)RewardType.ITEM, exchange[3], exchange[4] });
         res["ri"] = exchange[0];
         res["rc"] = Exchanges(a, type, exchange[0]);
         return true;
     }
 
-    /// <summary> A box opened with one of each of the items: a prize of BoxPrizes, gii and giq. </summary>
-    bool OpenBox(ServerAccount a, int[] items, JsonObject res)
+    /// <summary> A box opened with one of each of the items: a prize of BoxPrizes by mail, gii and giq. </summary>
+    bool OpenBox(ServerAccount a, S_EventListInfo.EventType type, int[] items, JsonObject res)
     {
         if (items.Any(i => a.Item(i) < 1))
             return false;
         foreach (int i in items)
             a.Item(i) -= 1;
         int[] prize = BoxPrizes[mRandom.Next(BoxPrizes.Length)];
-        a.Item(prize[0]) += prize[1];
+        MailReward(a, type, new[] { (int)RewardType.ITEM, prize[0], prize[1] });
         res["gii"] = prize[0];
         res["giq"] = prize[1];
         return true;
@@ -315,7 +323,7 @@ public partial class ServerHandlers
     /// a line's reward (2, sli its bit) once the line is full; the page's (3) once the board is,
     /// which starts the next page (cp). Each answers the board and the rewards taken.
     /// </summary>
-    bool TryBingo(ServerAccount a, int est, int sli, JsonObject res)
+    bool TryBingo(ServerAccount a, S_EventListInfo.EventType type, int est, int sli, JsonObject res)
     {
         S_Event_Bingo board = new S_Event_Bingo { map = a.BingoMap, reward_map = a.BingoRewardMap, page = a.BingoPage };
         bool done = false;
@@ -339,14 +347,14 @@ public partial class ServerHandlers
                 if (line < 0 || !board.isLineClear(line) || (a.BingoRewardMap & sli) != 0)
                     break;
                 a.BingoRewardMap |= sli;
-                Give(a, ServerTables.BingoReward(a.BingoPage, line));
+                MailReward(a, type, ServerTables.BingoReward(a.BingoPage, line));
                 done = true;
                 break;
             case S_Event_Bingo.SendEventSubType.ALL_REWARD:
                 int[] page = ServerTables.BingoReward(a.BingoPage, -1);
                 if (!board.isAllClear() || page == null)
                     break;
-                Give(a, page);
+                MailReward(a, type, page);
                 a.BingoPage++;
                 a.BingoMap = a.BingoRewardMap = 0;
                 res["cp"] = a.BingoPage;
@@ -356,5 +364,23 @@ public partial class ServerHandlers
         res["bsb"] = a.BingoMap;
         res["brsb"] = a.BingoRewardMap;
         return done;
+    }
+
+    /// <summary>
+    /// An event's reward (type, index, value) mailed with the event's message and index: an item, a
+    /// hero or a buff. A random box (which the mailbox does not hand out) or an item set (no gift
+    /// type; ItemSetTable holds no contents) is left out.
+    /// </summary>
+    static void MailReward(ServerAccount a, S_EventListInfo.EventType type, int[] reward)
+    {
+        S_GiftInfo.GiftType gift;
+        switch ((RewardType)reward[0])
+        {
+            case RewardType.ITEM: gift = S_GiftInfo.GiftType.ITEM; break;
+            case RewardType.HERO: gift = S_GiftInfo.GiftType.HERO; break;
+            case RewardType.BUFF: gift = S_GiftInfo.GiftType.BUFF; break;
+            default: return;
+        }
+        a.Mail(gift, 0, (int)type, reward[1], reward[2], EventMailMessages[type]);
     }
 }

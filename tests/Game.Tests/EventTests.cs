@@ -140,7 +140,7 @@ public class EventTests
 	}
 
 	[Fact]
-	public void EachEvent_ShowsItsIcon_OpensWithItsData_AndOneTryGivesItsResult()
+	public void EachEvent_ShowsItsIcon_OpensWithItsData_AndOneTryMailsItsReward()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
@@ -164,11 +164,10 @@ public class EventTests
 			Event_LuckyBox box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
 			Assert.Equal(1, box.GetInfo.curr_point);
 			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.NONE, box.GetInfo.itemList[0].state);
-			int gold = account.Gold, cash = account.Cash, scrolls = account.Item((int)ItemIndexType.NORMAL_SCROLL);
 			box.onClick_OpenBox();
 			Assert.True(ServerFixture.RunUntil(() => box.GetInfo.curr_point == 0, 10f));
 			Assert.Equal(0, account.Item((int)ItemIndexType.LUCKY_BOX));
-			Assert.True(account.Gold > gold || account.Cash > cash || account.Item((int)ItemIndexType.NORMAL_SCROLL) > scrolls);
+			Assert.Equal((int)S_EventListInfo.EventType.LUCKY_BOX, Assert.Single(account.Gifts).EventIndex);
 			// Opened again, the page shows the first gift reached.
 			box = OpenEvent<Event_LuckyBox>(Main.OnClick_Event_LuckyBox);
 			Assert.Equal(S_Event_LuckyBox.S_ItemInfo.ItemStateType.SALE, box.GetInfo.itemList[0].state);
@@ -185,11 +184,24 @@ public class EventTests
 			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
 			Event_Chuseok_Item first = chuseok.GetComponentsInChildren<Event_Chuseok_Item>(true)[0];
 			Assert.Equal(1, first.GetInfo.index);
-			gold = account.Gold;
+			int gold = account.Gold;
 			Exchange(first);
 			Assert.True(ServerFixture.RunUntil(() => first.GetInfo.exchangeCount == 1, 10f));
 			Assert.Equal(5, account.Item((int)ItemIndexType.SONGPYEON));
+			Assert.Equal(gold, account.Gold);
+
+			// Each try's reward waits in the mailbox under its event's name: the exchange's gold, taken there, shows in the goods.
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.EventUI);
+			Assert.True(User.NewInfo.IsGiftBox);
+			Main.GetSideUI.Click_MailBox();
+			MailBox_Item gift = null;
+			Assert.True(ServerFixture.RunUntil(() => (gift = GameHost.GetUI<MailBoxUI>(UI_ID.MailBoxUI)?.GetComponentsInChildren<MailBox_Item>(true)
+				.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.transform.Find("lbName").GetComponent<UILabel>().text == "Chuseok event reward")) != null, 10f));
+			Assert.Equal(3, User.GiftList.Count);
+			gift.Click_Recv();
+			Assert.True(ServerFixture.RunUntil(() => User.Gold == gold + 1000, 10f));
 			Assert.Equal(gold + 1000, account.Gold);
+			Assert.Equal(2, account.Gifts.Count);
 		}
 	}
 
