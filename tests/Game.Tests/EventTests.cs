@@ -179,6 +179,13 @@ public class EventTests
 			Assert.True(ServerFixture.RunUntil(() => User.GetItemCount((int)ItemIndexType.CHRISTMAS_M) == 0, 10f));
 			Assert.Equal(1, account.ChristmasBoxesOpened);
 			Assert.Equal(0, account.Item((int)ItemIndexType.CHRISTMAS_A));
+			// Its gift of twenty boxes (the count set up): the hero and buff mailed, not its random box or item set.
+			account.ChristmasBoxesOpened = 20;
+			christmas = OpenEvent<Event_Christmas>(Main.OnClick_Event_Christmas);
+			christmas.GetComponentsInChildren<Event_Christmas_Flag>(true).Single(f => f.Info.price == 20).onClick_Flag();
+			christmas.onClick_GetFlagReward();
+			Assert.True(ServerFixture.RunUntil(() => account.Gifts.Count == 4, 10f));
+			Assert.Equal(new[] { S_GiftInfo.GiftType.HERO, S_GiftInfo.GiftType.BUFF }, account.Gifts.Skip(2).Select(g => g.Type));
 
 			// Chuseok: songpyeon exchanged for the first row's gold.
 			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
@@ -197,11 +204,11 @@ public class EventTests
 			MailBox_Item gift = null;
 			Assert.True(ServerFixture.RunUntil(() => (gift = GameHost.GetUI<MailBoxUI>(UI_ID.MailBoxUI)?.GetComponentsInChildren<MailBox_Item>(true)
 				.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.transform.Find("lbName").GetComponent<UILabel>().text == "Chuseok event reward")) != null, 10f));
-			Assert.Equal(3, User.GiftList.Count);
+			Assert.Equal(5, User.GiftList.Count);
 			gift.Click_Recv();
 			Assert.True(ServerFixture.RunUntil(() => User.Gold == gold + 1000, 10f));
 			Assert.Equal(gold + 1000, account.Gold);
-			Assert.Equal(2, account.Gifts.Count);
+			Assert.Equal(4, account.Gifts.Count);
 		}
 	}
 
