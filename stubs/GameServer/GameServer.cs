@@ -9,12 +9,16 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using System.Threading;
 
 public class GameServer
 {
     static readonly byte[] Key = new byte[16];  // the all-zero key Packet uses
+    // the replies' text as written, not escaped (a nickname or a mail's message in any language)
+    public static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
     readonly TcpListener mGame;
     readonly TcpListener mChat;
@@ -107,7 +111,7 @@ public class GameServer
                 if (isChat)
                     Chat(member, type, req);
                 else
-                    WritePacket(stream, (ushort)(header.id + 1), header.seq, Handlers.Handle(session, type, req).ToJsonString());
+                    WritePacket(stream, (ushort)(header.id + 1), header.seq, Handlers.Handle(session, type, req).ToJsonString(Json));
             }
         }
         catch (Exception e)
@@ -132,7 +136,7 @@ public class GameServer
             int channel = (int)req["channel_no"];
             member.Channel = channel > 0 ? channel : 1;
             JsonObject res = new JsonObject { ["error"] = 0, ["channel_no"] = member.Channel };
-            WritePacket(member.Stream, (ushort)PacketType.Res_Join_Channel, 0, res.ToJsonString());
+            WritePacket(member.Stream, (ushort)PacketType.Res_Join_Channel, 0, res.ToJsonString(Json));
         }
         else if (type == PacketType.Req_Send_ChatMessage && member.Join != null)
         {
@@ -147,7 +151,7 @@ public class GameServer
             lock (mChatMembers)
                 members = mChatMembers.FindAll(m => m.Channel == member.Channel);
             foreach (ChatMember m in members)
-                WritePacket(m.Stream, (ushort)PacketType.Res_Send_ChatMessage, 0, res.ToJsonString());
+                WritePacket(m.Stream, (ushort)PacketType.Res_Send_ChatMessage, 0, res.ToJsonString(Json));
         }
     }
 

@@ -118,7 +118,7 @@ public class ServerWeb
         if (json == null)
             Write(context, 404, "text/plain", "not found");
         else
-            Write(context, 200, "application/json", json.ToJsonString());
+            Write(context, 200, "application/json", json.ToJsonString(GameServer.Json));
     }
 
     static void Write(HttpListenerContext context, int status, string type, string body)
