@@ -42,8 +42,6 @@ public partial class ServerHandlers
             { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
-            { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
-            { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
             { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
             { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
@@ -77,6 +75,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddShopHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -165,8 +164,7 @@ public partial class ServerHandlers
         res["lard"] = 0;
         res["lre"] = false;
         a.AddGoods(res);
-        res["vl"] = 0;
-        res["vp"] = 0;
+        a.AddShop(res);
         res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
@@ -202,57 +200,6 @@ public partial class ServerHandlers
                 res["iq"] = s.Account.Item(scroll);
                 break;
         }
-    }
-
-    /// <summary>
-    /// A shop entry bought with the account's goods (ShopTable: product type, index and value, the
-    /// two prices; a set is ten): status 1 for an entry it has none of, 2 for too few goods.
-    /// </summary>
-    void PurchaseShopItem(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        string[] row = ServerTables.Row("ShopTable", (int)req["sii"]);
-        int count = (int)req["s"] == 1 ? 10 : 1;
-        ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
-        if (type != ProductType.ITEM && type != ProductType.HERO)
-        {
-            res["status"] = 1;
-            return;
-        }
-        int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * count);
-        int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * count;
-        if ((priceType != 0 && a.Item(priceType) < price) || (priceType2 != 0 && a.Item(priceType2) < price2))
-        {
-            res["status"] = 2;
-            return;
-        }
-        JsonArray used = new JsonArray();
-        foreach (int[] p in new[] { new[] { priceType, price }, new[] { priceType2, price2 } }.Where(p => p[0] != 0))
-        {
-            a.Item(p[0]) -= p[1];
-            used.Add(new JsonObject { ["uii"] = p[0], ["tiq"] = a.Item(p[0]) });
-        }
-        JsonArray got = new JsonArray();
-        int product = int.Parse(row[5]), value = int.Parse(row[6]);
-        if (type == ProductType.HERO)
-        {
-            List<int> heroes = ServerTables.Heroes();
-            for (int i = 0; i < count * value; i++)
-            {
-                ServerCard card = a.AddCard(heroes[mRandom.Next(heroes.Count)]);
-                got.Add(new JsonObject { ["ii"] = card.Index, ["uid"] = card.Uid });
-            }
-        }
-        else
-        {
-            a.Item(product) += value * count;
-            got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.Item(product) });
-        }
-        res["ui"] = used;
-        res["gi"] = got;
-        res["vl"] = 0;
-        res["tvp"] = 0;
-        res["gpc"] = 0;
     }
 
     void UserCards(ServerSession s, JsonObject req, JsonObject res)

@@ -62,11 +62,17 @@ public static partial class ServerTables
     /// <summary> The level an account's total exp reaches (PcLevelTable: level, exp, accumulated exp). </summary>
     public static int Level(int exp)
     {
-        int level = 1;
-        foreach (string[] row in Rows("PcLevelTable"))
-            if (int.Parse(row[2]) <= exp)
-                level = int.Parse(row[0]);
-        return level;
+        return Reached("PcLevelTable", 2, exp, 1);
+    }
+
+    /// <summary> The index of a table's last row whose column holds at most that amount. </summary>
+    static int Reached(string table, int column, int amount, int first)
+    {
+        int index = first;
+        foreach (string[] row in Rows(table))
+            if (int.Parse(row[column]) <= amount)
+                index = int.Parse(row[0]);
+        return index;
     }
 
     /// <summary>

@@ -1,0 +1,54 @@
+// Stand-in for the game server's shop records of an account: what it bought of each shop entry,
+// its VIP points, its real-money transactions and its black market (hidden shop).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class ServerAccount
+{
+    public int VipPoint;
+    public readonly Dictionary<int, int> Bought = new Dictionary<int, int>();          // shop or package index → times bought
+    public readonly Dictionary<long, int> Transactions = new Dictionary<long, int>();  // registered real-money purchase → its shop or package index
+    public long HiddenShopEnd;              // unix seconds the black market closes, 0 before it opens
+    public int HiddenShopRefresh;           // its lists bought with cash so far
+    public List<JsonObject> HiddenShopItems;    // its slots (null until asked for)
+
+    public int VipLevel { get { return ServerTables.VipLevel(VipPoint); } }
+
+    public int HiddenShopSeconds { get { return (int)Math.Max(0, HiddenShopEnd - DateTimeOffset.UtcNow.ToUnixTimeSeconds()); } }
+
+    /// <summary>
+    /// Opens the black market for the stand-in's time (the campaign's black market event):
+    /// a fresh list at the first look, no refreshes yet. Returns the seconds it stays open.
+    /// </summary>
+    public int StartHiddenShop()
+    {
+        HiddenShopEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerHandlers.HiddenShopTime;
+        HiddenShopItems = null;
+        HiddenShopRefresh = 0;
+        return ServerHandlers.HiddenShopTime;
+    }
+
+    public int BoughtCount(int index)
+    {
+        int count;
+        Bought.TryGetValue(index, out count);
+        return count;
+    }
+
+    /// <summary> The main reply's VIP level and points and the black market's time. </summary>
+    public void AddShop(JsonObject res)
+    {
+        res["vl"] = VipLevel;
+        res["vp"] = VipPoint;
+        if (HiddenShopSeconds > 0)
+            res["eta_hs"] = HiddenShopSeconds;
+    }
+
+    /// <summary> The entries bought, as the shop list's `bi` reads them. </summary>
+    public JsonArray BoughtJson()
+    {
+        return new JsonArray(Bought.Select(b => (JsonNode)new JsonObject { ["ii"] = b.Key, ["t"] = b.Value }).ToArray());
+    }
+}

@@ -1,0 +1,293 @@
+// Stand-in for the game server's shop: the shop's list from the client's ShopTable and
+// PackageTable, a purchase of each product type, real-money transactions (register, cancel, and
+// verify or settle an incomplete one for a purchase the billing stand-in reports paid), VIP points,
+// the black market (hidden shop) and the special hire's information.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class ServerHandlers
+{
+    // The stand-in's amounts, which no table of the client holds: the VIP points and mileage a
+    // real-money purchase gives a unit of its price, the black market's open time, its slots'
+    // prices in gold and diamonds, and the energy's next charge after a black market recharge.
+    public const int HiddenShopTime = 3600;
+    const int VipPointsPerCashUnit = 100, MileagePerCashUnit = 10, HiddenShopGold = 2000, HiddenShopCash = 50, EnergyEta = 300;
+
+    void AddShopHandlers()
+    {
+        mTable[PacketType.Req_Get_Shop_Item_List] = ShopItemList;
+        mTable[PacketType.Req_Purchase_Shop_Item] = PurchaseShopItem;
+        mTable[PacketType.Req_Register_Transaction] = RegisterTransaction;
+        mTable[PacketType.Req_Cancel_Transaction] = (s, req, res) => s.Account.Transactions.Remove((long)req["tuid"]);
+        mTable[PacketType.Req_Verify_Transaction] = (s, req, res) => SettleTransaction(s.Account, (long)req["tuid"], (string)req["pid"], res);
+        mTable[PacketType.Req_Process_Incomplete_Transaction] = IncompleteTransaction;
+        mTable[PacketType.Req_Get_Hiddenshop_Items] = HiddenShopItems;
+        mTable[PacketType.Req_Buy_Hiddenshop_Item] = BuyHiddenShopItem;
+        mTable[PacketType.Req_Refresh_Hiddenshop_Item] = RefreshHiddenShop;
+    }
+
+    /// <summary> A real-money price's VIP points. </summary>
+    static int CashVipPoints(float price)
+    {
+        return (int)Math.Round(price * VipPointsPerCashUnit);
+    }
+
+    /// <summary>
+    /// The shop's entries (ShopTable: index, category, VIP points, a real-money price's points for
+    /// the charge entries), what the account bought of them, and the packages on sale.
+    /// </summary>
+    void ShopItemList(ServerSession s, JsonObject req, JsonObject res)
+    {
+        res["si"] = new JsonArray(ServerTables.ShopRows().Select(r => (JsonNode)new JsonObject {
+            ["ic"] = int.Parse(r[1]), ["ii"] = int.Parse(r[0]),
+            ["vp"] = r[15] == "999" ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
+        }).ToArray());
+        res["bi"] = s.Account.BoughtJson();
+        res["pi"] = new JsonArray(ServerTables.PackageRows().Select(r => (JsonNode)new JsonObject {
+            ["ii"] = int.Parse(r[0]), ["vp"] = CashVipPoints(float.Parse(r[4])),
+        }).ToArray());
+    }
+
+    /// <summary>
+    /// A shop entry bought with the account's goods (ShopTable: product type, index and value,
+    /// VIP points, the VIP level it needs, its purchase limit, the two prices; a set is ten):
+    /// status 1 for an entry it has none of, 2 for too few goods, 3 over the limit, 4 below the
+    /// VIP level.
+    /// </summary>
+    void PurchaseShopItem(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int index = (int)req["sii"];
+        string[] row = ServerTables.Row("ShopTable", index);
+        int count = (int)req["s"] == 1 ? 10 : 1;
+        ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
+        int product = row == null ? 0 : int.Parse(row[5]), value = row == null ? 0 : int.Parse(row[6]);
+        // the shop's equipment (EQUIP) and its random boxes (RandomBoxTable holds boxes of
+        // equipment) are given with the account's equipment
+        if (type == ProductType.NONE || type == ProductType.EQUIP || type == ProductType.RANDOMBOX)
+        {
+            res["status"] = 1;
+            return;
+        }
+        if (a.VipLevel < int.Parse(row[12]))
+        {
+            res["status"] = 4;
+            return;
+        }
+        if (int.Parse(row[13]) != 0 && a.BoughtCount(index) + count > int.Parse(row[14]))
+        {
+            res["status"] = 3;
+            return;
+        }
+        int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * count);
+        int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * count;
+        if ((priceType != 0 && a.Item(priceType) < price) || (priceType2 != 0 && a.Item(priceType2) < price2))
+        {
+            res["status"] = 2;
+            return;
+        }
+        JsonArray used = new JsonArray();
+        foreach (int[] p in new[] { new[] { priceType, price }, new[] { priceType2, price2 } }.Where(p => p[0] != 0))
+        {
+            a.Item(p[0]) -= p[1];
+            used.Add(new JsonObject { ["uii"] = p[0], ["tiq"] = a.Item(p[0]) });
+        }
+        JsonArray got = new JsonArray();
+        switch (type)
+        {
+            case ProductType.HERO:
+                List<int> heroes = ServerTables.Heroes();
+                for (int i = 0; i < count * value; i++)
+                    got.Add(Card(a, heroes[mRandom.Next(heroes.Count)]));
+                break;
+            case ProductType.SPECIFIC_HERO:
+                for (int i = 0; i < count * value; i++)
+                    got.Add(Card(a, product));
+                break;
+            case ProductType.BUFF:
+                got.Add(new JsonObject { ["ii"] = product });
+                break;
+            default:
+                a.Item(product) += value * count;
+                got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.Item(product) });
+                break;
+        }
+        a.Bought[index] = a.BoughtCount(index) + count;
+        a.VipPoint += int.Parse(row[11]) * count;
+        res["ui"] = used;
+        res["gi"] = got;
+        res["tpt"] = a.Bought[index];
+        res["vl"] = a.VipLevel;
+        res["tvp"] = a.VipPoint;
+        res["gpc"] = 0;
+    }
+
+    static JsonObject Card(ServerAccount a, int index)
+    {
+        ServerCard card = a.AddCard(index);
+        return new JsonObject { ["ii"] = card.Index, ["uid"] = card.Uid };
+    }
+
+    /// <summary> A real-money purchase's payload: the account and the transaction. </summary>
+    static string Payload(ServerAccount a, long tuid)
+    {
+        return a.UserIndex + "-" + tuid;
+    }
+
+    /// <summary> A real-money entry (ShopTable's price type 999) or a package, before it is paid. </summary>
+    void RegisterTransaction(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        long tuid = a.NextUid++;
+        a.Transactions[tuid] = (int)req["sii"];
+        res["tuid"] = tuid;
+        res["dp"] = Payload(a, tuid);
+    }
+
+    /// <summary> A paid purchase that the client left unsettled, found by its payload. </summary>
+    void IncompleteTransaction(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        long tuid = a.Transactions.Keys.FirstOrDefault(t => Payload(a, t) == (string)req["dp"]);
+        SettleTransaction(a, tuid, (string)req["pid"], res);
+    }
+
+    /// <summary>
+    /// A registered purchase of that product paid: the entry's diamonds (ShopTable: product index,
+    /// value and bonus) or the package, VIP points and mileage for its price; status 1 for one not
+    /// registered.
+    /// </summary>
+    void SettleTransaction(ServerAccount a, long tuid, string pid, JsonObject res)
+    {
+        int index;
+        string[] row = a.Transactions.TryGetValue(tuid, out index) ? ServerTables.Row("ShopTable", index) : null;
+        string[] package = row == null && index != 0 ? ServerTables.Row("PackageTable", index) : null;
+        if ((row == null || row[15] != "999" || row[19] != pid) && (package == null || package[6] != pid))
+        {
+            res["status"] = 1;
+            return;
+        }
+        a.Transactions.Remove(tuid);
+        JsonArray items = new JsonArray();
+        if (row != null)
+        {
+            int product = int.Parse(row[5]), value = int.Parse(row[6]) + int.Parse(row[7]);
+            a.Item(product) += value;
+            items.Add(new JsonObject { ["git"] = (int)S_GiftInfo.GiftType.ITEM, ["gii"] = product, ["giq"] = value });
+        }
+        float price = float.Parse(row != null ? row[16] : package[4]);
+        a.Bought[index] = a.BoughtCount(index) + 1;
+        a.VipPoint += CashVipPoints(price);
+        a.Mileage += (int)Math.Round(price * MileagePerCashUnit);
+        res["sii"] = index;
+        res["vl"] = a.VipLevel;
+        res["tvp"] = a.VipPoint;
+        res["get_mil"] = (int)Math.Round(price * MileagePerCashUnit);
+        res["items"] = items;
+    }
+
+    /// <summary>
+    /// A black market's slots: each scroll of ItemTable (item type 4) for gold, each energy or
+    /// gold recharge of the shop (category 4), a hero and a buff for diamonds.
+    /// </summary>
+    List<JsonObject> HiddenShopList()
+    {
+        List<JsonObject> slots = new List<JsonObject>();
+        foreach (int item in ServerTables.Items((int)ItemType.eEmployScroll))
+            slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.GOLD, ["pv"] = HiddenShopGold, ["it"] = (int)HiddenShopItemType.ITEM, ["ii"] = item, ["iq"] = 1 });
+        foreach (string[] row in ServerTables.ShopRows().Where(r => r[1] == ((int)ShopType.eCharge).ToString()))
+            slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.CHARGE, ["ii"] = int.Parse(row[0]) });
+        List<int> heroes = ServerTables.Heroes(), buffs = ServerTables.Buffs();
+        slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.HERO, ["ii"] = heroes[mRandom.Next(heroes.Count)] });
+        slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.GOLD, ["pv"] = HiddenShopGold, ["it"] = (int)HiddenShopItemType.BUFF, ["ii"] = buffs[mRandom.Next(buffs.Count)] });
+        foreach (JsonObject slot in slots)
+            slot["b"] = false;
+        return slots;
+    }
+
+    /// <summary> The black market's slots and time: status 300 while it is closed. </summary>
+    void HiddenShopItems(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        if (a.HiddenShopSeconds == 0)
+        {
+            res["status"] = (int)HIDDEN_SHOP_STATUS.NOT_EXIST;
+            return;
+        }
+        if (a.HiddenShopItems == null)
+            a.HiddenShopItems = HiddenShopList();
+        res["eta_expire"] = a.HiddenShopSeconds;
+        res["trt"] = a.HiddenShopRefresh;
+        res["items"] = new JsonArray(a.HiddenShopItems.Select(i => i.DeepClone()).ToArray());
+    }
+
+    /// <summary>
+    /// A black market slot (position counts from 1) bought: status 1 when the market is closed or
+    /// the slot sold, 2 for too few goods.
+    /// </summary>
+    void BuyHiddenShopItem(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int position = (int)req["position"];
+        JsonObject slot = a.HiddenShopSeconds > 0 && a.HiddenShopItems != null && position >= 1 && position <= a.HiddenShopItems.Count ? a.HiddenShopItems[position - 1] : null;
+        if (slot == null || (bool)slot["b"])
+        {
+            res["status"] = 1;
+            return;
+        }
+        int priceType = (int)slot["pt"], price = (int)slot["pv"], item = (int)slot["ii"];
+        if (a.Item(priceType) < price)
+        {
+            res["status"] = 2;
+            return;
+        }
+        a.Item(priceType) -= price;
+        slot["b"] = true;
+        res["ubt"] = priceType;
+        res["ubv"] = price;
+        res["tbv"] = a.Item(priceType);
+        res["it"] = (int)slot["it"];
+        switch ((HiddenShopItemType)(int)slot["it"])
+        {
+            case HiddenShopItemType.ITEM:
+                a.Item(item) += (int)slot["iq"];
+                break;
+            case HiddenShopItemType.HERO:
+                res["uid"] = a.AddCard(item).Uid;
+                break;
+            case HiddenShopItemType.CHARGE:
+                string[] row = ServerTables.Row("ShopTable", item);
+                a.Item(int.Parse(row[5])) += int.Parse(row[6]);
+                res["tiq"] = a.Item(int.Parse(row[5]));
+                res["eta_i"] = EnergyEta;
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A new black market list for diamonds (HSRefreshTable's cost of the next refresh): status 1
+    /// when the market has closed, 2 for too few diamonds.
+    /// </summary>
+    void RefreshHiddenShop(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int cost = ServerTables.HiddenShopRefreshCost(a.HiddenShopRefresh);
+        if (a.HiddenShopSeconds == 0)
+        {
+            res["status"] = (int)REFRESH_HIDDEN_SHOP_STATUS.EXPIRE_TIME;
+            return;
+        }
+        if (a.Cash < cost)
+        {
+            res["status"] = 2;
+            return;
+        }
+        a.Cash -= cost;
+        a.HiddenShopRefresh++;
+        a.HiddenShopItems = HiddenShopList();
+        res["trt"] = a.HiddenShopRefresh;
+        res["use_cash"] = cost;
+    }
+}

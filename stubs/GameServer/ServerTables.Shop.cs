@@ -1,0 +1,53 @@
+// Stand-in for the game server's shop data: the rows it needs of the client's ShopTable,
+// PackageTable, VipTable, HSRefreshTable, ItemTable and CampaignBuffTable.
+using System.Collections.Generic;
+using System.Linq;
+
+public static partial class ServerTables
+{
+    /// <summary> The shop's rows on sale (ShopTable's last column, the use flag, is 1). </summary>
+    public static List<string[]> ShopRows()
+    {
+        return Rows("ShopTable").Where(r => r[21] == "1").ToList();
+    }
+
+    /// <summary> The packages on sale (PackageTable's last column, the use flag, is 1). </summary>
+    public static List<string[]> PackageRows()
+    {
+        return Rows("PackageTable").Where(r => r[7] == "1").ToList();
+    }
+
+    /// <summary> The VIP level those points reach (VipTable: level, total points). </summary>
+    public static int VipLevel(int points)
+    {
+        return Reached("VipTable", 1, points, 0);
+    }
+
+    /// <summary>
+    /// A refresh's cost in diamonds after count refreshes (HSRefreshTable: the refresh, its cost;
+    /// the last row's cost stands for the refreshes beyond it).
+    /// </summary>
+    public static int HiddenShopRefreshCost(int count)
+    {
+        int cost = 0;
+        foreach (string[] row in Rows("HSRefreshTable"))
+        {
+            cost = int.Parse(row[1]);
+            if (int.Parse(row[0]) == count + 1)
+                break;
+        }
+        return cost;
+    }
+
+    /// <summary> Indices of ItemTable's items of that item type (column 3). </summary>
+    public static List<int> Items(int itemType)
+    {
+        return Rows("ItemTable").Where(r => int.Parse(r[3]) == itemType).Select(r => int.Parse(r[0])).ToList();
+    }
+
+    /// <summary> Indices of CampaignBuffTable's buffs. </summary>
+    public static List<int> Buffs()
+    {
+        return Rows("CampaignBuffTable").Select(r => int.Parse(r[0])).ToList();
+    }
+}
