@@ -42,6 +42,11 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
+			// a ScriptableObject loaded before goes with the world, as its placeholders do, so a
+			// holder of it loads it again
+			foreach (Object o in sCache.Values)
+				if (o is ScriptableObject)
+					o.mDestroyed = true;
 			sCache.Clear();
 			sPrefabs.Clear();
 		}

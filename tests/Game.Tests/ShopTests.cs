@@ -64,4 +64,131 @@ public class ShopTests
 			Assert.Equal(10, server.Account.BoughtCount(301));
 		}
 	}
+
+	/// <summary>
+	/// A recharge the client thinks it can pay for is refused by the server for too few diamonds:
+	/// the refusal's dialog, and neither side's goods change.
+	/// </summary>
+	[Fact]
+	public void APurchaseWithTooFewGoodsIsRefused()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Poor");
+			server.Account.Cash = 10;
+			int energy = server.Account.Energy;
+			ShopUI shop = OpenShop(ShopType.eCharge);
+			Entry<Shop_Item_DiaShop>(shop, 401).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
+			Assert.Equal(MessageManager.GetMessage(MessageID.eNotEnough_Goods), Label(GameHost.GetUI<DialogUI>(UI_ID.DialogUI), "lbMessage").text);
+			Assert.Equal(10, server.Account.Cash);
+			Assert.Equal(energy, server.Account.Energy);
+			Assert.Equal(energy, User.Energy);
+			Assert.Equal(0, server.Account.BoughtCount(401));
+		}
+	}
+
+	static UILabel Label(Component panel, string name)
+	{
+		return panel.GetComponentsInChildren<UILabel>(true).First(l => l.name == name);
+	}
+
+	/// <summary>
+	/// A real-money entry is registered with the server, the store answers unpaid, and the
+	/// transaction is cancelled: no diamonds.
+	/// </summary>
+	[Fact]
+	public void AnUnpaidChargeIsCancelled()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Unpaid");
+			ServerAccount account = server.Account;
+			long uid = account.NextUid;
+			int cash = account.Cash;
+			ShopUI shop = OpenShop(ShopType.eCashShop);
+			Entry<Shop_Item_Charge>(shop, 101).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => account.NextUid > uid && account.Transactions.Count == 0, 10f));
+			GameHost.Run(1f);
+			Assert.Equal(cash, account.Cash);
+			Assert.Equal(cash, User.Cash);
+			Assert.Equal(0, account.BoughtCount(101));
+		}
+	}
+
+	/// <summary>
+	/// A real-money entry the store reports paid (the test's own purchase) is verified: its
+	/// diamonds, VIP points for its price that reach VIP level 1, and mileage, on both sides; the
+	/// purchase is consumed.
+	/// </summary>
+	[Fact]
+	public void APaidChargeIsVerified()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Paid");
+			ServerAccount account = server.Account;
+			int cash = account.Cash;
+			ShopUI shop = OpenShop(ShopType.eCashShop);
+			GooglePurchase purchase = new GooglePurchase { orderId = "order-1", productId = ShopTable.GetShopInfo(102).pid, purchaseToken = "token-1" };
+			Billing.SetPurchase(purchase);
+			Entry<Shop_Item_Charge>(shop, 102).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => User.BoughtItemList.ContainsKey(102), 10f));
+			Assert.Equal(cash + 550, account.Cash);
+			Assert.Equal(cash + 550, User.Cash);
+			Assert.Equal(1, account.VipLevel);
+			Assert.Equal(1, User.VIPInfo.VipLevel);
+			Assert.Equal(account.VipPoint, User.VIPInfo.vip_point);
+			Assert.Equal(account.Mileage, User.Mileage);
+			Assert.True(account.Mileage > 0);
+			bool owned = true;
+			Billing.QueryInventory(list => owned = list.Contains(purchase));
+			Assert.False(owned);
+		}
+	}
+
+	/// <summary>
+	/// The black market's timer (as the campaign's event starts it) shows its button after a new
+	/// sign-in; the market opens with its slots, one is bought for gold, and the list is refreshed
+	/// for the table's diamonds.
+	/// </summary>
+	[Fact]
+	public void TheBlackMarketSellsAndRefreshes()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Market");
+			ServerAccount account = server.Account;
+			account.StartHiddenShop();
+			server.SignIn("Market", true);
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
+			Assert.True(MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.HIDDEN_SHOP, 0));
+
+			GameHost.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_BlackMarket();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.BlackMarketUI), 10f));
+			BlackMarketUI market = GameHost.GetUI<BlackMarketUI>(UI_ID.BlackMarketUI);
+			Assert.Equal(account.HiddenShopItems.Count, User.HiddenShopItemList.Count);
+
+			Server_HiddenShop_Item slot = User.HiddenShopItemList[0];
+			int gold = account.Gold, count = account.Item(slot.item_index);
+			market.GetComponentsInChildren<BlackMarket_Item>(false)[0].Click_Buy();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => slot.is_bought, 10f));
+			Assert.Equal(gold - slot.price_value, account.Gold);
+			Assert.Equal(account.Gold, User.Gold);
+			Assert.Equal(count + slot.item_count, account.Item(slot.item_index));
+			Assert.Equal(account.Item(slot.item_index), User.GetItemCount(slot.item_index));
+
+			int cash = account.Cash;
+			market.Click_Change();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => User.HSRefreshCount == 1 && User.HiddenShopItemList.All(i => !i.is_bought), 10f));
+			Assert.Equal(cash - HSRefreshTable.GetRefreshCost(0), account.Cash);
+			Assert.Equal(account.Cash, User.Cash);
+		}
+	}
 }
