@@ -1,5 +1,6 @@
 // Stand-in for the game server's shop records of an account: what it bought of each shop entry,
-// its VIP points, its real-money transactions and its black market (hidden shop).
+// its VIP points, its special hires, its real-money transactions and its black market (hidden
+// shop).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +9,7 @@ using System.Text.Json.Nodes;
 public partial class ServerAccount
 {
     public int VipPoint;
+    public int SpecialHires;                // heroes hired at the special hire
     public readonly Dictionary<int, int> Bought = new Dictionary<int, int>();          // shop or package index → times bought
     public readonly Dictionary<long, int> Transactions = new Dictionary<long, int>();  // registered real-money purchase → its shop or package index
     public long HiddenShopEnd;              // unix seconds the black market closes, 0 before it opens

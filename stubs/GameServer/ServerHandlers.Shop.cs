@@ -11,9 +11,11 @@ public partial class ServerHandlers
 {
     // The stand-in's amounts, which no table of the client holds: the VIP points and mileage a
     // real-money purchase gives a unit of its price, the black market's open time, its slots'
-    // prices in gold and diamonds, and the energy's next charge after a black market recharge.
+    // prices in gold and diamonds, the energy's next charge after a black market recharge, and the
+    // special hire's time a lineup (from midnight UTC), its heroes and the lineups it schedules.
     public const int HiddenShopTime = 3600;
     const int VipPointsPerCashUnit = 100, MileagePerCashUnit = 10, HiddenShopGold = 2000, HiddenShopCash = 50, EnergyEta = 300;
+    const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2;
 
     void AddShopHandlers()
     {
@@ -26,6 +28,8 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Get_Hiddenshop_Items] = HiddenShopItems;
         mTable[PacketType.Req_Buy_Hiddenshop_Item] = BuyHiddenShopItem;
         mTable[PacketType.Req_Refresh_Hiddenshop_Item] = RefreshHiddenShop;
+        mTable[PacketType.Req_Get_Special_Hire_Thumbnail_Info] = SpecialHireThumbnail;
+        mTable[PacketType.Req_Get_Special_Hire_Info] = SpecialHireInfo;
     }
 
     /// <summary> A real-money price's VIP points. </summary>
@@ -81,8 +85,10 @@ public partial class ServerHandlers
             res["status"] = 3;
             return;
         }
-        int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * count);
-        int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * count;
+        // the special hire's ten cost nine
+        int paid = index == ShopTable.SPECIAL_HIRE_INDEX && count == 10 ? 9 : count;
+        int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * paid);
+        int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * paid;
         if ((priceType != 0 && a.Item(priceType) < price) || (priceType2 != 0 && a.Item(priceType2) < price2))
         {
             res["status"] = 2;
@@ -98,7 +104,7 @@ public partial class ServerHandlers
         switch (type)
         {
             case ProductType.HERO:
-                List<int> heroes = ServerTables.Heroes();
+                List<int> heroes = index == ShopTable.SPECIAL_HIRE_INDEX ? SpecialHireLineup(0) : ServerTables.Heroes();
                 for (int i = 0; i < count * value; i++)
                     got.Add(Card(a, heroes[mRandom.Next(heroes.Count)]));
                 break;
@@ -116,12 +122,14 @@ public partial class ServerHandlers
         }
         a.Bought[index] = a.BoughtCount(index) + count;
         a.VipPoint += int.Parse(row[11]) * count;
+        if (index == ShopTable.SPECIAL_HIRE_INDEX)
+            a.SpecialHires += count;
         res["ui"] = used;
         res["gi"] = got;
         res["tpt"] = a.Bought[index];
         res["vl"] = a.VipLevel;
         res["tvp"] = a.VipPoint;
-        res["gpc"] = 0;
+        res["gpc"] = a.SpecialHires;
     }
 
     static JsonObject Card(ServerAccount a, int index)
@@ -289,5 +297,45 @@ public partial class ServerHandlers
         a.HiddenShopItems = HiddenShopList();
         res["trt"] = a.HiddenShopRefresh;
         res["use_cash"] = cost;
+    }
+
+    /// <summary>
+    /// The special hire's lineup that many lineups after the running one: the next heroes of the
+    /// card table in turn, a lineup a day.
+    /// </summary>
+    static List<int> SpecialHireLineup(int later)
+    {
+        List<int> heroes = ServerTables.Heroes();
+        long first = (DateTimeOffset.UtcNow.ToUnixTimeSeconds() / SpecialHireTime + later) * SpecialHireHeroes;
+        return Enumerable.Range(0, SpecialHireHeroes).Select(i => heroes[(int)((first + i) % heroes.Count)]).ToList();
+    }
+
+    static int SpecialHireSeconds { get { return (int)(SpecialHireTime - DateTimeOffset.UtcNow.ToUnixTimeSeconds() % SpecialHireTime); } }
+
+    /// <summary>
+    /// The special hire's thumbnail (type 0): the account's special hires, the running lineup's
+    /// time, first hero and count. The heroic hire (type 1) runs none.
+    /// </summary>
+    void SpecialHireThumbnail(ServerSession s, JsonObject req, JsonObject res)
+    {
+        res["gpc"] = s.Account.SpecialHires;
+        if ((int)req["type"] != (int)SEType.MEMBER)
+            return;
+        List<int> lineup = SpecialHireLineup(0);
+        res["rue"] = SpecialHireSeconds;
+        res["ruci"] = lineup[0];
+        res["rulc"] = lineup.Count;
+    }
+
+    /// <summary> The special hire running (status 0): its lineup and time, and the next lineups'. </summary>
+    void SpecialHireInfo(ServerSession s, JsonObject req, JsonObject res)
+    {
+        res["rus"] = 0;
+        res["rul"] = new JsonArray(SpecialHireLineup(0).Select(c => (JsonNode)c).ToArray());
+        res["rue"] = SpecialHireSeconds;
+        res["schedules"] = new JsonArray(Enumerable.Range(1, SpecialHireSchedules).Select(i => (JsonNode)new JsonObject {
+            ["cards"] = new JsonArray(SpecialHireLineup(i).Select(c => (JsonNode)c).ToArray()),
+            ["eta"] = SpecialHireSeconds + (i - 1) * SpecialHireTime,
+        }).ToArray());
     }
 }

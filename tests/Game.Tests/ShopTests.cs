@@ -12,9 +12,11 @@ public class ShopTests
 {
 	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
 
-	/// <summary> The shop opened from the main menu, on the tab of that shop type. </summary>
-	static ShopUI OpenShop(ShopType tab)
+	/// <summary> Signed in, the shop opened from the main menu, on the tab of that shop type. </summary>
+	static ShopUI OpenShop(ServerFixture server, string nick, ShopType tab, bool second = false)
 	{
+		server.SignIn(nick, second);
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
 		GameHost.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Shop();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI) && User.ShopList.Count > 0, 10f));
 		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
@@ -39,9 +41,7 @@ public class ShopTests
 		{
 			server.SignIn("Buyer");
 			server.Account.AllyPoint = 2000;
-			server.SignIn("Buyer", true);
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
-			ShopUI shop = OpenShop(ShopType.eHero);
+			ShopUI shop = OpenShop(server, "Buyer", ShopType.eHero, true);
 			Assert.Equal(new[] { ShopType.ePackage, ShopType.eCashShop, ShopType.eHero, ShopType.eCharge, ShopType.eHonor, ShopType.eMileage, ShopType.eEquip }, User.ShopList.Keys.OrderBy(k => k));
 
 			foreach (ShopType tab in User.ShopList.Keys.Where(k => k != ShopType.ePackage).ToList())
@@ -74,10 +74,9 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Poor");
+			ShopUI shop = OpenShop(server, "Poor", ShopType.eCharge);
 			server.Account.Cash = 10;
 			int energy = server.Account.Energy;
-			ShopUI shop = OpenShop(ShopType.eCharge);
 			Entry<Shop_Item_DiaShop>(shop, 401).Click_ShopItem();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
 			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
@@ -104,11 +103,10 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Unpaid");
+			ShopUI shop = OpenShop(server, "Unpaid", ShopType.eCashShop);
 			ServerAccount account = server.Account;
 			long uid = account.NextUid;
 			int cash = account.Cash;
-			ShopUI shop = OpenShop(ShopType.eCashShop);
 			Entry<Shop_Item_Charge>(shop, 101).Click_ShopItem();
 			Assert.True(ServerFixture.RunUntil(() => account.NextUid > uid && account.Transactions.Count == 0, 10f));
 			GameHost.Run(1f);
@@ -128,10 +126,9 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Paid");
+			ShopUI shop = OpenShop(server, "Paid", ShopType.eCashShop);
 			ServerAccount account = server.Account;
 			int cash = account.Cash;
-			ShopUI shop = OpenShop(ShopType.eCashShop);
 			GooglePurchase purchase = new GooglePurchase { orderId = "order-1", productId = ShopTable.GetShopInfo(102).pid, purchaseToken = "token-1" };
 			Billing.SetPurchase(purchase);
 			Entry<Shop_Item_Charge>(shop, 102).Click_ShopItem();
@@ -189,6 +186,36 @@ public class ShopTests
 			Assert.True(ServerFixture.RunUntil(() => User.HSRefreshCount == 1 && User.HiddenShopItemList.All(i => !i.is_bought), 10f));
 			Assert.Equal(cash - HSRefreshTable.GetRefreshCost(0), account.Cash);
 			Assert.Equal(account.Cash, User.Cash);
+		}
+	}
+
+	/// <summary>
+	/// The hero tab's special hire (entry 304) shows the running lineup; its event screen opens
+	/// with the lineup and its schedule with the next lineups, and a hire there brings a hero of
+	/// the lineup, counted toward its gifts.
+	/// </summary>
+	[Fact]
+	public void TheSpecialHireOpensWithItsSchedule()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ShopUI shop = OpenShop(server, "Special", ShopType.eHero);
+			Shop_Item_Hero_Special special = Entry<Shop_Item_Hero_Special>(shop, ShopTable.SPECIAL_HIRE_INDEX);
+			Assert.True(ServerFixture.RunUntil(() => User.SEInfo.HeroIndex > 0, 10f));
+
+			special.OnClick_SpecialEvent();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.SpecialEmployEventUI), 10f));
+			Assert.Equal(User.SEInfo.HeroIndex, User.SEInfo.CurrEventInfo.HeroList[0]);
+			Assert.True(User.SEInfo.DetailList.Count > 0);
+			Assert.True(MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.SE_SCHEDULE, 0));
+
+			int heroes = server.Account.Cards.Count;
+			special.Hire(false);
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => User.SEInfo.EmploymentCount == 1, 10f));
+			Assert.Equal(heroes + 1, server.Account.Cards.Count);
+			Assert.Contains(server.Account.Cards[heroes].Index, User.SEInfo.CurrEventInfo.HeroList);
 		}
 	}
 }
