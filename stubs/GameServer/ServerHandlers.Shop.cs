@@ -233,7 +233,7 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A black market slot (position counts from 1) bought: status 1 when the market is closed or
-    /// the slot sold, 2 for too few goods.
+    /// the slot sold, 3 for too few goods (2 is a full equipment list).
     /// </summary>
     void BuyHiddenShopItem(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -248,7 +248,7 @@ public partial class ServerHandlers
         int priceType = (int)slot["pt"], price = (int)slot["pv"], item = (int)slot["ii"];
         if (a.Item(priceType) < price)
         {
-            res["status"] = 2;
+            res["status"] = 3;
             return;
         }
         a.Item(priceType) -= price;
