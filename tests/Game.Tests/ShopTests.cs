@@ -206,6 +206,8 @@ public class ShopTests
 			special.OnClick_SpecialEvent();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.SpecialEmployEventUI), 10f));
 			Assert.Equal(User.SEInfo.HeroIndex, User.SEInfo.CurrEventInfo.HeroList[0]);
+			GameHost.GetUI<SpecialEmployEventUI>(UI_ID.SpecialEmployEventUI).OnClick_Schedule();
+			Assert.True(GameHost.IsOpen(UI_ID.SpecialEmployScheduleUI));
 			Assert.True(User.SEInfo.DetailList.Count > 0);
 			Assert.True(MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.SE_SCHEDULE, 0));
 
