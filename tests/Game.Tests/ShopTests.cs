@@ -220,4 +220,27 @@ public class ShopTests
 			Assert.Contains(server.Account.Cards[heroes].Index, User.SEInfo.CurrEventInfo.HeroList);
 		}
 	}
+
+	/// <summary>
+	/// Once the first episode's fifth chapter is cleared, the main screen's package icon shows the
+	/// first package the shop lists, and opens the shop at that package's page.
+	/// </summary>
+	[Fact]
+	public void ThePackageIconOpensItsPageInTheShop()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Package");
+			server.Account.CampaignClearBits.Add(1L << 4);
+			server.SignIn("Package", true);
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
+			MainUI main = GameHost.GetUI<MainUI>(UI_ID.MainUI);
+			Assert.Equal(MessageManager.GetMessage(MessageID.eMain_Starter_Package), Label(main, "lbPackageName").text);
+
+			main.Click_PackageIcon();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI), 10f));
+			ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+			Assert.Contains(shop.GetComponentsInChildren<Transform>(false), t => t.name.StartsWith("Package_Starter"));
+		}
+	}
 }
