@@ -154,25 +154,29 @@ public partial class ServerHandlers
         res["dp"] = Payload(a, tuid);
     }
 
-    /// <summary> A paid purchase that the client left unsettled, found by its payload. </summary>
+    /// <summary>
+    /// A paid purchase that the client left unsettled, found by its payload; a store but Google
+    /// sends none, and then it is the account's first open transaction (the client cancels those
+    /// the store leaves unpaid).
+    /// </summary>
     void IncompleteTransaction(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
-        long tuid = a.Transactions.Keys.FirstOrDefault(t => Payload(a, t) == (string)req["dp"]);
+        long tuid = req.ContainsKey("dp") ? a.Transactions.Keys.FirstOrDefault(t => Payload(a, t) == (string)req["dp"]) : a.Transactions.Keys.FirstOrDefault();
         SettleTransaction(a, tuid, (string)req["pid"], res);
     }
 
     /// <summary>
     /// A registered purchase of that product paid: the entry's diamonds (ShopTable: product index,
     /// value and bonus) or the package, VIP points and mileage for its price; status 1 for one not
-    /// registered.
+    /// registered or another product (pid, when the store names it).
     /// </summary>
     void SettleTransaction(ServerAccount a, long tuid, string pid, JsonObject res)
     {
         int index;
         string[] row = a.Transactions.TryGetValue(tuid, out index) ? ServerTables.Row("ShopTable", index) : null;
         string[] package = row == null && index != 0 ? ServerTables.Row("PackageTable", index) : null;
-        if ((row == null || row[15] != "999" || row[19] != pid) && (package == null || package[6] != pid))
+        if ((row == null || row[15] != "999" || (pid != null && row[19] != pid)) && (package == null || (pid != null && package[6] != pid)))
         {
             res["status"] = 1;
             return;

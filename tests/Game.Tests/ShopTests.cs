@@ -243,4 +243,34 @@ public class ShopTests
 			Assert.Contains(shop.GetComponentsInChildren<Transform>(false), t => t.name.StartsWith("Package_Starter"));
 		}
 	}
+
+	/// <summary>
+	/// A purchase the store paid but the game never verified (registered, paid, then the game
+	/// stopped) is settled at the next sign-in: its diamonds, and the purchase consumed.
+	/// </summary>
+	[Fact]
+	public void AnIncompletePurchaseIsSettledAtTheNextSignIn()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Incomplete");
+			ServerAccount account = server.Account;
+			int cash = account.Cash;
+			ShopInfo info = ShopTable.GetShopInfo(102);
+			GooglePurchase purchase = new GooglePurchase { orderId = "order-2", productId = info.pid, purchaseToken = "token-2" };
+			Billing.SetPurchase(purchase);
+			MonoSingleton<NetworkManager>.Instance.Send(new RegisterTransactionPacket(info.index), result =>
+				Billing.Purchase(info.pid, new RegisterTransactionPacket(result).DP, paid => { }));
+			Assert.True(ServerFixture.RunUntil(() => purchase.developerPayload != null, 10f));
+
+			server.SignIn("Incomplete", true);
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
+			Assert.Equal(cash + 550, account.Cash);
+			Assert.Equal(cash + 550, User.Cash);
+			Assert.Empty(account.Transactions);
+			bool owned = true;
+			Billing.QueryInventory(list => owned = list.Contains(purchase));
+			Assert.False(owned);
+		}
+	}
 }
