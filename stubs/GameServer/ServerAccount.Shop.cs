@@ -15,6 +15,7 @@ public partial class ServerAccount
     public long HiddenShopEnd;              // unix seconds the black market closes, 0 before it opens
     public int HiddenShopRefresh;           // its lists bought with cash so far
     public List<JsonObject> HiddenShopItems;    // its slots (null until asked for)
+    public DateTime LastMainDay;            // the UTC day of the last main reply
 
     public int VipLevel { get { return ServerTables.VipLevel(VipPoint); } }
 
@@ -39,11 +40,16 @@ public partial class ServerAccount
         return count;
     }
 
-    /// <summary> The main reply's VIP level and points and the black market's time. </summary>
+    /// <summary>
+    /// The main reply's VIP level and points, the day's first sign-in after one on an earlier day
+    /// (the VIP daily gift's), and the black market's time.
+    /// </summary>
     public void AddShop(JsonObject res)
     {
         res["vl"] = VipLevel;
         res["vp"] = VipPoint;
+        res["dfl"] = LastMainDay != default(DateTime) && LastMainDay < DateTime.UtcNow.Date;
+        LastMainDay = DateTime.UtcNow.Date;
         if (HiddenShopSeconds > 0)
             res["eta_hs"] = HiddenShopSeconds;
     }

@@ -273,4 +273,25 @@ public class ShopTests
 			Assert.False(owned);
 		}
 	}
+
+	/// <summary>
+	/// At VIP level 1, the first sign-in of a new day opens the VIP daily gift.
+	/// </summary>
+	[Fact]
+	public void TheVipDailyGiftOpensOnANewDayAtVipLevelOne()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Vip");
+			Assert.False(GameHost.IsOpen(UI_ID.VipDailyGiftUI));
+			server.Account.VipPoint = VipTable.GetVipInfo(1).total_point;
+			server.Account.LastMainDay = System.DateTime.UtcNow.Date.AddDays(-1);
+			server.SignIn("Vip", true);
+			// the day's notices first
+			while (ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 2f))
+				GameHost.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.VipDailyGiftUI), 10f));
+			Assert.Equal(1, User.VIPInfo.VipLevel);
+		}
+	}
 }
