@@ -32,6 +32,12 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Get_Special_Hire_Info] = SpecialHireInfo;
     }
 
+    /// <summary> A ShopTable row sold for real money (price type 999). </summary>
+    static bool IsCash(string[] row)
+    {
+        return row[15] == "999";
+    }
+
     /// <summary> A real-money price's VIP points. </summary>
     static int CashVipPoints(float price)
     {
@@ -46,7 +52,7 @@ public partial class ServerHandlers
     {
         res["si"] = new JsonArray(ServerTables.ShopRows().Select(r => (JsonNode)new JsonObject {
             ["ic"] = int.Parse(r[1]), ["ii"] = int.Parse(r[0]),
-            ["vp"] = r[15] == "999" ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
+            ["vp"] = IsCash(r) ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
         }).ToArray());
         res["bi"] = s.Account.BoughtJson();
         res["pi"] = new JsonArray(ServerTables.PackageRows().Select(r => (JsonNode)new JsonObject {
@@ -69,8 +75,8 @@ public partial class ServerHandlers
         ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
         int product = row == null ? 0 : int.Parse(row[5]), value = row == null ? 0 : int.Parse(row[6]);
         // the shop's equipment (EQUIP) and its random boxes (RandomBoxTable holds boxes of
-        // equipment) are given with the account's equipment
-        if (type == ProductType.NONE || type == ProductType.EQUIP || type == ProductType.RANDOMBOX)
+        // equipment) are given with the account's equipment; real money goes through the billing
+        if (type == ProductType.NONE || type == ProductType.EQUIP || type == ProductType.RANDOMBOX || IsCash(row))
         {
             res["status"] = 1;
             return;
@@ -176,7 +182,7 @@ public partial class ServerHandlers
         int index;
         string[] row = a.Transactions.TryGetValue(tuid, out index) ? ServerTables.Row("ShopTable", index) : null;
         string[] package = row == null && index != 0 ? ServerTables.Row("PackageTable", index) : null;
-        if ((row == null || row[15] != "999" || (pid != null && row[19] != pid)) && (package == null || (pid != null && package[6] != pid)))
+        if ((row == null || !IsCash(row) || (pid != null && row[19] != pid)) && (package == null || (pid != null && package[6] != pid)))
         {
             res["status"] = 1;
             return;
@@ -190,19 +196,20 @@ public partial class ServerHandlers
             items.Add(new JsonObject { ["git"] = (int)S_GiftInfo.GiftType.ITEM, ["gii"] = product, ["giq"] = value });
         }
         float price = float.Parse(row != null ? row[16] : package[4]);
+        int mileage = (int)Math.Round(price * MileagePerCashUnit);
         a.Bought[index] = a.BoughtCount(index) + 1;
         a.VipPoint += CashVipPoints(price);
-        a.Mileage += (int)Math.Round(price * MileagePerCashUnit);
+        a.Mileage += mileage;
         res["sii"] = index;
         res["vl"] = a.VipLevel;
         res["tvp"] = a.VipPoint;
-        res["get_mil"] = (int)Math.Round(price * MileagePerCashUnit);
+        res["get_mil"] = mileage;
         res["items"] = items;
     }
 
     /// <summary>
     /// A black market's slots: each scroll of ItemTable (item type 4) for gold, each energy or
-    /// gold recharge of the shop (category 4), a hero and a buff for diamonds.
+    /// gold recharge of the shop (category 4) and a hero for diamonds, a buff for gold.
     /// </summary>
     List<JsonObject> HiddenShopList()
     {
