@@ -46,14 +46,23 @@ public partial class ServerHandlers
 
     /// <summary>
     /// The shop's entries (ShopTable: index, category, VIP points, a real-money price's points for
-    /// the charge entries), what the account bought of them, and the packages on sale.
+    /// the charge entries), the mileage shop's only while its event runs and until it ends, what
+    /// the account bought of them, and the packages on sale.
     /// </summary>
     void ShopItemList(ServerSession s, JsonObject req, JsonObject res)
     {
-        res["si"] = new JsonArray(ServerTables.ShopRows().Select(r => (JsonNode)new JsonObject {
-            ["ic"] = int.Parse(r[1]), ["ii"] = int.Parse(r[0]),
-            ["vp"] = IsCash(r) ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
+        int mileageShop = MileageShopSeconds;
+        string mileage = ((int)ShopType.eMileage).ToString();
+        res["si"] = new JsonArray(ServerTables.ShopRows().Where(r => r[1] != mileage || mileageShop > 0).Select(r => {
+            JsonObject entry = new JsonObject {
+                ["ic"] = int.Parse(r[1]), ["ii"] = int.Parse(r[0]),
+                ["vp"] = IsCash(r) ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
+            };
+            if (r[1] == mileage)
+                entry["ee"] = mileageShop;
+            return (JsonNode)entry;
         }).ToArray());
+        res["msps"] = (int)TimeSpan.FromDays(MileageShopDays).TotalSeconds;
         res["bi"] = s.Account.BoughtJson();
         res["pi"] = new JsonArray(ServerTables.PackageRows().Select(r => (JsonNode)new JsonObject {
             ["ii"] = int.Parse(r[0]), ["vp"] = CashVipPoints(float.Parse(r[4])),
