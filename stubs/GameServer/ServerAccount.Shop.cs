@@ -42,14 +42,18 @@ public partial class ServerAccount
 
     /// <summary>
     /// The main reply's VIP level and points, the day's first sign-in after one on an earlier day
-    /// (the VIP daily gift's), and the black market's time.
+    /// (which mails the VIP daily gifts of the account's level and those below, VipTable's), and
+    /// the black market's time.
     /// </summary>
     public void AddShop(JsonObject res)
     {
         res["vl"] = VipLevel;
         res["vp"] = VipPoint;
-        res["dfl"] = LastMainDay != default(DateTime) && LastMainDay < DateTime.UtcNow.Date;
+        bool firstToday = LastMainDay != default(DateTime) && LastMainDay < DateTime.UtcNow.Date;
+        res["dfl"] = firstToday;
         LastMainDay = DateTime.UtcNow.Date;
+        foreach (string[] gift in firstToday ? ServerTables.VipDailyGifts(VipLevel) : new List<string[]>())
+            Mail((S_GiftInfo.GiftType)int.Parse(gift[11]), (int)S_GiftInfo.SendType.Vip_Benefit, int.Parse(gift[0]), int.Parse(gift[12]), int.Parse(gift[13]), null);
         if (HiddenShopSeconds > 0)
             res["eta_hs"] = HiddenShopSeconds;
     }

@@ -128,6 +128,7 @@ public partial class ServerHandlers
                     got.Add(Card(a, product));
                 break;
             case ProductType.BUFF:
+                a.AddBuff(product);
                 got.Add(new JsonObject { ["ii"] = product });
                 break;
             default:
@@ -284,6 +285,9 @@ public partial class ServerHandlers
                 break;
             case HiddenShopItemType.HERO:
                 res["uid"] = a.AddCard(item).Uid;
+                break;
+            case HiddenShopItemType.BUFF:
+                a.AddBuff(item);
                 break;
             case HiddenShopItemType.CHARGE:
                 string[] row = ServerTables.Row("ShopTable", item);

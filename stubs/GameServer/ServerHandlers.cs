@@ -75,6 +75,7 @@ public partial class ServerHandlers
         };
         AddHeroesHandlers();
         AddEventsHandlers();
+        AddSocialHandlers();
         AddShopHandlers();
     }
 
@@ -123,6 +124,7 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
         session.Account = account;

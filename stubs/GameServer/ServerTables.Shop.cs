@@ -24,6 +24,15 @@ public static partial class ServerTables
     }
 
     /// <summary>
+    /// The VIP levels up to that one with a daily gift (VipTable: level, the gift's type, index
+    /// and count in columns 11 to 13).
+    /// </summary>
+    public static List<string[]> VipDailyGifts(int vipLevel)
+    {
+        return Rows("VipTable").Where(r => int.Parse(r[0]) >= 1 && int.Parse(r[0]) <= vipLevel && r[11] != "0").ToList();
+    }
+
+    /// <summary>
     /// A refresh's cost in diamonds after count refreshes (HSRefreshTable: the refresh, its cost;
     /// the last row's cost stands for the refreshes beyond it).
     /// </summary>
