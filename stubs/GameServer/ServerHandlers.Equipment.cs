@@ -107,10 +107,9 @@ public partial class ServerHandlers
         res["get_gold"] = uids.Sum(u => SellEquip(s.Account, u));
     }
 
-    /// <summary> A shop's equipment entry: that many pieces picked from EquipTable. </summary>
-    JsonArray BuyEquips(ServerAccount a, int count)
+    /// <summary> A shop's equipment entry or box: that many pieces picked from those EquipTable indices. </summary>
+    JsonArray BuyEquips(ServerAccount a, int count, List<int> equips)
     {
-        List<int> equips = ServerTables.Equips();
         JsonArray got = new JsonArray();
         for (int i = 0; i < count; i++)
         {

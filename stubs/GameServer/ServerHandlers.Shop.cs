@@ -83,9 +83,10 @@ public partial class ServerHandlers
         int count = (int)req["s"] == 1 ? 10 : 1;
         ProductType type = row == null ? ProductType.NONE : (ProductType)int.Parse(row[4]);
         int product = row == null ? 0 : int.Parse(row[5]), value = row == null ? 0 : int.Parse(row[6]);
-        // the shop's random boxes (RandomBoxTable holds boxes of equipment) are given with the
-        // account's equipment; real money goes through the billing
-        if (type == ProductType.NONE || type == ProductType.RANDOMBOX || IsCash(row))
+        // a random box holds equipment (RandomBoxTable's box type 2; no table holds another box's
+        // contents); real money goes through the billing
+        string[] box = type == ProductType.RANDOMBOX ? ServerTables.Row("RandomBoxTable", product) : null;
+        if (type == ProductType.NONE || (type == ProductType.RANDOMBOX && (box == null || box[4] != "2")) || IsCash(row))
         {
             res["status"] = 1;
             return;
@@ -128,7 +129,10 @@ public partial class ServerHandlers
                     got.Add(Card(a, product));
                 break;
             case ProductType.EQUIP:
-                got = BuyEquips(a, count * value);
+                got = BuyEquips(a, count * value, ServerTables.Equips());
+                break;
+            case ProductType.RANDOMBOX:
+                got = BuyEquips(a, count * value, ServerTables.BoxEquips(box));
                 break;
             case ProductType.BUFF:
                 a.AddBuff(product);

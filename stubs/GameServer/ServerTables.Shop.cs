@@ -48,6 +48,17 @@ public static partial class ServerTables
         return cost;
     }
 
+    /// <summary>
+    /// The equipment a box of equipment holds (RandomBoxTable: its equipment type, 0 for any, and
+    /// grades in columns 5 to 7; EquipTable: type, grade and use flag in columns 2, 4 and 7).
+    /// </summary>
+    public static List<int> BoxEquips(string[] box)
+    {
+        int type = int.Parse(box[5]), min = int.Parse(box[6]), max = int.Parse(box[7]);
+        return Rows("EquipTable").Where(r => r[7] == "1" && (type == 0 || int.Parse(r[2]) == type) && int.Parse(r[4]) >= min && int.Parse(r[4]) <= max)
+            .Select(r => int.Parse(r[0])).ToList();
+    }
+
     /// <summary> Indices of ItemTable's items of that item type (column 3). </summary>
     public static List<int> Items(int itemType)
     {

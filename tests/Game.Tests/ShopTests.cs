@@ -305,4 +305,33 @@ public class ShopTests
 			Assert.Equal(server.Account.Item(vip.daily_gift.gift_index), User.GetItemCount(vip.daily_gift.gift_index));
 		}
 	}
+
+	/// <summary>
+	/// The honor shop's random box of equipment (RandomBoxTable's box 1) opens on RandomBoxOpenUI
+	/// to a piece of the box's grades, which the account keeps; the box closes once opened.
+	/// </summary>
+	[Fact]
+	public void ARandomBoxOpensToItsEquipment()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Box");
+			ServerAccount account = server.Account;
+			account.Honor = (int)ShopTable.GetShopInfo(601).price_value;
+			ShopUI shop = OpenShop(server, "Box", ShopType.eHonor, true);
+			int equips = account.Equips.Count;
+			Entry<Shop_Item_Honor>(shop, 601).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.RandomBoxOpenUI), 10f));
+			Assert.Equal(equips + 1, account.Equips.Count);
+			Assert.Equal(0, account.Honor);
+			RandomBoxInfo box = RandomBoxTable.GetRandomBoxInfo(1);
+			S_EquipInfo got = User.EquipList[account.Equips[equips].Uid];
+			Assert.InRange(got.equipInfo.grade, box.min_grade, box.max_grade);
+
+			RandomBoxOpenUI ui = GameHost.GetUI<RandomBoxOpenUI>(UI_ID.RandomBoxOpenUI);
+			Assert.True(ServerFixture.RunUntil(() => { ui.Event_ESC(); return !GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }, 5f));
+		}
+	}
 }
