@@ -20,15 +20,15 @@
 //     one. Where the element type has a serialized field of a top-level enum type (its role: the
 //     item or language it stands for), the array instead gets one element for each distinct value
 //     of that enum (in Enum.GetValues order), with the field set to it. A List of such a class stays
-//     empty, unless the prefab's data gives its count.
+//     empty, unless the prefab's data gives its count. Children's components are filled the same
+//     way, to 3 levels under the component that asked and never again for a type already being
+//     filled further up (so there is no endless nesting). Fields of an abstract type or interface,
+//     which cannot be added, are left null.
 //   - The prefab's data file (Resources/<path>.prefab) may say more of it, a line each:
 //       children Type N     GetComponentsInChildren<Type> under it that finds none adds N children
 //       count field N       an array or List field under it gets N elements (the 5 above)
 //       value field VALUE   the prefab's component's serialized field holds VALUE
-//       event Clip Method [Arg]   an animation event (see Components.cs) Children's components are filled
-//     the same way, to 3 levels under the component that asked and never again
-//     for a type already being filled further up (so there is no endless nesting). Fields of an
-//     abstract type or interface, which cannot be added, are left null.
+//       event Clip Method [Arg]   an animation event (see Components.cs)
 using System;
 using System.Collections;
 using System.Collections.Generic;
