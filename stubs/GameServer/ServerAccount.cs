@@ -9,13 +9,14 @@ public class ServerCard
     public long Uid;
     public int Index;
     public int Level = 1;
+    public int Exp;                     // accumulated exp
     public bool Lock;
 
     /// <summary> A card as GetCardListPacket reads it. </summary>
     public JsonObject ToJson()
     {
         return new JsonObject {
-            ["cu"] = Uid, ["ci"] = Index, ["cl"] = Level, ["ce"] = 0, ["bll"] = 0,
+            ["cu"] = Uid, ["ci"] = Index, ["cl"] = Level, ["ce"] = Exp, ["bll"] = 0,
             ["sl_1"] = 1, ["sl_2"] = 1, ["sl_3"] = 1, ["l"] = Lock,
         };
     }

@@ -44,7 +44,6 @@ public partial class ServerHandlers
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
-            { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
             { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
             // 카드, 덱
@@ -61,14 +60,6 @@ public partial class ServerHandlers
             { PacketType.Req_Save_WorldConquest_Defend_Deck, (s, req, res) => SaveDeck(s.Account, 100 + (int)req["region"], req) },
             { PacketType.Req_Get_WorldConquest_Ranking,      Ranking },
 
-            // 캠페인
-            { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
-            { PacketType.Req_Start_Campaign,           StartCampaign },
-            { PacketType.Req_Update_Campaign_Progress, UpdateCampaign },
-            { PacketType.Req_End_Campaign_Battle,      EndCampaignBattle },
-            { PacketType.Req_Request_Campaign_Reward,  CampaignReward },
-            { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
-
             // the other battles: a new progress id each start
             { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
@@ -77,6 +68,7 @@ public partial class ServerHandlers
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddBattlesHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -167,6 +159,7 @@ public partial class ServerHandlers
         a.AddGoods(res);
         res["vl"] = 0;
         res["vp"] = 0;
+        res["skip"] = a.Item((int)ItemIndexType.SKIP_TICKET);
         res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
@@ -317,83 +310,6 @@ public partial class ServerHandlers
         foreach (JsonNode uid in (JsonArray)req["card_uid"])
             s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
         res["get_gold"] = 0;
-    }
-
-    // The stand-in's amounts, which no table of the client holds: a gold or exp event's, a won
-    // battle's, and an energy event's.
-    const int EventGold = 100, EventExp = 50, BattleGold = 50, BattleExp = 20, EventEnergy = 5;
-
-    void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
-    {
-        Progress(s.Account, res);
-        s.Account.CampaignIndex = (int)req["campaign_index"];
-        res["used_cp"] = 0;
-        // one event a slot of the route (the placeholder route has eleven): gold, a battle, exp,
-        // energy, a battle, a battle, then empty slots
-        s.Account.CampaignEvents = new[] { 1, 21, 2, 3, 21, 21, 0, 0, 0, 0, 0 };
-        res["cam_events"] = new JsonArray(s.Account.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
-    }
-
-    /// <summary> The route's next event (step s counts its events from 1): what it gives. </summary>
-    void UpdateCampaign(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        int[] events = a.CampaignEvents.Where(t => t != 0).ToArray();
-        int step = (int)req["s"];
-        switch (step >= 1 && step <= events.Length ? (Adventure_EventType)events[step - 1] : Adventure_EventType.eEmpty)
-        {
-            case Adventure_EventType.eGold:
-                a.Gold += EventGold;
-                res["get_gold"] = EventGold;
-                break;
-            case Adventure_EventType.eExp:
-                a.AddExp(EventExp);
-                res["get_exp"] = EventExp;
-                break;
-            case Adventure_EventType.eEnergy:
-                a.Energy += EventEnergy;
-                res["get_cp"] = EventEnergy;
-                break;
-        }
-    }
-
-    // A won battle's gold and exp, and the boss's drop (step 99); the deck's cards with their level
-    // and exp after the battle.
-    void EndCampaignBattle(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        res["result"] = (int)req["result"];
-        if ((int)req["result"] == 1)
-        {
-            a.Gold += BattleGold;
-            a.AddExp(BattleExp);
-            res["get_gold"] = BattleGold;
-            res["get_exp"] = BattleExp;
-            List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.CampaignIndex) : new List<int>();
-            if (drops.Count > 0)
-            {
-                a.BossDrop = drops[mRandom.Next(drops.Count)];
-                res["get_item_type"] = 1;
-                res["get_item_index"] = a.BossDrop;
-                res["get_item_quantity"] = 1;
-            }
-        }
-        res["cards"] = new JsonArray(a.Decks[a.BaseDeck].Select(uid => a.GetCard(uid)).Where(c => c != null)
-            .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = 0 }).ToArray());
-    }
-
-    /// <summary> The chapter cleared, and the boss's card given. </summary>
-    void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        a.SetCampaignClear(a.CampaignIndex);
-        a.ProgressUID = 0;
-        if (a.BossDrop != 0)
-        {
-            ServerCard card = a.AddCard(a.BossDrop);
-            res["cards"] = new JsonArray(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
-            a.BossDrop = 0;
-        }
     }
 
     void Progress(ServerAccount a, JsonObject res)

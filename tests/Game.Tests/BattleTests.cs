@@ -40,7 +40,7 @@ public class BattleTests
 	static bool sPicked;
 
 	/// <summary> Picks the first living enemy, once, whenever a player card waits for a target. </summary>
-	static void PickTarget()
+	internal static void PickTarget()
 	{
 		if (!SingletonList.IsExist<BattleManager>())
 			return;
@@ -73,7 +73,7 @@ public class BattleTests
 		return MonoSingleton<BattleManager>.Instance;
 	}
 
-	static BattleCard First(BattleManager bm, bool enemy)
+	internal static BattleCard First(BattleManager bm, bool enemy)
 	{
 		foreach (BattleCard card in bm.GetCardList.Values)
 			if (card.IsEnemy == enemy && card.HP > 0 && card.HudItem != null)
@@ -196,13 +196,13 @@ public class BattleTests
 		Assert.Equal(slow.Key, bm.GetTurnOrder[1]);
 	}
 
-	static bool IsOpen(UI_ID id)
+	internal static bool IsOpen(UI_ID id)
 	{
 		UIBase ui = MonoSingleton<UIManager>.Instance.GetUI(id, false);
 		return ui != null && ui.IsOpen;
 	}
 
-	static T Find<T>(Component panel, string name) where T : Component
+	internal static T Find<T>(Component panel, string name) where T : Component
 	{
 		foreach (T c in panel.GetComponentsInChildren<T>(true))
 			if (c.name == name)
@@ -210,7 +210,7 @@ public class BattleTests
 		return null;
 	}
 
-	static T GetUI<T>(UI_ID id) where T : UIBase
+	internal static T GetUI<T>(UI_ID id) where T : UIBase
 	{
 		return MonoSingleton<UIManager>.Instance.GetUI(id, false) as T;
 	}
@@ -220,13 +220,18 @@ public class BattleTests
 	/// map's start pressed once, then it walks by itself (its auto toggle on); the boss's talk is
 	/// skipped, a level-up closed; eachFrame runs in every frame; until, when given, ends the run instead.
 	/// </summary>
-	static bool RunChapter(System.Action eachFrame, System.Func<bool> until = null)
+	internal static bool RunChapter(System.Action eachFrame, System.Func<bool> until = null)
 	{
 		TempValue.CurrBattleType = BattleType.CAMPAIGN;
 		BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
 		ready.Set_Campaign(CampaignTable.GetCampaignInfo(10101));
 		ready.Click_BattleStart();
+		return Play(eachFrame, until);
+	}
 
+	/// <summary> The run goes on, as RunChapter plays it, until AdventureResultUI opens (or until). </summary>
+	internal static bool Play(System.Action eachFrame, System.Func<bool> until = null)
+	{
 		OptionConfig.IsADAuto = true;
 		bool started = false;
 		return ServerFixture.RunUntil(() =>
@@ -271,7 +276,7 @@ public class BattleTests
 			Assert.NotEqual(0L, account.CampaignClearBits[0]);
 			Assert.Equal(0L, account.ProgressUID);
 			// the gold and exp of the route's events and won battles, shown on the result and held
-			// by the account; the energy found on the way listed; the boss's card among the heroes
+			// by the account; the boss's card the last of the heroes
 			AdventureManager adventure = MonoSingleton<AdventureManager>.Instance;
 			Assert.True(adventure.TotalGold > 0 && adventure.TotalExp > 0);
 			Assert.Equal(gold + adventure.TotalGold, account.Gold);
@@ -279,10 +284,10 @@ public class BattleTests
 			Assert.Equal(Utility.InsertComma(adventure.TotalGold), Find<UILabel>(GetUI<AdventureResultUI>(UI_ID.AdventureResultUI), "lbTotalGold").text);
 			Assert.Equal(account.Gold, MonoSingleton<UserInfo>.Instance.Gold);
 			Assert.True(MonoSingleton<UserInfo>.Instance.IsCampaignClear(1, 1, 1));
-			Assert.Contains(adventure.GetEventList, e => e.eventType == Adventure_EventType.eEnergy);
-			Assert.Equal(heroes + 1, account.Cards.Count);
-			Assert.Contains(adventure.GetEventList, e => e.isBoss && e.eventValue == account.Cards[heroes].Index);
-			Assert.NotNull(MonoSingleton<UserInfo>.Instance.GetCard(account.Cards[heroes].Uid));
+			ServerCard boss = account.Cards[account.Cards.Count - 1];
+			Assert.True(account.Cards.Count > heroes);
+			Assert.Contains(adventure.GetEventList, e => e.isBoss && e.eventValue == boss.Index);
+			Assert.NotNull(MonoSingleton<UserInfo>.Instance.GetCard(boss.Uid));
 		}
 	}
 

@@ -1,0 +1,293 @@
+// Stand-in for the game server's battles: the campaign's route, computed by the game's event rules
+// for the chapter, its steps, battles, retries, reward and immediate complete; the special
+// campaigns its route finds.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+public partial class ServerHandlers
+{
+    // The stand-in's amounts, which no table of the client holds: a gold, exp, energy or key
+    // event's; a won battle's gold, account exp and each deck hero's exp; the route's slots (the
+    // map's MAX_STEP; the placeholder map has eleven slots, the rest left empty) and the chance in a
+    // hundred of a slot's EVENT and SPECIAL_EVENT events.
+    const int EventGold = 100, EventExp = 50, EventEnergy = 5, EventKey = 1, BattleGold = 50, BattleExp = 20, BattleHeroExp = 500;
+    const int RouteSlots = 6, PlaceholderSlots = 11, EventChance = 20, SpecialChance = 10;
+
+    void AddBattlesHandlers()
+    {
+        // 캠페인
+        mTable[PacketType.Req_Get_Campaign_Progress] = (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray());
+        mTable[PacketType.Req_Start_Campaign] = StartCampaign;
+        mTable[PacketType.Req_Update_Campaign_Progress] = UpdateCampaign;
+        mTable[PacketType.Req_Start_Campaign_Battle] = (s, req, res) => res["error"] = s.Account.ProgressUID == 0 ? 1 : 0;
+        mTable[PacketType.Req_End_Campaign_Battle] = EndCampaignBattle;
+        mTable[PacketType.Req_Retry_Campaign] = RetryCampaign;
+        mTable[PacketType.Req_Request_Campaign_Reward] = CampaignReward;
+        mTable[PacketType.Req_Giveup_Campaign] = (s, req, res) => s.Account.ProgressUID = 0;
+        mTable[PacketType.Req_Complete_Campaign_Immediately] = CompleteCampaignImmediately;
+        mTable[PacketType.Req_Get_Existing_Special_Campaign] = (s, req, res) => res["c"] = SpecialCampaignList(s.Account);
+    }
+
+    void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        Progress(a, res);
+        a.CampaignIndex = (int)req["campaign_index"];
+        a.CampaignDeck = (int)req["deck_num"];
+        a.CampaignCards.Clear();
+        // a change of path keeps the run and its cost, only the route is new
+        int cost = (int)req["change_path"] == 1 ? 0 : ServerTables.Column("CampaignTable", a.CampaignIndex, 8);
+        a.Energy -= cost;
+        res["used_cp"] = cost;
+        a.CampaignEvents = Route(a.CampaignIndex);
+        res["cam_events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+    }
+
+    /// <summary>
+    /// A chapter's route by the game's event rules (CampaignEventGradeTable): each slot an event
+    /// of the NORMAL show type, or by chance one of the EVENT or SPECIAL_EVENT type; an event
+    /// battle only where the chapter links one (CampaignTable column 14), a special campaign only
+    /// where its episode has one; an equipment event, whose drops are the equipment's issue, not.
+    /// </summary>
+    int[] Route(int campaignIndex)
+    {
+        int difficulty, episode, chapter;
+        ServerTables.Campaign(campaignIndex, out difficulty, out episode, out chapter);
+        Func<int, bool> possible = t =>
+            (t != (int)Adventure_EventType.ePbBattle || ServerTables.Column("CampaignTable", campaignIndex, 14) != 0)
+            && (t != (int)Adventure_EventType.eSpecialAdv || ServerTables.SpecialCampaigns(difficulty, episode).Count > 0)
+            && t != (int)Adventure_EventType.eEquip;
+        List<int>[] pools = new[] { 1, 2, 3 }.Select(show => ServerTables.RouteEvents(show).Where(possible).ToList()).ToArray();
+        int[] route = new int[PlaceholderSlots];
+        for (int i = 0; i < RouteSlots; i++)
+        {
+            int roll = mRandom.Next(100);
+            List<int> pool = roll < SpecialChance && pools[2].Count > 0 ? pools[2] : roll < SpecialChance + EventChance && pools[1].Count > 0 ? pools[1] : pools[0];
+            route[i] = pool[mRandom.Next(pool.Count)];
+        }
+        return route;
+    }
+
+    /// <summary> The route's next event (step s counts its events from 1): what it gives. </summary>
+    void UpdateCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int[] events = a.CampaignEvents.Where(t => t != 0).ToArray();
+        int step = (int)req["s"];
+        if (step >= 1 && step <= events.Length)
+            RouteEvent(a, (Adventure_EventType)events[step - 1], res);
+    }
+
+    /// <summary>
+    /// What a route's event gives, under the step reply's keys: gold, exp (the account's and the
+    /// deck heroes'), energy, keys, a hire scroll, a buff (CampaignBuffTable) or a hero (given with
+    /// the reward) under ei. Battles give theirs at their end; the black market's and the special
+    /// campaign's events theirs with the reward.
+    /// </summary>
+    void RouteEvent(ServerAccount a, Adventure_EventType type, JsonObject res)
+    {
+        switch (type)
+        {
+            case Adventure_EventType.eGold:
+                a.Gold += EventGold;
+                res["get_gold"] = EventGold;
+                break;
+            case Adventure_EventType.eExp:
+                a.AddExp(EventExp);
+                res["get_exp"] = EventExp;
+                HeroExp(a, EventExp, res);
+                break;
+            case Adventure_EventType.eEnergy:
+                a.Energy += EventEnergy;
+                res["get_cp"] = EventEnergy;
+                break;
+            case Adventure_EventType.eKey:
+                a.Key += EventKey;
+                res["get_bp"] = EventKey;
+                break;
+            case Adventure_EventType.eGacha:
+                a.Item((int)ItemIndexType.NORMAL_SCROLL) += 1;
+                res["ei"] = (int)ItemIndexType.NORMAL_SCROLL;
+                break;
+            case Adventure_EventType.eBuff:
+                List<int> buffs = ServerTables.Indices("CampaignBuffTable");
+                res["ei"] = buffs[mRandom.Next(buffs.Count)];
+                break;
+            case Adventure_EventType.eCard:
+                List<int> heroes = ServerTables.Heroes();
+                a.CampaignCards.Add(heroes[mRandom.Next(heroes.Count)]);
+                res["ei"] = a.CampaignCards[a.CampaignCards.Count - 1];
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Exp for each hero of the run's deck, its level by CardLevelTable; the deck's cards with
+    /// their level and exp under "cards".
+    /// </summary>
+    static void HeroExp(ServerAccount a, int exp, JsonObject res)
+    {
+        JsonArray cards = new JsonArray();
+        foreach (ServerCard c in a.DeckCards(a.CampaignDeck))
+        {
+            c.Exp += exp;
+            c.Level = Math.Max(c.Level, ServerTables.HeroLevel(c.Index, c.Exp));
+            cards.Add(new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = c.Exp });
+        }
+        res["cards"] = cards;
+    }
+
+    // A won battle's gold and exp, the heroes' exp, and the boss's drop (step 99).
+    void EndCampaignBattle(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        res["result"] = (int)req["result"];
+        if ((int)req["result"] != 1)
+        {
+            HeroExp(a, 0, res);
+            return;
+        }
+        a.Gold += BattleGold;
+        a.AddExp(BattleExp);
+        res["get_gold"] = BattleGold;
+        res["get_exp"] = BattleExp;
+        HeroExp(a, BattleHeroExp, res);
+        List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.CampaignIndex) : new List<int>();
+        if (drops.Count > 0)
+        {
+            a.BossDrop = drops[mRandom.Next(drops.Count)];
+            res["get_item_type"] = 1;
+            res["get_item_index"] = a.BossDrop;
+            res["get_item_quantity"] = 1;
+        }
+    }
+
+    /// <summary>
+    /// A lost battle fought again for the chapter's continue item (CampaignTable columns 9 and
+    /// 10, a skip ticket): error 1 for too few.
+    /// </summary>
+    void RetryCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int item = ServerTables.Column("CampaignTable", a.CampaignIndex, 9), count = ServerTables.Column("CampaignTable", a.CampaignIndex, 10);
+        if (a.ProgressUID == 0 || a.Item(item) < count)
+        {
+            res["error"] = 1;
+            return;
+        }
+        a.Item(item) -= count;
+        res["uii"] = item;
+        res["uiq"] = count;
+        res["tiq"] = a.Item(item);
+    }
+
+    /// <summary>
+    /// The chapter cleared: the heroes its route's events found and the boss's card given, in the
+    /// route's order; the special campaign its route found, for its time (CampaignSpcAdvTable column 7).
+    /// </summary>
+    void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.SetCampaignClear(a.CampaignIndex);
+        a.ProgressUID = 0;
+        JsonArray cards = new JsonArray();
+        foreach (int index in a.CampaignCards.Concat(a.BossDrop != 0 ? new[] { a.BossDrop } : new int[0]))
+        {
+            ServerCard card = a.AddCard(index);
+            cards.Add(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
+        }
+        res["cards"] = cards;
+        a.BossDrop = 0;
+        a.CampaignCards.Clear();
+        if (a.CampaignEvents.Contains((int)Adventure_EventType.eSpecialAdv))
+        {
+            int special = FindSpecialCampaign(a);
+            res["sci"] = special;
+            res["eta_sci"] = a.SpecialCampaigns[special] - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        }
+    }
+
+    /// <summary> A special campaign of the run's episode, found now for its time. </summary>
+    int FindSpecialCampaign(ServerAccount a)
+    {
+        int difficulty, episode, chapter;
+        ServerTables.Campaign(a.CampaignIndex, out difficulty, out episode, out chapter);
+        List<int> specials = ServerTables.SpecialCampaigns(difficulty, episode);
+        int special = specials[mRandom.Next(specials.Count)];
+        a.SpecialCampaigns[special] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerTables.Column("CampaignSpcAdvTable", special, 7);
+        return special;
+    }
+
+    /// <summary> The special campaigns found and not yet ended, as the main reply's "c" lists them. </summary>
+    static JsonArray SpecialCampaignList(ServerAccount a)
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        return new JsonArray(a.SpecialCampaigns.Where(c => c.Value > now)
+            .Select(c => (JsonNode)new JsonObject { ["ci"] = c.Key, ["cc"] = 0, ["eta"] = c.Value - now }).ToArray());
+    }
+
+    /// <summary>
+    /// A cleared chapter played t times at once for a skip ticket and its energy each: each run
+    /// a route by the rules, its events', won battles' and boss's gains listed under "gi" by run
+    /// (it: 1 a hero, 3 an item with its total, 4 a buff, 6 a special campaign); error 1 for an
+    /// uncleared chapter, too few tickets or too little energy.
+    /// </summary>
+    void CompleteCampaignImmediately(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int index = (int)req["ci"], times = (int)req["t"];
+        int cost = ServerTables.Column("CampaignTable", index, 8) * times;
+        int difficulty, episode, chapter;
+        ServerTables.Campaign(index, out difficulty, out episode, out chapter);
+        int word = (difficulty - 1) * 20 + (episode - 1);
+        bool cleared = word >= 0 && word < a.CampaignClearBits.Count && (a.CampaignClearBits[word] & (1L << (chapter - 1))) != 0;
+        if (!cleared || a.Item((int)ItemIndexType.SKIP_TICKET) < times || a.Energy < cost)
+        {
+            res["error"] = 1;
+            return;
+        }
+        a.Item((int)ItemIndexType.SKIP_TICKET) -= times;
+        a.Energy -= cost;
+        a.CampaignIndex = index;
+        a.CampaignDeck = (int)req["d"];
+        int gold = a.Gold, exp = a.Exp;
+        JsonArray got = new JsonArray();
+        for (int t = 1; t <= times; t++)
+        {
+            a.CampaignCards.Clear();
+            a.CampaignEvents = Route(index);
+            int battles = 1;    // the boss
+            foreach (int type in a.CampaignEvents.Where(e => e != 0))
+            {
+                JsonObject step = new JsonObject();
+                RouteEvent(a, (Adventure_EventType)type, step);
+                if (type == (int)Adventure_EventType.eNormalBattle || type == (int)Adventure_EventType.ePbBattle)
+                    battles++;
+                else if (type == (int)Adventure_EventType.eGacha)
+                    got.Add(new JsonObject { ["t"] = t, ["it"] = 3, ["ii"] = (int)step["ei"], ["iq"] = 1, ["tiq"] = a.Item((int)step["ei"]) });
+                else if (type == (int)Adventure_EventType.eBuff)
+                    got.Add(new JsonObject { ["t"] = t, ["it"] = 4, ["ii"] = (int)step["ei"] });
+                else if (type == (int)Adventure_EventType.eSpecialAdv)
+                {
+                    int special = FindSpecialCampaign(a);
+                    got.Add(new JsonObject { ["t"] = t, ["it"] = 6, ["ii"] = special, ["iq"] = a.SpecialCampaigns[special] - DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+                }
+            }
+            a.Gold += BattleGold * battles;
+            a.AddExp(BattleExp * battles);
+            HeroExp(a, BattleHeroExp * battles, res);
+            List<int> drops = ServerTables.BossDrops(index);
+            if (drops.Count > 0)
+                a.CampaignCards.Add(drops[mRandom.Next(drops.Count)]);
+            foreach (ServerCard card in a.CampaignCards.Select(a.AddCard).ToList())
+                got.Add(new JsonObject { ["t"] = t, ["it"] = 1, ["cui"] = card.Uid, ["ci"] = card.Index });
+        }
+        a.CampaignCards.Clear();
+        res["gi"] = got;
+        res["ts"] = a.Item((int)ItemIndexType.SKIP_TICKET);
+        res["get_gold"] = a.Gold - gold;
+        res["get_exp"] = a.Exp - exp;
+    }
+}

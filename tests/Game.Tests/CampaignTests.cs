@@ -1,0 +1,112 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The campaign's own path as a new account meets it: its heroes' levels won in battle, a lost
+/// battle retried for a skip ticket, a cleared chapter completed at once.
+/// </summary>
+[Collection("Engine")]
+public class CampaignTests
+{
+	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
+
+	/// <summary>
+	/// A new account's heroes, as they start, play the first chapter from BattleReadyUI to its
+	/// result: it is cleared and its heroes have gained levels by their exp.
+	/// </summary>
+	[Fact]
+	public void ANewAccountClearsTheFirstChapterItsHeroesGainingLevels()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			ServerAccount account = server.Account;
+			Assert.True(BattleTests.RunChapter(null));
+			Assert.True(User.IsCampaignClear(1, 1, 1));
+			Assert.All(account.DeckCards(1), c => Assert.True(c.Level > 1));
+			Assert.All(account.DeckCards(1), c => Assert.Equal(c.Level, User.GetCard(c.Uid).Level));
+		}
+	}
+
+	/// <summary>
+	/// A skip ticket on the server and in the client, as the main reply's "skip" carries it.
+	/// </summary>
+	static void GiveSkipTicket(ServerAccount account)
+	{
+		account.Item((int)ItemIndexType.SKIP_TICKET) = 1;
+		User.CampaignImmediatelyCount = 1;
+	}
+
+	/// <summary>
+	/// A battle lost (its heroes struck down to 1 HP at its start) is fought again from
+	/// AdventureResultUI's retry for the chapter's skip ticket, and the run goes on to its clear.
+	/// </summary>
+	[Fact]
+	public void ALostBattleIsRetriedForASkipTicket()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			ServerAccount account = server.Account;
+			GiveSkipTicket(account);
+			bool struck = false;
+			Assert.True(BattleTests.RunChapter(() =>
+			{
+				if (struck || !SingletonList.IsExist<BattleManager>() || BattleTests.First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				foreach (BattleCard ally in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
+					if (!ally.IsEnemy)
+						ally.HP = 1;
+				struck = true;
+			}));
+			BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Retry();
+			BattleTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.AdventureResultUI), 10f));
+			Assert.Equal(0, account.Item((int)ItemIndexType.SKIP_TICKET));
+			Assert.Equal(0, User.CampaignImmediatelyCount);
+			Assert.True(BattleTests.Play(null));
+			Assert.True(User.IsCampaignClear(1, 1, 1));
+		}
+	}
+
+	/// <summary>
+	/// A cleared chapter completed at once from BattleReadyUI for a skip ticket and its energy:
+	/// ImmediatelyCompleteUI shows the run's gains, the boss's card among them; with no ticket left
+	/// the server refuses it.
+	/// </summary>
+	[Fact]
+	public void AClearedChapterIsCompletedAtOnce()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			ServerAccount account = server.Account;
+			GiveSkipTicket(account);
+			account.SetCampaignClear(10101);
+			User.SetCampaignClear(1, 1, 1);
+			int gold = account.Gold, heroes = account.Cards.Count;
+
+			BattleReadyUI ready = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.BattleReadyUI) as BattleReadyUI;
+			ready.Set_Campaign(CampaignTable.GetCampaignInfo(10101));
+			ready.Click_Immediately_Complete_1();
+			BattleTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.ImmediatelyCompleteUI), 10f));
+			Assert.Equal(0, account.Item((int)ItemIndexType.SKIP_TICKET));
+			Assert.Equal(0, User.CampaignImmediatelyCount);
+			Assert.True(account.Gold > gold);
+			Assert.Equal(account.Gold, User.Gold);
+			Assert.Equal(account.Energy, User.Energy);
+			Assert.True(account.Cards.Count > heroes);
+			Assert.NotNull(User.GetCard(account.Cards.Last().Uid));
+
+			// none left: the server refuses it and gives nothing
+			gold = account.Gold;
+			heroes = account.Cards.Count;
+			MonoSingleton<NetworkManager>.Instance.Send(new CompleteCampaignImmediatelyPacket(10101, 1, 1), packet => { });
+			GameHost.Run(1f);
+			Assert.Equal(gold, account.Gold);
+			Assert.Equal(heroes, account.Cards.Count);
+		}
+	}
+}
