@@ -1,12 +1,37 @@
 // Stand-in for the game server's account store, its battles' part: the campaign run in progress
-// (its deck, route and finds) and the special campaigns found.
+// (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
+// equipment battles dropped, and the keys' refill.
+using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 
 public partial class ServerAccount
 {
     public int CampaignDeck = 1;                                    // the deck of the run in progress
     public readonly List<int> CampaignCards = new List<int>();      // the cards its route's events found
     public readonly Dictionary<int, long> SpecialCampaigns = new Dictionary<int, long>();  // found: index, its end (unix seconds)
+    public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
+    public readonly List<JsonObject> Equipment = new List<JsonObject>();   // the equipment dropped, as the replies list it
+    public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
+
+    /// <summary>
+    /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);
+    /// the seconds to the next key.
+    /// </summary>
+    public int RefillKeys(int seconds)
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        int max = ServerTables.Column("PcLevelTable", Level, 4);
+        int keys = (int)((now - KeyTime) / seconds);
+        if (Key >= max)
+            KeyTime = now;
+        else
+        {
+            Key = Math.Min(max, Key + keys);
+            KeyTime += keys * (long)seconds;
+        }
+        return (int)(seconds - (now - KeyTime));
+    }
 
     /// <summary> The cards of a deck, its empty slots left out. </summary>
     public List<ServerCard> DeckCards(int deckNum)

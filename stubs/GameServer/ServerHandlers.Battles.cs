@@ -1,6 +1,7 @@
 // Stand-in for the game server's battles: the campaign's route, computed by the game's event rules
 // for the chapter, its steps, battles, retries, reward and immediate complete; the special
-// campaigns its route finds.
+// campaigns its route finds; the dungeons (daily, equipment, stone): the day's type, their keys,
+// battles, retries and rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,12 @@ public partial class ServerHandlers
     // hundred of a slot's EVENT and SPECIAL_EVENT events.
     const int EventGold = 100, EventExp = 50, EventEnergy = 5, EventKey = 1, BattleGold = 50, BattleExp = 20, BattleHeroExp = 500;
     const int RouteSlots = 6, PlaceholderSlots = 11, EventChance = 20, SpecialChance = 10;
+    // A key's refill time in seconds; an equipment drop's main option (type and value).
+    const int KeyRefill = 300, DropOption = 1, DropOptionValue = 10;
+
+    // The dungeons' tables by DungeonType (the same leading columns: index, type, difficulty,
+    // name, keys, continue item and count, phases, three enemy groups, then the rewards).
+    static readonly string[] DungeonTables = { null, "DungeonTable", "EquipDungeonTable", "StoneDungeonTable" };
 
     void AddBattlesHandlers()
     {
@@ -28,6 +35,14 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Giveup_Campaign] = (s, req, res) => s.Account.ProgressUID = 0;
         mTable[PacketType.Req_Complete_Campaign_Immediately] = CompleteCampaignImmediately;
         mTable[PacketType.Req_Get_Existing_Special_Campaign] = (s, req, res) => res["c"] = SpecialCampaignList(s.Account);
+
+        // 던전
+        mTable[PacketType.Req_Get_DailyDungeon_Status] = DailyDungeonStatus;
+        mTable[PacketType.Req_Start_Dungeon] = StartDungeon;
+        mTable[PacketType.Req_End_Dungeon] = (s, req, res) => s.Account.DungeonPhases += (int)req["result"];
+        mTable[PacketType.Req_Retry_Dungeon] = (s, req, res) => Retry(s.Account, DungeonTables[s.Account.DungeonType], s.Account.DungeonIndex, 5, res);
+        mTable[PacketType.Req_Request_Dungeon_Reward] = DungeonReward;
+        mTable[PacketType.Req_Giveup_Dungeon] = (s, req, res) => s.Account.ProgressUID = 0;
     }
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -170,8 +185,13 @@ public partial class ServerHandlers
     /// </summary>
     void RetryCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
-        ServerAccount a = s.Account;
-        int item = ServerTables.Column("CampaignTable", a.CampaignIndex, 9), count = ServerTables.Column("CampaignTable", a.CampaignIndex, 10);
+        Retry(s.Account, "CampaignTable", s.Account.CampaignIndex, 9, res);
+    }
+
+    /// <summary> A battle of the run fought again for the continue item and count of that row's columns. </summary>
+    static void Retry(ServerAccount a, string table, int index, int column, JsonObject res)
+    {
+        int item = ServerTables.Column(table, index, column), count = ServerTables.Column(table, index, column + 1);
         if (a.ProgressUID == 0 || a.Item(item) < count)
         {
             res["error"] = 1;
@@ -289,5 +309,69 @@ public partial class ServerHandlers
         res["ts"] = a.Item((int)ItemIndexType.SKIP_TICKET);
         res["get_gold"] = a.Gold - gold;
         res["get_exp"] = a.Exp - exp;
+    }
+
+    /// <summary>
+    /// The day's daily dungeon (UTC): Monday to Thursday fire, water, wind and earth, Friday to
+    /// Sunday all of them; the seconds to the next day.
+    /// </summary>
+    void DailyDungeonStatus(ServerSession s, JsonObject req, JsonObject res)
+    {
+        DateTime now = DateTime.UtcNow;
+        int day = ((int)now.DayOfWeek + 6) % 7;     // Monday 0
+        res["tdt"] = day < 4 ? day + 1 : (int)DailyDungeonType.ALL;
+        res["ee"] = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+    }
+
+    /// <summary> A dungeon entered for its keys (its table's column 4): status 1 for too few. </summary>
+    void StartDungeon(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int type = (int)req["type"], index = (int)req["index"];
+        int cost = ServerTables.Column(DungeonTables[type], index, 4);
+        a.RefillKeys(KeyRefill);
+        if (a.Key < cost)
+        {
+            res["status"] = 1;
+            return;
+        }
+        a.Key -= cost;
+        Progress(a, res);
+        a.DungeonType = type;
+        a.DungeonIndex = index;
+        a.DungeonPhases = 0;
+        a.CampaignDeck = (int)req["deck_num"];
+        res["use_bp"] = cost;
+    }
+
+    /// <summary>
+    /// A dungeon's reward, its phases won: a won battle's gold and exp a phase, its heroes' exp,
+    /// and its drop: the daily and stone dungeons' item (columns 11 to 13: index, least and most),
+    /// the equipment dungeon's equipment, one of its drops (columns 11, 14, 17 and 20).
+    /// </summary>
+    void DungeonReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        string table = DungeonTables[a.DungeonType];
+        int phases = Math.Max(a.DungeonPhases, 1);
+        a.ProgressUID = 0;
+        a.Gold += BattleGold * phases;
+        a.AddExp(BattleExp * phases);
+        res["get_gold"] = BattleGold * phases;
+        res["get_exp"] = BattleExp * phases;
+        HeroExp(a, BattleHeroExp * phases, res);
+        if (a.DungeonType == (int)DungeonType.EQUIP)
+        {
+            List<int> drops = new[] { 11, 14, 17, 20 }.Select(c => ServerTables.Column(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
+            JsonObject equip = new JsonObject { ["euid"] = a.NextUid++, ["ei"] = drops[mRandom.Next(drops.Count)], ["mot"] = DropOption, ["mov"] = DropOptionValue };
+            a.Equipment.Add(equip);
+            res["equipments"] = new JsonArray(equip.DeepClone());
+            return;
+        }
+        int item = ServerTables.Column(table, a.DungeonIndex, 11);
+        int count = mRandom.Next(ServerTables.Column(table, a.DungeonIndex, 12), ServerTables.Column(table, a.DungeonIndex, 13) + 1);
+        a.Item(item) += count;
+        res["item_index"] = item;
+        res["item_quantity"] = count;
     }
 }

@@ -321,6 +321,7 @@ public partial class ServerHandlers
     /// <summary> The account's totals, under the keys the replies carry them in. </summary>
     static void Totals(ServerAccount a, JsonObject res)
     {
+        res["eta_bp"] = a.RefillKeys(KeyRefill);
         res["level"] = a.Level;
         res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
@@ -334,7 +335,6 @@ public partial class ServerHandlers
         res["total_honor"] = a.Honor;
         res["total_mil"] = a.Mileage;
         res["eta_cp"] = 300;
-        res["eta_bp"] = 300;
         res["eta_kp"] = 300;
     }
 }
