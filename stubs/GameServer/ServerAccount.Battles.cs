@@ -21,7 +21,7 @@ public partial class ServerAccount
     public int RefillKeys(int seconds)
     {
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        int max = ServerTables.Column("PcLevelTable", Level, 4);
+        int max = ServerTables.Value("PcLevelTable", Level, 4);
         int keys = (int)((now - KeyTime) / seconds);
         if (Key >= max)
             KeyTime = now;

@@ -11,10 +11,9 @@ public partial class ServerHandlers
 {
     // The stand-in's amounts, which no table of the client holds: a gold, exp, energy or key
     // event's; a won battle's gold, account exp and each deck hero's exp; the route's slots (the
-    // map's MAX_STEP; the placeholder map has eleven slots, the rest left empty) and the chance in a
-    // hundred of a slot's EVENT and SPECIAL_EVENT events.
+    // map's MAX_STEP) and the chance in a hundred of a slot's EVENT and SPECIAL_EVENT events.
     const int EventGold = 100, EventExp = 50, EventEnergy = 5, EventKey = 1, BattleGold = 50, BattleExp = 20, BattleHeroExp = 500;
-    const int RouteSlots = 6, PlaceholderSlots = 11, EventChance = 20, SpecialChance = 10;
+    const int RouteSlots = 6, EventChance = 20, SpecialChance = 10;
     // A key's refill time in seconds; an equipment drop's main option (type and value).
     const int KeyRefill = 300, DropOption = 1, DropOptionValue = 10;
 
@@ -53,7 +52,7 @@ public partial class ServerHandlers
         a.CampaignDeck = (int)req["deck_num"];
         a.CampaignCards.Clear();
         // a change of path keeps the run and its cost, only the route is new
-        int cost = (int)req["change_path"] == 1 ? 0 : ServerTables.Column("CampaignTable", a.CampaignIndex, 8);
+        int cost = (int)req["change_path"] == 1 ? 0 : ServerTables.Value("CampaignTable", a.CampaignIndex, 8);
         a.Energy -= cost;
         res["used_cp"] = cost;
         a.CampaignEvents = Route(a.CampaignIndex);
@@ -71,11 +70,11 @@ public partial class ServerHandlers
         int difficulty, episode, chapter;
         ServerTables.Campaign(campaignIndex, out difficulty, out episode, out chapter);
         Func<int, bool> possible = t =>
-            (t != (int)Adventure_EventType.ePbBattle || ServerTables.Column("CampaignTable", campaignIndex, 14) != 0)
+            (t != (int)Adventure_EventType.ePbBattle || ServerTables.Value("CampaignTable", campaignIndex, 14) != 0)
             && (t != (int)Adventure_EventType.eSpecialAdv || ServerTables.SpecialCampaigns(difficulty, episode).Count > 0)
             && t != (int)Adventure_EventType.eEquip;
         List<int>[] pools = new[] { 1, 2, 3 }.Select(show => ServerTables.RouteEvents(show).Where(possible).ToList()).ToArray();
-        int[] route = new int[PlaceholderSlots];
+        int[] route = new int[RouteSlots];
         for (int i = 0; i < RouteSlots; i++)
         {
             int roll = mRandom.Next(100);
@@ -148,7 +147,7 @@ public partial class ServerHandlers
         foreach (ServerCard c in a.DeckCards(a.CampaignDeck))
         {
             c.Exp += exp;
-            c.Level = Math.Max(c.Level, ServerTables.HeroLevel(c.Index, c.Exp));
+            c.Level = ServerTables.CardLevel(Card(c, ServerTables.CardGrade), c.Level, Card(c, ServerTables.CardMaxLevel), c.Exp);
             cards.Add(new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = c.Exp });
         }
         res["cards"] = cards;
@@ -191,7 +190,7 @@ public partial class ServerHandlers
     /// <summary> A battle of the run fought again for the continue item and count of that row's columns. </summary>
     static void Retry(ServerAccount a, string table, int index, int column, JsonObject res)
     {
-        int item = ServerTables.Column(table, index, column), count = ServerTables.Column(table, index, column + 1);
+        int item = ServerTables.Value(table, index, column), count = ServerTables.Value(table, index, column + 1);
         if (a.ProgressUID == 0 || a.Item(item) < count)
         {
             res["error"] = 1;
@@ -236,7 +235,7 @@ public partial class ServerHandlers
         ServerTables.Campaign(a.CampaignIndex, out difficulty, out episode, out chapter);
         List<int> specials = ServerTables.SpecialCampaigns(difficulty, episode);
         int special = specials[mRandom.Next(specials.Count)];
-        a.SpecialCampaigns[special] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerTables.Column("CampaignSpcAdvTable", special, 7);
+        a.SpecialCampaigns[special] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerTables.Value("CampaignSpcAdvTable", special, 7);
         return special;
     }
 
@@ -258,7 +257,7 @@ public partial class ServerHandlers
     {
         ServerAccount a = s.Account;
         int index = (int)req["ci"], times = (int)req["t"];
-        int cost = ServerTables.Column("CampaignTable", index, 8) * times;
+        int cost = ServerTables.Value("CampaignTable", index, 8) * times;
         int difficulty, episode, chapter;
         ServerTables.Campaign(index, out difficulty, out episode, out chapter);
         int word = (difficulty - 1) * 20 + (episode - 1);
@@ -328,7 +327,7 @@ public partial class ServerHandlers
     {
         ServerAccount a = s.Account;
         int type = (int)req["type"], index = (int)req["index"];
-        int cost = ServerTables.Column(DungeonTables[type], index, 4);
+        int cost = ServerTables.Value(DungeonTables[type], index, 4);
         a.RefillKeys(KeyRefill);
         if (a.Key < cost)
         {
@@ -362,14 +361,14 @@ public partial class ServerHandlers
         HeroExp(a, BattleHeroExp * phases, res);
         if (a.DungeonType == (int)DungeonType.EQUIP)
         {
-            List<int> drops = new[] { 11, 14, 17, 20 }.Select(c => ServerTables.Column(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
+            List<int> drops = new[] { 11, 14, 17, 20 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
             JsonObject equip = new JsonObject { ["euid"] = a.NextUid++, ["ei"] = drops[mRandom.Next(drops.Count)], ["mot"] = DropOption, ["mov"] = DropOptionValue };
             a.Equipment.Add(equip);
             res["equipments"] = new JsonArray(equip.DeepClone());
             return;
         }
-        int item = ServerTables.Column(table, a.DungeonIndex, 11);
-        int count = mRandom.Next(ServerTables.Column(table, a.DungeonIndex, 12), ServerTables.Column(table, a.DungeonIndex, 13) + 1);
+        int item = ServerTables.Value(table, a.DungeonIndex, 11);
+        int count = mRandom.Next(ServerTables.Value(table, a.DungeonIndex, 12), ServerTables.Value(table, a.DungeonIndex, 13) + 1);
         a.Item(item) += count;
         res["item_index"] = item;
         res["item_quantity"] = count;

@@ -16,6 +16,7 @@ public partial class ServerHandlers
     long mNextUserIndex = 10001;
 
     public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
+    public int StartLevel = 1;          // the level a new account starts at (--level)
     long mNextProgressUid = 1;
     readonly Random mRandom = new Random();
 
@@ -38,13 +39,10 @@ public partial class ServerHandlers
             { PacketType.Req_Update_Tutorial,         (s, req, res) => s.Account.Tutorials.Add((int)req["tutorial"]) },
             { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
-            { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
-            { PacketType.Req_Get_Achievement_List,    (s, req, res) => Lists(res, "ach") },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
             { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
-            { PacketType.Req_Get_User_Event_List,     (s, req, res) => Lists(res, "etl") },
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
@@ -53,7 +51,6 @@ public partial class ServerHandlers
             { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
             { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },
             { PacketType.Req_Lock_Card,               LockCard },
-            { PacketType.Req_Sell_Card,               SellCard },
 
             // 월드정복
             { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
@@ -62,12 +59,13 @@ public partial class ServerHandlers
 
             // the other battles: a new progress id each start
             { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
+        AddHeroesHandlers();
+        AddEventsHandlers();
         AddBattlesHandlers();
     }
 
@@ -115,6 +113,7 @@ public partial class ServerHandlers
         if (!mAccounts.TryGetValue(key, out account))
         {
             account = new ServerAccount(mNextUserIndex++);
+            account.AddExp(ServerTables.LevelExp(StartLevel));
             mAccounts.Add(key, account);
         }
         session.Account = account;
@@ -151,8 +150,8 @@ public partial class ServerHandlers
         res["level"] = a.Level;
         res["last_deck_num"] = a.BaseDeck;
         res["rcu"] = a.RepresentativeCard;
-        res["csb"] = 0;
-        res["cas"] = 0;
+        res["csb"] = a.CardSlotBonus;
+        res["cas"] = a.ArchiveSlot;
         res["equip_slot"] = 0;
         res["lard"] = 0;
         res["lre"] = false;
@@ -252,7 +251,7 @@ public partial class ServerHandlers
     {
         ServerAccount a = Find((long)req["user_index"]);
         bool archived = (int)req["a"] == 1;
-        res["cards"] = archived ? new JsonArray() : new JsonArray(a.Cards.Select(c => (JsonNode)c.ToJson()).ToArray());
+        res["cards"] = new JsonArray((archived ? a.ArchivedCards : a.Cards).Select(c => (JsonNode)c.ToJson()).ToArray());
     }
 
     void Decks(ServerSession s, JsonObject req, JsonObject res)
@@ -303,13 +302,6 @@ public partial class ServerHandlers
         ServerCard card = s.Account.GetCard((long)req["cu"]);
         card.Lock = (int)req["lock"] == 1;
         res["lock"] = card.Lock;
-    }
-
-    void SellCard(ServerSession s, JsonObject req, JsonObject res)
-    {
-        foreach (JsonNode uid in (JsonArray)req["card_uid"])
-            s.Account.Cards.RemoveAll(c => c.Uid == (long)uid);
-        res["get_gold"] = 0;
     }
 
     void Progress(ServerAccount a, JsonObject res)
