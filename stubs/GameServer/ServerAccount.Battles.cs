@@ -1,6 +1,6 @@
 // Stand-in for the game server's account store, its battles' part: the campaign run in progress
 // (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
-// equipment battles dropped, and the keys' refill.
+// equipment battles dropped, the keys' refill, and the hero tower's climb.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -13,6 +13,9 @@ public partial class ServerAccount
     public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
     public readonly List<JsonObject> Equipment = new List<JsonObject>();   // the equipment dropped, as the replies list it
     public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
+    public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
+    public List<long> TowerDeck = new List<long>();                 // its battle's heroes
+    public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
 
     /// <summary>
     /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);

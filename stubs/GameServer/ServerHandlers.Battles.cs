@@ -1,7 +1,8 @@
 // Stand-in for the game server's battles: the campaign's route, computed by the game's event rules
 // for the chapter, its steps, battles, retries, reward and immediate complete; the special
 // campaigns its route finds; the dungeons (daily, equipment, stone): the day's type, their keys,
-// battles, retries and rewards.
+// battles, retries and rewards; the hero tower: its floors, each floor's enemy team, battle and
+// reward.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +21,10 @@ public partial class ServerHandlers
     // The dungeons' tables by DungeonType (the same leading columns: index, type, difficulty,
     // name, keys, continue item and count, phases, three enemy groups, then the rewards).
     static readonly string[] DungeonTables = { null, "DungeonTable", "EquipDungeonTable", "StoneDungeonTable" };
+
+    // The hero tower's enemy team where no other account has a deck: the card table's first heroes
+    // at a level a floor, their uids numbered from this one.
+    const int TowerTeamSize = 3, TowerTeamUid = 900000;
 
     void AddBattlesHandlers()
     {
@@ -42,6 +47,14 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Retry_Dungeon] = (s, req, res) => Retry(s.Account, DungeonTables[s.Account.DungeonType], s.Account.DungeonIndex, 5, res);
         mTable[PacketType.Req_Request_Dungeon_Reward] = DungeonReward;
         mTable[PacketType.Req_Giveup_Dungeon] = (s, req, res) => s.Account.ProgressUID = 0;
+
+        // 영웅의 탑
+        mTable[PacketType.Req_Get_Hero_Tower_Progress] = HeroTowerProgress;
+        mTable[PacketType.Req_Get_Hero_Tower_Floor_Info] = HeroTowerFloor;
+        mTable[PacketType.Req_Start_Hero_Tower] = StartHeroTower;
+        mTable[PacketType.Req_End_Hero_Tower_Battle] = EndHeroTowerBattle;
+        mTable[PacketType.Req_Request_Hero_Tower_Reward] = HeroTowerReward;
+        mTable[PacketType.Req_Giveup_Hero_Tower] = (s, req, res) => s.Account.ProgressUID = 0;
     }
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -372,5 +385,127 @@ public partial class ServerHandlers
         a.Item(item) += count;
         res["item_index"] = item;
         res["item_quantity"] = count;
+    }
+
+    /// <summary>
+    /// The hero tower's day (a day a UTC day, the tower anew at its end: id), the floor to climb
+    /// (from 1) and the heroes' HP (a share of the most) the floors before left.
+    /// </summary>
+    void HeroTowerProgress(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        DateTime now = DateTime.UtcNow;
+        int day = (int)(now.Date - DateTime.UnixEpoch).TotalDays;
+        if (a.TowerDay != day)
+        {
+            a.TowerDay = day;
+            a.TowerFloor = 1;
+            a.TowerHP.Clear();
+        }
+        res["day"] = day;
+        res["floor"] = a.TowerFloor;
+        res["id"] = new DateTimeOffset(now.Date.AddDays(1)).ToUnixTimeSeconds();
+        res["cards"] = new JsonArray(a.TowerHP.Select(h => (JsonNode)new JsonObject { ["cu"] = h.Key, ["hp"] = h.Value }).ToArray());
+    }
+
+    /// <summary>
+    /// A floor's enemy team: the deck of another account that has one (the accounts in turn a
+    /// floor), else the card table's first heroes at the floor's level.
+    /// </summary>
+    List<ServerCard> TowerTeam(ServerAccount a, int floor, out ServerAccount owner)
+    {
+        List<ServerAccount> others = mAccounts.Values.Where(o => o != a && o.Nick != null && o.DeckCards(o.BaseDeck).Count > 0).ToList();
+        owner = others.Count > 0 ? others[(floor - 1) % others.Count] : null;
+        if (owner != null)
+            return owner.DeckCards(owner.BaseDeck);
+        return ServerTables.StartHeroes(TowerTeamSize).Select((index, i) => new ServerCard { Uid = TowerTeamUid + i, Index = index, Level = floor }).ToList();
+    }
+
+    /// <summary> A floor's enemy team as the floor info lists it; status 1 for a floor climbed. </summary>
+    void HeroTowerFloor(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int floor = (int)req["floor"];
+        if (floor < a.TowerFloor)
+        {
+            res["status"] = 1;
+            return;
+        }
+        ServerAccount owner;
+        List<ServerCard> team = TowerTeam(a, floor, out owner);
+        res["oun"] = owner != null ? owner.Nick : "";
+        res["ourci"] = team[0].Index;
+        res["ou_cards"] = new JsonArray(team.Select(c => (JsonNode)new JsonObject { ["ci"] = c.Index, ["cu"] = c.Uid, ["cl"] = c.Level, ["bll"] = c.BreakLimit }).ToArray());
+    }
+
+    /// <summary>
+    /// The floor entered for its keys (HeroTowerTable column 1): the enemy team's cards to fight;
+    /// status 1 for too few keys, 2 for a floor not the one to climb.
+    /// </summary>
+    void StartHeroTower(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int floor = (int)req["floor"], cost = ServerTables.Value("HeroTowerTable", floor, 1);
+        res["eta_i"] = a.RefillKeys(KeyRefill);
+        if (floor != a.TowerFloor || ServerTables.Row("HeroTowerTable", floor) == null)
+        {
+            res["status"] = 2;
+            return;
+        }
+        if (a.Key < cost)
+        {
+            res["status"] = 1;
+            return;
+        }
+        a.Key -= cost;
+        Progress(a, res);
+        res["uii"] = (int)ItemIndexType.KEY;
+        res["uiq"] = cost;
+        res["tiq"] = a.Key;
+        ServerAccount owner;
+        res["cards"] = new JsonArray(TowerTeam(a, floor, out owner).Select(c => (JsonNode)new JsonObject {
+            ["cu"] = c.Uid, ["ci"] = c.Index, ["cl"] = c.Level, ["bll"] = c.BreakLimit,
+            ["sl1"] = c.SkillLevel[0], ["sl2"] = c.SkillLevel[1], ["sl3"] = c.SkillLevel[2],
+        }).ToArray());
+        a.TowerDeck = ((JsonArray)req["cards"]).Select(c => (long)c).ToList();
+    }
+
+    /// <summary> The floor's battle: the heroes' HP left kept, the floor climbed if won. </summary>
+    void EndHeroTowerBattle(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        JsonArray hp = (JsonArray)req["my_rh"];
+        for (int i = 0; i < a.TowerDeck.Count && i < hp.Count; i++)
+            if (a.TowerDeck[i] > 0)
+                a.TowerHP[a.TowerDeck[i]] = (double)hp[i];
+        if ((int)req["result"] == 1)
+            a.TowerWon = a.TowerFloor;
+    }
+
+    /// <summary>
+    /// A won floor's rewards (HeroTowerTable: type, index and value, twice; type 1 an item), and
+    /// the next floor open.
+    /// </summary>
+    void HeroTowerReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.ProgressUID = 0;
+        if (a.TowerWon != a.TowerFloor)
+        {
+            res["error"] = 1;
+            return;
+        }
+        JsonArray items = new JsonArray();
+        for (int column = 4; column < 10; column += 3)
+        {
+            int type = ServerTables.Value("HeroTowerTable", a.TowerFloor, column), item = ServerTables.Value("HeroTowerTable", a.TowerFloor, column + 1);
+            int count = ServerTables.Value("HeroTowerTable", a.TowerFloor, column + 2);
+            if (type != (int)RewardType.ITEM)
+                continue;
+            a.Item(item) += count;
+            items.Add(new JsonObject { ["it"] = type, ["rb"] = false, ["gii"] = item, ["giq"] = count, ["tiq"] = a.Item(item) });
+        }
+        res["items"] = items;
+        a.TowerFloor++;
     }
 }

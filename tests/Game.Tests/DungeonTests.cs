@@ -15,7 +15,7 @@ public class DungeonTests
 	/// Signed in at a level (as the server's --level gives it), the heroes at their top level on
 	/// the server and in the client.
 	/// </summary>
-	static ServerAccount SignIn(ServerFixture server, int level)
+	internal static ServerAccount SignIn(ServerFixture server, int level)
 	{
 		server.SignIn();
 		ServerAccount account = server.Account;

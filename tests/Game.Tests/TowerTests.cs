@@ -1,0 +1,57 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The towers as an account at their level meets them: the floors shown, a floor won against its
+/// enemy team, its reward taken and the next floor open.
+/// </summary>
+[Collection("Engine")]
+public class TowerTests
+{
+	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
+
+	/// <summary>
+	/// The hero tower at level 12 from DungeonSelectUI: its first floor shows its enemy team; the
+	/// ready screen's heroes picked and started; the battle won, the floor's rewards kept, and the
+	/// tower shown again with the second floor to climb.
+	/// </summary>
+	[Fact]
+	public void AHeroTowerFloorIsWonAndTheNextOpens()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.HERO_TOWER_LIMIT);
+			int keys = account.Key, gold = account.Gold;
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
+			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_HeroTower();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.HeroTowerUI), 10f));
+			Assert.Equal(1, User.HTInfo.Floor);
+			HeroTowerUI tower = BattleTests.GetUI<HeroTowerUI>(UI_ID.HeroTowerUI);
+			HeroTower_Floor first = tower.GetComponentsInChildren<HeroTower_Floor>(true).First(f => f.name == "0_01");
+			first.OnClick_SelectFloor();
+			HeroTower_Info info = tower.GetComponentsInChildren<HeroTower_Info>(true)[0];
+			Assert.True(ServerFixture.RunUntil(() => info.GetComponentsInChildren<UIButton>(true).Any(b => b.name == "btnBattleReady" && b.isEnabled), 10f));
+			info.OnClick_Ready();
+
+			HeroTowerReadyUI ready = BattleTests.GetUI<HeroTowerReadyUI>(UI_ID.HeroTowerReadyUI);
+			foreach (HeroTower_Unit unit in ready.GetComponentsInChildren<HeroTower_Unit>(true))
+				unit.OnClick_Unit();
+			ready.Click_Start();
+			int enemies = 0;
+			Assert.True(BattleTests.Play(() => enemies = SingletonList.IsExist<BattleManager>() ? System.Math.Max(enemies, MonoSingleton<BattleManager>.Instance.GetEnemyCount) : enemies,
+				() => BattleTests.IsOpen(UI_ID.BattleResultUI)));
+			Assert.Equal(ServerTables.StartHeroes(3).Count, enemies);
+			Assert.Equal(2, account.TowerFloor);
+			Assert.Equal(keys - ServerTables.Value("HeroTowerTable", 1, 1), account.Key);
+			Assert.Equal(gold + ServerTables.Value("HeroTowerTable", 1, 6), account.Gold);
+			Assert.Equal(account.Gold, User.Gold);
+
+			// out of the result: the tower again, its second floor to climb
+			BattleTests.GetUI<BattleResultUI>(UI_ID.BattleResultUI).Event_ESC();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.HeroTowerUI), 30f));
+			Assert.Equal(2, User.HTInfo.Floor);
+		}
+	}
+}
