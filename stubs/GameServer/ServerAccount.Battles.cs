@@ -1,6 +1,7 @@
 // Stand-in for the game server's account store, its battles' part: the campaign run in progress
 // (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
-// equipment battles dropped, the keys' refill, and the hero tower's climb.
+// equipment battles dropped, the keys' refill, the hero tower's climb
+// and the abyss tower's clears.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,6 +17,8 @@ public partial class ServerAccount
     public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
     public List<long> TowerDeck = new List<long>();                 // its battle's heroes
     public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
+    public int AbyssSeason = -1, AbyssIndex;                       // the abyss tower's season, the floor in progress
+    public readonly int[] AbyssClears = new int[4];                 // the last floor cleared a difficulty this season (0 none)
 
     /// <summary>
     /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);

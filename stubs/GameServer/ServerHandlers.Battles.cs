@@ -2,7 +2,7 @@
 // for the chapter, its steps, battles, retries, reward and immediate complete; the special
 // campaigns its route finds; the dungeons (daily, equipment, stone): the day's type, their keys,
 // battles, retries and rewards; the hero tower: its floors, each floor's enemy team, battle and
-// reward.
+// reward; the abyss tower: its season (a UTC week), floors, battles and rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,10 @@ public partial class ServerHandlers
     // The hero tower's enemy team where no other account has a deck: the card table's first heroes
     // at a level a floor, their uids numbered from this one.
     const int TowerTeamSize = 3, TowerTeamUid = 900000;
+
+    // The abyss tower's first clear of each floor this season: its index, the account's name.
+    readonly Dictionary<int, string> mAbyssFirstClears = new Dictionary<int, string>();
+    int mAbyssSeason;
 
     void AddBattlesHandlers()
     {
@@ -55,6 +59,13 @@ public partial class ServerHandlers
         mTable[PacketType.Req_End_Hero_Tower_Battle] = EndHeroTowerBattle;
         mTable[PacketType.Req_Request_Hero_Tower_Reward] = HeroTowerReward;
         mTable[PacketType.Req_Giveup_Hero_Tower] = (s, req, res) => s.Account.ProgressUID = 0;
+
+        // 심연의 탑
+        mTable[PacketType.Req_Get_Abyss_Tower_Progress] = AbyssTowerProgress;
+        mTable[PacketType.Req_Start_Abyss_Tower] = StartAbyssTower;
+        mTable[PacketType.Req_End_Abyss_Tower_Battle] = (s, req, res) => s.Account.DungeonPhases += (int)req["result"];
+        mTable[PacketType.Req_Request_Abyss_Tower_Reward] = AbyssTowerReward;
+        mTable[PacketType.Req_Giveup_Abyss_Tower] = (s, req, res) => s.Account.ProgressUID = 0;
     }
 
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -507,5 +518,99 @@ public partial class ServerHandlers
         }
         res["items"] = items;
         a.TowerFloor++;
+    }
+
+    /// <summary>
+    /// The running season, a UTC week from Monday (its number since the epoch's week), and the
+    /// account's clears anew when a new one has begun; the season's end (the next one's start).
+    /// </summary>
+    long AbyssSeason(ServerAccount a)
+    {
+        DateTime monday = DateTime.UtcNow.Date.AddDays(-(((int)DateTime.UtcNow.DayOfWeek + 6) % 7));
+        int season = (int)((monday - DateTime.UnixEpoch).TotalDays / 7);
+        if (mAbyssSeason != season)
+        {
+            mAbyssSeason = season;
+            mAbyssFirstClears.Clear();
+        }
+        if (a.AbyssSeason != season)
+        {
+            a.AbyssSeason = season;
+            Array.Clear(a.AbyssClears);
+        }
+        return new DateTimeOffset(monday.AddDays(7)).ToUnixTimeSeconds();
+    }
+
+    /// <summary> The season, its end and the next's start, the last floor cleared a difficulty, the first clears. </summary>
+    void AbyssTowerProgress(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        long end = AbyssSeason(a);
+        res["season"] = a.AbyssSeason;
+        res["csed"] = end;
+        res["nssd"] = end;
+        res["info"] = new JsonArray(a.AbyssClears.Select(c => (JsonNode)c).ToArray());
+        res["fc"] = new JsonArray(mAbyssFirstClears.Select(f => (JsonNode)new JsonObject { ["index"] = f.Key, ["nick"] = f.Value }).ToArray());
+    }
+
+    /// <summary>
+    /// A floor entered for its keys (AbyssTowerTable column 3): status 3 for a season that has
+    /// ended; error 1 for too few keys or a floor not the next of its difficulty.
+    /// </summary>
+    void StartAbyssTower(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        AbyssSeason(a);
+        int index = (int)req["index"], cost = ServerTables.Value("AbyssTowerTable", index, 3);
+        if ((int)req["season"] != a.AbyssSeason)
+        {
+            res["status"] = 3;
+            return;
+        }
+        int cleared = a.AbyssClears[index / 1000 - 1];
+        if (a.Key < cost || index != (cleared == 0 ? index / 1000 * 1000 + 1 : cleared + 1))
+        {
+            res["error"] = 1;
+            return;
+        }
+        a.Key -= cost;
+        Progress(a, res);
+        res["use_bp"] = cost;
+        a.AbyssIndex = index;
+        a.DungeonPhases = 0;
+    }
+
+    /// <summary>
+    /// A floor's reward once its phases are won (AbyssTowerTable columns 4, 8 to 10: phases, the
+    /// reward's type, 1 an item, 3 a hero, its index and count); the floor cleared, and first
+    /// cleared this season by the account if no one had.
+    /// </summary>
+    void AbyssTowerReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.ProgressUID = 0;
+        int index = a.AbyssIndex;
+        if (a.DungeonPhases < ServerTables.Value("AbyssTowerTable", index, 4))
+        {
+            res["error"] = 1;
+            return;
+        }
+        int type = ServerTables.Value("AbyssTowerTable", index, 8), item = ServerTables.Value("AbyssTowerTable", index, 9);
+        int count = ServerTables.Value("AbyssTowerTable", index, 10);
+        JsonArray items = new JsonArray();
+        if (type == 1)
+        {
+            a.Item(item) += count;
+            items.Add(new JsonObject { ["type"] = (int)Adventure_EventType.eItem, ["gii"] = item, ["giq"] = count, ["tiq"] = a.Item(item) });
+        }
+        else if (type == 3)
+        {
+            ServerCard card = a.AddCard(item);
+            items.Add(new JsonObject { ["type"] = (int)Adventure_EventType.eCard, ["cui"] = card.Uid, ["ci"] = card.Index });
+        }
+        res["items"] = items;
+        a.AbyssClears[index / 1000 - 1] = index;
+        if (!mAbyssFirstClears.ContainsKey(index))
+            mAbyssFirstClears[index] = a.Nick;
     }
 }

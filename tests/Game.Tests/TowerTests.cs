@@ -54,4 +54,37 @@ public class TowerTests
 			Assert.Equal(2, User.HTInfo.Floor);
 		}
 	}
+
+	/// <summary>
+	/// The abyss tower at level 8 from DungeonSelectUI: the season runs, so the screen shows its
+	/// floors and asks nothing more; the first floor's heroes picked on AbyssTowerReadyUI, its
+	/// battle won, its reward kept and the floor cleared, the next the current one.
+	/// </summary>
+	[Fact]
+	public void AnAbyssTowerFloorIsWonAndTheNextOpens()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.ABYSS_TOWER_LIMIT);
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
+			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_AbyssTower();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.AbyssTowerUI), 10f));
+			GameHost.Run(2f);
+			Assert.False(MonoSingleton<TimeManager>.Instance.IsTimerExist(TimerType.ABYSSTOWER_NEXT, 0));
+
+			AbyssTowerUI tower = BattleTests.GetUI<AbyssTowerUI>(UI_ID.AbyssTowerUI);
+			AT_Floor first = tower.GetComponentsInChildren<AT_Floor>(true).First(f => f.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "lbFloorNum" && l.text == "1"));
+			first.OnClick_Floor();
+			AbyssTowerReadyUI ready = BattleTests.GetUI<AbyssTowerReadyUI>(UI_ID.AbyssTowerReadyUI);
+			foreach (UserCardInfo hero in User.CardList.Values)
+				ready.Click_SlotItem(hero);
+			ready.Click_Start();
+			Assert.True(BattleTests.Play(null, () => BattleTests.IsOpen(UI_ID.BattleResultUI)));
+			AbyssTowerInfo floor = TempValue.SelectAbyssTowerInfo;
+			Assert.Equal(floor.index, account.AbyssClears[(int)floor.diff - 1]);
+			Assert.Equal(floor.index, User.ATInfo.GetClearIndex(floor.diff));
+			Assert.Equal(account.Item(floor.reward_index), User.GetItemCount(floor.reward_index));
+		}
+	}
 }
