@@ -11,6 +11,9 @@ public partial class ServerAccount
     public int CampaignDeck = 1;                                    // the deck of the run in progress
     public readonly List<int> CampaignCards = new List<int>();      // the cards its route's events found
     public readonly Dictionary<int, long> SpecialCampaigns = new Dictionary<int, long>();  // found: index, its end (unix seconds)
+    public readonly Dictionary<int, int> SpecialClears = new Dictionary<int, int>();       // their clears
+    public int SpecialIndex, BossBattle;                            // the special campaign in progress (0 none), the run's boss battle
+    public int[][] SpecialGains = new int[0][];                     // its route's gains a slot: item and count
     public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
     public readonly List<JsonObject> Equipment = new List<JsonObject>();   // the equipment dropped, as the replies list it
     public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began

@@ -1,6 +1,6 @@
 // Stand-in for the game server's battles: the campaign's route, computed by the game's event rules
 // for the chapter, its steps, battles, retries, reward and immediate complete; the special
-// campaigns its route finds; the dungeons (daily, equipment, stone): the day's type, their keys,
+// campaigns its route finds, and their runs (a route of special events and battles); the dungeons (daily, equipment, stone): the day's type, their keys,
 // battles, retries and rewards; the hero tower: its floors, each floor's enemy team, battle and
 // reward; the abyss tower: its season (a UTC week), floors, battles and rewards.
 using System;
@@ -43,6 +43,13 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Giveup_Campaign] = (s, req, res) => s.Account.ProgressUID = 0;
         mTable[PacketType.Req_Complete_Campaign_Immediately] = CompleteCampaignImmediately;
         mTable[PacketType.Req_Get_Existing_Special_Campaign] = (s, req, res) => res["c"] = SpecialCampaignList(s.Account);
+        mTable[PacketType.Req_Start_Special_Campaign] = StartSpecialCampaign;
+        mTable[PacketType.Req_Update_Special_Campaign_Progress] = UpdateSpecialCampaign;
+        mTable[PacketType.Req_Special_Start_Campaign_Battle] = mTable[PacketType.Req_Start_Campaign_Battle];
+        mTable[PacketType.Req_End_Special_Campaign_Battle] = EndCampaignBattle;
+        mTable[PacketType.Req_Retry_Special_Campaign] = (s, req, res) => Retry(s.Account, "CampaignSpcAdvTable", s.Account.SpecialIndex, 10, res);
+        mTable[PacketType.Req_Request_Special_Campaign_Reward] = SpecialCampaignReward;
+        mTable[PacketType.Req_Giveup_Special_Campaign] = (s, req, res) => s.Account.ProgressUID = 0;
 
         // 던전
         mTable[PacketType.Req_Get_DailyDungeon_Status] = DailyDungeonStatus;
@@ -73,6 +80,8 @@ public partial class ServerHandlers
         ServerAccount a = s.Account;
         Progress(a, res);
         a.CampaignIndex = (int)req["campaign_index"];
+        a.BossBattle = ServerTables.Value("CampaignTable", a.CampaignIndex, 12);
+        a.SpecialIndex = 0;
         a.CampaignDeck = (int)req["deck_num"];
         a.CampaignCards.Clear();
         // a change of path keeps the run and its cost, only the route is new
@@ -192,7 +201,7 @@ public partial class ServerHandlers
         res["get_gold"] = BattleGold;
         res["get_exp"] = BattleExp;
         HeroExp(a, BattleHeroExp, res);
-        List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.CampaignIndex) : new List<int>();
+        List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.BossBattle) : new List<int>();
         if (drops.Count > 0)
         {
             a.BossDrop = drops[mRandom.Next(drops.Count)];
@@ -268,7 +277,7 @@ public partial class ServerHandlers
     {
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         return new JsonArray(a.SpecialCampaigns.Where(c => c.Value > now)
-            .Select(c => (JsonNode)new JsonObject { ["ci"] = c.Key, ["cc"] = 0, ["eta"] = c.Value - now }).ToArray());
+            .Select(c => (JsonNode)new JsonObject { ["ci"] = c.Key, ["cc"] = a.SpecialClears.GetValueOrDefault(c.Key), ["eta"] = c.Value - now }).ToArray());
     }
 
     /// <summary>
@@ -321,7 +330,7 @@ public partial class ServerHandlers
             a.Gold += BattleGold * battles;
             a.AddExp(BattleExp * battles);
             HeroExp(a, BattleHeroExp * battles, res);
-            List<int> drops = ServerTables.BossDrops(index);
+            List<int> drops = ServerTables.BossDrops(ServerTables.Value("CampaignTable", index, 12));
             if (drops.Count > 0)
                 a.CampaignCards.Add(drops[mRandom.Next(drops.Count)]);
             foreach (ServerCard card in a.CampaignCards.Select(a.AddCard).ToList())
@@ -612,5 +621,98 @@ public partial class ServerHandlers
         a.AbyssClears[index / 1000 - 1] = index;
         if (!mAbyssFirstClears.ContainsKey(index))
             mAbyssFirstClears[index] = a.Nick;
+    }
+
+    /// <summary>
+    /// A special campaign found and not ended, started for its enter item (CampaignSpcAdvTable
+    /// columns 8 and 9; a change of path for its change item, 12 and 13): its route, each slot a
+    /// special event (gold, exp, a stone, a buff: their types 101 to 141 as Adventure_EventType
+    /// numbers them) or an event battle, with what each gives under "gi"; error 1 for a special
+    /// campaign not found or too few items.
+    /// </summary>
+    void StartSpecialCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int index = (int)req["ci"], column = (int)req["cp"] == 1 ? 12 : 8;
+        int item = ServerTables.Value("CampaignSpcAdvTable", index, column), cost = ServerTables.Value("CampaignSpcAdvTable", index, column + 1);
+        long end;
+        if (!a.SpecialCampaigns.TryGetValue(index, out end) || end <= DateTimeOffset.UtcNow.ToUnixTimeSeconds() || a.Item(item) < cost)
+        {
+            res["error"] = 1;
+            return;
+        }
+        a.Item(item) -= cost;
+        Progress(a, res);
+        res["uii"] = item;
+        res["uiq"] = cost;
+        res["tiq"] = a.Item(item);
+        res["eta_i"] = a.RefillKeys(KeyRefill);
+        a.SpecialIndex = index;
+        a.BossBattle = ServerTables.Value("CampaignSpcAdvTable", index, 17);
+        a.CampaignDeck = (int)req["di"];
+        a.CampaignCards.Clear();
+        int[] specials = { 101, 102, 103, 104, 111, 112, 113, 114, 121, 122, 123, 124, 141, (int)Adventure_EventType.ePbBattle };
+        a.CampaignEvents = Enumerable.Range(0, RouteSlots).Select(i => specials[mRandom.Next(specials.Length)]).ToArray();
+        a.SpecialGains = a.CampaignEvents.Select(SpecialGain).ToArray();
+        res["events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
+        res["gi"] = new JsonArray(a.SpecialGains.Select(g => (JsonNode)new JsonObject { ["ii"] = g[0], ["iq"] = g[1] }).ToArray());
+    }
+
+    /// <summary>
+    /// What a special event gives (item and count): gold and exp events 1, 2, 3 or 5 times a gold
+    /// or exp event's, a stone event one of its stone (the stones 3001 to 3004 in its order), a
+    /// buff event one of CampaignBuffTable's buffs; a battle nothing.
+    /// </summary>
+    int[] SpecialGain(int type)
+    {
+        int[] times = { 1, 2, 3, 5 };
+        if (type >= 101 && type <= 104)
+            return new[] { (int)ItemIndexType.GOLD, EventGold * times[type - 101] };
+        if (type >= 111 && type <= 114)
+            return new[] { 0, EventExp * times[type - 111] };
+        if (type >= 121 && type <= 124)
+            return new[] { 3001 + type - 121, 1 };
+        if (type == (int)Adventure_EventType.eSpecial_Buff)
+        {
+            List<int> buffs = ServerTables.Indices("CampaignBuffTable");
+            return new[] { buffs[mRandom.Next(buffs.Count)], 1 };
+        }
+        return new[] { 0, 0 };
+    }
+
+    /// <summary> The special route's next event (step s from 1): its gain given, its count under giq. </summary>
+    void UpdateSpecialCampaign(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int step = (int)req["s"];
+        if (step < 1 || step > a.CampaignEvents.Length)
+            return;
+        int type = a.CampaignEvents[step - 1], item = a.SpecialGains[step - 1][0], count = a.SpecialGains[step - 1][1];
+        if (type >= 111 && type <= 114)
+            HeroExp(a, count, res);
+        else if (item != 0 && type != (int)Adventure_EventType.eSpecial_Buff)
+            a.Item(item) += count;
+        res["giq"] = count;
+    }
+
+    /// <summary>
+    /// A special campaign's boss beaten: the deck's heroes under "deck", the boss's card given,
+    /// and the special campaign's clears counted.
+    /// </summary>
+    void SpecialCampaignReward(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        a.ProgressUID = 0;
+        HeroExp(a, 0, res);
+        res["deck"] = res["cards"].DeepClone();
+        JsonArray cards = new JsonArray();
+        if (a.BossDrop != 0)
+        {
+            ServerCard card = a.AddCard(a.BossDrop);
+            cards.Add(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
+            a.BossDrop = 0;
+        }
+        res["cards"] = cards;
+        a.SpecialClears[a.SpecialIndex] = a.SpecialClears.GetValueOrDefault(a.SpecialIndex) + 1;
     }
 }

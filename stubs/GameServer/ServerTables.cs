@@ -77,15 +77,14 @@ public static partial class ServerTables
     }
 
     /// <summary>
-    /// The hero cards a campaign's boss may drop, as Campaign_Chapter shows them: the boss battle
-    /// (CampaignTable column 12), its boss (CampaignBattleTable column 1), the boss's first drop
-    /// pair of type 1 (CampaignBossTable columns 17 to 26) and that row of CardDropTable.
+    /// The hero cards a boss battle's boss may drop, as Campaign_Chapter shows them: the battle's
+    /// boss (CampaignBattleTable column 1), the boss's first drop pair of type 1 (CampaignBossTable
+    /// columns 17 to 26) and that row of CardDropTable.
     /// </summary>
-    public static List<int> BossDrops(int campaignIndex)
+    public static List<int> BossDrops(int bossBattle)
     {
         List<int> cards = new List<int>();
-        string[] campaign = Row("CampaignTable", campaignIndex);
-        string[] battle = campaign == null ? null : Row("CampaignBattleTable", int.Parse(campaign[12]));
+        string[] battle = Row("CampaignBattleTable", bossBattle);
         string[] boss = battle == null ? null : Row("CampaignBossTable", int.Parse(battle[1]));
         for (int i = 17; boss != null && i + 1 < boss.Length; i += 2)
         {

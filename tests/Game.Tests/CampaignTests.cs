@@ -140,4 +140,44 @@ public class CampaignTests
 			Assert.True(User.IsCampaignClear(1, 1, 1));
 		}
 	}
+
+	/// <summary>
+	/// A special campaign found (as a route's special event finds it) shows on the first episode's
+	/// chapters after a sign-in; started from BattleReadyUI for its key, its route of special events
+	/// and battles is played to the boss and the result, and its clear counted.
+	/// </summary>
+	[Fact]
+	public void ASpecialCampaignIsPlayedAndRewarded()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			ServerAccount account = server.Account;
+			account.SpecialCampaigns[7001] = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600;
+			server.SignIn("Tester", true);
+			foreach (UserCardInfo card in User.CardList.Values)
+			{
+				card.InitLevel(card.GetCardInfo.max_level);
+				account.GetCard(card.UniqueIndex).Level = card.Level;
+			}
+			Assert.Contains(User.SpecialAdventureList, a => a.Index == 7001);
+			int keys = account.Key;
+
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Adventure();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.CampaignUI), 10f));
+			CampaignUI campaign = BattleTests.GetUI<CampaignUI>(UI_ID.CampaignUI);
+			campaign.Click_EpisodeTab(campaign.GetComponentsInChildren<Campaign_Episode_Item>(true).First(e => e.GetEpisodeInfo != null));
+			GameHost.Run(1f);
+			Campaign_Chapter_Special special = campaign.GetComponentsInChildren<Campaign_Chapter_Special>(true)[0];
+			Assert.True(special.gameObject.activeInHierarchy);
+			special.OnClick_Stage();
+			campaign.GetChapter.Click_AdventureReady();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.BattleReadyUI), 10f));
+			BattleTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
+			Assert.True(BattleTests.Play(null));
+			Assert.Equal(keys - 1, account.Key);
+			Assert.Equal(1, account.SpecialClears[7001]);
+			Assert.Equal(0L, account.ProgressUID);
+		}
+	}
 }
