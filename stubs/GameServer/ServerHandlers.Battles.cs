@@ -129,7 +129,7 @@ public partial class ServerHandlers
 
     /// <summary>
     /// What a route's event gives, under the step reply's keys: gold, exp (the account's and the
-    /// deck heroes'), energy, keys, a hire scroll, a buff (CampaignBuffTable) or a hero (given with
+    /// deck heroes'), energy, keys, a hire scroll, a buff (CampaignBuffTable, the account's for its time) or a hero (given with
     /// the reward) under ei. Battles give theirs at their end; the black market's and the special
     /// campaign's events theirs with the reward.
     /// </summary>
@@ -161,6 +161,7 @@ public partial class ServerHandlers
             case Adventure_EventType.eBuff:
                 List<int> buffs = ServerTables.Indices("CampaignBuffTable");
                 res["ei"] = buffs[mRandom.Next(buffs.Count)];
+                a.AddBuff((int)res["ei"]);
                 break;
             case Adventure_EventType.eCard:
                 List<int> heroes = ServerTables.Heroes();
@@ -690,7 +691,9 @@ public partial class ServerHandlers
         int type = a.CampaignEvents[step - 1], item = a.SpecialGains[step - 1][0], count = a.SpecialGains[step - 1][1];
         if (type >= 111 && type <= 114)
             HeroExp(a, count, res);
-        else if (item != 0 && type != (int)Adventure_EventType.eSpecial_Buff)
+        else if (type == (int)Adventure_EventType.eSpecial_Buff)
+            a.AddBuff(item);
+        else if (item != 0)
             a.Item(item) += count;
         res["giq"] = count;
     }

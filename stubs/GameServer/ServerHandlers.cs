@@ -66,6 +66,7 @@ public partial class ServerHandlers
         };
         AddHeroesHandlers();
         AddEventsHandlers();
+        AddSocialHandlers();
         AddBattlesHandlers();
     }
 
@@ -114,6 +115,7 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
         session.Account = account;

@@ -26,6 +26,11 @@ public class CampaignTests
 			Assert.True(User.IsCampaignClear(1, 1, 1));
 			Assert.All(account.DeckCards(1), c => Assert.True(c.Level > 1));
 			Assert.All(account.DeckCards(1), c => Assert.Equal(c.Level, User.GetCard(c.Uid).Level));
+
+			// the result's stop: back on the campaign's list, the result closed with the battle
+			BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Stop();
+			Assert.True(ServerFixture.RunUntil(() => MonoSingleton<SceneManager>.Instance.GetCurrScene == SceneManager.SceneType.MainScene && BattleTests.IsOpen(UI_ID.CampaignUI), 30f));
+			Assert.False(BattleTests.IsOpen(UI_ID.AdventureResultUI));
 		}
 	}
 
