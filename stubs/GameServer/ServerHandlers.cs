@@ -15,7 +15,8 @@ public partial class ServerHandlers
     readonly Dictionary<PacketType, Action<ServerSession, JsonObject, JsonObject>> mTable;
     long mNextUserIndex = 10001;
 
-    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values; } }
+    // each account once, though a linked sign-in is a second key for it
+    public ICollection<ServerAccount> Accounts { get { return mAccounts.Values.Distinct().ToList(); } }
     public int StartLevel = 1;          // the level a new account starts at (--level)
     long mNextProgressUid = 1;
     readonly Random mRandom = new Random();
@@ -40,7 +41,6 @@ public partial class ServerHandlers
             { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
-            { PacketType.Req_Get_WorldConquest_Info,  (s, req, res) => Lists(res, "info") },
             { PacketType.Req_Get_Shop_Item_List,      (s, req, res) => { Lists(res, "bi", "pi"); res["si"] = new JsonArray(new JsonObject { ["ic"] = (int)ShopType.eHero, ["ii"] = 301, ["vp"] = 0 }); } },
             { PacketType.Req_Purchase_Shop_Item,      PurchaseShopItem },
 
@@ -61,12 +61,11 @@ public partial class ServerHandlers
             { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
             { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_EC_Battle,            (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_WorldConquest_Battle, (s, req, res) => Progress(s.Account, res) },
         };
         AddHeroesHandlers();
         AddEventsHandlers();
         AddSocialHandlers();
+        AddConquestHandlers();
         AddBattlesHandlers();
     }
 
@@ -267,26 +266,16 @@ public partial class ServerHandlers
 
     void DefendDeck(ServerSession s, JsonObject req, JsonObject res)
     {
-        ServerAccount a = Find((long)req["user_index"]);
-        List<long> deck;
-        a.Decks.TryGetValue(100 + (int)req["region"], out deck);
-        JsonArray cards = new JsonArray();
-        foreach (long uid in deck ?? new List<long>())
-        {
-            ServerCard card = a.GetCard(uid);
-            if (card != null)
-                cards.Add(new JsonObject { ["ci"] = card.Index, ["cu"] = card.Uid, ["cl"] = card.Level, ["bll"] = 0 });
-        }
-        res["cards"] = cards;
+        res["cards"] = DefendDeckJson(Find((long)req["user_index"]), (int)req["region"]);
     }
 
-    /// <summary> A region's ranking: every account with a name, in the order they joined. </summary>
+    /// <summary> A region's ranking: every account with a name, by its points in the region. </summary>
     void Ranking(ServerSession s, JsonObject req, JsonObject res)
     {
-        List<ServerAccount> users = mAccounts.Values.Where(a => a.Nick != null).ToList();
-        res["users"] = new JsonArray(users.Select((a, i) => (JsonNode)new JsonObject {
-            ["r"] = i + 1, ["ui"] = a.UserIndex, ["gno"] = 1, ["nick"] = a.Nick, ["ul"] = a.Level,
-            ["lci"] = a.GetCard(a.RepresentativeCard)?.Index ?? 0, ["win"] = 0, ["lose"] = 0, ["p"] = 0,
+        int region = (int)req["region"];
+        res["users"] = new JsonArray(RankedBy(region).Select((a, i) => (JsonNode)new JsonObject {
+            ["r"] = i + 1, ["ui"] = a.UserIndex, ["gno"] = 1, ["nick"] = a.Nick, ["ul"] = a.Level, ["lci"] = Leader(a),
+            ["win"] = a.WCRegion(region).Win, ["lose"] = a.WCRegion(region).Lose, ["p"] = a.WCRegion(region).Point,
         }).ToArray());
     }
 
