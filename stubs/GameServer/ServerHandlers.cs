@@ -56,11 +56,6 @@ public partial class ServerHandlers
             { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
             { PacketType.Req_Save_WorldConquest_Defend_Deck, (s, req, res) => SaveDeck(s.Account, 100 + (int)req["region"], req) },
             { PacketType.Req_Get_WorldConquest_Ranking,      Ranking },
-
-            // the other battles: a new progress id each start
-            { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
         };
         AddHeroesHandlers();
         AddEventsHandlers();
