@@ -44,16 +44,16 @@ public class CampaignTests
 	}
 
 	/// <summary>
-	/// A battle lost (its heroes struck down to 1 HP at its start) is fought again from
-	/// AdventureResultUI's retry for the chapter's skip ticket, and the run goes on to its clear.
+	/// A battle lost (its heroes, at their top level, struck down to 1 HP at its start) is fought
+	/// again from AdventureResultUI's retry for the chapter's skip ticket, and the run goes on to
+	/// its clear.
 	/// </summary>
 	[Fact]
 	public void ALostBattleIsRetriedForASkipTicket()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn();
-			ServerAccount account = server.Account;
+			ServerAccount account = DungeonTests.SignIn(server, 1);
 			GiveSkipTicket(account);
 			bool struck = false;
 			Assert.True(BattleTests.RunChapter(() =>
