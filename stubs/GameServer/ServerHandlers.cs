@@ -40,9 +40,7 @@ public partial class ServerHandlers
             { PacketType.Req_Update_Tutorial,         (s, req, res) => s.Account.Tutorials.Add((int)req["tutorial"]) },
             { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
-            { PacketType.Req_Get_DailyDungeon_Status, (s, req, res) => { res["tdt"] = 1; res["ee"] = 3600; } },
             { PacketType.Req_Get_Alliance_List,       (s, req, res) => Lists(res, "alliances") },
-            { PacketType.Req_Get_Existing_Special_Campaign, (s, req, res) => Lists(res, "c") },
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
@@ -56,20 +54,6 @@ public partial class ServerHandlers
             { PacketType.Req_Get_WorldConquest_Defend_Deck,  DefendDeck },
             { PacketType.Req_Save_WorldConquest_Defend_Deck, (s, req, res) => SaveDeck(s.Account, 100 + (int)req["region"], req) },
             { PacketType.Req_Get_WorldConquest_Ranking,      Ranking },
-
-            // 캠페인
-            { PacketType.Req_Get_Campaign_Progress,    (s, req, res) => res["bit"] = new JsonArray(s.Account.CampaignClearBits.Select(b => (JsonNode)b).ToArray()) },
-            { PacketType.Req_Start_Campaign,           StartCampaign },
-            { PacketType.Req_Update_Campaign_Progress, UpdateCampaign },
-            { PacketType.Req_End_Campaign_Battle,      EndCampaignBattle },
-            { PacketType.Req_Request_Campaign_Reward,  CampaignReward },
-            { PacketType.Req_Giveup_Campaign,          (s, req, res) => s.Account.ProgressUID = 0 },
-
-            // the other battles: a new progress id each start
-            { PacketType.Req_Start_Special_Campaign,     (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Dungeon,              (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Abyss_Tower,          (s, req, res) => Progress(s.Account, res) },
-            { PacketType.Req_Start_Hero_Tower,           (s, req, res) => Progress(s.Account, res) },
         };
         AddHeroesHandlers();
         AddEquipmentHandlers();
@@ -77,6 +61,7 @@ public partial class ServerHandlers
         AddSocialHandlers();
         AddConquestHandlers();
         AddShopHandlers();
+        AddBattlesHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -168,6 +153,7 @@ public partial class ServerHandlers
         res["lre"] = false;
         a.AddGoods(res);
         a.AddShop(res);
+        res["skip"] = a.Item((int)ItemIndexType.SKIP_TICKET);
         res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
@@ -249,83 +235,6 @@ public partial class ServerHandlers
         res["lock"] = card.Lock;
     }
 
-    // The stand-in's amounts, which no table of the client holds: a gold or exp event's, a won
-    // battle's, and an energy event's.
-    const int EventGold = 100, EventExp = 50, BattleGold = 50, BattleExp = 20, EventEnergy = 5;
-
-    void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
-    {
-        Progress(s.Account, res);
-        s.Account.CampaignIndex = (int)req["campaign_index"];
-        res["used_cp"] = 0;
-        // one event a slot of the route (the placeholder route has eleven): gold, a battle, exp,
-        // energy, a battle, a battle, then empty slots
-        s.Account.CampaignEvents = new[] { 1, 21, 2, 3, 21, 21, 0, 0, 0, 0, 0 };
-        res["cam_events"] = new JsonArray(s.Account.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
-    }
-
-    /// <summary> The route's next event (step s counts its events from 1): what it gives. </summary>
-    void UpdateCampaign(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        int[] events = a.CampaignEvents.Where(t => t != 0).ToArray();
-        int step = (int)req["s"];
-        switch (step >= 1 && step <= events.Length ? (Adventure_EventType)events[step - 1] : Adventure_EventType.eEmpty)
-        {
-            case Adventure_EventType.eGold:
-                a.Gold += EventGold;
-                res["get_gold"] = EventGold;
-                break;
-            case Adventure_EventType.eExp:
-                a.AddExp(EventExp);
-                res["get_exp"] = EventExp;
-                break;
-            case Adventure_EventType.eEnergy:
-                a.Energy += EventEnergy;
-                res["get_cp"] = EventEnergy;
-                break;
-        }
-    }
-
-    // A won battle's gold and exp, and the boss's drop (step 99); the deck's cards with their level
-    // and exp after the battle.
-    void EndCampaignBattle(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        res["result"] = (int)req["result"];
-        if ((int)req["result"] == 1)
-        {
-            a.Gold += BattleGold;
-            a.AddExp(BattleExp);
-            res["get_gold"] = BattleGold;
-            res["get_exp"] = BattleExp;
-            List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.CampaignIndex) : new List<int>();
-            if (drops.Count > 0)
-            {
-                a.BossDrop = drops[mRandom.Next(drops.Count)];
-                res["get_item_type"] = 1;
-                res["get_item_index"] = a.BossDrop;
-                res["get_item_quantity"] = 1;
-            }
-        }
-        res["cards"] = new JsonArray(a.Decks[a.BaseDeck].Select(uid => a.GetCard(uid)).Where(c => c != null)
-            .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = 0 }).ToArray());
-    }
-
-    /// <summary> The chapter cleared, and the boss's card given. </summary>
-    void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
-    {
-        ServerAccount a = s.Account;
-        a.SetCampaignClear(a.CampaignIndex);
-        a.ProgressUID = 0;
-        if (a.BossDrop != 0)
-        {
-            ServerCard card = a.AddCard(a.BossDrop);
-            res["cards"] = new JsonArray(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
-            a.BossDrop = 0;
-        }
-    }
-
     void Progress(ServerAccount a, JsonObject res)
     {
         a.ProgressUID = mNextProgressUid++;
@@ -335,6 +244,7 @@ public partial class ServerHandlers
     /// <summary> The account's totals, under the keys the replies carry them in. </summary>
     static void Totals(ServerAccount a, JsonObject res)
     {
+        res["eta_bp"] = a.RefillKeys(KeyRefill);
         res["level"] = a.Level;
         res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
@@ -348,7 +258,6 @@ public partial class ServerHandlers
         res["total_honor"] = a.Honor;
         res["total_mil"] = a.Mileage;
         res["eta_cp"] = 300;
-        res["eta_bp"] = 300;
         res["eta_kp"] = 300;
     }
 }

@@ -1,0 +1,56 @@
+// Stand-in for the game server's account store, its battles' part: the campaign run in progress
+// (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
+// equipment battles dropped, the keys' refill, the hero tower's climb
+// and the abyss tower's clears.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+public partial class ServerAccount
+{
+    public int CampaignDeck = 1;                                    // the deck of the run in progress
+    public readonly List<int> CampaignCards = new List<int>();      // the cards its route's events found
+    public readonly Dictionary<int, long> SpecialCampaigns = new Dictionary<int, long>();  // found: index, its end (unix seconds)
+    public readonly Dictionary<int, int> SpecialClears = new Dictionary<int, int>();       // their clears
+    public int SpecialIndex, BossBattle;                            // the special campaign in progress (0 none), the run's boss battle
+    public int[][] SpecialGains = new int[0][];                     // its route's gains a slot: item and count
+    public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
+    public readonly List<JsonObject> Equipment = new List<JsonObject>();   // the equipment dropped, as the replies list it
+    public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
+    public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
+    public List<long> TowerDeck = new List<long>();                 // its battle's heroes
+    public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
+    public int AbyssSeason = -1, AbyssIndex;                       // the abyss tower's season, the floor in progress
+    public readonly int[] AbyssClears = new int[4];                 // the last floor cleared a difficulty this season (0 none)
+
+    /// <summary>
+    /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);
+    /// the seconds to the next key.
+    /// </summary>
+    public int RefillKeys(int seconds)
+    {
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        int max = ServerTables.Value("PcLevelTable", Level, 4);
+        int keys = (int)((now - KeyTime) / seconds);
+        if (Key >= max)
+            KeyTime = now;
+        else
+        {
+            Key = Math.Min(max, Key + keys);
+            KeyTime += keys * (long)seconds;
+        }
+        return (int)(seconds - (now - KeyTime));
+    }
+
+    /// <summary> The cards of a deck, its empty slots left out. </summary>
+    public List<ServerCard> DeckCards(int deckNum)
+    {
+        List<ServerCard> cards = new List<ServerCard>();
+        List<long> deck;
+        if (Decks.TryGetValue(deckNum, out deck))
+            foreach (long uid in deck)
+                if (GetCard(uid) != null)
+                    cards.Add(GetCard(uid));
+        return cards;
+    }
+}
