@@ -27,7 +27,7 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Check_New] = CheckNew;
         mTable[PacketType.Req_Get_GiftBox] = (s, req, res) => { MailLevelGifts(s.Account); res["gifts"] = new JsonArray(s.Account.Mailbox.Select(g => (JsonNode)g.ToJson()).ToArray()); };
         mTable[PacketType.Req_Take_Gift] = TakeGift;
-        mTable[PacketType.Req_Request_Levelup_Reward] = (s, req, res) => MailLevelGifts(s.Account);
+        mTable[PacketType.Req_Request_Levelup_Reward] = (s, req, res) => { JsonArray opened = new JsonArray(); MailLevelGifts(s.Account, opened); res["items"] = opened; };
         mTable[PacketType.Req_Send_Present] = SendPresent;
         mTable[PacketType.Req_Get_Alliance_List] = AllianceList;
         mTable[PacketType.Req_Ask_Alliance] = AskAlliance;
@@ -62,18 +62,28 @@ public partial class ServerHandlers
         res["buff"] = new JsonArray(a.Buffs.Select(b => (JsonNode)new JsonObject { ["bi"] = b.Key, ["rs"] = (int)(b.Value - DateTime.UtcNow).TotalSeconds }).ToArray());
     }
 
-    /// <summary> Each level reached since the last: its PcLevelTable gift (an item, a buff, a box or a hero) by mail. </summary>
-    static void MailLevelGifts(ServerAccount a)
+    /// <summary> Each level reached since the last: its PcLevelTable gift (an item, a buff or a hero) by mail, or its box opened. </summary>
+    void MailLevelGifts(ServerAccount a, JsonArray opened = null)
     {
         while (a.GiftedLevel < a.Level)
         {
-            int[] gift = ServerTables.LevelGift(++a.GiftedLevel);
+            int[] gift = ServerTables.LevelGift(a.GiftedLevel + 1);
+            if ((PcLevelInfo.GiftType)gift[0] == PcLevelInfo.GiftType.RANDOM_BOX)
+            {
+                // a box of equipment (RandomBoxTable) is opened by the level-up's reward, which shows
+                // its piece: it waits for that request, and the piece joins the account's equipment
+                if (opened == null)
+                    return;
+                List<int> equips = ServerTables.BoxEquips(ServerTables.Row("RandomBoxTable", gift[1]));
+                opened.Add(a.AddEquip(equips[mRandom.Next(equips.Count)]).Write(new JsonObject { ["l"] = ++a.GiftedLevel }));
+                continue;
+            }
+            a.GiftedLevel++;
             S_GiftInfo.GiftType type;
             switch ((PcLevelInfo.GiftType)gift[0])
             {
                 case PcLevelInfo.GiftType.ITEM: type = S_GiftInfo.GiftType.ITEM; break;
                 case PcLevelInfo.GiftType.BUFF: type = S_GiftInfo.GiftType.BUFF; break;
-                case PcLevelInfo.GiftType.RANDOM_BOX: type = S_GiftInfo.GiftType.RANDOM_BOX; break;
                 case PcLevelInfo.GiftType.HERO: type = S_GiftInfo.GiftType.HERO; break;
                 default: continue;
             }

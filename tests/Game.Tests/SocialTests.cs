@@ -199,6 +199,30 @@ public class SocialTests
 	}
 
 	/// <summary>
+	/// A level whose gift is a box of equipment (PcLevelTable's level 10) opens it with the
+	/// level-up's reward: the box shows its piece, which the account keeps.
+	/// </summary>
+	[Fact]
+	public void ALevelsBoxOfEquipmentOpensWithTheLevelUpsReward()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.Server.Handlers.StartLevel = 9;
+			server.SignIn("Alice");
+			ServerAccount a = server.Account;
+			a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Dev_Only0, 0, (int)ItemIndexType.EXP, ServerTables.LevelExp(10) - a.Exp, "GM");
+			MailBoxUI mail = OpenMailBox();
+			MailBox_Item exp = null;
+			Assert.True(RunUntil(() => (exp = Row<MailBox_Item>(mail, "GM")) != null));
+			exp.Click_Recv();
+			TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
+			Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
+			Assert.Equal(10, User.Level);
+			Assert.Single(a.Equips);
+		}
+	}
+
+	/// <summary>
 	/// A buff the account holds (as the campaign's buff event gives it) comes with the new-check
 	/// on the main screen and shows in its buff list with the time left.
 	/// </summary>
