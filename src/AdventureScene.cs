@@ -65,6 +65,8 @@ public class AdventureScene : SceneBase
 		AdventureUI uiAdventure = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.AdventureUI) as AdventureUI;
 		if (TempValue.IsAutoPlay)
 		{
+			// An auto-played run walks its map by itself, as its battles fight by themselves (BattleUI).
+			OptionConfig.IsADAuto = true;
 			AutoPlayUI uiAuto = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.AutoPlayUI) as AutoPlayUI;
 			uiAuto.SetUI();
 		}

@@ -16,6 +16,8 @@ public class AutoPlayManager : MonoSingleton<AutoPlayManager>
 	private List<EventData> mGetItemList = new List<EventData>();
 	private Dictionary<long, int> mSaveCardLevel = new Dictionary<long, int>();
 
+	public List<EventData> GetItemList { get { return mGetItemList; } }
+
 	public void AddGetItem(EventData data)
 	{
 		mGetItemList.Add(data);

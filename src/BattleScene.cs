@@ -61,6 +61,7 @@ public class BattleScene : SceneBase
 		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.BattleHudUI, true);
 		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.BattleResultUI, true);
 		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.BattleStopUI, true);
+		MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.AdventureResultUI, true);
 		// An equipment dungeon goes on to its boss with the same cards: BossBattleScene, already
 		// loaded by then, ends that battle.
 		if (BossBattleScene.Instance == null)

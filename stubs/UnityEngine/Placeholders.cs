@@ -24,7 +24,8 @@
 //   - The prefab's data file (Resources/<path>.prefab) may say more of it, a line each:
 //       children Type N     GetComponentsInChildren<Type> under it that finds none adds N children
 //       count field N       an array or List field under it gets N elements (the 5 above)
-//       value field VALUE   the prefab's component's serialized field holds VALUE
+//       value field VALUE   the prefab's component's serialized field holds VALUE (field.member:
+//                           that member of the component in the field, or of each in its array)
 //       event Clip Method [Arg]   an animation event (see Components.cs) Children's components are filled
 //     the same way, to 3 levels under the component that asked and never again
 //     for a type already being filled further up (so there is no endless nesting). Fields of an
@@ -61,11 +62,17 @@ namespace UnityEngine
 			return go;
 		}
 
-		// A "value field VALUE" line: the serialized field of the prefab's component set from its text.
+		// A "value field VALUE" line: the serialized field of the prefab's component set from its text;
+		// "value field.member VALUE" sets that member of the component the field holds (of each one,
+		// for an array).
 		static void SetValue(Component c, string field, string value)
 		{
+			int dot = field.IndexOf('.');
 			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))
 			{
+				if (dot >= 0 && Cloner.FieldName(f) == field.Substring(0, dot))
+					foreach (object o in f.GetValue(c) as IEnumerable ?? new[] { f.GetValue(c) })
+						SetValue((Component)o, field.Substring(dot + 1), value);
 				if (Cloner.FieldName(f) != field) continue;
 				Type ft = f.FieldType;
 				f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
