@@ -77,6 +77,7 @@ public partial class ServerHandlers
         };
         AddHeroesHandlers();
         AddEventsHandlers();
+        AddSocialHandlers();
     }
 
     /// <summary> The reply to one request (its type + 1 is written by the caller). </summary>
@@ -124,6 +125,7 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
         session.Account = account;
