@@ -168,7 +168,7 @@ public partial class ServerHandlers
         res["lard"] = 0;
         res["lre"] = false;
         a.AddGoods(res);
-        res["vl"] = 0;
+        res["vl"] = a.VipLevel;
         res["vp"] = 0;
         res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());

@@ -35,6 +35,66 @@ public class AutoPlayTests
 		server.SignIn(nick, true);
 	}
 
+	/// <summary>
+	/// A cleared chapter's auto play stays locked until the account reaches VIP level 1; then
+	/// AutoSettingUI's radio toggles turn it on for two runs: the chapter is played twice over (the
+	/// first run's result closed under the second), the state panel shows the two wins and the
+	/// gold gained, and the stop leaves for the campaign's list without the result.
+	/// </summary>
+	[Fact]
+	public void AutoPlayRepeatsTheChapterTwiceShowsItsStateAndStops()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignInCleared(server, "Auto");
+			Assert.True(Find<Transform>(OpenReady(), "goLockAuto").gameObject.activeSelf);
+			// VIP level 1 set on the account as test setup, until the shop's real-money purchase lands
+			server.Account.VipLevel = 1;
+			server.SignIn("Auto", true);
+			BattleReadyUI ready = OpenReady();
+			Assert.False(Find<Transform>(ready, "goLockAuto").gameObject.activeSelf);
+
+			ready.Click_AutoSetting();
+			AutoSettingUI setting = GameHost.GetUI<AutoSettingUI>(UI_ID.AutoSettingUI);
+			UIToggle on = Find<UIToggle>(setting, "toggleAutoStart0"), off = Find<UIToggle>(setting, "toggleAutoStart1");
+			Assert.True(off.value && !on.value);
+			on.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			setting.Toggle_AutoStart();
+			Assert.True(on.value && !off.value);
+			Find<UIInput>(setting, "inputCount").value = "2";
+			setting.Submit_SetCount();
+			setting.Click_Confirm();
+			int gold = server.Account.Gold;
+			ready.Click_BattleStart();
+
+			int results = 0;
+			bool shown = false;
+			Assert.True(ServerFixture.RunUntil(() =>
+			{
+				bool result = GameHost.IsOpen(UI_ID.AdventureResultUI);
+				Assert.False(result && GameHost.IsOpen(UI_ID.AdventureUI));
+				if (result && !shown)
+					results++;
+				shown = result;
+				return GameHost.IsOpen(UI_ID.AutoPlayStateUI);
+			}, 600f));
+			Assert.Equal(2, results);
+			Assert.False(TempValue.IsAutoPlay);
+			Assert.False(GameHost.IsOpen(UI_ID.AutoPlayUI));
+			AutoPlayStateUI state = GameHost.GetUI<AutoPlayStateUI>(UI_ID.AutoPlayStateUI);
+			Assert.Equal("2/2", Find<UILabel>(state, "lbAutoCount").text);
+			Assert.Equal("2", Find<UILabel>(state, "lbWinCount").text);
+			Assert.Equal("0", Find<UILabel>(state, "lbLoseCount").text);
+			Assert.Equal(Utility.InsertComma(server.Account.Gold - gold), Find<UILabel>(state, "lbGold").text);
+
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			state.Event_ESC();
+			GameHost.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Stop();
+			Assert.True(ServerFixture.RunUntil(() => MonoSingleton<SceneManager>.Instance.GetCurrScene == SceneManager.SceneType.MainScene && GameHost.IsOpen(UI_ID.CampaignUI), 30f));
+			Assert.False(GameHost.IsOpen(UI_ID.AdventureResultUI));
+		}
+	}
+
 	/// <summary> The HP of every card on the field, which each blow of the battle changes. </summary>
 	static int FieldHP()
 	{
