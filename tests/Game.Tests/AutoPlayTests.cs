@@ -36,6 +36,22 @@ public class AutoPlayTests
 	}
 
 	/// <summary>
+	/// VIP level 1 reached as a player reaches it: the shop's 550 diamonds (entry 102) bought for
+	/// real money, the store's purchase being the test's own.
+	/// </summary>
+	static void BuyVipLevel()
+	{
+		GameHost.GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Shop();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI) && MonoSingleton<UserInfo>.Instance.ShopList.Count > 0, 10f));
+		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+		shop.SetTab(ShopType.eCashShop);
+		Billing.SetPurchase(new GooglePurchase { orderId = "order-auto", productId = ShopTable.GetShopInfo(102).pid, purchaseToken = "token-auto" });
+		shop.GetComponentsInChildren<Shop_Item_Charge>(false).First(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 102).Click_ShopItem();
+		Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.VIPInfo.VipLevel == 1, 10f));
+		MonoSingleton<UIManager>.Instance.GoHome();
+	}
+
+	/// <summary>
 	/// A cleared chapter's auto play stays locked until the account reaches VIP level 1; then
 	/// AutoSettingUI's radio toggles turn it on for two runs: the chapter is played twice over (the
 	/// first run's result closed under the second), the state panel shows the two wins and the
@@ -48,9 +64,8 @@ public class AutoPlayTests
 		{
 			SignInCleared(server, "Auto");
 			Assert.True(Find<Transform>(OpenReady(), "goLockAuto").gameObject.activeSelf);
-			// VIP level 1 set on the account as test setup, until the shop's real-money purchase lands
-			server.Account.VipLevel = 1;
-			server.SignIn("Auto", true);
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.BattleReadyUI);
+			BuyVipLevel();
 			BattleReadyUI ready = OpenReady();
 			Assert.False(Find<Transform>(ready, "goLockAuto").gameObject.activeSelf);
 
