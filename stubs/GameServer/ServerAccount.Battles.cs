@@ -15,7 +15,6 @@ public partial class ServerAccount
     public int SpecialIndex, BossBattle;                            // the special campaign in progress (0 none), the run's boss battle
     public int[][] SpecialGains = new int[0][];                     // its route's gains a slot: item and count
     public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
-    public readonly List<JsonObject> Equipment = new List<JsonObject>();   // the equipment dropped, as the replies list it
     public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
     public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
     public List<long> TowerDeck = new List<long>();                 // its battle's heroes

@@ -15,8 +15,8 @@ public partial class ServerHandlers
     // map's MAX_STEP) and the chance in a hundred of a slot's EVENT and SPECIAL_EVENT events.
     const int EventGold = 100, EventExp = 50, EventEnergy = 5, EventKey = 1, BattleGold = 50, BattleExp = 20, BattleHeroExp = 500;
     const int RouteSlots = 6, EventChance = 20, SpecialChance = 10;
-    // A key's refill time in seconds; an equipment drop's main option (type and value).
-    const int KeyRefill = 300, DropOption = 1, DropOptionValue = 10;
+    // A key's refill time in seconds.
+    const int KeyRefill = 300;
 
     // The dungeons' tables by DungeonType (the same leading columns: index, type, difficulty,
     // name, keys, continue item and count, phases, three enemy groups, then the rewards).
@@ -395,10 +395,9 @@ public partial class ServerHandlers
         HeroExp(a, BattleHeroExp * phases, res);
         if (a.DungeonType == (int)DungeonType.EQUIP)
         {
-            List<int> drops = new[] { 11, 14, 17, 20 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
-            JsonObject equip = new JsonObject { ["euid"] = a.NextUid++, ["ei"] = drops[mRandom.Next(drops.Count)], ["mot"] = DropOption, ["mov"] = DropOptionValue };
-            a.Equipment.Add(equip);
-            res["equipments"] = new JsonArray(equip.DeepClone());
+            List<int> drops = new[] { 11, 14, 17, 20, 23 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
+            ServerEquip equip = a.AddEquip(drops[mRandom.Next(drops.Count)]);
+            res["equipments"] = new JsonArray(equip.Write(new JsonObject()));
             return;
         }
         int item = ServerTables.Value(table, a.DungeonIndex, 11);

@@ -21,6 +21,12 @@ public static class Billing
         mOwned.Add(purchase);
     }
 
+    /// <summary> Test hook: a new device, whose store holds none of the last one's purchases. </summary>
+    public static void Clear()
+    {
+        mOwned.Clear();
+    }
+
     /// <summary> Calls back with the owned, unconsumed purchases. </summary>
     public static void QueryInventory(Action<List<GooglePurchase>> callback)
     {

@@ -28,11 +28,15 @@
 //       children Type N     GetComponentsInChildren<Type> under it that finds none adds N children
 //       count field N       an array or List field under it gets N elements (the 5 above)
 //       value field VALUE   the prefab's component's serialized field holds VALUE (field.member:
-//                           that member of the component in the field, or of each in its array)
+//                           that member of the component in the field, or of each in its array;
+//                           an array's VALUE has its elements apart by commas). A scene's data file
+//                           (Resources/<scene>.prefab) may give values as well, and Type.field a
+//                           field of another component that the scene's object carries.
 //       event Clip Method [Arg]   an animation event (see Components.cs)
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -74,9 +78,21 @@ namespace UnityEngine
 					foreach (object o in f.GetValue(c) as IEnumerable ?? new[] { f.GetValue(c) })
 						SetValue((Component)o, field.Substring(dot + 1), value);
 				if (Cloner.FieldName(f) != field) continue;
-				Type ft = f.FieldType;
-				f.SetValue(c, ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture));
+				f.SetValue(c, f.FieldType.IsArray ? Values(f.FieldType.GetElementType(), value.Split(',')) : Value(f.FieldType, value));
 			}
+		}
+
+		// A value's text as a bool, number, enum or string; an array's, its elements apart by commas.
+		static object Value(Type type, string value)
+		{
+			return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		static Array Values(Type type, string[] values)
+		{
+			Array arr = Array.CreateInstance(type, values.Length);
+			for (int i = 0; i < values.Length; i++) arr.SetValue(Value(type, values[i]), i);
+			return arr;
 		}
 
 		// The count a "children Type N" or "count field N" line of the prefab data gives, or the default.
@@ -105,7 +121,15 @@ namespace UnityEngine
 			go.mPlaceholder = true;
 			string typeName = Resources.PrefabComponentName(name) ?? name;
 			Type t = Engine.FindComponentType(typeName);
-			if (t != null) Add(go, t);
+			Component c = t != null ? Add(go, t) : null;
+			if (c != null)
+				foreach (string[] words in Resources.PrefabData(name, "value"))
+				{
+					// Type.field: a field of another component the scene's object carries
+					int dot = words[0].IndexOf('.');
+					Type other = dot > 0 && Cloner.SerializedFields(t).All(f => Cloner.FieldName(f) != words[0].Substring(0, dot)) ? Engine.FindComponentType(words[0].Substring(0, dot)) : null;
+					SetValue(other != null ? go.GetComponent(other) : c, other != null ? words[0].Substring(dot + 1) : words[0], words[1]);
+				}
 			go.SetActive(true);
 			return go;
 		}

@@ -109,46 +109,4 @@ public class AutoPlayTests
 			Assert.False(GameHost.IsOpen(UI_ID.AdventureResultUI));
 		}
 	}
-
-	/// <summary> The HP of every card on the field, which each blow of the battle changes. </summary>
-	static int FieldHP()
-	{
-		return MonoSingleton<BattleManager>.Instance.GetCardList.Values.Sum(c => c.HP);
-	}
-
-	/// <summary>
-	/// The battle's stop button pauses it: time stands still and no blow falls however long it
-	/// waits; the back key resumes it at the battle's speed and the blows go on.
-	/// </summary>
-	[Fact]
-	public void ABattleIsPausedAndResumed()
-	{
-		using (ServerFixture server = new ServerFixture())
-		{
-			server.SignIn("Pause");
-			OptionConfig.IsADAuto = true;
-			OptionConfig.IsBattleAuto = true;
-			OpenReady().Click_BattleStart();
-			Assert.True(ServerFixture.RunUntil(() =>
-			{
-				AdventureUI map = GameHost.GetUI<AdventureUI>(UI_ID.AdventureUI);
-				if (map != null && map.IsOpen && Find<UILabel>(map, "lbProgress").text == MessageManager.GetMessage(MessageID.eBattleReady_Start))
-					map.GetInfo.Click_Process();
-				return GameHost.IsOpen(UI_ID.BattleUI) && SingletonList.IsExist<BattleManager>()
-					&& MonoSingleton<BattleManager>.Instance.GetCardList.Values.Any(c => c.IsEnemy && c.HP > 0 && c.HP < c.GetUserCardInfo.TotalStatus.hp);
-			}, 120f));
-
-			GameHost.GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
-			Assert.True(GameHost.IsOpen(UI_ID.BattleStopUI));
-			Assert.Equal(0f, Time.timeScale);
-			int hp = FieldHP();
-			GameHost.Run(20f);
-			Assert.Equal(hp, FieldHP());
-
-			MonoSingleton<UIManager>.Instance.BackSpaceEvent();
-			Assert.False(GameHost.IsOpen(UI_ID.BattleStopUI));
-			Assert.Equal(OptionConfig.BattleSpeed, Time.timeScale);
-			Assert.True(ServerFixture.RunUntil(() => FieldHP() != hp, 30f));
-		}
-	}
 }

@@ -76,6 +76,37 @@ public class CampaignTests
 	}
 
 	/// <summary>
+	/// A battle paused from BattleUI's stop (BattleStopUI) holds still, its time stopped; closed,
+	/// it goes on at the chosen speed to the run's result.
+	/// </summary>
+	[Fact]
+	public void ABattleIsPausedAndResumed()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			DungeonTests.SignIn(server, 1);
+			bool paused = false;
+			Assert.True(BattleTests.RunChapter(() =>
+			{
+				if (paused || !BattleTests.IsOpen(UI_ID.BattleUI) || !SingletonList.IsExist<BattleManager>() || BattleTests.First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				paused = true;
+				BattleManager bm = MonoSingleton<BattleManager>.Instance;
+				BattleTests.GetUI<BattleUI>(UI_ID.BattleUI).Click_Stop();
+				Assert.True(BattleTests.IsOpen(UI_ID.BattleStopUI));
+				Assert.Equal(0f, Time.timeScale);
+				int turns = bm.GetTurnCount;
+				GameHost.Run(3f);
+				Assert.Equal(turns, bm.GetTurnCount);
+				BattleTests.GetUI<BattleStopUI>(UI_ID.BattleStopUI).Event_ESC();
+				Assert.Equal(OptionConfig.BattleSpeed, Time.timeScale);
+			}));
+			Assert.True(paused);
+			Assert.True(User.IsCampaignClear(1, 1, 1));
+		}
+	}
+
+	/// <summary>
 	/// A cleared chapter completed at once from BattleReadyUI for a skip ticket and its energy:
 	/// ImmediatelyCompleteUI shows the run's gains, the boss's card among them; with no ticket left
 	/// the server refuses it.

@@ -107,4 +107,27 @@ public class DungeonTests
 			AssertDrop(account, dungeon);
 		}
 	}
+
+	/// <summary>
+	/// The equipment dungeon: its five drops shown, its first phase won, its boss's phase goes on in
+	/// the boss battle's scene (BattleScene's and BossBattleScene's data name the bosses and maps).
+	/// </summary>
+	[Fact]
+	public void TheEquipmentDungeonGoesOnToItsBossBattle()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignIn(server, GameInfoTable.EQUIP_DUNGEON_LIMIT);
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
+			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_EquipDungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.EquipDungeonSelectUI), 10f));
+			BattleTests.GetUI<EquipDungeonSelectUI>(UI_ID.EquipDungeonSelectUI).OnClick_Ancient();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonUI), 10f));
+			BattleTests.GetUI<DungeonUI>(UI_ID.DungeonUI).GetComponentsInChildren<Dungeon_Equip>(true)[0].OnClick_BattleReady();
+			Assert.Equal(DungeonType.EQUIP, TempValue.SelectDungeonInfo.type);
+			BattleTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
+			Assert.True(BattleTests.Play(null, () => BossBattleScene.Instance != null));
+		}
+	}
 }

@@ -31,7 +31,7 @@ public static class GameHost
     /// <summary>
     /// A clean world with no scene loaded. Resets the statics the game keeps across a scene load:
     /// SingletonList, GameManager.AppState, TempValue, OptionConfig's content flags and push hours,
-    /// and the analytics record. Scene statics (IntroScene's instance) are set again when the
+    /// the analytics record and, on a new device, the store's purchases. Scene statics (IntroScene's instance) are set again when the
     /// scene loads.
     /// </summary>
     public static void Reset(bool keepData = false)
@@ -71,6 +71,8 @@ public static class GameHost
 
         Analytics.Screens.Clear();
         Analytics.Events.Clear();
+        if (keepData == false)
+            Billing.Clear();
     }
 
     public static void Frame()
