@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Equipment: the tutorial's gift, wearing a piece on a hero and taking it off, upgrading and
+/// Equipment: the tutorial's gift and the shop's equipment entry, wearing a piece on a hero and taking it off, upgrading and
 /// selling it, through HeroUI's equipment tab against the server stand-in, all of it kept in the
 /// server's account; the tab's refusal to take a piece off into a full bag; StuffUI's materials.
 /// </summary>
@@ -89,6 +89,26 @@ public class EquipmentTests
 			ServerEquip gift = Assert.Single(server.Account.Equips);
 			Assert.Equal(gift.Index, User.EquipList[gift.Uid].EquipIndex);
 			Assert.Equal(gift.MainValue, User.EquipList[gift.Uid].mainOptionValue);
+		}
+	}
+
+	[Fact]
+	public void TheShopsEquipmentEntry_SellsAPieceKeptInTheAccount()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Shop");
+			ShopUI shop = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.ShopUI, UI_ID.MainUI) as ShopUI;
+			shop.SetTab(ShopType.eEquip);
+			Assert.True(ServerFixture.RunUntil(() => shop.GetComponentsInChildren<Shop_Item_Equip>(true).Any(i => i.GetCurrInfo != null), 10f));
+			Shop_Item_Equip entry = shop.GetComponentsInChildren<Shop_Item_Equip>(true).First(i => i.GetCurrInfo != null);
+			int cash = server.Account.Cash;
+			entry.Click_ShopItem();
+			Confirm(() => GameHost.IsOpen(UI_ID.ShopGachaEquipmentUI));
+			ServerEquip piece = Assert.Single(server.Account.Equips);
+			Assert.Equal(piece.Index, User.EquipList[piece.Uid].EquipIndex);
+			Assert.Equal(cash - (int)entry.GetCurrInfo.price_value, server.Account.Cash);
+			Assert.Equal(server.Account.Cash, User.Cash);
 		}
 	}
 
