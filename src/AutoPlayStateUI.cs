@@ -2,30 +2,30 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The summary of an auto-play chain, shown when it ends or on AutoPlayUI's state button: its wins
-/// and losses, the gold and exp gained, each hero of the base deck with its level change since the
-/// chain began, and the items found.
+/// The state of an auto-play chain as AutoPlayManager keeps it: runs played of the repeats set,
+/// wins and losses, the gold and experience gained, each base-deck hero's level against the one
+/// it began with, and the items found. It is opened during the chain (AutoPlayUI) and at its end,
+/// just before AutoPlayUI's Destroy ends the manager, so everything is read when it opens.
 /// </summary>
 public class AutoPlayStateUI : UIBase
 {
-	[SerializeField]
-	private UILabel lbWinCount = null;
-	[SerializeField]
-	private UILabel lbLoseCount = null;
-	[SerializeField]
-	private UILabel lbGold = null;
-	[SerializeField]
-	private UILabel lbExp = null;
+	[SerializeField] private UILabel lbAutoCount;
+	[SerializeField] private UILabel lbWinCount;
+	[SerializeField] private UILabel lbLoseCount;
+	[SerializeField] private UILabel lbGold;
+	[SerializeField] private UILabel lbExp;
 
-	[SerializeField]
-	private AutoPlayState_Card[] scCards = null;
-	[SerializeField]
-	private AutoPlayState_Get_Set scGetItems = null;
+	[SerializeField] private UIGrid gridCardRoot;
+	[SerializeField] private AutoPlayState_Get_Set scGetSet;
+
+	private AutoPlayState_Card[] mCardList;
 
 	public override void Create()
 	{
 		base.Create();
-		scGetItems.Create();
+
+		mCardList = gridCardRoot.GetComponentsInChildren<AutoPlayState_Card>(true);
+		scGetSet.Create();
 	}
 
 	public override void Open()
@@ -33,27 +33,34 @@ public class AutoPlayStateUI : UIBase
 		base.Open();
 
 		AutoPlayManager autoPlay = MonoSingleton<AutoPlayManager>.Instance;
+
+		// Runs played over the repeats set, e.g. 3 of 10 shows "3/10".
+		lbAutoCount.text = string.Format("{0}/{1}", autoPlay.MaxAutoCount - TempValue.AutoPlayCount, autoPlay.MaxAutoCount);
 		lbWinCount.text = autoPlay.WinCount.ToString();
 		lbLoseCount.text = autoPlay.LoseCount.ToString();
 		lbGold.text = Utility.InsertComma(autoPlay.GetGold);
 		lbExp.text = Utility.InsertComma(autoPlay.GetExp);
 
-		// 덱 영웅
-		List<long> deck = MonoSingleton<UserInfo>.Instance.GetBaseDeck();
-		for (int i = 0; i < scCards.Length; ++i)
+		// Deck slot i maps to card widget i; an id of 0 marks an empty slot and hides its widget.
+		List<long> baseDeck = MonoSingleton<UserInfo>.Instance.GetBaseDeck();
+		for (int i = 0; i < baseDeck.Count; i++)
 		{
-			UserCardInfo card = (i < deck.Count) ? MonoSingleton<UserInfo>.Instance.GetCard(deck[i]) : null;
-			NGUITools.SetActive(scCards[i].gameObject, card != null);
-			if (card != null)
-				scCards[i].Set_Card(card);
-		}
+			if (baseDeck[i] == 0)
+			{
+				NGUITools.SetActive(mCardList[i].gameObject, false);
+				continue;
+			}
 
-		// 획득 아이템
-		scGetItems.Clear();
-		List<EventData> items = autoPlay.GetItemList;
-		for (int i = 0; i < items.Count; ++i)
+			NGUITools.SetActive(mCardList[i].gameObject, true);
+			mCardList[i].Set_Card(MonoSingleton<UserInfo>.Instance.GetCard(baseDeck[i], false));
+		}
+		gridCardRoot.Reposition();
+
+		// Items past the set's slots are not shown.
+		scGetSet.Clear();
+		for (int i = 0; i < autoPlay.GetItemList.Count; i++)
 		{
-			scGetItems.AddGetItem(i, items[i]);
+			scGetSet.AddGetItem(i, autoPlay.GetItemList[i]);
 		}
 	}
 }
