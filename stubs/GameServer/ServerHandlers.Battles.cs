@@ -163,6 +163,9 @@ public partial class ServerHandlers
                 res["ei"] = buffs[mRandom.Next(buffs.Count)];
                 a.AddBuff((int)res["ei"]);
                 break;
+            case Adventure_EventType.eBlackMarket:
+                a.StartHiddenShop();
+                break;
             case Adventure_EventType.eCard:
                 List<int> heroes = ServerTables.Heroes();
                 a.CampaignCards.Add(heroes[mRandom.Next(heroes.Count)]);
@@ -252,6 +255,7 @@ public partial class ServerHandlers
             cards.Add(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
         }
         res["cards"] = cards;
+        res["eta_hs"] = a.HiddenShopSeconds;
         a.BossDrop = 0;
         a.CampaignCards.Clear();
         if (a.CampaignEvents.Contains((int)Adventure_EventType.eSpecialAdv))
