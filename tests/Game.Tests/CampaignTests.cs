@@ -67,7 +67,8 @@ public class CampaignTests
 			}));
 			BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Retry();
 			BattleTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
-			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.AdventureResultUI), 10f));
+			// (the retry's cost plays in real time before it is asked for, so the wait is long)
+			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.AdventureResultUI), 60f));
 			Assert.Equal(0, account.Item((int)ItemIndexType.SKIP_TICKET));
 			Assert.Equal(0, User.CampaignImmediatelyCount);
 			Assert.True(BattleTests.Play(null));
