@@ -68,6 +68,13 @@ public sealed class ServerFixture : IDisposable
         Assert.True(RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 60f));
     }
 
+    /// <summary> The notice pages a sign-in opens, closed one by one as the player would. </summary>
+    public static void CloseNotices()
+    {
+        while (RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 2f))
+            GameHost.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
+    }
+
     /// <summary> The account the last sign-in reached on this server. </summary>
     public ServerAccount Account
     {

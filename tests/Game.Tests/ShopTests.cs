@@ -289,8 +289,7 @@ public class ShopTests
 			server.Account.LastMainDay = System.DateTime.UtcNow.Date.AddDays(-1);
 			server.SignIn("Vip", true);
 			// the day's notices first
-			while (ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 2f))
-				GameHost.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
+			ServerFixture.CloseNotices();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.VipDailyGiftUI), 10f));
 			Assert.Equal(1, User.VIPInfo.VipLevel);
 

@@ -157,6 +157,22 @@ public class SocialTests
 	}
 
 	/// <summary>
+	/// Exp mailed to the account and taken from the mailbox, which stays open: the level-up it
+	/// brings opens its gift (its tutorial tapped through) on RandomBoxOpenUI.
+	/// </summary>
+	static MailBoxUI LevelUpByMail(ServerAccount a, int exp)
+	{
+		a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Dev_Only0, 0, (int)ItemIndexType.EXP, exp, "GM");
+		MailBoxUI mail = OpenMailBox();
+		MailBox_Item row = null;
+		Assert.True(RunUntil(() => (row = Row<MailBox_Item>(mail, "GM")) != null));
+		row.Click_Recv();
+		TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
+		Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
+		return mail;
+	}
+
+	/// <summary>
 	/// Exp taken from the mailbox raises the level to 3: UserLevelUpUI asks for the level's reward
 	/// and shows its gift, the mailbox then holds the gifts of levels 2 and 3 (PcLevelTable: 50
 	/// diamonds, a buff), and taking them all gives the diamonds and starts the buff.
@@ -168,14 +184,7 @@ public class SocialTests
 		{
 			server.SignIn("Alice");
 			ServerAccount a = server.Account;
-			a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Dev_Only0, 0, (int)ItemIndexType.EXP, 300, "GM");
-			MailBoxUI mail = OpenMailBox();
-			MailBox_Item exp = null;
-			Assert.True(RunUntil(() => (exp = Row<MailBox_Item>(mail, "GM")) != null));
-			exp.Click_Recv();
-			// the level-up gift's tutorial, tapped through
-			TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
-			Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
+			MailBoxUI mail = LevelUpByMail(a, 300);
 			Assert.Equal(3, User.Level);
 			// closed once its opening has played
 			RandomBoxOpenUI box = GameHost.GetUI<RandomBoxOpenUI>(UI_ID.RandomBoxOpenUI);
@@ -210,13 +219,7 @@ public class SocialTests
 			server.Server.Handlers.StartLevel = 9;
 			server.SignIn("Alice");
 			ServerAccount a = server.Account;
-			a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Dev_Only0, 0, (int)ItemIndexType.EXP, ServerTables.LevelExp(10) - a.Exp, "GM");
-			MailBoxUI mail = OpenMailBox();
-			MailBox_Item exp = null;
-			Assert.True(RunUntil(() => (exp = Row<MailBox_Item>(mail, "GM")) != null));
-			exp.Click_Recv();
-			TutorialManager tutorial = MonoSingleton<TutorialManager>.Instance;
-			Assert.True(RunUntil(() => { if (tutorial.IsPlaying(TutorialType.UserLevelUpGift)) tutorial.StepProcess(); return GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }));
+			LevelUpByMail(a, ServerTables.LevelExp(10) - a.Exp);
 			Assert.Equal(10, User.Level);
 			Assert.Single(a.Equips);
 		}

@@ -15,12 +15,6 @@ public class TouchTests
 		Assert.True(player::Program.Execute("click " + path));
 	}
 
-	static void CloseNotices()
-	{
-		while (ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WebViewUI), 2f))
-			GameHost.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
-	}
-
 	/// <summary>
 	/// A touch on the campaign's first episode hands its item to CampaignUI.Click_EpisodeTab, which
 	/// shows the episode's chapters; a touch on a chapter hands it to Select_Chapter.
@@ -31,7 +25,7 @@ public class TouchTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			server.SignIn();
-			CloseNotices();
+			ServerFixture.CloseNotices();
 			Click("MainUI/scMenu Click_Adventure");
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CampaignUI), 10f));
 			CampaignUI campaign = GameHost.GetUI<CampaignUI>(UI_ID.CampaignUI);
@@ -57,7 +51,7 @@ public class TouchTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			server.SignIn();
-			CloseNotices();
+			ServerFixture.CloseNotices();
 			Click("MainUI/scMenu Click_HeroManagement");
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroUI), 10f));
 			HeroUI hero = GameHost.GetUI<HeroUI>(UI_ID.HeroUI);

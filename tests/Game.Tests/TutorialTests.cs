@@ -152,12 +152,6 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.False(Tutorial.CheckTutorialCondition(TutorialType.EmployHero));
 	}
 
-	static void CloseNotices()
-	{
-		while (ServerFixture.RunUntil(() => NetworkTests.IsOpen(UI_ID.WebViewUI), 2f))
-			NetworkTests.GetUI<WebViewUI>(UI_ID.WebViewUI).OnClick_Back();
-	}
-
 	/// <summary>
 	/// The chapter started from BattleReadyUI played to AdventureResultUI: the map's start pressed
 	/// once, then it walks by itself; the boss's talk skipped, a level-up closed; the first living enemy picked.
@@ -208,7 +202,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 
 		// The first start's notices closed, the intro starts: two talks, then the adventure
 		// button's focus goes on by itself.
-		CloseNotices();
+		ServerFixture.CloseNotices();
 		Assert.True(Tutorial.IsPlaying(TutorialType.Intro));
 		Talk(399101);
 		Overlay.Next();
@@ -292,7 +286,7 @@ public class TutorialTests : IClassFixture<ServerFixture>, IDisposable
 
 		// A second start against the same server starts none of them again.
 		mServer.SignIn("Runner", true);
-		CloseNotices();
+		ServerFixture.CloseNotices();
 		GameHost.Run(2f);
 		Assert.True(NetworkTests.IsOpen(UI_ID.MainUI));
 		Assert.False(Tutorial.IsPlaying(TutorialType.Intro, TutorialType.SetDeck, TutorialType.SetDeck_End, TutorialType.EmployHero_Start, TutorialType.EmployHero));
