@@ -44,7 +44,7 @@ public class CampaignTests
 	}
 
 	/// <summary>
-	/// A battle lost (its heroes, at their top level, struck down to 1 HP at its start) is fought
+	/// A battle lost (its heroes, at their top level, kept at 1 HP and its enemies whole) is fought
 	/// again from AdventureResultUI's retry for the chapter's skip ticket, and the run goes on to
 	/// its clear.
 	/// </summary>
@@ -55,15 +55,14 @@ public class CampaignTests
 		{
 			ServerAccount account = DungeonTests.SignIn(server, 1);
 			GiveSkipTicket(account);
-			bool struck = false;
 			Assert.True(BattleTests.RunChapter(() =>
 			{
-				if (struck || !SingletonList.IsExist<BattleManager>() || BattleTests.First(MonoSingleton<BattleManager>.Instance, true) == null)
+				if (!SingletonList.IsExist<BattleManager>() || BattleTests.First(MonoSingleton<BattleManager>.Instance, true) == null)
 					return;
-				foreach (BattleCard ally in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
-					if (!ally.IsEnemy)
-						ally.HP = 1;
-				struck = true;
+				// the heroes kept at 1 HP and the enemies whole, so the battle is lost whatever the route
+				foreach (BattleCard card in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
+					if (card.HP > 0)
+						card.HP = card.IsEnemy ? card.GetUserCardInfo.TotalStatus.hp : 1;
 			}));
 			BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).Click_Retry();
 			BattleTests.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
