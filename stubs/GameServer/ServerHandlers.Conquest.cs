@@ -172,7 +172,7 @@ public partial class ServerHandlers
             res["get_gold"] = BattleGold;
             res["get_exp"] = BattleExp;
             res["cards"] = new JsonArray(a.Decks[200 + a.WCBattleRegion].Select(a.GetCard).Where(c => c != null)
-                .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = 0 }).ToArray());
+                .Select(c => (JsonNode)new JsonObject { ["cu"] = c.Uid, ["cl"] = c.Level, ["ce"] = c.Exp }).ToArray());
         }
         WCResult(a, result, res);
     }

@@ -140,9 +140,9 @@ public class ConquestTests
 
 	/// <summary>
 	/// The arena (BattleSelectUI's conquest) lists the other account with the defend deck it saved;
-	/// a battle against it is won and a second lost, the opponents are refreshed once and a third
-	/// battle given up: the points, grade and records of both accounts change and show in the
-	/// ranking and on WorldRecordUI.
+	/// a battle against it is won (its heroes keep their exp) and a second lost, the opponents are
+	/// refreshed once and a third battle given up: the points, grade and records of both accounts
+	/// change and show in the ranking and on WorldRecordUI.
 	/// </summary>
 	[Fact]
 	public void WorldConquestBattlesTheOtherAccountsDefendDeck()
@@ -160,7 +160,10 @@ public class ConquestTests
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleReadyUI), 30f));
 			int[] defend = a.Decks[101].Select(uid => a.GetCard(uid)?.Index ?? 0).ToArray();
 			Assert.Equal(defend, MonoSingleton<UserInfo>.Instance.WCInfo.GetOpponent(RegionType.EAST, 0).cards);
+			foreach (ServerCard card in b.Cards)
+				card.Exp = 500;		// the exp of a won campaign battle, kept by the won battle's cards
 			Battle(true);
+			Assert.All(b.Decks[201].Where(uid => uid != 0), uid => Assert.Equal(500, MonoSingleton<UserInfo>.Instance.GetCard(uid).AccumExp));
 			Assert.Equal(defend.Where(i => i != 0), MonoSingleton<OtherUserInfo>.Instance.BaseDeck.Select(uid => MonoSingleton<OtherUserInfo>.Instance.GetCard(uid).CardIndex));
 			ServerWCRegion bEast = b.WCRegion(1), aEast = a.WCRegion(1);
 			Assert.Equal(new[] { 1, 0 }, new[] { bEast.Win, bEast.Lose });
