@@ -1,5 +1,6 @@
-// Stand-in for the game server's shop records of an account: what it bought of each shop entry,
-// its VIP points, its special hires, its real-money transactions and its black market (hidden
+// Stand-in for the game server's shop records of an account: what it bought of each shop entry
+// and when (a count of an earlier period of the entry's purchase limit no longer counts), the
+// gifts of shop entries it can send, its VIP points, its special hires, its real-money transactions and its black market (hidden
 // shop).
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,8 @@ public partial class ServerAccount
     public int VipPoint;
     public int SpecialHires;                // heroes hired at the special hire
     public readonly Dictionary<int, int> Bought = new Dictionary<int, int>();          // shop or package index → times bought
+    public readonly Dictionary<int, DateTime> BoughtTime = new Dictionary<int, DateTime>();    // shop or package index → when last bought
+    public readonly Dictionary<int, int> GiftCounts = new Dictionary<int, int>();      // shop index → its gifts left to send
     public readonly Dictionary<long, int> Transactions = new Dictionary<long, int>();  // registered real-money purchase → its shop or package index
     public long HiddenShopEnd;              // unix seconds the black market closes, 0 before it opens
     public int HiddenShopRefresh;           // its lists bought with cash so far
@@ -33,11 +36,20 @@ public partial class ServerAccount
         return ServerHandlers.HiddenShopTime;
     }
 
+    /// <summary> Times bought in the running period of the entry's purchase limit. </summary>
     public int BoughtCount(int index)
     {
         int count;
+        DateTime time, end;
         Bought.TryGetValue(index, out count);
-        return count;
+        return BoughtTime.TryGetValue(index, out time) && time < ServerTables.ShopPeriod(index, DateTime.UtcNow, out end) ? 0 : count;
+    }
+
+    /// <summary> Count more of the entry bought now. </summary>
+    public void AddBought(int index, int count)
+    {
+        Bought[index] = BoughtCount(index) + count;
+        BoughtTime[index] = DateTime.UtcNow;
     }
 
     /// <summary>
@@ -58,9 +70,11 @@ public partial class ServerAccount
             res["eta_hs"] = HiddenShopSeconds;
     }
 
-    /// <summary> The entries bought, as the shop list's `bi` reads them. </summary>
+    /// <summary> The entries bought and those with gifts to send, as the shop list's `bi` reads them. </summary>
     public JsonArray BoughtJson()
     {
-        return new JsonArray(Bought.Select(b => (JsonNode)new JsonObject { ["ii"] = b.Key, ["t"] = b.Value }).ToArray());
+        return new JsonArray(Bought.Keys.Union(GiftCounts.Keys).Select(i => (JsonNode)new JsonObject {
+            ["ii"] = i, ["t"] = BoughtCount(i), ["ap"] = GiftCounts.GetValueOrDefault(i),
+        }).ToArray());
     }
 }

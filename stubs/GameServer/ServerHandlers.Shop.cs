@@ -12,10 +12,12 @@ public partial class ServerHandlers
     // The stand-in's amounts, which no table of the client holds: the VIP points and mileage a
     // real-money purchase gives a unit of its price, the black market's open time, its slots'
     // prices in gold and diamonds, the energy's next charge after a black market recharge, and the
-    // special hire's time a lineup (from midnight UTC), its heroes and the lineups it schedules.
+    // special hire's time a lineup (from midnight UTC), its heroes and the lineups it schedules,
+    // and the gifts of an entry to send to another player that a purchase of it gives (the shop
+    // list's bi[].ap) where the mailbox hands out what it sells (an item, a hero or a buff).
     public const int HiddenShopTime = 3600;
     const int VipPointsPerCashUnit = 100, MileagePerCashUnit = 10, HiddenShopGold = 2000, HiddenShopCash = 50, EnergyEta = 300;
-    const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2;
+    const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2, GiftsPerPurchase = 1;
 
     void AddShopHandlers()
     {
@@ -46,8 +48,9 @@ public partial class ServerHandlers
 
     /// <summary>
     /// The shop's entries (ShopTable: index, category, VIP points, a real-money price's points for
-    /// the charge entries), the mileage shop's only while its event runs and until it ends, what
-    /// the account bought of them, and the packages on sale.
+    /// the charge entries; a limited entry's time to its limit's reset), the mileage shop's only
+    /// while its event runs and until it ends, what the account bought of them and the gifts of
+    /// them it can send, and the packages on sale.
     /// </summary>
     void ShopItemList(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -58,6 +61,9 @@ public partial class ServerHandlers
                 ["ic"] = int.Parse(r[1]), ["ii"] = int.Parse(r[0]),
                 ["vp"] = IsCash(r) ? CashVipPoints(float.Parse(r[16])) : int.Parse(r[11]),
             };
+            DateTime now = DateTime.UtcNow, end;
+            if (ServerTables.ShopPeriod(int.Parse(r[0]), now, out end) != DateTime.MinValue)
+                entry["eli"] = (int)Math.Ceiling((end - now).TotalSeconds);
             if (r[1] == mileage)
                 entry["ee"] = mileageShop;
             return (JsonNode)entry;
@@ -71,8 +77,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A shop entry bought with the account's goods (ShopTable: product type, index and value,
-    /// VIP points, the VIP level it needs, its purchase limit, the two prices; a set is ten):
-    /// status 1 for an entry it has none of, 2 for too few goods, 3 over the limit, 4 below the
+    /// VIP points, the VIP level it needs, its purchase limit in the limit's running period, the
+    /// two prices; a set is ten), with a gift of it to send where the mailbox hands it out: status 1 for an entry it has none of, 2 for too few goods, 3 over the limit, 4 below the
     /// VIP level.
     /// </summary>
     void PurchaseShopItem(ServerSession s, JsonObject req, JsonObject res)
@@ -143,7 +149,9 @@ public partial class ServerHandlers
                 got.Add(new JsonObject { ["ii"] = product, ["giq"] = value * count, ["tiq"] = a.Item(product) });
                 break;
         }
-        a.Bought[index] = a.BoughtCount(index) + count;
+        a.AddBought(index, count);
+        if (type == ProductType.ITEM || type == ProductType.HERO || type == ProductType.SPECIFIC_HERO || type == ProductType.BUFF)
+            a.GiftCounts[index] = a.GiftCounts.GetValueOrDefault(index) + GiftsPerPurchase;
         a.VipPoint += int.Parse(row[11]) * count;
         if (index == ShopTable.SPECIAL_HIRE_INDEX)
             a.SpecialHires += count;
@@ -214,7 +222,7 @@ public partial class ServerHandlers
         }
         float price = float.Parse(row != null ? row[16] : package[4]);
         int mileage = (int)Math.Round(price * MileagePerCashUnit);
-        a.Bought[index] = a.BoughtCount(index) + 1;
+        a.AddBought(index, 1);
         a.VipPoint += CashVipPoints(price);
         a.Mileage += mileage;
         res["sii"] = index;

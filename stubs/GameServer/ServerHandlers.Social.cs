@@ -144,14 +144,22 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// A shop entry (ShopTable: product type, index and value) sent to another player: it arrives
-    /// by mail from the sender, with the letter, if any, as a gift card of that entry.
+    /// A shop entry (ShopTable: product type, index and value) sent to another player for one of
+    /// the sender's gifts of it: it arrives by mail from the sender, with the letter, if any, as a
+    /// gift card of that entry. Error 1 for no gift of it left or no such player.
     /// </summary>
     void SendPresent(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount to = User((long)req["rui"]);
         int shopIndex = (int)req["sii"];
         string[] row = ServerTables.Row("ShopTable", shopIndex);
+        if (to == null || row == null || s.Account.GiftCounts.GetValueOrDefault(shopIndex) == 0)
+        {
+            res["error"] = 1;
+            return;
+        }
+        if (--s.Account.GiftCounts[shopIndex] == 0)
+            s.Account.GiftCounts.Remove(shopIndex);
         int product = int.Parse(row[5]), value = int.Parse(row[6]);
         S_GiftInfo.GiftType type = S_GiftInfo.GiftType.ITEM;
         switch ((ProductType)int.Parse(row[4]))

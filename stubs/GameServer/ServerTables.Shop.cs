@@ -1,5 +1,7 @@
 // Stand-in for the game server's shop data: the rows it needs of the client's ShopTable,
-// PackageTable, VipTable, HSRefreshTable, ItemTable and CampaignBuffTable.
+// PackageTable, VipTable, HSRefreshTable, ItemTable and CampaignBuffTable, and the periods of
+// ShopTable's purchase limits.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -58,6 +60,29 @@ public static partial class ServerTables
         return Rows("EquipTable").Where(r => r[7] == "1" && (type == 0 || int.Parse(r[2]) == type) && int.Parse(r[4]) >= min && int.Parse(r[4]) <= max)
             .Select(r => int.Parse(r[0])).ToList();
     }
+
+    /// <summary>
+    /// The running period of a shop entry's purchase limit (ShopTable column 13), as the client's
+    /// ShopInfo.MaxRemainTime counts its length: the UTC month, the week from Monday, the day, or
+    /// two of the Monday weeks counted from the epoch's first. Returns its start and gives its end;
+    /// an entry whose limit never resets has no period (DateTime.MinValue).
+    /// </summary>
+    public static DateTime ShopPeriod(int shopIndex, DateTime now, out DateTime end)
+    {
+        string[] row = Row("ShopTable", shopIndex);
+        DateTime monday = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7)), start = DateTime.MinValue;
+        end = DateTime.MinValue;
+        switch (row == null ? ShopInfo.SalesType.NONE : (ShopInfo.SalesType)int.Parse(row[13]))
+        {
+            case ShopInfo.SalesType.MONTH: start = new DateTime(now.Year, now.Month, 1, 0, 0, 0, DateTimeKind.Utc); end = start.AddMonths(1); break;
+            case ShopInfo.SalesType.WEEK: start = monday; end = start.AddDays(7); break;
+            case ShopInfo.SalesType.DAY: start = now.Date; end = start.AddDays(1); break;
+            case ShopInfo.SalesType.WEEK_x2: start = monday.AddDays(-7 * ((monday - FirstMonday).Days / 7 % 2)); end = start.AddDays(14); break;
+        }
+        return start;
+    }
+
+    static readonly DateTime FirstMonday = new DateTime(1970, 1, 5, 0, 0, 0, DateTimeKind.Utc);
 
     /// <summary> Indices of ItemTable's items of that item type (column 3). </summary>
     public static List<int> Items(int itemType)

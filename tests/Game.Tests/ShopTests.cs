@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -307,7 +308,9 @@ public class ShopTests
 
 	/// <summary>
 	/// The honor shop's random box of equipment (RandomBoxTable's box 1) opens on RandomBoxOpenUI
-	/// to a piece of the box's grades, which the account keeps; the box closes once opened.
+	/// to a piece of the box's grades, which the account keeps; the box closes once opened. It is
+	/// sold once a day (ShopTable's purchase limit of type DAY): one bought on an earlier day
+	/// counts no more at the next sign-in, whose list gives the time to the day's end.
 	/// </summary>
 	[Fact]
 	public void ARandomBoxOpensToItsEquipment()
@@ -317,13 +320,19 @@ public class ShopTests
 			server.SignIn("Box");
 			ServerAccount account = server.Account;
 			account.Honor = (int)ShopTable.GetShopInfo(601).price_value;
+			account.AddBought(601, 1);
+			account.BoughtTime[601] = DateTime.UtcNow.Date.AddSeconds(-1);
 			ShopUI shop = OpenShop(server, "Box", ShopType.eHonor, true);
+			Assert.Equal(0, User.BoughtItemList[601]);
+			int left = MonoSingleton<TimeManager>.Instance.GetRemainingTime(TimerType.SHOP_ITEM_INIT, 601);
+			Assert.InRange(left, 1, (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds + 1);
 			int equips = account.Equips.Count;
 			Entry<Shop_Item_Honor>(shop, 601).Click_ShopItem();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
 			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.RandomBoxOpenUI), 10f));
 			Assert.Equal(equips + 1, account.Equips.Count);
+			Assert.Equal(1, account.BoughtCount(601));
 			Assert.Equal(0, account.Honor);
 			RandomBoxInfo box = RandomBoxTable.GetRandomBoxInfo(1);
 			S_EquipInfo got = User.EquipList[account.Equips[equips].Uid];

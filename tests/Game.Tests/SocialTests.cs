@@ -76,6 +76,17 @@ public class SocialTests
 		return friends;
 	}
 
+	/// <summary> The shop's hire (ShopTable 301) from the main menu, on the hero tab. </summary>
+	static Shop_Item OpenHire()
+	{
+		Main.GetMenuUI.Click_Shop();
+		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+		shop.SetTab(ShopType.eHero);
+		Shop_Item hire = null;
+		Assert.True(RunUntil(() => (hire = shop.GetComponentsInChildren<Shop_Item>(false).FirstOrDefault(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 301)) != null));
+		return hire;
+	}
+
 	static MailBoxUI OpenMailBox()
 	{
 		Main.GetSideUI.Click_MailBox();
@@ -351,9 +362,10 @@ public class SocialTests
 	}
 
 	/// <summary>
-	/// Bob sends a shop entry's gift, with a letter, to his friend Alice: picked on UserSelectUI,
-	/// written on AttachLetterUI, confirmed on LetterConfirmUI. Alice's mailbox then holds it from
-	/// him, with the letter, and she takes it.
+	/// Bob buys a hire, which gives him a gift of it (the shop list's bi[].ap at his next sign-in),
+	/// and sends it, with a letter, to his friend Alice: picked on UserSelectUI, written on
+	/// AttachLetterUI, confirmed on LetterConfirmUI. Alice's mailbox then holds it from him, with
+	/// the letter, and she takes it.
 	/// </summary>
 	[Fact]
 	public void AGiftFromTheShopIsSentToAFriendAndArrives()
@@ -362,18 +374,17 @@ public class SocialTests
 		{
 			ServerAccount a, b;
 			string[] google = SignInAliceAndBob(server, out a, out b);
-			// friends, as the friend job above makes them, and a gift count for the shop's hire
-			// (the shop list's bi[].ap)
+			// friends, as the friend job above makes them
 			a.Friends.Add(b.UserIndex);
 			b.Friends.Add(a.UserIndex);
+			Shop_Item hire = OpenHire();
+			Assert.False(User.GiftCountList.ContainsKey(301));
+			hire.Click_ShopItem();
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(RunUntil(() => b.GiftCounts.ContainsKey(301)));
 			server.SignIn(null, true);
-			User.GiftCountList[301] = 1;
-
-			// the shop on its hero tab
-			ShopUI shop = MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.ShopUI, UI_ID.MainUI) as ShopUI;
-			shop.SetTab(ShopType.eHero);
-			Shop_Item hire = null;
-			Assert.True(RunUntil(() => (hire = shop.GetComponentsInChildren<Shop_Item>(true).FirstOrDefault(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 301)) != null));
+			Assert.Equal(1, User.GiftCountList[301]);
+			hire = OpenHire();
 			hire.Click_Gift();
 			UserSelectUI select = GameHost.GetUI<UserSelectUI>(UI_ID.UserSelectUI);
 			UserSelect_Item friend = null;
@@ -385,6 +396,7 @@ public class SocialTests
 			GameHost.GetUI<LetterConfirmUI>(UI_ID.LetterConfirmUI).OnClick_OK();
 			Assert.True(RunUntil(() => !User.GiftCountList.ContainsKey(301)));
 			Assert.False(GameHost.IsOpen(UI_ID.UserSelectUI));
+			Assert.Empty(b.GiftCounts);
 
 			SignInAs(server, google[0]);
 			MailBoxUI mail = OpenMailBox();
