@@ -1,6 +1,6 @@
 // Stand-in for the game server's mail and what passes between players: the mailbox (its gifts
 // taken one by one), the level-up gifts of PcLevelTable sent there, a shop entry sent to another
-// player as a gift, friends (requests, accepting, likes that mail friendship points, kicking,
+// player as a gift (one of the gifts its purchases gave), friends (requests, accepting, likes that mail friendship points, kicking,
 // recommending, searching, profiles), buffs, coupon codes and linking another sign-in to the
 // account. A request from one account reaches the other through the accounts the server keeps.
 using System;
