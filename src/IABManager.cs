@@ -32,13 +32,24 @@ public class IABManager : MonoSingleton<IABManager>
     /// <summary> 결제 요청: 거래 등록 → 결제 → 검증 → 소비, 결제되지 않으면 거래 취소 </summary>
     public void CallPaymentRequest(ShopInfo info, Action<int> callback)
     {
-        RegisterTransactionPacket packet = new RegisterTransactionPacket(info.index);
+        CallPaymentRequest(info.index, info.pid, callback);
+    }
+
+    /// <summary> 패키지 결제 요청: 상점 상품과 같은 흐름 (패키지 인덱스와 상품 아이디) </summary>
+    public void CallPaymentRequest(PackageInfo info, Action<int> callback)
+    {
+        CallPaymentRequest(info.index, info.pid, callback);
+    }
+
+    void CallPaymentRequest(int index, string pid, Action<int> callback)
+    {
+        RegisterTransactionPacket packet = new RegisterTransactionPacket(index);
         MonoSingleton<NetworkManager>.Instance.Send(packet, (Packet result) => {
             RegisterTransactionPacket recv = new RegisterTransactionPacket(result);
             if (recv.ErrorCode != ErrorCode.SUCCESS)
                 return;
 
-            Billing.Purchase(info.pid, recv.DP, (GooglePurchase purchase) => {
+            Billing.Purchase(pid, recv.DP, (GooglePurchase purchase) => {
                 if (purchase == null) {
                     MonoSingleton<NetworkManager>.Instance.Send(new CancelTransactionPacket(recv.TUID, recv.DP), (Packet cancel) => {
                         new CancelTransactionPacket(cancel);

@@ -33,6 +33,16 @@ public class PackageUI : UIBase
 		mPage.SendMessage("SetUI", true, SendMessageOptions.DontRequireReceiver);
 	}
 
+	/// <summary> Closed, the main screen's chain of pop-ups goes on after this package's type. </summary>
+	public override void Event_ESC()
+	{
+		base.Event_ESC();
+
+		MainUI mainUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.MainUI, false) as MainUI;
+		if (mainUI != null)
+			mainUI.Check_ForceOpen(MainUI.ForceOpen.ePackage, mType);
+	}
+
 	public override void Close()
 	{
 		if (tgNotShowToday.value && mType != PackageType.eNone)

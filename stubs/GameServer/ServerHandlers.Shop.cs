@@ -167,10 +167,19 @@ public partial class ServerHandlers
         return a.UserIndex + "-" + tuid;
     }
 
-    /// <summary> A real-money entry (ShopTable's price type 999) or a package, before it is paid. </summary>
+    /// <summary>
+    /// A real-money entry (ShopTable's price type 999) or a package, before it is paid: error 1 for
+    /// a package bought up to its limit.
+    /// </summary>
     void RegisterTransaction(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        string[] package = ServerTables.Row("PackageTable", (int)req["sii"]);
+        if (package != null && PackageSoldOut(a, package))
+        {
+            res["error"] = 1;
+            return;
+        }
         long tuid = a.NextUid++;
         a.Transactions[tuid] = (int)req["sii"];
         res["tuid"] = tuid;
@@ -191,8 +200,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A registered purchase of that product paid: the entry's diamonds (ShopTable: product index,
-    /// value and bonus) or the package, VIP points and mileage for its price; status 1 for one not
-    /// registered or another product (pid, when the store names it).
+    /// value and bonus) or the package (its contents by mail), VIP points and mileage for its
+    /// price; status 1 for one not registered or another product (pid, when the store names it).
     /// </summary>
     void SettleTransaction(ServerAccount a, long tuid, string pid, JsonObject res)
     {
@@ -217,10 +226,13 @@ public partial class ServerHandlers
         a.Bought[index] = a.BoughtCount(index) + 1;
         a.VipPoint += CashVipPoints(price);
         a.Mileage += mileage;
+        if (package != null)
+            MailPackage(a, index);
         res["sii"] = index;
         res["vl"] = a.VipLevel;
         res["tvp"] = a.VipPoint;
         res["get_mil"] = mileage;
+        res["total_mil"] = a.Mileage;
         res["items"] = items;
     }
 

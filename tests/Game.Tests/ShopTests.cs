@@ -4,8 +4,8 @@ using Xunit;
 
 /// <summary>
 /// The shop as the main screen opens it, against the server stand-in: its tabs from ShopTable, ten
-/// hires, a purchase refused for too few goods, a real-money entry unpaid and paid, and the black
-/// market opened by its timer.
+/// hires, a purchase refused for too few goods, a real-money entry unpaid and paid, the black
+/// market opened by its timer, and the packages' pages, pop-ups and purchase.
 /// </summary>
 [Collection("Engine")]
 public class ShopTests
@@ -230,9 +230,7 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			server.SignIn("Package");
-			server.Account.CampaignClearBits.Add(1L << 4);
-			server.SignIn("Package", true);
+			SignInOffered(server, "Package");
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
 			MainUI main = GameHost.GetUI<MainUI>(UI_ID.MainUI);
 			Assert.Equal(MessageManager.GetMessage(MessageID.eMain_Starter_Package), Label(main, "lbPackageName").text);
@@ -240,7 +238,7 @@ public class ShopTests
 			main.Click_PackageIcon();
 			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI), 10f));
 			ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
-			Assert.Contains(shop.GetComponentsInChildren<Transform>(false), t => t.name.StartsWith("Package_Starter"));
+			Assert.Equal(PackageTable.GetPackageInfo(1).GetName, PackageName(shop));
 		}
 	}
 
@@ -331,6 +329,80 @@ public class ShopTests
 
 			RandomBoxOpenUI ui = GameHost.GetUI<RandomBoxOpenUI>(UI_ID.RandomBoxOpenUI);
 			Assert.True(ServerFixture.RunUntil(() => { ui.Event_ESC(); return !GameHost.IsOpen(UI_ID.RandomBoxOpenUI); }, 5f));
+		}
+	}
+
+	/// <summary>
+	/// A new account signed in again once packages are offered: the first episode's fifth chapter
+	/// cleared.
+	/// </summary>
+	static void SignInOffered(ServerFixture server, string nick)
+	{
+		server.SignIn(nick);
+		server.Account.CampaignClearBits.Add(1L << 4);
+		server.SignIn(nick, true);
+	}
+
+	/// <summary> The name of the first package on the package page the panel shows. </summary>
+	static string PackageName(Component panel)
+	{
+		return Label(panel.GetComponentsInChildren<PackagePage>(false).Single(), "lbName0").text;
+	}
+
+	/// <summary>
+	/// The shop's package tab shows the starter package's page; bought for real money (the test's
+	/// own purchase), its limit reached, the tab shows the next package's page, as again after a
+	/// new sign-in, where the server refuses another; its contents are in the mailbox under its
+	/// name.
+	/// </summary>
+	[Fact]
+	public void APackageIsBoughtUpToItsLimit()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ShopUI shop = OpenShop(server, "Starter", ShopType.ePackage);
+			PackageInfo starter = PackageTable.GetPackageInfo(1), growth = PackageTable.GetPackageInfo(2);
+			PackagePage page = shop.GetComponentsInChildren<PackagePage>(false).Single();
+			Assert.Equal(starter.GetName, PackageName(shop));
+			Assert.Equal("0/1", Label(page, "lbLimit0").text);
+			Billing.SetPurchase(new GooglePurchase { orderId = "order-3", productId = starter.pid, purchaseToken = "token-3" });
+			page.Click_Buy(page.transform.Find("btnBuy0").gameObject);
+			Assert.True(ServerFixture.RunUntil(() => User.BoughtItemList.ContainsKey(1), 10f));
+			Assert.Equal(growth.GetName, PackageName(shop));
+
+			shop = OpenShop(server, "Starter", ShopType.ePackage, true);
+			Assert.Equal(1, User.BoughtItemList[1]);
+			Assert.Equal(growth.GetName, PackageName(shop));
+			MonoSingleton<NetworkManager>.Instance.Send(new RegisterTransactionPacket(1), result => { });
+			GameHost.Run(1f);
+			Assert.Empty(server.Account.Transactions);
+
+			GameHost.GetUI<MainUI>(UI_ID.MainUI).GetSideUI.Click_MailBox();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MailBoxUI), 10f));
+			Assert.Equal(3, GameHost.GetUI<MailBoxUI>(UI_ID.MailBoxUI).GetComponentsInChildren<MailBox_Item>(false).Count(m => Label(m, "lbName").text == starter.GetName));
+		}
+	}
+
+	/// <summary>
+	/// Once packages are offered (the first episode's fifth chapter cleared), the first sign-in's
+	/// chain of pop-ups opens PackageUI at each package's page in its order, growth then starter,
+	/// and goes on past them.
+	/// </summary>
+	[Fact]
+	public void ThePackagePopUpsFollowEachOtherAtSignIn()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			SignInOffered(server, "PopUp");
+			ServerFixture.CloseNotices();
+			foreach (int index in new[] { 2, 1 })
+			{
+				Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.PackageUI), 10f));
+				PackageUI ui = GameHost.GetUI<PackageUI>(UI_ID.PackageUI);
+				Assert.Equal(PackageTable.GetPackageInfo(index).GetName, PackageName(ui));
+				ui.Event_ESC();
+			}
+			Assert.False(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.PackageUI), 2f));
 		}
 	}
 }
