@@ -22,7 +22,10 @@ public class PackagePage : MonoBehaviour
 	private List<PackageInfo> mList = new List<PackageInfo>();
 	private bool mIsPopup;
 
-	/// <summary> isPopup: the page is PackageUI's, else the shop's. Slots beyond the type's packages are hidden. </summary>
+	/// <summary>
+	/// isPopup: the page is PackageUI's, else the shop's. Slots beyond the type's packages are
+	/// hidden.
+	/// </summary>
 	public void SetUI(bool isPopup)
 	{
 		mIsPopup = isPopup;

@@ -11,7 +11,9 @@ public partial class ServerHandlers
         { 2, new[] { new[] { (int)ItemIndexType.DIAMOND, 700 }, new[] { (int)ItemIndexType.GOLD, 100000 }, new[] { (int)ItemIndexType.ENERGY, 100 } } },
     };
 
-    /// <summary> A package bought: its contents mailed, sent as the package's (the mailbox names it). </summary>
+    /// <summary>
+    /// A package bought: its contents mailed, sent as the package's (the mailbox names it).
+    /// </summary>
     static void MailPackage(ServerAccount a, int index)
     {
         int[][] contents;
@@ -21,7 +23,10 @@ public partial class ServerHandlers
             a.Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.PackageEvent_Buy, index, item[0], item[1], null);
     }
 
-    /// <summary> A package (PackageTable) the account has bought up to its purchase limit (column 3; 0 is none). </summary>
+    /// <summary>
+    /// A package (PackageTable) the account has bought up to its purchase limit (column 3; 0 is
+    /// none).
+    /// </summary>
     static bool PackageSoldOut(ServerAccount a, string[] package)
     {
         int limit = int.Parse(package[3]);

@@ -232,7 +232,6 @@ public partial class ServerHandlers
         res["vl"] = a.VipLevel;
         res["tvp"] = a.VipPoint;
         res["get_mil"] = mileage;
-        res["total_mil"] = a.Mileage;
         res["items"] = items;
     }
 
