@@ -110,14 +110,17 @@ public class DungeonTests
 
 	/// <summary>
 	/// The equipment dungeon: its five drops shown, its first phase won, its boss's phase goes on in
-	/// the boss battle's scene (BattleScene's and BossBattleScene's data name the bosses and maps).
+	/// the boss battle's scene (BattleScene's and BossBattleScene's data name the bosses and maps,
+	/// whose map scene hands its root over) and is played to its result; the equipment dropped is
+	/// kept by the account and shown in the client.
 	/// </summary>
 	[Fact]
-	public void TheEquipmentDungeonGoesOnToItsBossBattle()
+	public void TheEquipmentDungeonsBossBattleRunsToItsResult()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			SignIn(server, GameInfoTable.EQUIP_DUNGEON_LIMIT);
+			ServerAccount account = SignIn(server, GameInfoTable.EQUIP_DUNGEON_LIMIT);
+			int equips = account.Equips.Count;
 			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
 			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
 			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_EquipDungeon();
@@ -127,7 +130,10 @@ public class DungeonTests
 			BattleTests.GetUI<DungeonUI>(UI_ID.DungeonUI).GetComponentsInChildren<Dungeon_Equip>(true)[0].OnClick_BattleReady();
 			Assert.Equal(DungeonType.EQUIP, TempValue.SelectDungeonInfo.type);
 			BattleTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
-			Assert.True(BattleTests.Play(null, () => BossBattleScene.Instance != null));
+			Assert.True(BattleTests.Play(null, () => BattleTests.IsOpen(UI_ID.BattleResultUI)));
+			Assert.NotNull(BossBattleScene.Instance);
+			Assert.Equal(equips + 1, account.Equips.Count);
+			Assert.True(User.EquipList.ContainsKey(account.Equips.Last().Uid));
 		}
 	}
 }
