@@ -6,7 +6,8 @@
 //                           delegates); with METHOD, that public handler on the object's components
 //                           (or its parents'), standing in for the prefab's button wiring; a
 //                           handler with one parameter is handed the clicked object's component
-//                           of that type (or its Transform or GameObject)
+//                           of that type (or its Transform or GameObject); a disabled button
+//                           takes no touch
 //   input PATH TEXT         sets that input's value
 //   wait SECONDS            runs frames for that long
 //   quit
@@ -93,6 +94,9 @@ static class Program
 			{
 				string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				GameObject go = Find(a[0]);
+				// A disabled button takes no touch.
+				UIButton button = go.GetComponents<Component>().OfType<UIButton>().FirstOrDefault();
+				if (button != null && !button.isEnabled) { Console.WriteLine("disabled"); break; }
 				if (a.Length > 1) CallHandler(go, a[1]);
 				else go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				Console.WriteLine("ok");
