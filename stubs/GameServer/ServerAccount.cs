@@ -104,7 +104,7 @@ public partial class ServerAccount
         CampaignClearBits[word] |= 1L << (chapter - 1);
     }
 
-    /// <summary> The count of an item: the goods by their ItemIndexType, the others in Items. </summary>
+    /// <summary> The count of an item: the goods (and exp) by their ItemIndexType, the others in Items. </summary>
     public ref int Item(int index)
     {
         switch ((ItemIndexType)index)
@@ -117,6 +117,7 @@ public partial class ServerAccount
             case ItemIndexType.KEY: return ref Key;
             case ItemIndexType.SWORD: return ref Sword;
             case ItemIndexType.MILEAGE: return ref Mileage;
+            case ItemIndexType.EXP: return ref Exp;
         }
         return ref CollectionsMarshal.GetValueRefOrAddDefault(Items, index, out _);
     }

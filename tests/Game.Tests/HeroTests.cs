@@ -200,12 +200,13 @@ public class HeroTests
 		}
 	}
 
+	/// <summary> The skill item, 1009, is the account's exp (as the screen counts it): play's exp pays it. </summary>
 	[Fact]
 	public void ASkillLevelUp_TakesItsItemAndGold()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			HeroUI hero = SignIn(server, a => a.Item(1009) = 1);
+			HeroUI hero = SignIn(server, a => a.AddExp(1));
 			hero.OnClick_Tab((int)HeroUI.TabType.SKILL);
 			hero.Click_SlotItem(Hero(1001));
 			int gold = User.Gold;
@@ -213,6 +214,7 @@ public class HeroTests
 			Assert.True(ServerFixture.RunUntil(() => User.Gold == gold - 500, 5f));
 
 			Assert.Equal(0, User.GetItemCount(1009));
+			Assert.Equal(0, server.Account.Exp);
 			Assert.Equal(2, server.Account.Cards[0].SkillLevel[0]);
 		}
 	}
