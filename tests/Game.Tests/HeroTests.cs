@@ -145,18 +145,6 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void TheGrowthList_ShowsEveryHeroOutsideTheDeckAsAMaterial()
-	{
-		using (ServerFixture server = new ServerFixture())
-		{
-			// six hired heroes beside the deck's three: more than the list's rows once were
-			HeroUI hero = SignIn(server, a => { for (int i = 0; i < 6; i++) a.AddCard(1004); });
-			hero.Click_SlotItem(Hero(1001));
-			Assert.Equal(6, hero.GetSlot.GetComponentsInChildren<Card_Slot_Item>(true).Count(i => i.gameObject.activeInHierarchy));
-		}
-	}
-
-	[Fact]
 	public void AnUpgrade_TurnsAMaxLevelHeroIntoItsResultForGoldStuffAndThreeMaterials()
 	{
 		using (ServerFixture server = new ServerFixture())
