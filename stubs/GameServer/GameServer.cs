@@ -89,7 +89,9 @@ public class GameServer
 
     void Serve(TcpClient client, bool isChat)
     {
-        NetworkStream stream = client.GetStream();
+        NetworkStream stream;
+        try { stream = client.GetStream(); }
+        catch (Exception) { return; }   // closed before it was served
         ServerSession session = new ServerSession();
         ChatMember member = isChat ? new ChatMember { Stream = stream } : null;
         if (member != null)

@@ -42,6 +42,9 @@ public class ShopTests
 		{
 			server.SignIn("Buyer");
 			server.Account.AllyPoint = 2000;
+			// The scroll hires show only while their scroll is held.
+			server.Account.Item((int)ItemIndexType.NORMAL_SCROLL) = 1;
+			server.Account.Item((int)ItemIndexType.LUXURY_SCROLL) = 1;
 			ShopUI shop = OpenShop(server, "Buyer", ShopType.eHero, true);
 			Assert.Equal(new[] { ShopType.ePackage, ShopType.eCashShop, ShopType.eHero, ShopType.eCharge, ShopType.eHonor, ShopType.eMileage, ShopType.eEquip }, User.ShopList.Keys.OrderBy(k => k));
 
