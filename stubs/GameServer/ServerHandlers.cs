@@ -109,6 +109,8 @@ public partial class ServerHandlers
         {
             account = new ServerAccount(mNextUserIndex++);
             account.AddExp(ServerTables.LevelExp(StartLevel));
+            // The deck's heroes get what the won battles that earned that exp would have given them.
+            HeroExp(account, ServerTables.LevelExp(StartLevel) / BattleExp * BattleHeroExp, new JsonObject());
             account.GiftedLevel = account.Level;
             mAccounts.Add(key, account);
         }
