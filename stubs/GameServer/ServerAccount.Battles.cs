@@ -1,6 +1,6 @@
 // Stand-in for the game server's account store, its battles' part: the campaign run in progress
 // (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
-// equipment battles dropped, the keys' refill, the hero tower's climb
+// equipment battles dropped, the keys' refill, the day's skip tickets, the hero tower's climb
 // and the abyss tower's clears.
 using System;
 using System.Collections.Generic;
@@ -21,6 +21,8 @@ public partial class ServerAccount
     public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
     public int AbyssSeason = -1, AbyssIndex;                       // the abyss tower's season, the floor in progress
     public readonly int[] AbyssClears = new int[4];                 // the last floor cleared a difficulty this season (0 none)
+    public DateTime SkipTicketDay;                                  // the UTC day the skip tickets were last given
+    public int SkipTicketVip;                                       // the VIP level they were given for
 
     /// <summary>
     /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);
@@ -39,6 +41,23 @@ public partial class ServerAccount
             KeyTime += keys * (long)seconds;
         }
         return (int)(seconds - (now - KeyTime));
+    }
+
+    /// <summary>
+    /// The skip tickets (item 1008), the main reply's `skip`: each UTC day the VIP level's instant
+    /// clears (VipTable column 4) at the least, and a VIP level reached during the day adds its
+    /// instant clears beyond those of the level they were given for.
+    /// </summary>
+    public int DaySkipTickets()
+    {
+        ref int tickets = ref Item((int)ItemIndexType.SKIP_TICKET);
+        if (SkipTicketDay < DateTime.UtcNow.Date)
+            tickets = Math.Max(tickets, ServerTables.Value("VipTable", VipLevel, 4));
+        else if (VipLevel > SkipTicketVip)
+            tickets += ServerTables.Value("VipTable", VipLevel, 4) - ServerTables.Value("VipTable", SkipTicketVip, 4);
+        SkipTicketDay = DateTime.UtcNow.Date;
+        SkipTicketVip = VipLevel;
+        return tickets;
     }
 
     /// <summary> The cards of a deck, its empty slots left out. </summary>

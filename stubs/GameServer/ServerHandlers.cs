@@ -153,8 +153,9 @@ public partial class ServerHandlers
         res["lre"] = false;
         a.AddGoods(res);
         a.AddShop(res);
-        res["skip"] = a.Item((int)ItemIndexType.SKIP_TICKET);
-        res["items"] = new JsonArray(a.Items.Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
+        res["skip"] = a.DaySkipTickets();
+        // (the skip tickets only in "skip": the client adds the list's count of an item to it)
+        res["items"] = new JsonArray(a.Items.Where(i => i.Key != (int)ItemIndexType.SKIP_TICKET).Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
         res["ct"] = new JsonArray(1, 1, 1);

@@ -39,7 +39,7 @@ public class AutoPlayTests
 	/// VIP level 1 reached as a player reaches it: the shop's 550 diamonds (entry 102) bought for
 	/// real money, the store's purchase being the test's own.
 	/// </summary>
-	static void BuyVipLevel()
+	internal static void BuyVipLevel()
 	{
 		GameHost.GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Shop();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI) && MonoSingleton<UserInfo>.Instance.ShopList.Count > 0, 10f));

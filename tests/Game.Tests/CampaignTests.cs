@@ -44,6 +44,24 @@ public class CampaignTests
 	}
 
 	/// <summary>
+	/// Skip tickets come with the VIP level's instant clears (VipTable): none at VIP level 0, and
+	/// VIP level 1's three a day in the main reply once a purchase has reached it.
+	/// </summary>
+	[Fact]
+	public void SkipTicketsComeWithTheVipLevelsInstantClears()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Skipper");
+			Assert.Equal(0, User.CampaignImmediatelyCount);
+			AutoPlayTests.BuyVipLevel();
+			server.SignIn("Skipper", true);
+			Assert.Equal(3, User.CampaignImmediatelyCount);
+			Assert.Equal(3, server.Account.Item((int)ItemIndexType.SKIP_TICKET));
+		}
+	}
+
+	/// <summary>
 	/// A battle lost (its heroes, at their top level, kept at 1 HP and its enemies whole) is fought
 	/// again from AdventureResultUI's retry for the chapter's skip ticket, and the run goes on to
 	/// its clear.
