@@ -41,7 +41,7 @@ public class ShopTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			server.SignIn("Buyer");
-			server.Account.AllyPoint = 2000;
+			server.Account.AllyPoint = GameInfoTable.MAX_FP;
 			// The scroll hires show only while their scroll is held.
 			server.Account.Item((int)ItemIndexType.NORMAL_SCROLL) = 1;
 			server.Account.Item((int)ItemIndexType.LUXURY_SCROLL) = 1;

@@ -380,7 +380,8 @@ public class SocialTests
 			Shop_Item hire = OpenHire();
 			Assert.False(User.GiftCountList.ContainsKey(301));
 			hire.Click_ShopItem();
-			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			// one hire, of the ten or one that the account's points offer
+			GameHost.GetUI<OptionalDialogUI>(UI_ID.OptionalDialogUI).Click_R();
 			Assert.True(RunUntil(() => b.GiftCounts.ContainsKey(301)));
 			server.SignIn(null, true);
 			Assert.Equal(1, User.GiftCountList[301]);
