@@ -21,8 +21,9 @@ public class EventTests
 		shop.SetTab(ShopType.eHero);
 		Assert.True(ServerFixture.RunUntil(() => shop.GetComponentsInChildren<Shop_Item_Hero>(true).Any(i => i.GetCurrInfo != null), 10f));
 		shop.GetComponentsInChildren<Shop_Item_Hero>(true).First(i => i.GetCurrInfo != null).Click_ShopItem();
-		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 10f));
-		GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		// one hire, of the ten or one that the account's points offer
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.OptionalDialogUI), 10f));
+		GameHost.GetUI<OptionalDialogUI>(UI_ID.OptionalDialogUI).Click_R();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CardDetailUI) && !GameHost.IsOpen(UI_ID.ShopGachaUI), 20f));
 		GameHost.GetUI<CardDetailUI>(UI_ID.CardDetailUI).Event_ESC();
 	}
