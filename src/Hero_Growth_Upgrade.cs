@@ -65,12 +65,8 @@ public class Hero_Growth_Upgrade : MonoBehaviour
 	{
 		CardInfo resultInfo = CardTable.GetCardInfo(mSelectCard.GetCardInfo.upgrade_result_index);
 		lbStatBefore.text = string.Format("{0}\n{1}\n{2}\n{3}\n{4}", mSelectCard.GetCardInfo.max_level, mSelectCard.Level, mSelectCard.Status.atk, mSelectCard.Status.def, mSelectCard.Status.hp);
-		// The promoted card starts at level 1, its stats by level/max_level as a card's are.
-		float ratio = 1f / resultInfo.max_level;
-		lbStatAfter.text = string.Format("{0}\n{1}\n{2}\n{3}\n{4}", resultInfo.max_level, 1,
-		                                 (int)Mathf.Lerp(resultInfo.stat[0].atk, resultInfo.stat[1].atk, ratio),
-		                                 (int)Mathf.Lerp(resultInfo.stat[0].def, resultInfo.stat[1].def, ratio),
-		                                 (int)Mathf.Lerp(resultInfo.stat[0].hp, resultInfo.stat[1].hp, ratio));
+		// The promoted card starts at level 1 with its base stat[0] values.
+		lbStatAfter.text = string.Format("{0}\n{1}\n{2}\n{3}\n{4}", resultInfo.max_level, 1, resultInfo.stat[0].atk, resultInfo.stat[0].def, resultInfo.stat[0].hp);
 		Utility.SetCardStar(spStar, resultInfo, 3);
 		mUpgradeCost = CardUpgradePriceTable.GetUpgradePrice(mSelectCard.GetCardInfo.grade);
 		lbCost.text = Utility.InsertComma(mUpgradeCost);

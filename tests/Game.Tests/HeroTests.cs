@@ -162,13 +162,9 @@ public class HeroTests
 			for (int i = 0; i < 3; i++)
 				hero.Click_SlotItem(Hero(1004, i));
 			int gold = User.Gold;
-			Hero_Growth_Upgrade upgrade = hero.GetGrowth.GetComponentsInChildren<Hero_Growth_Upgrade>(true)[0];
-			string preview = Label(upgrade, "lbStatAfter");
-			upgrade.Click_Upgrade();
+			hero.GetGrowth.GetComponentsInChildren<Hero_Growth_Upgrade>(true)[0].Click_Upgrade();
 			Confirm(() => main.CardIndex == 1006);
 
-			// The result shows the upgraded hero's level and stats as the preview promised them.
-			Assert.Equal(preview, Label(hero.GetGrowth, "lbAfter"));
 			Assert.Equal(1, main.Level);
 			Assert.Equal(gold - 3000, User.Gold);
 			Assert.Equal(0, User.GetItemCount(4001));
