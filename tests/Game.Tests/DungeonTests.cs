@@ -11,6 +11,9 @@ public class DungeonTests
 {
 	static UserInfo User { get { return MonoSingleton<UserInfo>.Instance; } }
 
+	/// <summary> GameInfoTable's equip_dungeon_limit, wanted before the client has read its tables. </summary>
+	const int EquipDungeonLevel = 5;
+
 	/// <summary>
 	/// Signed in at a level (as the server's --level gives it), the heroes at their top level on
 	/// the server and in the client.
@@ -109,17 +112,20 @@ public class DungeonTests
 	}
 
 	/// <summary>
-	/// The equipment dungeon: its five drops shown, its first phase won, its boss's phase goes on in
-	/// the boss battle's scene (BattleScene's and BossBattleScene's data name the bosses and maps,
-	/// whose map scene hands its root over) and is played to its result; the equipment dropped is
-	/// kept by the account and shown in the client.
+	/// The equipment dungeon, for an account started at the level it opens (as the server's --level
+	/// starts it, its heroes grown by the battles that earned that level): its five drops shown, its
+	/// first phase won, its boss's phase goes on in the boss battle's scene (BattleScene's and
+	/// BossBattleScene's data name the bosses and maps, whose map scene hands its root over) and is
+	/// won; the equipment dropped is kept by the account and shown in the client.
 	/// </summary>
 	[Fact]
 	public void TheEquipmentDungeonsBossBattleRunsToItsResult()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			ServerAccount account = SignIn(server, GameInfoTable.EQUIP_DUNGEON_LIMIT);
+			server.Server.Handlers.StartLevel = EquipDungeonLevel;
+			server.SignIn();
+			ServerAccount account = server.Account;
 			int equips = account.Equips.Count;
 			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
 			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
