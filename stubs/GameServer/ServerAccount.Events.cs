@@ -1,5 +1,6 @@
 // Stand-in for the game server's account store: an account's achievements (each one's count and
-// whether its reward is taken), its hero challenge's start, and what it has done in the events.
+// whether its reward is taken), its hero challenge's start, what it has done in the events, and the
+// free mileage its battles earned today.
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +16,8 @@ public partial class ServerAccount
     public int LuckyBoxesOpened;
     public int ChristmasBoxesOpened;
     public readonly Dictionary<string, int> EventExchanges = new Dictionary<string, int>();    // by event and exchange index
+    public DateTime FreeMileageDay;     // the UTC day of FreeMileage
+    public int FreeMileage;             // the free mileage earned that day
 
     /// <summary> The running events' items, which a new account starts with. </summary>
     void StartEvents()

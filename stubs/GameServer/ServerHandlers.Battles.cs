@@ -258,6 +258,7 @@ public partial class ServerHandlers
         res["eta_hs"] = a.HiddenShopSeconds;
         a.BossDrop = 0;
         a.CampaignCards.Clear();
+        FreeMileage(a, 1, res);
         if (a.CampaignEvents.Contains((int)Adventure_EventType.eSpecialAdv))
         {
             int special = FindSpecialCampaign(a);
@@ -346,6 +347,7 @@ public partial class ServerHandlers
         res["ts"] = a.Item((int)ItemIndexType.SKIP_TICKET);
         res["get_gold"] = a.Gold - gold;
         res["get_exp"] = a.Exp - exp;
+        FreeMileage(a, times, res);
     }
 
     /// <summary>
@@ -397,6 +399,7 @@ public partial class ServerHandlers
         res["get_gold"] = BattleGold * phases;
         res["get_exp"] = BattleExp * phases;
         HeroExp(a, BattleHeroExp * phases, res);
+        FreeMileage(a, 1, res);
         if (a.DungeonType == (int)DungeonType.EQUIP)
         {
             List<int> drops = new[] { 11, 14, 17, 20, 23 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
@@ -720,5 +723,6 @@ public partial class ServerHandlers
         }
         res["cards"] = cards;
         a.SpecialClears[a.SpecialIndex] = a.SpecialClears.GetValueOrDefault(a.SpecialIndex) + 1;
+        FreeMileage(a, 1, res);
     }
 }

@@ -14,7 +14,7 @@ public partial class ServerHandlers
     // is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the wait after a free
     // refresh, during which a refresh is the paid one.
     const int SeasonDays = 7, SeasonBreakDays = 1, WCWinPoint = 20, WCLosePoint = 10, WCGradePoint = 20, WCTopGrade = 5;
-    const int WCWinHonor = 10, WCLoseHonor = 2, WCRefreshSeconds = 600, WCOpponentCount = 5;
+    const int WCWinHonor = 100, WCLoseHonor = 20, WCRefreshSeconds = 600, WCOpponentCount = 5;
     // An opened empire conquest stage runs ECBattleSeconds (as the client's own timer counts) and
     // its reward waits ECRewardSeconds after it ends.
     const int ECBattleSeconds = 3600, ECRewardSeconds = 172800;

@@ -11,7 +11,7 @@ public partial class ServerHandlers
 {
     // The stand-in's events and amounts, which no table of the client holds: the events it runs and
     // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
-    // rows), the hero challenge's days from an account's making, the event items a new account
+    // rows, and while it runs a battle's reward gives free mileage, up to a most a UTC day), the hero challenge's days from an account's making, the event items a new account
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
     // (each counted by the daily achievement of the same deed), the chuseok exchange (index, price,
     // most exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a
@@ -23,7 +23,7 @@ public partial class ServerHandlers
         { S_EventListInfo.EventType.CHUSEOK, 7 }, { S_EventListInfo.EventType.BINGO, 7 },
         { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
     };
-    public const int MileageShopDays = 7;
+    public const int MileageShopDays = 7, FreeMileagePerRun = 20, FreeMileageDayMost = 100;
     const int HeroChallengeDays = 7, ChuseokDailyLimit = 100;
     public static readonly Dictionary<int, int> EventStartItems = new Dictionary<int, int> {
         { (int)ItemIndexType.SONGPYEON, 10 }, { (int)ItemIndexType.LUCKY_BOX, 1 },
@@ -87,6 +87,28 @@ public partial class ServerHandlers
     /// this as their ee (and MileageShopDays in seconds as msps).
     /// </summary>
     public int MileageShopSeconds { get { return EventSeconds(MileageShopDays); } }
+
+    /// <summary>
+    /// While the mileage shop's event runs, the free mileage of a reward for that many runs, within
+    /// the day's most: get_mil, today_free_mil, today_free_max_mil and total_mil.
+    /// </summary>
+    void FreeMileage(ServerAccount a, int runs, JsonObject res)
+    {
+        if (MileageShopSeconds == 0)
+            return;
+        if (a.FreeMileageDay < DateTime.UtcNow.Date)
+        {
+            a.FreeMileageDay = DateTime.UtcNow.Date;
+            a.FreeMileage = 0;
+        }
+        int mileage = Math.Min(FreeMileagePerRun * runs, FreeMileageDayMost - a.FreeMileage);
+        a.FreeMileage += mileage;
+        a.Mileage += mileage;
+        res["get_mil"] = mileage;
+        res["today_free_mil"] = a.FreeMileage;
+        res["today_free_max_mil"] = FreeMileageDayMost;
+        res["total_mil"] = a.Mileage;
+    }
 
     /// <summary>
     /// Every achievement of the tables with the account's count and taken reward; the hero

@@ -38,7 +38,7 @@ public class DungeonTests
 	/// dungeon's first difficulty on BattleReadyUI started and its battle played to its result;
 	/// the dungeon played.
 	/// </summary>
-	static DungeonInfo Run<T>(System.Action<DungeonSelectUI> pick) where T : Component
+	internal static DungeonInfo Run<T>(System.Action<DungeonSelectUI> pick) where T : Component
 	{
 		BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
 		Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));

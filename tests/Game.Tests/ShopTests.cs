@@ -345,6 +345,39 @@ public class ShopTests
 	}
 
 	/// <summary>
+	/// While the mileage shop's event runs, a won dungeon's reward gives free mileage up to the
+	/// day's most, and the mileage shop's entry is bought with it and kept.
+	/// </summary>
+	[Fact]
+	public void TheMileageShopSellsForTheMileageBattlesEarn()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.DAILY_DUNGEON_LIMIT);
+			ShopInfo entry = ShopTable.GetShopInfo(701);
+			account.Mileage = (int)entry.price_value - 10;
+			account.FreeMileageDay = DateTime.UtcNow.Date;
+			account.FreeMileage = ServerHandlers.FreeMileageDayMost - 10;
+			DungeonTests.Run<Dungeon_Stone>(select =>
+			{
+				select.OnClick_StoneDungeon();
+				Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.StoneDungeonSelectUI), 10f));
+				GameHost.GetUI<StoneDungeonSelectUI>(UI_ID.StoneDungeonSelectUI).OnClick_Red();
+			});
+			Assert.Equal((int)entry.price_value, User.Mileage);
+			Assert.Equal(User.Mileage, account.Mileage);
+
+			int count = account.Item(entry.product_index);
+			ShopUI shop = OpenShop(server, "Tester", ShopType.eMileage, true);
+			Entry<Shop_Item_Mileage>(shop, 701).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => account.Item(entry.product_index) == count + 1, 10f));
+			Assert.Equal(0, account.Mileage);
+		}
+	}
+
+	/// <summary>
 	/// A new account signed in again once packages are offered: the first episode's fifth chapter
 	/// cleared.
 	/// </summary>
