@@ -63,7 +63,31 @@ namespace UnityEngine
 				foreach (string[] words in Resources.PrefabData(path, "value"))
 					SetValue(c, words[0], words[1]);
 			}
+			// A "label PATH TEXT" line: the label at PATH under the prefab shows the text it holds.
+			Type label = Engine.FindComponentType("UILabel");
+			foreach (string[] words in Resources.PrefabData(path, "label"))
+				label.GetProperty("text").SetValue(go.transform.Find(words[0]).gameObject.GetComponent(label), string.Join(" ", words.Skip(1)));
 			return go;
+		}
+
+		// A "parent field FIELD ..." line: the objects of the FIELDs of c are put under the object of field.
+		static void Reparent(Component c)
+		{
+			foreach (string[] words in Resources.PrefabData(c.gameObject, "parent"))
+			{
+				Transform parent = FieldTransform(c, words[0]);
+				if (parent == null) continue;
+				foreach (string name in words.Skip(1))
+					FieldTransform(c, name).SetParent(parent, false);
+			}
+		}
+
+		static Transform FieldTransform(Component c, string name)
+		{
+			foreach (FieldInfo f in Cloner.SerializedFields(c.GetType()))
+				if (Cloner.FieldName(f) == name)
+					return f.GetValue(c) is GameObject go ? go.transform : (f.GetValue(c) as Component)?.transform;
+			return null;
 		}
 
 		// A "value field VALUE" line: the serialized field of the prefab's component set from its text;
@@ -109,7 +133,7 @@ namespace UnityEngine
 		{
 			List<Component> list = new List<Component>();
 			if (Concrete(type) == null) return list;
-			int count = DataCount(go, "children", type.Name, ChildrenCount);
+			int count = DataCount(go, "children", go.name + "/" + type.Name, DataCount(go, "children", type.Name, ChildrenCount));
 			for (int i = 0; i < count; i++) list.Add((Component)Child(go, type.Name + i, type, 0, new List<Type>()));
 			return list;
 		}
@@ -196,6 +220,17 @@ namespace UnityEngine
 				else if (IsObjectType(ft))
 				{
 					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
+					// "count field N" on a GameObject or Transform field: N empty children under it
+					if (ft == typeof(GameObject) || ft == typeof(Transform))
+					{
+						Transform root = ft == typeof(Transform) ? (Transform)f.GetValue(c) : ((GameObject)f.GetValue(c)).transform;
+						for (int i = root.childCount; i < DataCount(c.gameObject, "count", Cloner.FieldName(f), 0); i++)
+							Child(root.gameObject, Cloner.FieldName(f) + i, typeof(GameObject), depth, filling);
+					}
+				}
+				else if (IsSerializableClass(ft))
+				{
+					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && (IsObjectType(ft.GetElementType()) || IsSerializableClass(ft.GetElementType())))
 				{
@@ -226,6 +261,7 @@ namespace UnityEngine
 					f.SetValue(c, list);
 				}
 			}
+			Reparent(c);
 			filling.Remove(type);
 		}
 

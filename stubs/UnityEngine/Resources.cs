@@ -180,7 +180,7 @@ namespace UnityEngine
 			return fields;
 		}
 
-		static readonly string[] DataKeywords = { "children", "count", "value", "event" };
+		static readonly string[] DataKeywords = { "children", "count", "value", "event", "parent", "label" };
 
 		// The data lines of src/Resources/<path>.prefab that start with the keyword (without it), or
 		// with a null keyword the field lines.
