@@ -23,10 +23,15 @@
 //     empty, unless the prefab's data gives its count. Children's components are filled the same
 //     way, to 3 levels under the component that asked and never again for a type already being
 //     filled further up (so there is no endless nesting). Fields of an abstract type or interface,
-//     which cannot be added, are left null.
+//     which cannot be added, are left null. A single field of a
+//     [Serializable] class gets one element, as an array's.
 //   - The prefab's data file (Resources/<path>.prefab) may say more of it, a line each:
 //       children Type N     GetComponentsInChildren<Type> under it that finds none adds N children
-//       count field N       an array or List field under it gets N elements (the 5 above)
+//                           (Parent/Type: only under the object named Parent)
+//       count field N       an array or List field under it gets N elements (the 5 above); a
+//                           GameObject or Transform field, N empty children
+//       parent field F ...  the objects of its component's fields F are children of field's object
+//       label PATH TEXT     the label at PATH under the prefab shows TEXT, the prefab's own text
 //       value field VALUE   the prefab's component's serialized field holds VALUE (field.member:
 //                           that member of the component in the field, or of each in its array;
 //                           an array's VALUE has its elements apart by commas). A scene's data file
@@ -228,10 +233,6 @@ namespace UnityEngine
 							Child(root.gameObject, Cloner.FieldName(f) + i, typeof(GameObject), depth, filling);
 					}
 				}
-				else if (IsSerializableClass(ft))
-				{
-					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
-				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && (IsObjectType(ft.GetElementType()) || IsSerializableClass(ft.GetElementType())))
 				{
 					Array arr = f.GetValue(c) as Array;
@@ -259,6 +260,10 @@ namespace UnityEngine
 					for (int i = 0; i < count; i++)
 						list.Add(IsObjectType(et) ? Child(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling) : Element(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling));
 					f.SetValue(c, list);
+				}
+				else if (ft.Assembly == type.Assembly && IsSerializableClass(ft))
+				{
+					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
 			}
 			Reparent(c);

@@ -109,6 +109,12 @@ public class EquipmentTests
 			Assert.Equal(piece.Index, User.EquipList[piece.Uid].EquipIndex);
 			Assert.Equal(cash - (int)entry.GetCurrInfo.price_value, server.Account.Cash);
 			Assert.Equal(server.Account.Cash, User.Cash);
+			// the result shows the piece, and back leaves it once the reveal is over
+			UIBase result = GameHost.GetUI<UIBase>(UI_ID.ShopGachaEquipmentUI);
+			Assert.True(ServerFixture.RunUntil(() => Shows(result, User.EquipList[piece.Uid].equipInfo.GetEquipName), 5f));
+			GameHost.Run(1.5f);
+			result.Event_ESC();
+			Assert.False(GameHost.IsOpen(UI_ID.ShopGachaEquipmentUI));
 		}
 	}
 

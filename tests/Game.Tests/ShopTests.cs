@@ -66,6 +66,19 @@ public class ShopTests
 			Assert.Equal(0, User.GetItemCount((int)ItemIndexType.FP));
 			Assert.Equal(heroes + 10, User.CardList.Count);
 			Assert.Equal(10, server.Account.BoughtCount(301));
+
+			// the ten heroes shown; back leaves only once all are opened
+			ShopTenGachaUI ten = GameHost.GetUI<ShopTenGachaUI>(UI_ID.ShopTenGachaUI);
+			Assert.Equal(server.Account.Cards.Skip(heroes).Select(c => MessageManager.GetMessage(User.GetCard(c.Uid).GetCardInfo.name_id)).OrderBy(n => n),
+				ten.GetComponentsInChildren<UILabel>(false).Where(l => l.name == "lbName").Select(l => l.text).OrderBy(n => n));
+			ten.GetComponentsInChildren<ShopTenGacha_Unit>()[0].OnClick_Open();
+			GameHost.Run(2.5f);
+			ten.Event_ESC();
+			Assert.True(GameHost.IsOpen(UI_ID.ShopTenGachaUI));
+			ten.OnClick_AllOpen();
+			GameHost.Run(2.5f);
+			ten.Event_ESC();
+			Assert.False(GameHost.IsOpen(UI_ID.ShopTenGachaUI));
 		}
 	}
 
