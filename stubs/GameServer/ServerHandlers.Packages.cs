@@ -9,6 +9,7 @@ public partial class ServerHandlers
     static readonly Dictionary<int, int[][]> PackageContents = new Dictionary<int, int[][]> {
         { 1, new[] { new[] { (int)ItemIndexType.DIAMOND, 300 }, new[] { (int)ItemIndexType.GOLD, 50000 }, new[] { (int)ItemIndexType.SKIP_TICKET, 10 } } },
         { 2, new[] { new[] { (int)ItemIndexType.DIAMOND, 700 }, new[] { (int)ItemIndexType.GOLD, 100000 }, new[] { (int)ItemIndexType.ENERGY, 100 } } },
+        { 3, new[] { new[] { (int)ItemIndexType.DIAMOND, 500 } } },
     };
 
     /// <summary>

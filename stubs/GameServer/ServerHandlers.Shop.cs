@@ -14,10 +14,12 @@ public partial class ServerHandlers
     // prices in gold and diamonds, the energy's next charge after a black market recharge, and the
     // special hire's time a lineup (from midnight UTC), its heroes and the lineups it schedules,
     // and the gifts of an entry to send to another player that a purchase of it gives (the shop
-    // list's bi[].ap) where the mailbox hands out what it sells (an item, a hero or a buff).
+    // list's bi[].ap) where the mailbox hands out what it sells (an item, a hero or a buff), and the
+    // grades an equipment entry gives (the equipment gacha's, 801, as its entry shows them).
     public const int HiddenShopTime = 3600;
     const int VipPointsPerCashUnit = 100, MileagePerCashUnit = 10, HiddenShopGold = 2000, HiddenShopCash = 50, EnergyEta = 300;
     const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2, GiftsPerPurchase = 1;
+    const int EquipGachaMinGrade = 3, EquipGachaMaxGrade = 5;
 
     void AddShopHandlers()
     {
@@ -107,8 +109,8 @@ public partial class ServerHandlers
             res["status"] = 3;
             return;
         }
-        // the special hire's ten cost nine
-        int paid = index == ShopTable.SPECIAL_HIRE_INDEX && count == 10 ? 9 : count;
+        // the special hire's and the equipment gacha's ten cost nine
+        int paid = (index == ShopTable.SPECIAL_HIRE_INDEX || index == ShopTable.SPECIAL_EQUIP_GACHA) && count == 10 ? 9 : count;
         int priceType = int.Parse(row[15]), price = (int)(float.Parse(row[16]) * paid);
         int priceType2 = int.Parse(row[17]), price2 = int.Parse(row[18]) * paid;
         if ((priceType != 0 && a.Item(priceType) < price) || (priceType2 != 0 && a.Item(priceType2) < price2))
@@ -135,7 +137,7 @@ public partial class ServerHandlers
                     got.Add(Card(a, product));
                 break;
             case ProductType.EQUIP:
-                got = BuyEquips(a, count * value, ServerTables.Equips());
+                got = BuyEquips(a, count * value, ServerTables.Equips(0, EquipGachaMinGrade, EquipGachaMaxGrade));
                 break;
             case ProductType.RANDOMBOX:
                 got = BuyEquips(a, count * value, ServerTables.BoxEquips(box));
@@ -245,14 +247,14 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A black market's slots: each scroll of ItemTable (item type 4) for gold, each energy or
-    /// gold recharge of the shop (category 4) and a hero for diamonds, a buff for gold.
+    /// gold recharge of the shop (category 2) and a hero for diamonds, a buff for gold.
     /// </summary>
     List<JsonObject> HiddenShopList()
     {
         List<JsonObject> slots = new List<JsonObject>();
         foreach (int item in ServerTables.Items((int)ItemType.eEmployScroll))
             slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.GOLD, ["pv"] = HiddenShopGold, ["it"] = (int)HiddenShopItemType.ITEM, ["ii"] = item, ["iq"] = 1 });
-        foreach (string[] row in ServerTables.ShopRows().Where(r => r[1] == ((int)ShopType.eCharge).ToString()))
+        foreach (string[] row in ServerTables.ShopRows().Where(r => r[1] == ((int)ShopType.eCashShop).ToString()))
             slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.CHARGE, ["ii"] = int.Parse(row[0]) });
         List<int> heroes = ServerTables.Heroes(), buffs = ServerTables.Buffs();
         slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.HERO, ["ii"] = heroes[mRandom.Next(heroes.Count)] });

@@ -8,10 +8,14 @@ using System.Text.Json.Nodes;
 
 public static partial class ServerTables
 {
-    /// <summary> The equipment a shop's equipment entry picks from: EquipTable's rows in use (column 7). </summary>
-    public static List<int> Equips()
+    /// <summary>
+    /// The equipment a shop's equipment entry or box picks from: EquipTable's rows in use (column 7)
+    /// of that type (column 2; 0 for any) and grades (column 4).
+    /// </summary>
+    public static List<int> Equips(int type, int minGrade, int maxGrade)
     {
-        return Rows("EquipTable").Where(r => r[7] == "1").Select(r => int.Parse(r[0])).ToList();
+        return Rows("EquipTable").Where(r => r[7] == "1" && (type == 0 || int.Parse(r[2]) == type) && int.Parse(r[4]) >= minGrade && int.Parse(r[4]) <= maxGrade)
+            .Select(r => int.Parse(r[0])).ToList();
     }
 
     /// <summary> A piece's grade and rarity (EquipTable columns 4 and 5). </summary>

@@ -52,13 +52,11 @@ public static partial class ServerTables
 
     /// <summary>
     /// The equipment a box of equipment holds (RandomBoxTable: its equipment type, 0 for any, and
-    /// grades in columns 5 to 7; EquipTable: type, grade and use flag in columns 2, 4 and 7).
+    /// grades in columns 5 to 7).
     /// </summary>
     public static List<int> BoxEquips(string[] box)
     {
-        int type = int.Parse(box[5]), min = int.Parse(box[6]), max = int.Parse(box[7]);
-        return Rows("EquipTable").Where(r => r[7] == "1" && (type == 0 || int.Parse(r[2]) == type) && int.Parse(r[4]) >= min && int.Parse(r[4]) <= max)
-            .Select(r => int.Parse(r[0])).ToList();
+        return Equips(int.Parse(box[5]), int.Parse(box[6]), int.Parse(box[7]));
     }
 
     /// <summary>

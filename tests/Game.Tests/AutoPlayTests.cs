@@ -44,7 +44,7 @@ public class AutoPlayTests
 		GameHost.GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Shop();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.ShopUI) && MonoSingleton<UserInfo>.Instance.ShopList.Count > 0, 10f));
 		ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
-		shop.SetTab(ShopType.eCashShop);
+		shop.SetTab(ShopType.eCharge);
 		Billing.SetPurchase(new GooglePurchase { orderId = "order-auto", productId = ShopTable.GetShopInfo(102).pid, purchaseToken = "token-auto" });
 		shop.GetComponentsInChildren<Shop_Item_Charge>(false).First(i => i.GetCurrInfo != null && i.GetCurrInfo.index == 102).Click_ShopItem();
 		Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.VIPInfo.VipLevel == 1, 10f));

@@ -46,7 +46,7 @@ public class ShopTests
 			server.Account.Item((int)ItemIndexType.NORMAL_SCROLL) = 1;
 			server.Account.Item((int)ItemIndexType.LUXURY_SCROLL) = 1;
 			ShopUI shop = OpenShop(server, "Buyer", ShopType.eHero, true);
-			Assert.Equal(new[] { ShopType.ePackage, ShopType.eCashShop, ShopType.eHero, ShopType.eCharge, ShopType.eHonor, ShopType.eMileage, ShopType.eEquip }, User.ShopList.Keys.OrderBy(k => k));
+			Assert.Equal(new[] { ShopType.ePackage, ShopType.eCashShop, ShopType.eHero, ShopType.eCharge, ShopType.eVip, ShopType.eHonor, ShopType.eMileage, ShopType.eEquip }, User.ShopList.Keys.OrderBy(k => k));
 
 			foreach (ShopType tab in User.ShopList.Keys.Where(k => k != ShopType.ePackage).ToList())
 			{
@@ -78,7 +78,7 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			ShopUI shop = OpenShop(server, "Poor", ShopType.eCharge);
+			ShopUI shop = OpenShop(server, "Poor", ShopType.eCashShop);
 			server.Account.Cash = 10;
 			int energy = server.Account.Energy;
 			Entry<Shop_Item_DiaShop>(shop, 401).Click_ShopItem();
@@ -107,7 +107,7 @@ public class ShopTests
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			ShopUI shop = OpenShop(server, "Unpaid", ShopType.eCashShop);
+			ShopUI shop = OpenShop(server, "Unpaid", ShopType.eCharge);
 			ServerAccount account = server.Account;
 			long uid = account.NextUid;
 			int cash = account.Cash;
@@ -121,16 +121,20 @@ public class ShopTests
 	}
 
 	/// <summary>
-	/// A real-money entry the store reports paid (the test's own purchase) is verified: its
-	/// diamonds, VIP points for its price that reach VIP level 1, and mileage, on both sides; the
-	/// purchase is consumed.
+	/// TopUI's diamond button opens the real-money diamonds; one the store reports paid (the test's
+	/// own purchase) is verified: its diamonds, VIP points for its price that reach VIP level 1, and
+	/// mileage, on both sides; the purchase is consumed; the VIP shop's row of level 1 is then bought.
 	/// </summary>
 	[Fact]
-	public void APaidChargeIsVerified()
+	public void TheDiamondButtonsPaidChargeIsVerifiedAndOpensTheVipShop()
 	{
 		using (ServerFixture server = new ServerFixture())
 		{
-			ShopUI shop = OpenShop(server, "Paid", ShopType.eCashShop);
+			server.SignIn("Paid");
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MainUI), 10f));
+			GameHost.GetUI<TopUI>(UI_ID.TopUI).Click_Cash();
+			ShopUI shop = GameHost.GetUI<ShopUI>(UI_ID.ShopUI);
+			Assert.Equal(new[] { 101, 102 }, shop.GetComponentsInChildren<Shop_Item>(false).Where(i => i.GetCurrInfo != null).Select(i => i.GetCurrInfo.index).OrderBy(i => i));
 			ServerAccount account = server.Account;
 			int cash = account.Cash;
 			GooglePurchase purchase = new GooglePurchase { orderId = "order-1", productId = ShopTable.GetShopInfo(102).pid, purchaseToken = "token-1" };
@@ -147,6 +151,15 @@ public class ShopTests
 			bool owned = true;
 			Billing.QueryInventory(list => owned = list.Contains(purchase));
 			Assert.False(owned);
+
+			ShopInfo vip = ShopTable.GetShopInfo(501);
+			int scrolls = account.Item(vip.product_index);
+			shop.SetTab(ShopType.eVip);
+			Entry<Shop_Item_VIPShop>(shop, vip.index).Click_ShopItem();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DialogUI), 5f));
+			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+			Assert.True(ServerFixture.RunUntil(() => User.GetItemCount(vip.product_index) == scrolls + vip.product_value, 10f));
+			Assert.Equal(User.GetItemCount(vip.product_index), account.Item(vip.product_index));
 		}
 	}
 
@@ -430,8 +443,8 @@ public class ShopTests
 
 	/// <summary>
 	/// Once packages are offered (the first episode's fifth chapter cleared), the first sign-in's
-	/// chain of pop-ups opens PackageUI at each package's page in its order, growth then starter,
-	/// and goes on past them.
+	/// chain of pop-ups opens PackageUI at each package's page in its order, the monthly pass, growth
+	/// then starter, and goes on past them.
 	/// </summary>
 	[Fact]
 	public void ThePackagePopUpsFollowEachOtherAtSignIn()
@@ -440,7 +453,7 @@ public class ShopTests
 		{
 			SignInOffered(server, "PopUp");
 			ServerFixture.CloseNotices();
-			foreach (int index in new[] { 2, 1 })
+			foreach (int index in new[] { 3, 2, 1 })
 			{
 				Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.PackageUI), 10f));
 				PackageUI ui = GameHost.GetUI<PackageUI>(UI_ID.PackageUI);
