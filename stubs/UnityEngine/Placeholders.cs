@@ -15,9 +15,9 @@
 //   - The public or [SerializeField] fields of GameObject or component type on its components (the whole
 //     class chain) that are still null are filled with placeholder children named after the field; an
 //     array or List of such a type gets 5 children, named after the field with 0..4 appended. An
-//     array of a [Serializable] class gets 5 elements: an element's first GameObject field is a
-//     child named after the element, and its other object fields are placeholder children of that
-//     one. Where the element type has a serialized field of a top-level enum type (its role: the
+//     array of a [Serializable] class gets 5 elements, and a field of one an element: an element's
+//     first GameObject field is a child named after the element, and its other object fields are
+//     placeholder children of that one. Where the element type has a serialized field of a top-level enum type (its role: the
 //     item or language it stands for), the array instead gets one element for each distinct value
 //     of that enum (in Enum.GetValues order), with the field set to it. A List of such a class stays
 //     empty, unless the prefab's data gives its count. Children's components are filled the same
@@ -196,6 +196,10 @@ namespace UnityEngine
 				else if (IsObjectType(ft))
 				{
 					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
+				}
+				else if (IsSerializableClass(ft))
+				{
+					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && (IsObjectType(ft.GetElementType()) || IsSerializableClass(ft.GetElementType())))
 				{
