@@ -197,10 +197,6 @@ namespace UnityEngine
 				{
 					if (f.GetValue(c) as Object == null) f.SetValue(c, Child(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
-				else if (IsSerializableClass(ft))
-				{
-					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
-				}
 				else if (ft.IsArray && ft.GetArrayRank() == 1 && (IsObjectType(ft.GetElementType()) || IsSerializableClass(ft.GetElementType())))
 				{
 					Array arr = f.GetValue(c) as Array;
@@ -228,6 +224,10 @@ namespace UnityEngine
 					for (int i = 0; i < count; i++)
 						list.Add(IsObjectType(et) ? Child(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling) : Element(c.gameObject, Cloner.FieldName(f) + i, et, depth, filling));
 					f.SetValue(c, list);
+				}
+				else if (IsSerializableClass(ft) && !ft.IsGenericType)
+				{
+					if (f.GetValue(c) == null) f.SetValue(c, Element(c.gameObject, Cloner.FieldName(f), ft, depth, filling));
 				}
 			}
 			filling.Remove(type);
