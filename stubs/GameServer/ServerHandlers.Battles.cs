@@ -96,7 +96,8 @@ public partial class ServerHandlers
     /// A chapter's route by the game's event rules (CampaignEventGradeTable): each slot an event
     /// of the NORMAL show type, or by chance one of the EVENT or SPECIAL_EVENT type; an event
     /// battle only where the chapter links one (CampaignTable column 14), a special campaign only
-    /// where its episode has one; an equipment event, whose drops are the equipment's issue, not.
+    /// where its episode has one; an equipment event, whose drops are the equipment's issue, and a
+    /// special campaign's events (101 and up), not.
     /// </summary>
     int[] Route(int campaignIndex)
     {
@@ -105,7 +106,7 @@ public partial class ServerHandlers
         Func<int, bool> possible = t =>
             (t != (int)Adventure_EventType.ePbBattle || ServerTables.Value("CampaignTable", campaignIndex, 14) != 0)
             && (t != (int)Adventure_EventType.eSpecialAdv || ServerTables.SpecialCampaigns(difficulty, episode).Count > 0)
-            && t != (int)Adventure_EventType.eEquip;
+            && t != (int)Adventure_EventType.eEquip && t < (int)Adventure_EventType.eSpecial_Gold_x1;
         List<int>[] pools = new[] { 1, 2, 3 }.Select(show => ServerTables.RouteEvents(show).Where(possible).ToList()).ToArray();
         int[] route = new int[RouteSlots];
         for (int i = 0; i < RouteSlots; i++)
@@ -633,8 +634,8 @@ public partial class ServerHandlers
     /// <summary>
     /// A special campaign found and not ended, started for its enter item (CampaignSpcAdvTable
     /// columns 8 and 9; a change of path for its change item, 12 and 13): its route, each slot a
-    /// special event (gold, exp, a stone, a buff: their types 101 to 141 as Adventure_EventType
-    /// numbers them) or an event battle, with what each gives under "gi"; error 1 for a special
+    /// special event (CampaignEventGradeTable's SPECIAL_EVENT rows from 101: gold, exp, a stone,
+    /// a buff; not its equipment) or an event battle, with what each gives under "gi"; error 1 for a special
     /// campaign not found or too few items.
     /// </summary>
     void StartSpecialCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -658,7 +659,8 @@ public partial class ServerHandlers
         a.BossBattle = ServerTables.Value("CampaignSpcAdvTable", index, 17);
         a.CampaignDeck = (int)req["di"];
         a.CampaignCards.Clear();
-        int[] specials = { 101, 102, 103, 104, 111, 112, 113, 114, 121, 122, 123, 124, 141, (int)Adventure_EventType.ePbBattle };
+        int[] specials = ServerTables.RouteEvents(3).Where(t => t >= (int)Adventure_EventType.eSpecial_Gold_x1 && t != (int)Adventure_EventType.eSpecial_Equip)
+            .Append((int)Adventure_EventType.ePbBattle).ToArray();
         a.CampaignEvents = Enumerable.Range(0, RouteSlots).Select(i => specials[mRandom.Next(specials.Length)]).ToArray();
         a.SpecialGains = a.CampaignEvents.Select(SpecialGain).ToArray();
         res["events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());

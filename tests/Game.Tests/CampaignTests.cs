@@ -167,7 +167,8 @@ public class CampaignTests
 	/// <summary>
 	/// A special campaign found (as a route's special event finds it) shows on the first episode's
 	/// chapters after a sign-in; started from BattleReadyUI for its key, its route of special events
-	/// and battles is played to the boss and the result, and its clear counted.
+	/// and battles is played to the boss and the result, which shows what the route found and lets
+	/// the player go on; its clear counted.
 	/// </summary>
 	[Fact]
 	public void ASpecialCampaignIsPlayedAndRewarded()
@@ -198,6 +199,10 @@ public class CampaignTests
 			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.BattleReadyUI), 10f));
 			BattleTests.GetUI<BattleReadyUI>(UI_ID.BattleReadyUI).Click_BattleStart();
 			Assert.True(BattleTests.Play(null));
+			AdventureResult_Get[] found = BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).GetComponentsInChildren<AdventureResult_Get>(false);
+			Assert.Equal(MonoSingleton<AdventureManager>.Instance.GetEventList.Count, found.Length);
+			Assert.All(found.Where(f => !BattleTests.Find<Transform>(f, "goBoss").gameObject.activeSelf), f => Assert.StartsWith("icon_", BattleTests.Find<UISprite>(f, "spIcon").spriteName));
+			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.LockUI), 5f));
 			Assert.Equal(keys - 1, account.Key);
 			Assert.Equal(1, account.SpecialClears[7001]);
 			Assert.Equal(0L, account.ProgressUID);
