@@ -94,7 +94,7 @@ public class TableTests
 			Assert.Null(CampaignTable.GetEpisodeInfo(diff, 2));
 
 			var chapters = CampaignTable.GetChapterList(diff, 1);
-			Assert.Equal(3, CampaignTable.GetChapterCount(diff, 1));
+			Assert.Equal(5, CampaignTable.GetChapterCount(diff, 1));
 			for (int i = 0; i < chapters.Count; ++i)
 			{
 				Assert.Equal(i + 1, chapters[i].chapter_num);
