@@ -708,7 +708,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A special campaign's boss beaten: the deck's heroes under "deck", the boss's card given,
-    /// and the special campaign's clears counted.
+    /// and the special campaign's clears counted. The client sets the i-th of "cards" on its i-th
+    /// found event, the route's and then the boss's: the route's keep what they found (uid 0).
     /// </summary>
     void SpecialCampaignReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -716,7 +717,7 @@ public partial class ServerHandlers
         a.ProgressUID = 0;
         HeroExp(a, 0, res);
         res["deck"] = res["cards"].DeepClone();
-        JsonArray cards = new JsonArray();
+        JsonArray cards = new JsonArray(a.SpecialGains.Select(g => (JsonNode)new JsonObject { ["cui"] = 0, ["ci"] = g[0] }).ToArray());
         if (a.BossDrop != 0)
         {
             ServerCard card = a.AddCard(a.BossDrop);

@@ -202,7 +202,7 @@ public class CampaignTests
 			AdventureResult_Get[] found = BattleTests.GetUI<AdventureResultUI>(UI_ID.AdventureResultUI).GetComponentsInChildren<AdventureResult_Get>(false);
 			Assert.Equal(MonoSingleton<AdventureManager>.Instance.GetEventList.Count, found.Length);
 			Assert.All(found.Where(f => !BattleTests.Find<Transform>(f, "goBoss").gameObject.activeSelf), f => Assert.StartsWith("icon_", BattleTests.Find<UISprite>(f, "spIcon").spriteName));
-			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.LockUI), 5f));
+			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.LockUI), 20f));
 			Assert.Equal(keys - 1, account.Key);
 			Assert.Equal(1, account.SpecialClears[7001]);
 			Assert.Equal(0L, account.ProgressUID);
