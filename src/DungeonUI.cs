@@ -52,6 +52,7 @@ public class DungeonUI : UIBase
 		NGUITools.SetActive(scEquip.gameObject, false);
 		NGUITools.SetActive(scStone.gameObject, false);
 		
+		mType = type;
 		switch ( type )
 		{
 		case DungeonType.DAILY :

@@ -268,8 +268,7 @@ public class S_WorldConquest
     public OpponentData GetOpponent(RegionType region, int pos)
     {
         List<OpponentData> list = mOpponentsList[(int)region - 1];
-        // pos must be within the list count; no bounds check is done here.
-        return list[pos];
+        return pos < list.Count ? list[pos] : null;
     }
 
     public List<RankingData> GetRankingList(RegionType region)

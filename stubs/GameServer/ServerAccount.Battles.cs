@@ -1,7 +1,7 @@
 // Stand-in for the game server's account store, its battles' part: the campaign run in progress
 // (its deck, route and finds), the special campaigns found, the dungeon run in progress, the
-// equipment battles dropped, the keys' refill, the day's skip tickets, the hero tower's climb
-// and the abyss tower's clears.
+// equipment battles dropped, the refill of keys, energy and swords, the day's skip tickets, the
+// hero tower's climb and the abyss tower's clears.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,6 +16,7 @@ public partial class ServerAccount
     public int[][] SpecialGains = new int[0][];                     // its route's gains a slot: item and count
     public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
     public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
+    public long EnergyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), SwordTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();   // the next energy's, sword's
     public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
     public List<long> TowerDeck = new List<long>();                 // its battle's heroes
     public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
@@ -26,21 +27,35 @@ public partial class ServerAccount
 
     /// <summary>
     /// Keys refilled, one each that many seconds, up to the level's most (PcLevelTable column 4);
-    /// the seconds to the next key.
+    /// the seconds to the next key. Energy (column 3) and swords (GameInfoTable's max_sword) the same.
     /// </summary>
     public int RefillKeys(int seconds)
     {
+        return Refill(ref Key, ref KeyTime, ServerTables.Value("PcLevelTable", Level, 4), seconds);
+    }
+
+    public int RefillEnergy(int seconds)
+    {
+        return Refill(ref Energy, ref EnergyTime, ServerTables.Value("PcLevelTable", Level, 3), seconds);
+    }
+
+    public int RefillSwords(int seconds)
+    {
+        return Refill(ref Sword, ref SwordTime, ServerTables.GameInfo("max_sword"), seconds);
+    }
+
+    static int Refill(ref int count, ref long time, int max, int seconds)
+    {
         long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-        int max = ServerTables.Value("PcLevelTable", Level, 4);
-        int keys = (int)((now - KeyTime) / seconds);
-        if (Key >= max)
-            KeyTime = now;
+        int refills = (int)((now - time) / seconds);
+        if (count >= max)
+            time = now;
         else
         {
-            Key = Math.Min(max, Key + keys);
-            KeyTime += keys * (long)seconds;
+            count = Math.Min(max, count + refills);
+            time += refills * (long)seconds;
         }
-        return (int)(seconds - (now - KeyTime));
+        return (int)(seconds - (now - time));
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public partial class ServerHandlers
     // map's MAX_STEP) and the chance in a hundred of a slot's EVENT and SPECIAL_EVENT events.
     const int EventGold = 100, EventExp = 50, EventEnergy = 5, EventKey = 1, BattleGold = 50, BattleExp = 20, BattleHeroExp = 500;
     const int RouteSlots = 6, EventChance = 20, SpecialChance = 10;
-    // A key's refill time in seconds.
+    // A key's, energy's and sword's refill time in seconds.
     const int KeyRefill = 300;
 
     // The dungeons' tables by DungeonType (the same leading columns: index, type, difficulty,
@@ -78,14 +78,19 @@ public partial class ServerHandlers
     void StartCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        // a change of path keeps the run, only the route is new, for one energy less than the entry
+        int cost = ServerTables.Value("CampaignTable", (int)req["campaign_index"], 8) - (int)req["change_path"];
+        if (a.Energy < cost)
+        {
+            res["error"] = 10002;   // too little energy
+            return;
+        }
         Progress(a, res);
         a.CampaignIndex = (int)req["campaign_index"];
         a.BossBattle = ServerTables.Value("CampaignTable", a.CampaignIndex, 12);
         a.SpecialIndex = 0;
         a.CampaignDeck = (int)req["deck_num"];
         a.CampaignCards.Clear();
-        // a change of path keeps the run and its cost, only the route is new
-        int cost = (int)req["change_path"] == 1 ? 0 : ServerTables.Value("CampaignTable", a.CampaignIndex, 8);
         a.Energy -= cost;
         res["used_cp"] = cost;
         a.CampaignEvents = Route(a.CampaignIndex);
@@ -359,10 +364,10 @@ public partial class ServerHandlers
         DateTime now = DateTime.UtcNow;
         int day = ((int)now.DayOfWeek + 6) % 7;     // Monday 0
         res["tdt"] = day < 4 ? day + 1 : (int)DailyDungeonType.ALL;
-        res["ee"] = (int)(now.Date.AddDays(1) - now).TotalSeconds;
+        res["ee"] = (int)Math.Ceiling((now.Date.AddDays(1) - now).TotalSeconds);
     }
 
-    /// <summary> A dungeon entered for its keys (its table's column 4): status 1 for too few. </summary>
+    /// <summary> A dungeon entered for its keys (its table's column 4): error 350 for too few. </summary>
     void StartDungeon(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
@@ -371,7 +376,7 @@ public partial class ServerHandlers
         a.RefillKeys(KeyRefill);
         if (a.Key < cost)
         {
-            res["status"] = 1;
+            res["error"] = 350;
             return;
         }
         a.Key -= cost;
@@ -481,7 +486,7 @@ public partial class ServerHandlers
         }
         if (a.Key < cost)
         {
-            res["status"] = 1;
+            res["error"] = 350;
             return;
         }
         a.Key -= cost;

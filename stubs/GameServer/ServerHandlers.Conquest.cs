@@ -140,12 +140,17 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// A battle against the opponent at pos (or the one of the match to revenge), a sword spent;
-    /// the opponent's defend deck comes with the progress id.
+    /// A battle against the opponent at pos (or the one of the match to revenge), a sword spent
+    /// (error 350 without one); the opponent's defend deck comes with the progress id.
     /// </summary>
     void WCStart(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        if (a.Sword < 1)
+        {
+            res["error"] = 350;
+            return;
+        }
         int region = (int)req["region"];
         long match = (long)req["mui"];
         ServerWCMatch revenge = a.WCMatches.FirstOrDefault(m => m.Uid == match);

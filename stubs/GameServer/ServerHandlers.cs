@@ -77,6 +77,8 @@ public partial class ServerHandlers
         {
             lock (mAccounts)
             {
+                if (session.Account != null)
+                    Totals(session.Account, res);   // refilled before the request spends
                 if (handler != null)
                     handler(session, req, res);
                 if (session.Account != null)
@@ -153,6 +155,7 @@ public partial class ServerHandlers
         res["equip_slot"] = a.EquipSlot;
         res["lard"] = 0;
         res["lre"] = false;
+        Totals(a, res);
         a.AddGoods(res);
         a.AddShop(res);
         res["skip"] = a.DaySkipTickets();
@@ -248,6 +251,8 @@ public partial class ServerHandlers
     static void Totals(ServerAccount a, JsonObject res)
     {
         res["eta_bp"] = a.RefillKeys(KeyRefill);
+        res["eta_cp"] = a.RefillEnergy(KeyRefill);
+        res["eta_kp"] = a.RefillSwords(KeyRefill);
         res["level"] = a.Level;
         res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
@@ -260,7 +265,5 @@ public partial class ServerHandlers
         res["total_cash"] = a.Cash;
         res["total_honor"] = a.Honor;
         res["total_mil"] = a.Mileage;
-        res["eta_cp"] = 300;
-        res["eta_kp"] = 300;
     }
 }

@@ -224,6 +224,37 @@ public class ConquestTests
 	}
 
 	/// <summary>
+	/// Energy and swords come back on the server, one each 300 s as the client counts them, and
+	/// a new sign-in shows them; without a sword the arena's start is refused with its notice.
+	/// </summary>
+	[Fact]
+	public void EnergyAndSwordsRefillAndAStartWithoutASwordIsRefused()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			ServerAccount account = server.Account;
+			long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			account.Energy = 10;
+			account.EnergyTime = now - 610;
+			account.Sword = 0;
+			account.SwordTime = now - 310;
+			server.SignIn(second: true);
+			Assert.Equal(12, MonoSingleton<UserInfo>.Instance.Energy);
+			Assert.Equal(1, MonoSingleton<UserInfo>.Instance.Sword);
+			Assert.Equal(1, account.Sword);
+
+			account.Sword = 0;
+			int error = -1;
+			List<long> deck = MonoSingleton<UserInfo>.Instance.CardList.Keys.Take(5).ToList();
+			Send(new StartWCBattlePacket(RegionType.EAST, 0, 0, deck), p => error = new StartWCBattlePacket(p, RegionType.EAST).ErrorCode);
+			Assert.Equal(350, error);
+			Assert.Equal(MessageManager.GetMessage(MessageID.eNotEnough_Sword), Find<UILabel>(GetUI<DialogUI>(UI_ID.DialogUI), "lbMessage").text);
+			Assert.Equal(0, account.Sword);
+		}
+	}
+
+	/// <summary>
 	/// A won battle puts the account first in the region, which opens the colosseum: at the next
 	/// sign-in the main screen shows ColosseumNotifyUI, which confirms the notice, and the battle
 	/// select shows the colosseum open.

@@ -84,11 +84,11 @@ public class DungeonTests
 			// too few keys for the hardest: refused, none spent
 			DungeonInfo hardest = DungeonTableManager.GetDungeonInfoList(DungeonType.DAILY, dungeon.subType).Last();
 			Assert.True(account.Key < hardest.enter_value);
-			int status = -1;
+			int error = -1;
 			MonoSingleton<NetworkManager>.Instance.Send(new StartDungeonPacket(hardest.index, (int)DungeonType.DAILY, hardest.subType, 1),
-				packet => status = new StartDungeonPacket(packet, DungeonType.DAILY, hardest.subType).Status);
-			Assert.True(ServerFixture.RunUntil(() => status != -1, 10f));
-			Assert.Equal(1, status);
+				packet => error = new StartDungeonPacket(packet, DungeonType.DAILY, hardest.subType).ErrorCode);
+			Assert.True(ServerFixture.RunUntil(() => error != -1, 10f));
+			Assert.Equal(350, error);
 			Assert.Equal(keys - dungeon.enter_value, account.Key);
 		}
 	}
