@@ -16,7 +16,7 @@ public partial class ServerAccount
     public int[][] SpecialGains = new int[0][];                     // its route's gains a slot: item and count
     public int DungeonType, DungeonIndex, DungeonPhases;           // the dungeon run in progress, its phases won
     public long KeyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();    // when the next key's time began
-    public long EnergyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), SwordTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();   // the next energy's, sword's
+    public long EnergyTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds(), SwordTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds();   // the next energy's, sword's time
     public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
     public List<long> TowerDeck = new List<long>();                 // its battle's heroes
     public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
