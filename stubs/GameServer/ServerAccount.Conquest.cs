@@ -78,4 +78,5 @@ public partial class ServerAccount
     public ServerECBattle ECBattle;         // the stage of ProgressUID's battle
     public int[] ECCards = new int[0];      // its cards
     public readonly HashSet<int> ECFirstRewards = new HashSet<int>();  // stages whose first clear's reward was given
+    public readonly Dictionary<long, long> ECHelperWait = new Dictionary<long, long>();  // a friend's user index → unix seconds its hero helps again
 }

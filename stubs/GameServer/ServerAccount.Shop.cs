@@ -54,7 +54,8 @@ public partial class ServerAccount
 
     /// <summary>
     /// The main reply's VIP level and points, the day's first sign-in after one on an earlier day
-    /// (which mails the VIP daily gifts of the account's level and those below, VipTable's), and
+    /// (which mails the attendance's reward and the VIP daily gifts of the account's level and those
+    /// below, VipTable's), and
     /// the black market's time.
     /// </summary>
     public void AddShop(JsonObject res)
@@ -64,6 +65,8 @@ public partial class ServerAccount
         bool firstToday = LastMainDay != default(DateTime) && LastMainDay < DateTime.UtcNow.Date;
         res["dfl"] = firstToday;
         LastMainDay = DateTime.UtcNow.Date;
+        if (firstToday)
+            Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Event_Attendance, 0, (int)ItemIndexType.DIAMOND, ServerHandlers.AttendDiamonds, null);
         foreach (string[] gift in firstToday ? ServerTables.VipDailyGifts(VipLevel) : new List<string[]>())
             Mail((S_GiftInfo.GiftType)int.Parse(gift[11]), (int)S_GiftInfo.SendType.Vip_Benefit, int.Parse(gift[0]), int.Parse(gift[12]), int.Parse(gift[13]), null);
         if (HiddenShopSeconds > 0)

@@ -162,6 +162,7 @@ public partial class ServerHandlers
                 List<int> buffs = ServerTables.Indices("CampaignBuffTable");
                 res["ei"] = buffs[mRandom.Next(buffs.Count)];
                 a.AddBuff((int)res["ei"]);
+                a.BuffChapters[(int)res["ei"]] = a.CampaignIndex;
                 break;
             case Adventure_EventType.eBlackMarket:
                 a.StartHiddenShop();

@@ -16,8 +16,11 @@ public partial class ServerHandlers
     const int SeasonDays = 7, SeasonBreakDays = 1, WCWinPoint = 20, WCLosePoint = 10, WCGradePoint = 20, WCTopGrade = 5;
     const int WCWinHonor = 100, WCLoseHonor = 20, WCRefreshSeconds = 600, WCOpponentCount = 5;
     // An opened empire conquest stage runs ECBattleSeconds (as the client's own timer counts) and
-    // its reward waits ECRewardSeconds after it ends.
-    const int ECBattleSeconds = 3600, ECRewardSeconds = 172800;
+    // its reward waits ECRewardSeconds after it ends; a friend's hero that helped in a battle waits
+    // ECHelperWaitSeconds before it helps again, and a reset of its wait costs what
+    // EmpireConquestFriendResetUI shows (ECResetFP friendship points a hero while they last, else
+    // ECResetCash diamonds).
+    const int ECBattleSeconds = 3600, ECRewardSeconds = 172800, ECHelperWaitSeconds = 21600, ECResetFP = 100, ECResetCash = 30;
     static readonly long sSeasonEnd = Now + SeasonDays * 86400L;
 
     static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
@@ -34,6 +37,7 @@ public partial class ServerHandlers
         mTable[PacketType.Req_GiveUp_WorldConquest_Battle] = (s, req, res) => WCResult(s.Account, (int)S_WorldConquest.ResultType.LOSE, res);
         mTable[PacketType.Req_Get_WorldConquest_Match_Result] = WCMatches;
         mTable[PacketType.Req_Confirm_Colosseum_Alarm] = (s, req, res) => s.Account.ColosseumAlarm = false;
+        mTable[PacketType.Req_Get_User_Level] = (s, req, res) => res["level"] = Find((long)req["user_index"]).Level;
 
         mTable[PacketType.Req_Get_EC_Progress_Detail] = ECDetail;
         mTable[PacketType.Req_Get_All_EC_Battle_Progress] = ECProgress;
@@ -45,7 +49,7 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Get_Specific_EC_Battle_Progress] = ECParticipants;
         mTable[PacketType.Req_Get_EC_Battle_Participant_Attack_Log] = ECAttackLog;
         mTable[PacketType.Req_Request_EC_Reward] = ECReward;
-        mTable[PacketType.Req_Init_EC_Friend_Wait_Time] = (s, req, res) => { res["ulp"] = 0; res["uc"] = 0; res["tlp"] = s.Account.AllyPoint; res["tc"] = s.Account.Cash; };
+        mTable[PacketType.Req_Init_EC_Friend_Wait_Time] = ECResetWait;
     }
 
     /// <summary> The running season: its number, its end and the next one's start. </summary>
@@ -56,7 +60,10 @@ public partial class ServerHandlers
         res["nssd"] = sSeasonEnd + SeasonBreakDays * 86400L;
     }
 
-    /// <summary> The colosseum's flags and each region's standing, with no winner of a last season. </summary>
+    /// <summary>
+    /// The colosseum's flags and each region's standing, with its winner: the first of the region's
+    /// ranking, once it has points.
+    /// </summary>
     void WCInfo(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
@@ -65,9 +72,10 @@ public partial class ServerHandlers
         res["info"] = new JsonArray(Enum.GetValues<RegionType>().Where(r => r != RegionType.NONE).Select(r =>
         {
             ServerWCRegion wc = a.WCRegion((int)r);
+            ServerAccount w = RankedBy((int)r).FirstOrDefault(u => u.WCRegion((int)r).Point > 0);
             return (JsonNode)new JsonObject {
-                ["r"] = (int)r, ["grade"] = wc.Grade, ["old_grade"] = wc.OldGrade, ["point"] = wc.Point,
-                ["win"] = wc.Win, ["lose"] = wc.Lose, ["wu"] = 0, ["wgno"] = 0, ["wnick"] = "", ["wrci"] = 0,
+                ["r"] = (int)r, ["grade"] = wc.Grade, ["old_grade"] = wc.OldGrade, ["point"] = wc.Point, ["win"] = wc.Win,
+                ["lose"] = wc.Lose, ["wu"] = w?.UserIndex ?? 0, ["wgno"] = 1, ["wnick"] = w?.Nick ?? "", ["wrci"] = w == null ? 0 : Leader(w),
             };
         }).ToArray());
     }
@@ -324,16 +332,41 @@ public partial class ServerHandlers
         res["cc"] = a.ECCashCount;
     }
 
-    /// <summary> The other accounts' representative cards, none waiting (the client keeps its friends'). </summary>
+    /// <summary>
+    /// The other accounts' representative cards (the client keeps its friends'), each with the
+    /// seconds it still waits after helping the account.
+    /// </summary>
     void ECFriendCards(ServerSession s, JsonObject req, JsonObject res)
     {
         res["card"] = new JsonArray(Accounts.Where(o => o != s.Account && o.GetCard(o.RepresentativeCard) != null).Select(o =>
         {
             ServerCard c = o.GetCard(o.RepresentativeCard);
             return (JsonNode)new JsonObject {
-                ["coui"] = o.UserIndex, ["cogno"] = 1, ["cuid"] = c.Uid, ["ci"] = c.Index, ["cl"] = c.Level, ["bll"] = 0, ["eta"] = 0,
+                ["coui"] = o.UserIndex, ["cogno"] = 1, ["cuid"] = c.Uid, ["ci"] = c.Index, ["cl"] = c.Level, ["bll"] = c.BreakLimit,
+                ["eta"] = Math.Max(0, s.Account.ECHelperWait.GetValueOrDefault(o.UserIndex) - Now),
             };
         }).ToArray());
+    }
+
+    /// <summary> The waits of the friends' heroes sent (frui) ended, each paid in friendship points while they last, else in diamonds. </summary>
+    void ECResetWait(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        int fp = 0, cash = 0;
+        foreach (JsonNode friend in (JsonArray)req["frui"])
+        {
+            if (fp + ECResetFP <= a.AllyPoint)
+                fp += ECResetFP;
+            else
+                cash += ECResetCash;
+            a.ECHelperWait.Remove((long)friend);
+        }
+        a.AllyPoint -= fp;
+        a.Cash -= cash;
+        res["ulp"] = fp;
+        res["uc"] = cash;
+        res["tlp"] = a.AllyPoint;
+        res["tc"] = a.Cash;
     }
 
     /// <summary> A battle in a running stage for the stage's keys (status 4 for too few): its enemies' HP left. </summary>
@@ -353,6 +386,8 @@ public partial class ServerHandlers
             return;
         }
         a.Key -= keys;
+        if (req.ContainsKey("fr_ui"))
+            a.ECHelperWait[(long)req["fr_ui"]] = Now + ECHelperWaitSeconds;
         a.ECBattle = b;
         a.ECCards = ((JsonArray)req["card_uid"]).Select(uid => a.GetCard((long)uid)?.Index ?? 0).ToArray();
         Progress(a, res);

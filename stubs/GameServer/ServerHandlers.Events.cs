@@ -1,7 +1,7 @@
 // Stand-in for the game server's achievements, hero challenge and events: the account's progress of
-// each achievement of the client's tables and its rewards, the hero challenge's days, and the events
-// the stand-in runs (their lists, pages and tries, whose rewards go by mail), from the request and
-// the account.
+// each achievement of the client's tables and its rewards, the hero challenge's days, the events
+// the stand-in runs (their lists, pages and tries, whose rewards go by mail) and the campaign's
+// events (the buffs the account's routes found), from the request and the account.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +24,7 @@ public partial class ServerHandlers
         { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
     };
     public const int MileageShopDays = 7, FreeMileagePerRun = 20, FreeMileageDayMost = 100;
+    public const int AttendDiamonds = 10;       // the attendance's reward, mailed at a day's first sign-in
     const int HeroChallengeDays = 7, ChuseokDailyLimit = 100;
     public static readonly Dictionary<int, int> EventStartItems = new Dictionary<int, int> {
         { (int)ItemIndexType.SONGPYEON, 10 }, { (int)ItemIndexType.LUCKY_BOX, 1 },
@@ -61,6 +62,7 @@ public partial class ServerHandlers
 
     void AddEventsHandlers()
     {
+        mTable[PacketType.Req_Get_Event] = CampaignEvents;
         mTable[PacketType.Req_Get_Achievement_List] = AchievementList;
         mTable[PacketType.Req_Update_Achievement] = UpdateAchievement;
         mTable[PacketType.Req_Request_Achievement_Reward] = AchievementReward;
@@ -110,6 +112,16 @@ public partial class ServerHandlers
         res["total_mil"] = a.Mileage;
     }
 
+    /// <summary> The campaign's events: each running buff a route found, on the chapter of its route. </summary>
+    void CampaignEvents(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount a = s.Account;
+        res["ace"] = new JsonArray(a.BuffChapters.Where(b => a.Buffs.GetValueOrDefault(b.Key) > DateTime.UtcNow).Select(b => (JsonNode)new JsonObject {
+            ["eu"] = b.Key, ["er"] = (int)Campaign_EventType.FIND_CHAPTER, ["ei"] = b.Value, ["bi"] = b.Key,
+            ["rs"] = (int)(a.Buffs[b.Key] - DateTime.UtcNow).TotalSeconds,
+        }).ToArray());
+    }
+
     /// <summary>
     /// Every achievement of the tables with the account's count and taken reward; the hero
     /// challenge's whole reward counts the challenge's tasks whose rewards are taken. While the
@@ -129,12 +141,18 @@ public partial class ServerHandlers
         }
     }
 
+    /// <summary>
+    /// The account's count of an achievement; one of having heroes counts the heroes it has, as
+    /// AchManager.Check_HaveHero does (their rows give no grade), which the client does not send.
+    /// </summary>
     int AchievementCount(ServerAccount a, int ai)
     {
         if (ai == (int)AchievementEventType.eHC_CLEAR_ALL)
             return mAchievements.Count(r => r.Value.Day > 0 && a.AchievementRewards.Contains(r.Key));
         int count;
         a.AchievementCounts.TryGetValue(ai, out count);
+        if (((AchievementEventType)ai).ToString().Contains("HAVE_HERO"))
+            count = Math.Max(count, a.Cards.Count);
         return count;
     }
 

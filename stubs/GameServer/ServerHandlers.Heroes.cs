@@ -24,6 +24,19 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Upgrade_Card_Grade] = UpgradeCard;
         mTable[PacketType.Req_Break_Limit_Card] = BreakLimitCard;
         mTable[PacketType.Req_Upgrade_Skill_Level] = UpgradeSkill;
+        mTable[PacketType.Req_Get_User_Detailed_Card_Info] = DetailedCard;
+    }
+
+    /// <summary> Another account's hero as its owner has it: level, break limit, skill levels and what it wears. </summary>
+    void DetailedCard(ServerSession s, JsonObject req, JsonObject res)
+    {
+        ServerAccount o = Find((long)req["user_index"]);
+        ServerCard card = o.GetCard((long)req["card_uid"]);
+        res["cl"] = card.Level;
+        res["bll"] = card.BreakLimit;
+        for (int i = 0; i < 3; i++)
+            res["sl" + (i + 1)] = card.SkillLevel[i];
+        res["e"] = new JsonArray(o.Equips.Where(e => e.CardUid == card.Uid).Select(e => (JsonNode)e.Write(new JsonObject())).ToArray());
     }
 
     /// <summary> A column of the card's CardTable row. </summary>

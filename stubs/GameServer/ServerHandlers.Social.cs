@@ -25,6 +25,7 @@ public partial class ServerHandlers
     void AddSocialHandlers()
     {
         mTable[PacketType.Req_Check_New] = CheckNew;
+        mTable[PacketType.Req_Check_New_1Hour] = (s, req, res) => res["gb"] = s.Account.Mailbox.Any();
         mTable[PacketType.Req_Get_GiftBox] = (s, req, res) => { MailLevelGifts(s.Account); res["gifts"] = new JsonArray(s.Account.Mailbox.Select(g => (JsonNode)g.ToJson()).ToArray()); };
         mTable[PacketType.Req_Take_Gift] = TakeGift;
         mTable[PacketType.Req_Request_Levelup_Reward] = (s, req, res) => { JsonArray opened = new JsonArray(); MailLevelGifts(s.Account, opened); res["items"] = opened; };

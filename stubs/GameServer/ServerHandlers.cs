@@ -248,7 +248,7 @@ public partial class ServerHandlers
     static void Totals(ServerAccount a, JsonObject res)
     {
         res["eta_bp"] = a.RefillKeys(KeyRefill);
-        res["level"] = a.Level;
+        res["level"] ??= a.Level;       // (another account's level, where a reply names one)
         res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
         res["user_exp"] = a.Exp;

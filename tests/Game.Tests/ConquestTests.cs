@@ -263,6 +263,70 @@ public class ConquestTests
 	/// cleared; the ended stage's record shows the damage and its attack log, its reward is taken;
 	/// and the screen asks nothing while it stands.
 	/// </summary>
+	/// <summary> Empire conquest opened from the main menu's dungeons. </summary>
+	static EmpireConquestUI OpenEmpireConquest()
+	{
+		GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Dungeon();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DungeonSelectUI), 30f));
+		GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_EmpireConquest();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestUI), 30f));
+		return GetUI<EmpireConquestUI>(UI_ID.EmpireConquestUI);
+	}
+
+	/// <summary> The first stage opened with diamonds and its ready screen opened from the owner's row. </summary>
+	static EmpireConquestReadyUI OpenFirstStage(EmpireConquestUI ec)
+	{
+		ec.GetComponentsInChildren<EC_Stage>(true)[0].OnClick_Stage();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestInfoUI)
+			&& Find<UILabel>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "lbCost").text == "-" + ServerTables.ECOpenPrice(0, 1), 30f));
+		Find<ECInfo_Challenge>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scChallenge").OnClick_Challenge();
+		GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
+		Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.ECInfo.MyStage == 1, 30f));
+		Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.LockUI), 30f));
+		Find<ECInfo_BattleList_Item>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scMyBattle").OnClick_Support();
+		return GetUI<EmpireConquestReadyUI>(UI_ID.EmpireConquestReadyUI);
+	}
+
+	/// <summary>
+	/// A friend's hero, grown on its owner's account, shows its level in its detail and fights at
+	/// its level and skill levels; after helping it waits.
+	/// </summary>
+	[Fact]
+	public void AFriendsHeroShowsItsLevelFightsAtItAndThenWaits()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alpha");
+			ServerAccount a = server.Account;
+			ServerCard leader = a.GetCard(a.RepresentativeCard);
+			leader.Level = 20;
+			leader.SkillLevel[0] = 3;
+			server.SignIn("Bravo");
+			ServerAccount b = server.Account;
+			a.Friends.Add(b.UserIndex);
+			b.Friends.Add(a.UserIndex);
+			SetLevel(server, GameInfoTable.EMPIRE_CONQUEST_LIMIT);
+			server.SignIn("Bravo", true);
+
+			EmpireConquestReadyUI ready = OpenFirstStage(OpenEmpireConquest());
+			ECReady_Friend friend = null;
+			Assert.True(ServerFixture.RunUntil(() => (friend = ready.GetComponentsInChildren<ECReady_Friend>().FirstOrDefault(f => f.IsEqual(a.UserIndex))) != null, 30f));
+			friend.LongClick_ShowDetail();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.CardDetailUI), 30f));
+			Assert.Equal("Lv.20", GetUI<CardDetailUI>(UI_ID.CardDetailUI).GetComponentsInChildren<UILabel>().Single(l => l.name == "lbLevel" && l.transform.parent.name == "scCardBack").text);
+			MonoSingleton<UIManager>.Instance.CloseUI(UI_ID.CardDetailUI);
+			friend.Click_Apply();
+			Fight(300, ready.Click_SlotItem, ready.Click_Start, () =>
+			{
+				UserCardInfo helper = MonoSingleton<BattleManager>.Instance.GetCardList[4].GetUserCardInfo;
+				Assert.Equal(20, helper.Level);
+				Assert.Equal(3, helper.SkillLevel[0]);
+				StrikeDown(true);
+			}, UI_ID.EmpireConquestResultUI);
+			Assert.True(b.ECHelperWait[a.UserIndex] > System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		}
+	}
+
 	[Fact]
 	public void EmpireConquestStageIsOpenedFoughtAndRewarded()
 	{
@@ -273,28 +337,14 @@ public class ConquestTests
 			SetLevel(server, GameInfoTable.EMPIRE_CONQUEST_LIMIT);
 			int cash = a.Cash, gold = a.Gold;
 
-			GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Dungeon();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DungeonSelectUI), 30f));
-			GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_EmpireConquest();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestUI), 30f));
-			EmpireConquestUI ec = GetUI<EmpireConquestUI>(UI_ID.EmpireConquestUI);
+			EmpireConquestUI ec = OpenEmpireConquest();
 			Assert.NotEqual("-", Find<UILabel>(ec, "lbClearRemain").text);
 			Assert.False(Find<Transform>(ec, "goClose").gameObject.activeSelf);
 			Assert.Equal(MessageManager.GetMessage((MessageID)122901), Find<UILabel>(ec, "lbAreaName").text);
 
-			// stage 1 opened with diamonds
-			ec.GetComponentsInChildren<EC_Stage>(true)[0].OnClick_Stage();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestInfoUI)
-				&& Find<UILabel>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "lbCost").text == "-" + ServerTables.ECOpenPrice(0, 1), 30f));
-			Find<ECInfo_Challenge>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scChallenge").OnClick_Challenge();
-			GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
-			Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.ECInfo.MyStage == 1, 30f));
+			// stage 1 opened with diamonds, fought from its ready screen and won
+			EmpireConquestReadyUI ready = OpenFirstStage(ec);
 			Assert.Equal(cash - ServerTables.ECOpenPrice(0, 1), a.Cash);
-
-			// fought from its ready screen and won
-			Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.LockUI), 30f));
-			Find<ECInfo_BattleList_Item>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scMyBattle").OnClick_Support();
-			EmpireConquestReadyUI ready = GetUI<EmpireConquestReadyUI>(UI_ID.EmpireConquestReadyUI);
 			Fight(300, ready.Click_SlotItem, ready.Click_Start, () => StrikeDown(true), UI_ID.EmpireConquestResultUI);
 			int hp = ServerTables.ECStageHp(1).Sum();
 			Assert.Equal(Utility.InsertComma(hp), Find<UILabel>(GetUI<EmpireConquestResultUI>(UI_ID.EmpireConquestResultUI), "lbTotalPoint").text);

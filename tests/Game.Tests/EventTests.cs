@@ -141,6 +141,26 @@ public class EventTests
 	}
 
 	[Fact]
+	public void TheHeroChallengesHaveAHero_IsCountedByTheAccountsHeroes_AndItsClaimPays()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Holder");
+			Main.OnClick_HeroChallenge();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroChallengeUI), 10f));
+			string title = HeroChallengeTable.GetHeroChallengeInfo(1, AchievementEventType.eHC_1D_HAVE_HERO).GetTitle;
+			HeroChallenge_Item row = GameHost.GetUI<HeroChallengeUI>(UI_ID.HeroChallengeUI).GetComponentsInChildren<HeroChallenge_Item>(true)
+				.Single(i => i.gameObject.activeSelf && i.transform.Find("lbTitle").GetComponent<UILabel>().text == title);
+			Assert.True(Shown(row, "goActive"));
+			int gold = User.Gold;
+			row.OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, server.Account.Gold);
+			Assert.Equal(AchManager.AchievementState.eComplted, Ach.GetAchievemenetInfo(AchievementEventType.eHC_1D_HAVE_HERO).State);
+		}
+	}
+
+	[Fact]
 	public void EachEvent_ShowsItsIcon_OpensWithItsData_AndOneTryMailsItsReward()
 	{
 		using (ServerFixture server = new ServerFixture())
