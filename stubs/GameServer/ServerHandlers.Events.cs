@@ -142,8 +142,9 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// The account's count of an achievement; one of having heroes counts the heroes it has, as
-    /// AchManager.Check_HaveHero does (their rows give no grade), which the client does not send.
+    /// The account's count of an achievement; one of having heroes counts the account's heroes as
+    /// AchManager.Check_HaveHero does (their rows name no grade), a count the client makes at
+    /// sign-in without sending it.
     /// </summary>
     int AchievementCount(ServerAccount a, int ai)
     {

@@ -1,7 +1,7 @@
 // Stand-in for the game server's hero requests: the sale, hero and archive slots bought for
 // diamonds, the archive, and the growth screens' enchant, upgrade, break limit and skill level-up,
 // each priced and computed from the client's own tables as the screen's preview is; the materials
-// and items used leave the account.
+// and items used leave the account. Another account's hero is answered in detail.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;

@@ -278,7 +278,7 @@ public class ShopTests
 
 	/// <summary>
 	/// At VIP level 1, the first sign-in of a new day opens the VIP daily gift; the gift (VipTable's
-	/// of level 1) is in the mailbox and taken there.
+	/// of level 1) is in the mailbox beside the attendance's, and taken there.
 	/// </summary>
 	[Fact]
 	public void TheVipDailyGiftOpensOnANewDayAtVipLevelOne()
@@ -299,9 +299,9 @@ public class ShopTests
 			int count = server.Account.Item(vip.daily_gift.gift_index);
 			GameHost.GetUI<VipDailyGiftUI>(UI_ID.VipDailyGiftUI).Event_ESC();
 			GameHost.GetUI<MainUI>(UI_ID.MainUI).GetSideUI.Click_MailBox();
-			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MailBoxUI) && User.GiftList.Count == 1, 10f));
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.MailBoxUI) && User.GiftList.Count == 2, 10f));
 			GameHost.GetUI<MailBoxUI>(UI_ID.MailBoxUI).GetComponentsInChildren<MailBox_Item>(false)[0].Click_Recv();
-			Assert.True(ServerFixture.RunUntil(() => User.GiftList.Count == 0, 10f));
+			Assert.True(ServerFixture.RunUntil(() => User.GiftList.Count == 1, 10f));
 			Assert.Equal(count + vip.daily_gift.gift_value, server.Account.Item(vip.daily_gift.gift_index));
 			Assert.Equal(server.Account.Item(vip.daily_gift.gift_index), User.GetItemCount(vip.daily_gift.gift_index));
 		}
