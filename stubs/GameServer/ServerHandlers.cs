@@ -253,7 +253,7 @@ public partial class ServerHandlers
         res["eta_bp"] = a.RefillKeys(KeyRefill);
         res["eta_cp"] = a.RefillEnergy(KeyRefill);
         res["eta_kp"] = a.RefillSwords(KeyRefill);
-        res["level"] = a.Level;
+        res["level"] ??= a.Level;       // (another account's level, where a reply names one)
         res["user_level"] = a.Level;
         res["total_exp"] = a.Exp;
         res["user_exp"] = a.Exp;
