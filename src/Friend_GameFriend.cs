@@ -185,7 +185,7 @@ public class Friend_GameFriend : MonoBehaviour
 	{
 		long uid;
 		// Keys whose friend was removed from FriendList are dropped here, and the next key slides
-		// into realIndex; if none remain past it, the slot is left as it was.
+		// into realIndex; if none remain past it, the recycler hides the slot.
 		while( true )
 		{
 			uid = FriendSortList[realIndex];

@@ -79,19 +79,22 @@ public class UIRecycle : MonoBehaviour
 		return Mathf.Max(0, Mathf.Min(first, MaxCount - items.Length));
 	}
 
+	// The count is asked anew for each row: an update may drop entries whose data is gone (a
+	// deleted friend's key), and a row left past the list's end leaves it.
 	void Refresh()
 	{
-		int maxCount = MaxCount;
 		for (int i = 0; i < items.Length; ++i)
 		{
 			int realIndex = mFirstIndex + i;
-			bool show = realIndex < maxCount;
+			bool show = realIndex < MaxCount;
 			NGUITools.SetActive(items[i], show);
 			if (show == false) continue;
 
 			items[i].transform.localPosition = isHorizontal ? new Vector3(realIndex * itemSize, 0f, 0f) : new Vector3(0f, -realIndex * itemSize, 0f);
 			if (mOnUpdateItem != null)
 				mOnUpdateItem(items[i], i, realIndex);
+			if (realIndex >= MaxCount)
+				NGUITools.SetActive(items[i], false);
 		}
 	}
 }
