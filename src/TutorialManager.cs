@@ -80,8 +80,8 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 	}
 
 	/// <summary>
-	/// Whether the tutorial may start now: none is playing, it is not finished yet and the one
-	/// before it is.
+	/// Whether the tutorial may start now: none is playing, it is not finished yet, the one before
+	/// it is, and the account has the level its content opens at.
 	/// </summary>
 	public bool CheckTutorialCondition(TutorialType type)
 	{
@@ -96,7 +96,24 @@ public class TutorialManager : MonoSingleton<TutorialManager>
 		if (mPrevTutorial.TryGetValue(type, out prev) && endList.Contains(prev) == false)
 			return false;
 
-		return true;
+		return MonoSingleton<UserInfo>.Instance.Level >= OpenLevel(type);
+	}
+
+	/// <summary>
+	/// The level at which the game opens a content (GameInfoTable's limits), which its tutorial
+	/// waits for; 0 for the others.
+	/// </summary>
+	static int OpenLevel(TutorialType type)
+	{
+		switch (type)
+		{
+		case TutorialType.EquipDungeon:		return GameInfoTable.EQUIP_DUNGEON_LIMIT;
+		case TutorialType.DailyDungeon:		return GameInfoTable.DAILY_DUNGEON_LIMIT;
+		case TutorialType.WorldConquest:	return GameInfoTable.WORLDBATTLE_LIMIT;
+		case TutorialType.EmpireConquest:	return GameInfoTable.EMPIRE_CONQUEST_LIMIT;
+		case TutorialType.HeroTower:		return GameInfoTable.HERO_TOWER_LIMIT;
+		}
+		return 0;
 	}
 
 	/// <summary>
