@@ -175,6 +175,10 @@ public class LoginManager : MonoSingleton<LoginManager> {
 				// nickname has been entered yet, so the nickname screen opens instead.
 				if( recv.Status == 0) {
 					mExistLevelReward = recv.ExistLevelReward;
+					// The device's push registration, for the account now known, vibrating and
+					// sounding as the options do ("1" on, "0" off).
+					bool isVibrate = OptionConfig.IsOptionActive(SaveDataType.VIBRATE_CAMPAGIN_END) || OptionConfig.IsOptionActive(SaveDataType.VIBRATE_BATTLE_END) || OptionConfig.IsOptionActive(SaveDataType.VIBRATE_AUTOPLAY_END);
+					MonoSingleton<AndroidManager>.Instance.SetGCM(MonoSingleton<UserInfo>.Instance.UserIndex, MonoSingleton<GameSetting>.Instance.PublishType, isVibrate ? "1" : "0", OptionConfig.EffectSoundVolume > 0f ? "1" : "0");
 					Start_GetData();
 					if (uiIntro != null )
 						uiIntro.SetInfoText = MessageManager.GetMessage( MessageID.eIntro_Get_User_Info );

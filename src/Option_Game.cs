@@ -39,6 +39,11 @@ public class Option_Game : MonoBehaviour
 		MonoSingleton<SaveDataManager>.Instance.SetData(SaveDataType.EFFECT_SOUND, barEffect.value);
 		MonoSingleton<SoundManager>.Instance.SetBGMVolume(barBGM.value);
 
+		// A change of the push switches goes to the server, whose main reply hands them back.
+		bool isPushChanged = tgPushSystem.value != OptionConfig.IsOptionActive(SaveDataType.PUSH_SYSTEM)
+			|| tgPushEmpireConquest.value != OptionConfig.IsOptionActive(SaveDataType.PUSH_EMPIRECONQUEST)
+			|| tgPushNoRecvTime.value != OptionConfig.IsOptionActive(SaveDataType.PUSH_NORECV_TIME);
+
 		OptionConfig.SetGameOption(SaveDataType.PUSH_SYSTEM, tgPushSystem.value);
 		OptionConfig.SetGameOption(SaveDataType.PUSH_EMPIRECONQUEST, tgPushEmpireConquest.value);
 		OptionConfig.SetGameOption(SaveDataType.PUSH_NORECV_TIME, tgPushNoRecvTime.value);
@@ -47,5 +52,12 @@ public class Option_Game : MonoBehaviour
 		OptionConfig.SetGameOption(SaveDataType.VIBRATE_AUTOPLAY_END, tgVibrateAutoPlay.value);
 		OptionConfig.SetGameOption(SaveDataType.SKIP_PRODUCE_BOSS, tgSkipBoss.value);
 		PlayerPrefs.Save();
+
+		if (isPushChanged)
+		{
+			MonoSingleton<NetworkManager>.Instance.Send(new SaveSettingsPacket(), (Packet result) => {
+				new SaveSettingsPacket(result);
+			});
+		}
 	}
 }

@@ -51,6 +51,7 @@ public partial class ServerAccount
     public readonly List<long> CampaignClearBits = new List<long>();
     public readonly List<int> Tutorials = new List<int>();          // the finished tutorials
     public readonly List<int> TutorialItems = new List<int>();      // the tutorial gifts given
+    public JsonObject Settings;         // the push switches and quiet hours saved, as the main reply hands them back
     public readonly Dictionary<int, int> Items = new Dictionary<int, int>();    // the other items' counts
 
     public ServerAccount(long userIndex)

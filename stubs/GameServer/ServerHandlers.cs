@@ -37,6 +37,8 @@ public partial class ServerHandlers
             { PacketType.Req_Init_Data,               (s, req, res) => Find((long)req["user_index"]).Nick = (string)req["nick"] },
             { PacketType.Req_Heart_Beat,              (s, req, res) => res["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
             { PacketType.Req_Check_New,               (s, req, res) => s.Account.AddGoods(res) },
+            { PacketType.Req_Save_Settings,           (s, req, res) => s.Account.Settings = new JsonObject {
+                ["sp"] = (int)req["sp"] == 1, ["ecp"] = (int)req["ecp"] == 1, ["rpts"] = (int)req["rpts"] == 1, ["rst"] = (int)req["rst"], ["ret"] = (int)req["ret"] } },
             { PacketType.Req_Update_Tutorial,         (s, req, res) => s.Account.Tutorials.Add((int)req["tutorial"]) },
             { PacketType.Req_Receive_Tutorial_Item,   TutorialItem },
             { PacketType.Req_Get_Google_RSA_Key,      (s, req, res) => res["key"] = "local" },
@@ -161,6 +163,8 @@ public partial class ServerHandlers
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
         res["ct"] = new JsonArray(1, 1, 1);
+        if (a.Settings != null)
+            res["settings"] = new JsonArray(a.Settings.DeepClone());
     }
 
     /// <summary> A tutorial's gift, once: a hero, an equipment or hiring scrolls. </summary>
