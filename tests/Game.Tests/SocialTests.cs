@@ -445,7 +445,45 @@ public class SocialTests
 		}
 	}
 
-	/// <summary> A friend deleted on the friend screen leaves both friend lists. </summary>
+	/// <summary>
+	/// Bob visits his friend Alice from her row: OtherUserUI shows her name, level and heroes, one
+	/// at level 3 wearing a sword upgraded twice; back returns to the friend screen.
+	/// </summary>
+	[Fact]
+	public void AFriendsVisitShowsTheirHeroesAndWhatTheyWear()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			SignInAliceAndBob(server, out a, out b);
+			a.Friends.Add(b.UserIndex);
+			b.Friends.Add(a.UserIndex);
+			a.Cards[0].Level = 3;
+			ServerEquip sword = a.AddEquip(ServerTables.FirstIndex("EquipTable"));
+			sword.CardUid = a.Cards[0].Uid;
+			sword.Level = 2;
+			server.SignIn(null, true);
+			FriendUI friends = OpenFriends(0);
+			Friend_GameFriend_Item item = null;
+			Assert.True(RunUntil(() => (item = Row<Friend_GameFriend_Item>(friends, "Alice")) != null));
+			item.Click_Visit();
+			Assert.True(RunUntil(() => GameHost.IsOpen(UI_ID.OtherUserUI)));
+			OtherUserUI visit = GameHost.GetUI<OtherUserUI>(UI_ID.OtherUserUI);
+			Assert.NotNull(Row<UILabel>(visit, "Alice"));
+			Assert.NotNull(Row<UILabel>(visit, "Lv." + a.Level));
+			foreach (ServerCard card in a.Cards)
+				Assert.NotNull(Row<Card_Deck>(visit, CardTable.GetCardInfo(card.Index).GetName));
+			Card_Deck hero = Row<Card_Deck>(visit, EquipTable.GetEquipInfo(sword.Index).GetEquipName + " +2");
+			string[] texts = hero.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+			Assert.Contains(CardTable.GetCardInfo(a.Cards[0].Index).GetName, texts);
+			Assert.Contains("3", texts);
+			visit.Event_ESC();
+			Assert.False(GameHost.IsOpen(UI_ID.OtherUserUI));
+			Assert.True(GameHost.IsOpen(UI_ID.FriendUI));
+		}
+	}
+
+	/// <summary> A friend deleted on the friend screen leaves both friend lists and its row the screen. </summary>
 	[Fact]
 	public void AFriendDeletedLeavesBothLists()
 	{
@@ -463,6 +501,7 @@ public class SocialTests
 			item.Click_Delete();
 			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 			Assert.True(RunUntil(() => !User.FriendList.ContainsKey(a.UserIndex)));
+			Assert.Null(Row<Friend_GameFriend_Item>(friends, "Alice"));
 			Assert.Empty(b.Friends);
 			Assert.Empty(a.Friends);
 		}
