@@ -446,6 +446,22 @@ public class SocialTests
 	}
 
 	/// <summary>
+	/// Alice and Bob made friends (as the friend job above makes them), and Bob, signed in again, on
+	/// his friends tab: Alice's row.
+	/// </summary>
+	static Friend_GameFriend_Item AlicesRow(ServerFixture server, out ServerAccount a, out ServerAccount b, out FriendUI friends)
+	{
+		SignInAliceAndBob(server, out a, out b);
+		a.Friends.Add(b.UserIndex);
+		b.Friends.Add(a.UserIndex);
+		server.SignIn(null, true);
+		FriendUI screen = friends = OpenFriends(0);
+		Friend_GameFriend_Item item = null;
+		Assert.True(RunUntil(() => (item = Row<Friend_GameFriend_Item>(screen, "Alice")) != null));
+		return item;
+	}
+
+	/// <summary>
 	/// Bob visits his friend Alice from her row: OtherUserUI shows her name, level and heroes, one
 	/// at level 3 wearing a sword upgraded twice; back returns to the friend screen.
 	/// </summary>
@@ -455,17 +471,12 @@ public class SocialTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			ServerAccount a, b;
-			SignInAliceAndBob(server, out a, out b);
-			a.Friends.Add(b.UserIndex);
-			b.Friends.Add(a.UserIndex);
+			FriendUI friends;
+			Friend_GameFriend_Item item = AlicesRow(server, out a, out b, out friends);
 			a.Cards[0].Level = 3;
 			ServerEquip sword = a.AddEquip(ServerTables.FirstIndex("EquipTable"));
 			sword.CardUid = a.Cards[0].Uid;
 			sword.Level = 2;
-			server.SignIn(null, true);
-			FriendUI friends = OpenFriends(0);
-			Friend_GameFriend_Item item = null;
-			Assert.True(RunUntil(() => (item = Row<Friend_GameFriend_Item>(friends, "Alice")) != null));
 			item.Click_Visit();
 			Assert.True(RunUntil(() => GameHost.IsOpen(UI_ID.OtherUserUI)));
 			OtherUserUI visit = GameHost.GetUI<OtherUserUI>(UI_ID.OtherUserUI);
@@ -490,14 +501,9 @@ public class SocialTests
 		using (ServerFixture server = new ServerFixture())
 		{
 			ServerAccount a, b;
-			SignInAliceAndBob(server, out a, out b);
-			a.Friends.Add(b.UserIndex);
-			b.Friends.Add(a.UserIndex);
-			server.SignIn(null, true);
-			FriendUI friends = OpenFriends(0);
+			FriendUI friends;
+			Friend_GameFriend_Item item = AlicesRow(server, out a, out b, out friends);
 			friends.GetGameFriend.Click_DeleteMode();
-			Friend_GameFriend_Item item = null;
-			Assert.True(RunUntil(() => (item = Row<Friend_GameFriend_Item>(friends, "Alice")) != null));
 			item.Click_Delete();
 			GameHost.GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 			Assert.True(RunUntil(() => !User.FriendList.ContainsKey(a.UserIndex)));
