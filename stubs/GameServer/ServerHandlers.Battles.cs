@@ -375,7 +375,6 @@ public partial class ServerHandlers
         ServerAccount a = s.Account;
         int type = (int)req["type"], index = (int)req["index"];
         int cost = ServerTables.Value(DungeonTables[type], index, 4);
-        a.RefillKeys(KeyRefill);
         if (a.Key < cost)
         {
             res["error"] = 350;

@@ -80,7 +80,7 @@ public partial class ServerHandlers
             lock (mAccounts)
             {
                 if (session.Account != null)
-                    Totals(session.Account, res);   // refilled before the request spends
+                    Refill(session.Account);        // before the request spends
                 if (handler != null)
                     handler(session, req, res);
                 if (session.Account != null)
@@ -157,7 +157,7 @@ public partial class ServerHandlers
         res["equip_slot"] = a.EquipSlot;
         res["lard"] = 0;
         res["lre"] = false;
-        Totals(a, res);
+        Refill(a);
         a.AddGoods(res);
         a.AddShop(res);
         res["skip"] = a.DaySkipTickets();
@@ -249,6 +249,14 @@ public partial class ServerHandlers
     {
         a.ProgressUID = mNextProgressUid++;
         res["puid"] = a.ProgressUID;
+    }
+
+    /// <summary> Keys, energy and swords refilled for the time gone. </summary>
+    static void Refill(ServerAccount a)
+    {
+        a.RefillKeys(KeyRefill);
+        a.RefillEnergy(KeyRefill);
+        a.RefillSwords(KeyRefill);
     }
 
     /// <summary> The account's totals, under the keys the replies carry them in. </summary>
