@@ -25,7 +25,7 @@ public class StartWCBattlePacket : Packet
     }
 
     /// <summary>
-    /// Status 0 starts the battle with the reply's progress id; status 1 shows the season-ended notice.
+    /// Status 0 starts the battle with the reply's progress id and swords; status 1 shows the season-ended notice.
     /// </summary>
     public StartWCBattlePacket(Packet packet, RegionType region) : base(packet.DataByte, packet.PacketID)
     {
@@ -36,6 +36,9 @@ public class StartWCBattlePacket : Packet
             if (Status == 0)
             {
                 MonoSingleton<UserInfo>.Instance.ProgressUID = GetValueToLong("puid");
+                // The sword the start spent, and its refill timer, as a dungeon's start sets the keys.
+                MonoSingleton<UserInfo>.Instance.Sword = GetValueToInt("total_kp");
+                MonoSingleton<TimeManager>.Instance.StartTimer(TimerType.STAMINA, 1007, GetValueToInt("eta_kp") - packet.PauseTime);
                 ParsingCard();
             }
             else if (Status == 1)

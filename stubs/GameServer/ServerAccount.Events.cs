@@ -1,8 +1,10 @@
 // Stand-in for the game server's account store: an account's achievements (each one's count and
-// whether its reward is taken), its hero challenge's start, what it has done in the events, and the
+// whether its reward is taken; the daily ones start anew each UTC day), its hero challenge's start,
+// what it has done in the events (the bingo's daily missions: what it did that UTC day), and the
 // free mileage its battles earned today.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 public partial class ServerAccount
 {
@@ -12,12 +14,42 @@ public partial class ServerAccount
     public int BingoPage = 1;
     public int BingoMap;                // a bit a number on the board
     public int BingoRewardMap;          // a bit a line's reward taken
-    public readonly List<int> BingoMissionsUsed = new List<int>();
+    public readonly List<int> BingoMissionsUsed = new List<int>();     // today's missions whose candy is taken
+    public DateTime BingoDay;           // the UTC day of BingoDeeds and BingoMissionsUsed
+    public readonly Dictionary<int, int> BingoDeeds = new Dictionary<int, int>();     // by mission, what the account did that day
     public int LuckyBoxesOpened;
     public int ChristmasBoxesOpened;
     public readonly Dictionary<string, int> EventExchanges = new Dictionary<string, int>();    // by event and exchange index
     public DateTime FreeMileageDay;     // the UTC day of FreeMileage
     public int FreeMileage;             // the free mileage earned that day
+
+    /// <summary> Counts n of a bingo mission's deed (a hire, energy or keys used, an arena battle won) done now. </summary>
+    public void Did(S_Event_Bingo.MissionDetail.MissionType mission, int n)
+    {
+        NewBingoDay();
+        BingoDeeds[(int)mission] = BingoDeeds.GetValueOrDefault((int)mission) + n;
+    }
+
+    /// <summary> A new UTC day starts the bingo's daily missions anew. </summary>
+    public void NewBingoDay()
+    {
+        if (BingoDay == DateTime.UtcNow.Date)
+            return;
+        BingoDay = DateTime.UtcNow.Date;
+        BingoDeeds.Clear();
+        BingoMissionsUsed.Clear();
+    }
+
+    /// <summary> A UTC day's first sign-in: the daily achievements start anew, the day's join counted. </summary>
+    void NewAchievementDay()
+    {
+        foreach (int ai in AchievementCounts.Keys.Concat(AchievementRewards).Where(ai => ((AchievementEventType)ai).ToString().StartsWith("eDAILY")).ToList())
+        {
+            AchievementCounts.Remove(ai);
+            AchievementRewards.Remove(ai);
+        }
+        AchievementCounts[(int)AchievementEventType.eDAILY_JOIN] = 1;
+    }
 
     /// <summary> The running events' items, which a new account starts with. </summary>
     void StartEvents()

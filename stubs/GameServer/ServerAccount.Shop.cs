@@ -55,16 +55,19 @@ public partial class ServerAccount
     /// <summary>
     /// The main reply's VIP level and points, the day's first sign-in after one on an earlier day
     /// (which mails the attendance's reward and the VIP daily gifts of the account's level and those
-    /// below, VipTable's), and
+    /// below, VipTable's; any day's first counts the daily join), and
     /// the black market's time.
     /// </summary>
     public void AddShop(JsonObject res)
     {
         res["vl"] = VipLevel;
         res["vp"] = VipPoint;
-        bool firstToday = LastMainDay != default(DateTime) && LastMainDay < DateTime.UtcNow.Date;
+        bool newDay = LastMainDay < DateTime.UtcNow.Date;
+        bool firstToday = LastMainDay != default(DateTime) && newDay;
         res["dfl"] = firstToday;
         LastMainDay = DateTime.UtcNow.Date;
+        if (newDay)
+            NewAchievementDay();
         if (firstToday)
             Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Event_Attendance, 0, (int)ItemIndexType.DIAMOND, ServerHandlers.AttendDiamonds, null);
         foreach (string[] gift in firstToday ? ServerTables.VipDailyGifts(VipLevel) : new List<string[]>())

@@ -92,6 +92,7 @@ public partial class ServerHandlers
         a.CampaignDeck = (int)req["deck_num"];
         a.CampaignCards.Clear();
         a.Energy -= cost;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.ENEGY, cost);
         res["used_cp"] = cost;
         a.CampaignEvents = Route(a.CampaignIndex);
         res["cam_events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
@@ -315,6 +316,7 @@ public partial class ServerHandlers
         }
         a.Item((int)ItemIndexType.SKIP_TICKET) -= times;
         a.Energy -= cost;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.ENEGY, cost);
         a.CampaignIndex = index;
         a.CampaignDeck = (int)req["d"];
         int gold = a.Gold, exp = a.Exp;
@@ -381,6 +383,7 @@ public partial class ServerHandlers
             return;
         }
         a.Key -= cost;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.KEY, cost);
         Progress(a, res);
         a.DungeonType = type;
         a.DungeonIndex = index;
@@ -491,6 +494,7 @@ public partial class ServerHandlers
             return;
         }
         a.Key -= cost;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.KEY, cost);
         Progress(a, res);
         res["uii"] = (int)ItemIndexType.KEY;
         res["uiq"] = cost;
@@ -596,6 +600,7 @@ public partial class ServerHandlers
             return;
         }
         a.Key -= cost;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.KEY, cost);
         Progress(a, res);
         res["use_bp"] = cost;
         a.AbyssIndex = index;

@@ -213,6 +213,8 @@ public partial class ServerHandlers
         a.WCMatches.Add(new ServerWCMatch { Uid = mNextProgressUid++, Region = region, OpponentIndex = o.UserIndex, Point = point, Result = result, Time = Now, Revenged = true });
         a.WCRegion(region).Results[o.UserIndex] = result;
         int honor = win ? WCWinHonor : WCLoseHonor;
+        if (win)
+            a.Did(S_Event_Bingo.MissionDetail.MissionType.PVP, 1);
         a.Honor += honor;
         a.ProgressUID = 0;
         foreach (ServerAccount first in new[] { a, o }.Where(u => !u.ColosseumEntry && u.WCRegion(region).Point > 0 && RankedBy(region)[0] == u))
@@ -391,6 +393,7 @@ public partial class ServerHandlers
             return;
         }
         a.Key -= keys;
+        a.Did(S_Event_Bingo.MissionDetail.MissionType.KEY, keys);
         if (req.ContainsKey("fr_ui"))
             a.ECHelperWait[(long)req["fr_ui"]] = Now + ECHelperWaitSeconds;
         a.ECBattle = b;

@@ -13,7 +13,7 @@ public partial class ServerHandlers
     // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
     // rows, and while it runs a battle's reward gives free mileage, up to a most a UTC day), the hero challenge's days from an account's making, the event items a new account
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
-    // (each counted by the daily achievement of the same deed), the chuseok exchange (index, price,
+    // (each the deeds of a UTC day it asks: heroes hired, energy used, keys used, arena battles won), the chuseok exchange (index, price,
     // most exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a
     // box's prizes (item, count), a try's status when the account has too few of the event's
     // items, and the message each event's rewards are mailed with (the mailbox shows it as the
@@ -33,8 +33,9 @@ public partial class ServerHandlers
         { (int)ItemIndexType.CHRISTMAS_I, 1 }, { (int)ItemIndexType.CHRISTMAS_S, 1 }, { (int)ItemIndexType.CHRISTMAS_T, 1 },
         { (int)ItemIndexType.CHRISTMAS_A, 1 },
     };
-    static readonly Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> BingoMissions = new Dictionary<S_Event_Bingo.MissionDetail.MissionType, AchievementEventType> {
-        { S_Event_Bingo.MissionDetail.MissionType.EMPLOY, AchievementEventType.eDAILY_HIRE_HERO },
+    static readonly Dictionary<S_Event_Bingo.MissionDetail.MissionType, int> BingoMissions = new Dictionary<S_Event_Bingo.MissionDetail.MissionType, int> {
+        { S_Event_Bingo.MissionDetail.MissionType.EMPLOY, 1 }, { S_Event_Bingo.MissionDetail.MissionType.ENEGY, 6 },
+        { S_Event_Bingo.MissionDetail.MissionType.KEY, 2 }, { S_Event_Bingo.MissionDetail.MissionType.PVP, 1 },
     };
     static readonly int[][] ChuseokExchanges = {
         new[] { 1, 5, 5, (int)ItemIndexType.GOLD, 1000 },
@@ -235,7 +236,7 @@ public partial class ServerHandlers
                 res["bsb"] = a.BingoMap;
                 res["brsb"] = a.BingoRewardMap;
                 res["daily_mission"] = new JsonArray(BingoMissions.Keys.Select(m => (JsonNode)new JsonObject {
-                    ["mi"] = (int)m, ["mv"] = AchievementCount(a, (int)BingoMissions[m]), ["mmv"] = mAchievements[(int)BingoMissions[m]].Need,
+                    ["mi"] = (int)m, ["mv"] = a.BingoDeeds.GetValueOrDefault((int)m), ["mmv"] = BingoMissions[m],
                     ["used"] = a.BingoMissionsUsed.Contains((int)m),
                 }).ToArray());
                 break;
@@ -266,7 +267,8 @@ public partial class ServerHandlers
     /// <summary> The bingo's missions reached and not yet turned into a number: a candy each. </summary>
     List<int> BingoCandies(ServerAccount a)
     {
-        return BingoMissions.Where(m => AchievementCount(a, (int)m.Value) >= mAchievements[(int)m.Value].Need && !a.BingoMissionsUsed.Contains((int)m.Key))
+        a.NewBingoDay();
+        return BingoMissions.Where(m => a.BingoDeeds.GetValueOrDefault((int)m.Key) >= m.Value && !a.BingoMissionsUsed.Contains((int)m.Key))
             .Select(m => (int)m.Key).ToList();
     }
 

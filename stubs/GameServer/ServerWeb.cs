@@ -46,18 +46,20 @@ public class ServerWeb
         public readonly HashSet<long> Likers = new HashSet<long>();
     }
 
-    readonly HttpListener mListener = new HttpListener();
+    HttpListener mListener;
     readonly Dictionary<int, List<Review>> mReviews = new Dictionary<int, List<Review>>();  // by hero group
     long mNextReviewId = 1;
 
     public string Host { get; private set; }
     public int Port { get; private set; }
 
+    readonly int mAskedPort;
+
     public ServerWeb(string host, int port)
     {
         Host = host;
+        mAskedPort = port;
         Port = port > 0 ? port : FreePort(host);
-        mListener.Prefixes.Add(string.Format("http://{0}:{1}/", host, Port));
     }
 
     static int FreePort(string host)
@@ -69,9 +71,26 @@ public class ServerWeb
         return port;
     }
 
+    /// <summary>
+    /// Listens on the asked port; a port of 0 is one the listener gets: a probed port taken by
+    /// another listener before this one binds it is probed anew.
+    /// </summary>
     public void Start()
     {
-        mListener.Start();
+        for (int tries = 1; ; tries++)
+        {
+            mListener = new HttpListener();
+            mListener.Prefixes.Add(string.Format("http://{0}:{1}/", Host, Port));
+            try
+            {
+                mListener.Start();
+                break;
+            }
+            catch (HttpListenerException) when (mAskedPort == 0 && tries < 10)
+            {
+                Port = FreePort(Host);
+            }
+        }
         new Thread(Loop) { IsBackground = true }.Start();
     }
 

@@ -35,6 +35,31 @@ public class CampaignTests
 	}
 
 	/// <summary>
+	/// The episode's tab, touched again on its chapters, goes back to the episode list (CampaignUI.prefab
+	/// holds a slot an episode of the table) and leaves the campaign unlocked.
+	/// </summary>
+	[Fact]
+	public void BackFromAChapterShowsTheEpisodesUnlocked()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Adventure();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.CampaignUI), 10f));
+			CampaignUI campaign = BattleTests.GetUI<CampaignUI>(UI_ID.CampaignUI);
+			Campaign_Episode_Item episode = campaign.GetComponentsInChildren<Campaign_Episode_Item>(true).First(e => e.GetEpisodeInfo != null);
+			campaign.Click_EpisodeTab(episode);
+			GameHost.Run(1f);
+			Assert.True(campaign.GetChapter.gameObject.activeSelf);
+
+			campaign.Click_EpisodeTab(episode);
+			Assert.True(ServerFixture.RunUntil(() => !BattleTests.IsOpen(UI_ID.LockUI), 5f));
+			Assert.True(campaign.GetEpisode.gameObject.activeSelf);
+			Assert.False(campaign.GetChapter.gameObject.activeSelf);
+		}
+	}
+
+	/// <summary>
 	/// A skip ticket on the server and in the client, as the main reply's "skip" carries it.
 	/// </summary>
 	static void GiveSkipTicket(ServerAccount account)

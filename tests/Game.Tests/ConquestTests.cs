@@ -255,6 +255,36 @@ public class ConquestTests
 	}
 
 	/// <summary>
+	/// A start's reply sets the swords it spent: after a lost battle the top bar shows the account's
+	/// swords, and with none left the ready screen's start shows the client's notice and sends nothing.
+	/// </summary>
+	[Fact]
+	public void TheSwordsAStartSpentShowAndWithNoneLeftTheStartIsNotSent()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount a, b;
+			OpenArena(server, true, out a, out b);
+			b.Sword = 1;
+			b.SwordTime = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			GetUI<WorldBattleUI>(UI_ID.WorldUI).Click_BattleReady();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleReadyUI), 30f));
+			Battle(false);
+			Assert.Equal(0, b.Sword);
+			Top_Item swords = GetUI<TopUI>(UI_ID.TopUI).GetComponentsInChildren<Top_Item>(true).First(t => t.Type == ItemIndexType.SWORD);
+			Assert.Equal("0/" + GameInfoTable.MAX_SWORD, Find<UILabel>(swords, "lbValue").text);
+
+			GetUI<WorldBattleUI>(UI_ID.WorldBattleUI).Click_BattleReady();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.WorldBattleReadyUI), 30f));
+			GetUI<WorldBattleReadyUI>(UI_ID.WorldBattleReadyUI).Click_Start();
+			GameHost.Run(1f);
+			Assert.Contains(MessageManager.GetMessage(MessageID.eNotEnough_Sword), Find<UILabel>(GetUI<NoticeUI>(UI_ID.NoticeUI), "lbText").text);
+			Assert.False(GameHost.IsOpen(UI_ID.DialogUI));
+			Assert.Single(b.WCMatches);
+		}
+	}
+
+	/// <summary>
 	/// A won battle puts the account first in the region, which opens the colosseum: at the next
 	/// sign-in the main screen shows ColosseumNotifyUI, which confirms the notice, and the battle
 	/// select shows the colosseum open.

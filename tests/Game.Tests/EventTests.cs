@@ -176,8 +176,7 @@ public class EventTests
 			Assert.True(bingo.transform.Find("btnGetCandy").GetComponent<UIButton>().isEnabled);
 			Assert.False(Shown(bingo, "goNoCandy"));
 			bingo.OnClick_GetCandy();
-			Assert.True(ServerFixture.RunUntil(() => Shown(bingo, "goNoCandy"), 10f));
-			Assert.False(Shown(bingo, "btnGetCandy"));
+			Assert.True(ServerFixture.RunUntil(() => !bingo.transform.Find("btnGetCandy").GetComponent<UIButton>().isEnabled, 10f));
 			Assert.Equal(1, System.Numerics.BitOperations.PopCount((uint)account.BingoMap));
 			Assert.Contains((int)S_Event_Bingo.MissionDetail.MissionType.EMPLOY, account.BingoMissionsUsed);
 
@@ -230,6 +229,36 @@ public class EventTests
 			Assert.True(ServerFixture.RunUntil(() => User.Gold == gold + 1000, 10f));
 			Assert.Equal(gold + 1000, account.Gold);
 			Assert.Equal(4, account.Gifts.Count);
+		}
+	}
+
+	/// <summary>
+	/// The bingo lists its four daily missions, each counted by the server from what the account
+	/// does that day: the keys a dungeon's start spends reach the keys' mission, whose candy puts a
+	/// number on the board.
+	/// </summary>
+	[Fact]
+	public void TheBingoListsItsFourMissions_AndTheKeysADungeonSpendsGiveTheirCandy()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Player");
+			ServerAccount account = server.Account;
+			Event_Bingo bingo = OpenEvent<Event_Bingo>(Main.OnClick_Event_Bingo);
+			string missions = bingo.transform.Find("lbMissionList").GetComponent<UILabel>().text;
+			foreach (int mission in new[] { 124101, 124102, 124103, 124104 })
+				Assert.Contains(MessageManager.GetMessage((MessageID)mission), missions);
+			Assert.False(bingo.transform.Find("btnGetCandy").GetComponent<UIButton>().isEnabled);
+
+			DungeonInfo stone = DungeonTableManager.GetDungeonInfoList(DungeonType.STONE, (int)StoneDungeonType.RED)[0];
+			bool started = false;
+			MonoSingleton<NetworkManager>.Instance.Send(new StartDungeonPacket(stone.index, (int)DungeonType.STONE, stone.subType, 1),
+				p => started = new StartDungeonPacket(p, DungeonType.STONE, stone.subType).ErrorCode == 0);
+			Assert.True(ServerFixture.RunUntil(() => started, 10f));
+			bingo = OpenEvent<Event_Bingo>(Main.OnClick_Event_Bingo);
+			bingo.OnClick_GetCandy();
+			Assert.True(ServerFixture.RunUntil(() => account.BingoMap != 0, 10f));
+			Assert.Equal(new[] { (int)S_Event_Bingo.MissionDetail.MissionType.KEY }, account.BingoMissionsUsed);
 		}
 	}
 
