@@ -1,8 +1,9 @@
 // Stand-in for the game's server: listens for the client on one port and for chat on a second,
 // speaks the client's framing (16-byte PacketHeader, AES body, CRC32 of the json text) and answers
 // each request with its reply type (Res = Req + 1), built by ServerHandlers from one in-memory
-// account per sign-in; ServerWeb answers the web pages on a third port. No game rules beyond handing
-// back what the client asked for.
+// account per sign-in; the chat relays a channel's lines and tells it its members' deeds (Alarm);
+// ServerWeb answers the web pages on a third port. No game rules beyond handing back what the
+// client asked for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -154,6 +155,30 @@ public class GameServer
                 members = mChatMembers.FindAll(m => m.Channel == member.Channel);
             foreach (ChatMember m in members)
                 WritePacket(m.Stream, (ushort)PacketType.Res_Send_ChatMessage, 0, res.ToJsonString(Json));
+        }
+    }
+
+    /// <summary>
+    /// 알림: a deed (ServerHandlers.Alarms) to everyone in the channel of the user's last chat
+    /// join, the doer too, named as its join named it; nothing for a user not in the chat.
+    /// </summary>
+    public void Alarm(long userIndex, JsonObject alarm)
+    {
+        List<ChatMember> members;
+        lock (mChatMembers)
+        {
+            ChatMember doer = mChatMembers.FindLast(m => m.Join != null && (long)m.Join["user_index"] == userIndex);
+            if (doer == null)
+                return;
+            alarm["user_index"] = userIndex;
+            alarm["gno"] = (int)doer.Join["gno"];
+            alarm["user_nick"] = (string)doer.Join["user_nick"];
+            members = mChatMembers.FindAll(m => m.Channel == doer.Channel);
+        }
+        foreach (ChatMember m in members)
+        {
+            try { WritePacket(m.Stream, (ushort)PacketType.Res_Send_Event, 0, alarm.ToJsonString(Json)); }
+            catch (Exception) { }   // a member that left meanwhile: the deed's reply goes on
         }
     }
 

@@ -254,6 +254,7 @@ public partial class ServerHandlers
     void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        CampaignAlarm(a);
         a.SetCampaignClear(a.CampaignIndex);
         a.ProgressUID = 0;
         JsonArray cards = new JsonArray();
@@ -413,6 +414,7 @@ public partial class ServerHandlers
         {
             List<int> drops = new[] { 11, 14, 17, 20, 23 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();
             ServerEquip equip = a.AddEquip(drops[mRandom.Next(drops.Count)]);
+            EquipAlarm(a, S_ChatInfo.EventType.eGetEquip, equip, ServerTables.Value(table, a.DungeonIndex, 1) == (int)EquipDungeonType.ANCIENT ? S_ChatInfo.SubEventType_Equip.eAcient : S_ChatInfo.SubEventType_Equip.eCreation);
             res["equipments"] = new JsonArray(equip.Write(new JsonObject()));
             return;
         }
@@ -540,6 +542,7 @@ public partial class ServerHandlers
             if (type != (int)RewardType.ITEM)
                 continue;
             a.Item(item) += count;
+            HeroTowerAlarm(a, item, count);
             items.Add(new JsonObject { ["it"] = type, ["rb"] = false, ["gii"] = item, ["giq"] = count, ["tiq"] = a.Item(item) });
         }
         res["items"] = items;
@@ -637,6 +640,7 @@ public partial class ServerHandlers
         }
         res["items"] = items;
         a.AbyssClears[index / 1000 - 1] = index;
+        AbyssAlarm(a, index);
         if (!mAbyssFirstClears.ContainsKey(index))
             mAbyssFirstClears[index] = a.Nick;
     }

@@ -415,6 +415,8 @@ public partial class ServerHandlers
         b.Log.Add(new ServerECAttack { User = a, No = b.Log.Count + 1, Cards = a.ECCards, Damage = (int)req["dd"], Time = Now });
         if (b.Clear)
             b.Owner.ECClearBits |= 1L << (b.Stage - 1);
+        if (b.Clear)
+            Alarm(a, S_ChatInfo.EventType.eClearEC, ServerTables.Value("ECStageTable", b.Stage, 1));
         a.ProgressUID = 0;
         res["total_dd"] = b.Log.Where(l => l.User == a).Sum(l => l.Damage);
     }

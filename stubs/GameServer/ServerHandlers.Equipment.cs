@@ -79,6 +79,7 @@ public partial class ServerHandlers
             return;
         a.Gold -= price;
         equip.Upgrade();
+        EquipAlarm(a, S_ChatInfo.EventType.eUpgradeEquip, equip);
         equip.WriteOptions(res);
         res["use_gold"] = price;
     }

@@ -139,6 +139,7 @@ public partial class ServerHandlers
             card.Index = Card(card, ServerTables.CardUpgradeResult);
             card.Level = (int)UserCardInfo.UserCardLv.START_LEVEL;
             card.Exp = 0;
+            HeroAlarm(a, S_ChatInfo.EventType.eUpgradeHero, card);
             foreach (int[] p in stuff)
                 a.Item(p[0]) -= p[1];
             res["card_uid"] = card.Uid;
@@ -164,6 +165,7 @@ public partial class ServerHandlers
             a.TakeCards(req["mcu"]);
             a.Item(item) -= need;
             card.BreakLimit++;
+            HeroAlarm(a, S_ChatInfo.EventType.eBreakLimit, card);
             res["uii"] = item;
             res["tiq"] = a.Item(item);
         }

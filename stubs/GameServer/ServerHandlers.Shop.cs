@@ -131,6 +131,7 @@ public partial class ServerHandlers
                 List<int> heroes = index == ShopTable.SPECIAL_HIRE_INDEX ? SpecialHireLineup(0) : ServerTables.Heroes();
                 for (int i = 0; i < count * value; i++)
                     got.Add(Card(a, heroes[mRandom.Next(heroes.Count)]));
+                HireAlarm(a, index, got);
                 a.Did(S_Event_Bingo.MissionDetail.MissionType.EMPLOY, count * value);
                 break;
             case ProductType.SPECIFIC_HERO:

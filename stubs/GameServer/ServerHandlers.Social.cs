@@ -80,6 +80,7 @@ public partial class ServerHandlers
                 continue;
             }
             a.GiftedLevel++;
+            LevelAlarm(a, a.GiftedLevel);
             S_GiftInfo.GiftType type;
             switch ((PcLevelInfo.GiftType)gift[0])
             {

@@ -8,7 +8,8 @@ using Xunit;
 /// What passes between players and the mail, against the server stand-in: a friend request from
 /// one account accepted by the other, a like that mails friendship points, the mailbox taken one
 /// gift and all at once, a level-up's gift, a buff with its time, a coupon, a gift sent from the
-/// shop, a profile from the chat, and linking another sign-in to the account.
+/// shop, a profile from the chat, another member's alarm in the chat, and linking another sign-in
+/// to the account.
 /// </summary>
 [Collection("Engine")]
 public class SocialTests
@@ -442,6 +443,28 @@ public class SocialTests
 			Assert.NotNull(Row<UILabel>(profile, a.Level.ToString()));
 			profile.OnClick_RequestFriend();
 			Assert.True(RunUntil(() => a.Asks.Contains(b.UserIndex)));
+		}
+	}
+
+	/// <summary>
+	/// Alice and Bob in one chat channel, Alice's device still joined: she upgrades a piece to the
+	/// top level, and Bob's chat shows her alarm.
+	/// </summary>
+	[Fact]
+	public void AnAlarmOfOneMembersDeedReachesTheOther()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alice");
+			ServerAccount a = server.Account;
+			Assert.True(RunUntil(() => MonoSingleton<ChattingManager>.Instance.ChannelNum > 0));
+			server.SignIn("Bob");
+			Assert.True(RunUntil(() => MonoSingleton<ChattingManager>.Instance.ChannelNum > 0));
+			ServerEquip sword = a.AddEquip(ServerTables.FirstIndex("EquipTable"));
+			sword.Level = ServerTables.MaxEquipUpgradeLevel() - 1;
+			// Alice's request, as her device sends it
+			server.Server.Handlers.Handle(new ServerSession { Account = a }, PacketType.Req_Upgrade_Equipment, new System.Text.Json.Nodes.JsonObject { ["euid"] = sword.Uid });
+			Assert.True(RunUntil(() => Row<Chat_Item>(MonoSingleton<UIManager>.Instance, "Alice upgraded") != null));
 		}
 	}
 
