@@ -20,6 +20,7 @@ public partial class ServerAccount
     public int TowerDay = -1, TowerFloor = 1, TowerWon;             // the hero tower's day, floor to climb, floor last won
     public List<long> TowerDeck = new List<long>();                 // its battle's heroes
     public readonly Dictionary<long, double> TowerHP = new Dictionary<long, double>();    // their HP left, a share of the most
+    public readonly Dictionary<long, double> TowerEnemyHP = new Dictionary<long, double>();   // the floor's enemies' HP its last try left
     public int AbyssSeason = -1, AbyssIndex;                       // the abyss tower's season, the floor in progress
     public readonly int[] AbyssClears = new int[4];                 // the last floor cleared a difficulty this season (0 none)
     public DateTime SkipTicketDay;                                  // the UTC day the skip tickets were last given

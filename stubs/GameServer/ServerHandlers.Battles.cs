@@ -1,8 +1,9 @@
 // Stand-in for the game server's battles: the campaign's route, computed by the game's event rules
 // for the chapter, its steps, battles, retries, reward and immediate complete; the special
 // campaigns its route finds, and their runs (a route of special events and battles); the dungeons (daily, equipment, stone): the day's type, their keys,
-// battles, retries and rewards; the hero tower: its floors, each floor's enemy team, battle and
-// reward; the abyss tower: its season (a UTC week), floors, battles and rewards.
+// battles, retries and rewards; the hero tower: its floors, each floor's enemy team (in what its
+// owner's heroes wear, with the HP its last try left them), battle, fastest clear and reward; the
+// abyss tower: its season (a UTC week), floors, battles and rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,9 @@ public partial class ServerHandlers
     // The hero tower's enemy team where no other account has a deck: the card table's first heroes
     // at a level a floor, their uids numbered from this one.
     const int TowerTeamSize = 3, TowerTeamUid = 900000;
+
+    // The hero tower's fastest clear of each floor: the account's name, its leader's card, the seconds.
+    readonly Dictionary<int, (string Nick, int Card, int Time)> mTowerRecords = new Dictionary<int, (string, int, int)>();
 
     // The abyss tower's first clear of each floor this season: its index, the account's name.
     readonly Dictionary<int, string> mAbyssFirstClears = new Dictionary<int, string>();
@@ -437,6 +441,7 @@ public partial class ServerHandlers
             a.TowerDay = day;
             a.TowerFloor = 1;
             a.TowerHP.Clear();
+            a.TowerEnemyHP.Clear();
         }
         res["day"] = day;
         res["floor"] = a.TowerFloor;
@@ -457,12 +462,15 @@ public partial class ServerHandlers
         return ServerTables.StartHeroes(TowerTeamSize).Select((index, i) => new ServerCard { Uid = TowerTeamUid + i, Index = index, Level = floor }).ToList();
     }
 
-    /// <summary> A floor's enemy team as the floor info lists it; status 1 for a floor climbed. </summary>
+    /// <summary>
+    /// A floor's enemy team as the floor info lists it, on the floor to climb with the HP the last
+    /// try left them, and the floor's fastest clear; status 1 for a day's tower that has been reset.
+    /// </summary>
     void HeroTowerFloor(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         int floor = (int)req["floor"];
-        if (floor < a.TowerFloor)
+        if ((int)req["day"] != (int)(DateTime.UtcNow.Date - DateTime.UnixEpoch).TotalDays)
         {
             res["status"] = 1;
             return;
@@ -471,12 +479,25 @@ public partial class ServerHandlers
         List<ServerCard> team = TowerTeam(a, floor, out owner);
         res["oun"] = owner != null ? owner.Nick : "";
         res["ourci"] = team[0].Index;
-        res["ou_cards"] = new JsonArray(team.Select(c => (JsonNode)new JsonObject { ["ci"] = c.Index, ["cu"] = c.Uid, ["cl"] = c.Level, ["bll"] = c.BreakLimit }).ToArray());
+        res["ou_cards"] = new JsonArray(team.Select(c =>
+        {
+            JsonObject card = new JsonObject { ["ci"] = c.Index, ["cu"] = c.Uid, ["cl"] = c.Level, ["bll"] = c.BreakLimit };
+            if (floor == a.TowerFloor && a.TowerEnemyHP.ContainsKey(c.Uid))
+                card["hp"] = a.TowerEnemyHP[c.Uid];
+            return (JsonNode)card;
+        }).ToArray());
+        (string Nick, int Card, int Time) record;
+        if (mTowerRecords.TryGetValue(floor, out record))
+        {
+            res["sr_nick"] = record.Nick;
+            res["sr_rci"] = record.Card;
+            res["sr_time"] = record.Time;
+        }
     }
 
     /// <summary>
-    /// The floor entered for its keys (HeroTowerTable column 1): the enemy team's cards to fight;
-    /// status 1 for too few keys, 2 for a floor not the one to climb.
+    /// The floor entered for its keys (HeroTowerTable column 1): the enemy team's cards to fight and
+    /// what they wear; status 1 for too few keys, 2 for a floor not the one to climb.
     /// </summary>
     void StartHeroTower(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -500,23 +521,38 @@ public partial class ServerHandlers
         res["uiq"] = cost;
         res["tiq"] = a.Key;
         ServerAccount owner;
-        res["cards"] = new JsonArray(TowerTeam(a, floor, out owner).Select(c => (JsonNode)new JsonObject {
+        List<ServerCard> team = TowerTeam(a, floor, out owner);
+        res["cards"] = new JsonArray(team.Select(c => (JsonNode)new JsonObject {
             ["cu"] = c.Uid, ["ci"] = c.Index, ["cl"] = c.Level, ["bll"] = c.BreakLimit,
             ["sl1"] = c.SkillLevel[0], ["sl2"] = c.SkillLevel[1], ["sl3"] = c.SkillLevel[2],
         }).ToArray());
+        if (owner != null)
+            res["equipments"] = new JsonArray(owner.Equips.Where(e => team.Any(c => c.Uid == e.CardUid)).Select(e => (JsonNode)e.Write(new JsonObject())).ToArray());
         a.TowerDeck = ((JsonArray)req["cards"]).Select(c => (long)c).ToList();
     }
 
-    /// <summary> The floor's battle: the heroes' HP left kept, the floor climbed if won. </summary>
+    /// <summary>
+    /// The floor's battle: the heroes' and the enemies' HP left kept, the floor climbed if won and
+    /// its fastest clear if the quickest.
+    /// </summary>
     void EndHeroTowerBattle(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
-        JsonArray hp = (JsonArray)req["my_rh"];
+        JsonArray hp = (JsonArray)req["my_rh"], enemyHp = (JsonArray)req["ou_rh"];
         for (int i = 0; i < a.TowerDeck.Count && i < hp.Count; i++)
             if (a.TowerDeck[i] > 0)
                 a.TowerHP[a.TowerDeck[i]] = (double)hp[i];
+        ServerAccount owner;
+        List<ServerCard> team = TowerTeam(a, a.TowerFloor, out owner);
+        for (int i = 0; i < team.Count && i < enemyHp.Count; i++)
+            a.TowerEnemyHP[team[i].Uid] = (double)enemyHp[i];
         if ((int)req["result"] == 1)
+        {
             a.TowerWon = a.TowerFloor;
+            int time = (int)req["time"];
+            if (!mTowerRecords.ContainsKey(a.TowerFloor) || time < mTowerRecords[a.TowerFloor].Time)
+                mTowerRecords[a.TowerFloor] = (a.Nick, Leader(a), time);
+        }
     }
 
     /// <summary>
@@ -544,6 +580,7 @@ public partial class ServerHandlers
         }
         res["items"] = items;
         a.TowerFloor++;
+        a.TowerEnemyHP.Clear();
     }
 
     /// <summary>

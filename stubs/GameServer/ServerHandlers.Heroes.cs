@@ -1,7 +1,8 @@
 // Stand-in for the game server's hero requests: the sale, hero and archive slots bought for
 // diamonds, the archive, and the growth screens' enchant, upgrade, break limit and skill level-up,
 // each priced and computed from the client's own tables as the screen's preview is; the materials
-// and items used leave the account. Another account's hero is answered in detail.
+// and items used leave the account. Another account's hero is answered in detail. The hero book's
+// marks are the groups of the account's heroes (its list and its archive).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -37,6 +38,25 @@ public partial class ServerHandlers
         for (int i = 0; i < 3; i++)
             res["sl" + (i + 1)] = card.SkillLevel[i];
         res["e"] = new JsonArray(o.Equips.Where(e => e.CardUid == card.Uid).Select(e => (JsonNode)e.Write(new JsonObject())).ToArray());
+    }
+
+    /// <summary>
+    /// The hero book's groups (CardTable's group): of the account's heroes, of those at their star's
+    /// highest level, at six stars' highest level and at the last break limit.
+    /// </summary>
+    void CardCollection(ServerSession s, JsonObject req, JsonObject res)
+    {
+        List<ServerCard> cards = s.Account.Cards.Concat(s.Account.ArchivedCards).ToList();
+        List<ServerCard> top = cards.Where(c => c.Level >= Card(c, ServerTables.CardMaxLevel)).ToList();
+        res["ac"] = Groups(cards);
+        res["mlfr"] = Groups(top);
+        res["mlc"] = Groups(top.Where(c => Card(c, ServerTables.CardGrade) == 6));
+        res["mbllc"] = Groups(cards.Where(c => c.BreakLimit >= ConstValue.MAX_BREAK_LIMIT_LEVEL));
+    }
+
+    static JsonArray Groups(IEnumerable<ServerCard> cards)
+    {
+        return new JsonArray(cards.Select(c => Card(c, ServerTables.CardGroup)).Distinct().Select(g => (JsonNode)g).ToArray());
     }
 
     /// <summary> A column of the card's CardTable row. </summary>

@@ -46,7 +46,7 @@ public partial class ServerHandlers
 
             // 카드, 덱
             { PacketType.Req_Get_User_Cards,          UserCards },
-            { PacketType.Req_Get_Card_Collection,     (s, req, res) => { Lists(res, "mlc", "mbllc", "mlfr"); res["ac"] = new JsonArray(s.Account.Cards.Select(c => (JsonNode)(long)c.Index).ToArray()); } },
+            { PacketType.Req_Get_Card_Collection,     CardCollection },
             { PacketType.Req_Get_Decks,               Decks },
             { PacketType.Req_Save_Deck,               (s, req, res) => SaveDeck(s.Account, (int)req["deck_num"], req) },
             { PacketType.Req_Set_Representative_Card, (s, req, res) => s.Account.RepresentativeCard = (long)req["card_uid"] },

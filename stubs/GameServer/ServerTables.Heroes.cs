@@ -7,9 +7,9 @@ using System.Text.Json.Nodes;
 
 public static partial class ServerTables
 {
-    // CardTable's columns: grade, max level, the three skills (index, max level pairs), the skill
+    // CardTable's columns: group, grade, max level, the three skills (index, max level pairs), the skill
     // level-up item and its counts a level, the break limit row, the upgrade's stuff row and result.
-    public const int CardGrade = 4, CardMaxLevel = 6, CardSkill = 29, CardSkillItem = 35, CardSkillItemCount = 36,
+    public const int CardGroup = 2, CardGrade = 4, CardMaxLevel = 6, CardSkill = 29, CardSkillItem = 35, CardSkillItemCount = 36,
         CardBreakLimit = 43, CardUpgradeLink = 44, CardUpgradeResult = 45;
 
     /// <summary> A column of a table's row of that index, or 0 where there is none. </summary>

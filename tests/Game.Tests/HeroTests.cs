@@ -52,6 +52,27 @@ public class HeroTests
 		Assert.True(ServerFixture.RunUntil(done, 5f));
 	}
 
+	/// <summary>
+	/// The hero book's first original (1001, 1002 and 1006, 1001's upgrade): the account's 1001 and
+	/// 1002 mark their groups owned, 1006's too; 1001 at its top level marks its group's max.
+	/// </summary>
+	[Fact]
+	public void TheHeroBook_MarksTheGroupsOfTheHeroesHeld()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Hero");
+			server.Account.Cards[0].Level = 30;
+			GameHost.GetUI<MainUI>(UI_ID.MainUI).GetMenuUI.Click_Guide();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.HeroBookUI), 5f));
+
+			HeroBookUnit[] units = GameHost.GetUI<HeroBookUI>(UI_ID.HeroBookUI).GetComponentsInChildren<HeroBookUnit>(false);
+			Assert.Equal(new[] { 1001, 1002, 1006 }, units.Select(u => u.GetCardInfo.index).OrderBy(i => i));
+			Assert.All(units, u => Assert.False(BattleTests.Find<Transform>(u, "goDisable").gameObject.activeSelf));
+			Assert.Equal(new[] { 1001, 1006 }, units.Where(u => BattleTests.Find<Transform>(u, "goMax").gameObject.activeSelf).Select(u => u.GetCardInfo.index).OrderBy(i => i));
+		}
+	}
+
 	[Fact]
 	public void SellingTwoHeroes_PaysTheShownPriceAndTheListsShrinkAtOnce()
 	{

@@ -56,6 +56,64 @@ public class TowerTests
 	}
 
 	/// <summary>
+	/// A hero tower floor lost (its heroes struck down to 1 HP, its enemies left half of a million
+	/// HP) and given up from the result: the floor's next try shows its enemies on HeroTowerReadyUI
+	/// with the HP the lost try left them, as the server keeps it.
+	/// </summary>
+	[Fact]
+	public void AHeroTowerFloorLost_ShowsItsEnemiesHPLeftAtTheNextTry()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.HERO_TOWER_LIMIT);
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
+			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_HeroTower();
+			HeroTowerReadyUI ready = FirstFloorReady(() => true);
+			foreach (HeroTower_Unit unit in ready.GetComponentsInChildren<HeroTower_Unit>(true))
+				unit.OnClick_Unit();
+			ready.Click_Start();
+			bool struck = false;
+			Assert.True(BattleTests.Play(() =>
+			{
+				if (!SingletonList.IsExist<BattleManager>() || BattleTests.First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				foreach (BattleCard card in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
+					if (!card.IsEnemy && card.HP > 1)
+						card.HP = 1;
+					else if (card.IsEnemy && !struck)
+					{
+						card.GetUserCardInfo.TotalStatus.hp = 1000000;
+						card.HP = 500000;
+					}
+				struck = true;
+			}, () => BattleTests.IsOpen(UI_ID.BattleResultUI)));
+			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetAllyCount);
+			Assert.Equal(1, account.TowerFloor);
+			BattleTests.GetUI<BattleResultUI>(UI_ID.BattleResultUI).Event_ESC();
+
+			ready = FirstFloorReady(() => User.HTInfo.EnemyHPList.Count > 0);
+			UISprite[] bars = ready.GetComponentsInChildren<HeroTower_Unit>(true).Where(u => u.transform.parent.name.StartsWith("goEnemyDeckRoot"))
+				.Select(u => BattleTests.Find<UISprite>(u, "spHPBar")).Where(b => b.gameObject.activeSelf).ToArray();
+			Assert.Equal(ServerTables.StartHeroes(3).Count, account.TowerEnemyHP.Count);
+			Assert.Equal(account.TowerEnemyHP.Values.Select(hp => (float)hp).OrderBy(hp => hp), bars.Select(b => b.fillAmount).OrderBy(f => f));
+			Assert.All(account.TowerEnemyHP.Values, hp => Assert.InRange(hp, 0.4, 0.5));
+		}
+	}
+
+	/// <summary> HeroTowerUI, once open with its floor info (when arrived), on the first floor's ready screen. </summary>
+	static HeroTowerReadyUI FirstFloorReady(System.Func<bool> arrived)
+	{
+		Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.HeroTowerUI) && arrived(), 30f));
+		HeroTowerUI tower = BattleTests.GetUI<HeroTowerUI>(UI_ID.HeroTowerUI);
+		tower.GetComponentsInChildren<HeroTower_Floor>(true).First(f => f.name == "0_01").OnClick_SelectFloor();
+		HeroTower_Info info = tower.GetComponentsInChildren<HeroTower_Info>(true)[0];
+		Assert.True(ServerFixture.RunUntil(() => info.GetComponentsInChildren<UIButton>(true).Any(b => b.name == "btnBattleReady" && b.isEnabled), 10f));
+		info.OnClick_Ready();
+		return BattleTests.GetUI<HeroTowerReadyUI>(UI_ID.HeroTowerReadyUI);
+	}
+
+	/// <summary>
 	/// The abyss tower at level 8 from DungeonSelectUI: the season runs, so the screen shows its
 	/// floors and asks nothing more; the first floor's heroes picked on AbyssTowerReadyUI, its
 	/// battle won, its reward kept and the floor cleared, the next the current one.
