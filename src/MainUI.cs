@@ -443,7 +443,7 @@ public class MainUI : UIBase
 		{
 			MonoSingleton<TimeManager>.Instance.SetUpdateCallback(TimerType.USER_EVENT, (int)type, (remain) => {
 					var ts = TimeSpan.FromSeconds(remain);
-		    		time.text = string.Format("{0:#00}:{1:00}:{2:00}", ts.TotalHours, ts.Minutes, ts.Seconds);
+		    		time.text = string.Format("{0:#00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
 				});
 		}
 	}

@@ -94,6 +94,7 @@ public partial class ServerHandlers
         a.Energy -= cost;
         a.Did(S_Event_Bingo.MissionDetail.MissionType.ENEGY, cost);
         res["used_cp"] = cost;
+        res["gd"] = Runs(S_EventListInfo.EventType.GOLD_DOUBLE);
         a.CampaignEvents = Route(a.CampaignIndex);
         res["cam_events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
     }
@@ -145,8 +146,8 @@ public partial class ServerHandlers
         switch (type)
         {
             case Adventure_EventType.eGold:
-                a.Gold += EventGold;
-                res["get_gold"] = EventGold;
+                a.Gold += EventGold * GoldTimes;
+                res["get_gold"] = EventGold * GoldTimes;
                 break;
             case Adventure_EventType.eExp:
                 a.AddExp(EventExp);
@@ -208,9 +209,9 @@ public partial class ServerHandlers
             HeroExp(a, 0, res);
             return;
         }
-        a.Gold += BattleGold;
+        a.Gold += BattleGold * GoldTimes;
         a.AddExp(BattleExp);
-        res["get_gold"] = BattleGold;
+        res["get_gold"] = BattleGold * GoldTimes;
         res["get_exp"] = BattleExp;
         HeroExp(a, BattleHeroExp, res);
         List<int> drops = (int)req["step"] == 99 ? ServerTables.BossDrops(a.BossBattle) : new List<int>();
@@ -319,6 +320,7 @@ public partial class ServerHandlers
         a.Did(S_Event_Bingo.MissionDetail.MissionType.ENEGY, cost);
         a.CampaignIndex = index;
         a.CampaignDeck = (int)req["d"];
+        res["gd"] = Runs(S_EventListInfo.EventType.GOLD_DOUBLE);
         int gold = a.Gold, exp = a.Exp;
         JsonArray got = new JsonArray();
         for (int t = 1; t <= times; t++)
@@ -342,7 +344,7 @@ public partial class ServerHandlers
                     got.Add(new JsonObject { ["t"] = t, ["it"] = 6, ["ii"] = special, ["iq"] = a.SpecialCampaigns[special] - DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
                 }
             }
-            a.Gold += BattleGold * battles;
+            a.Gold += BattleGold * battles * GoldTimes;
             a.AddExp(BattleExp * battles);
             HeroExp(a, BattleHeroExp * battles, res);
             List<int> drops = ServerTables.BossDrops(ServerTables.Value("CampaignTable", index, 12));
@@ -580,17 +582,25 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// A floor entered for its keys (AbyssTowerTable column 3): status 3 for a season that has
-    /// ended; error 1 for too few keys or a floor not the next of its difficulty.
+    /// A floor entered for its keys (AbyssTowerTable column 3; none while the free abyss tower
+    /// event runs): status 3 for a season that has ended, 1 for a free start (fef) when the event
+    /// does not run, 2 for a paid one while it does; error 1 for too few keys or a floor not the
+    /// next of its difficulty.
     /// </summary>
     void StartAbyssTower(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         AbyssSeason(a);
-        int index = (int)req["index"], cost = ServerTables.Value("AbyssTowerTable", index, 3);
+        bool free = Runs(S_EventListInfo.EventType.FREE_AT);
+        int index = (int)req["index"], cost = free ? 0 : ServerTables.Value("AbyssTowerTable", index, 3);
         if ((int)req["season"] != a.AbyssSeason)
         {
             res["status"] = 3;
+            return;
+        }
+        if ((int)req["fef"] != (free ? 1 : 0))
+        {
+            res["status"] = free ? 2 : 1;
             return;
         }
         int cleared = a.AbyssClears[index / 1000 - 1];
@@ -668,6 +678,7 @@ public partial class ServerHandlers
         a.SpecialIndex = index;
         a.BossBattle = ServerTables.Value("CampaignSpcAdvTable", index, 17);
         a.CampaignDeck = (int)req["di"];
+        res["gd"] = Runs(S_EventListInfo.EventType.GOLD_DOUBLE);
         a.CampaignCards.Clear();
         int[] specials = ServerTables.RouteEvents(3).Where(t => t >= (int)Adventure_EventType.eSpecial_Gold_x1 && t != (int)Adventure_EventType.eSpecial_Equip)
             .Append((int)Adventure_EventType.ePbBattle).ToArray();
@@ -686,7 +697,7 @@ public partial class ServerHandlers
     {
         int[] times = { 1, 2, 3, 5 };
         if (type >= 101 && type <= 104)
-            return new[] { (int)ItemIndexType.GOLD, EventGold * times[type - 101] };
+            return new[] { (int)ItemIndexType.GOLD, EventGold * times[type - 101] * GoldTimes };
         if (type >= 111 && type <= 114)
             return new[] { 0, EventExp * times[type - 111] };
         if (type >= 121 && type <= 124)

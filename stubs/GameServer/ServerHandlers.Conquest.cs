@@ -381,10 +381,18 @@ public partial class ServerHandlers
     {
         ServerAccount a = s.Account;
         ServerECBattle b = mECBattles.FirstOrDefault(x => x.Duid == (long)req["duid"]);
-        int keys = ServerTables.ECStageKeys(b.Stage);
+        // no keys while the free empire conquest event runs; a free start (fef) when it does not
+        // run answers status 2, a paid one while it does 3
+        bool free = Runs(S_EventListInfo.EventType.FREE_EC);
+        int keys = free ? 0 : ServerTables.ECStageKeys(b.Stage);
         if (!Running(b))
         {
             res["status"] = 5;
+            return;
+        }
+        if ((int)req["fef"] != (free ? 1 : 0))
+        {
+            res["status"] = free ? 3 : 2;
             return;
         }
         if (a.Key < keys)

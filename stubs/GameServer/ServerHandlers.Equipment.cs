@@ -41,8 +41,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A worn piece back to the bag for EquipReleasePriceTable's gold, or free (fef) while the
-    /// free-release event runs: status 1 when asked free with no such event running, 3 for too
-    /// little gold, 4 for a full bag.
+    /// free-release event runs: status 1 when asked free with no such event running, 2 when asked
+    /// to pay while it runs, 3 for too little gold, 4 for a full bag.
     /// </summary>
     void TakeOffEquipment(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -52,6 +52,8 @@ public partial class ServerHandlers
         int price = free ? 0 : ServerTables.EquipReleasePrice(equip.Index);
         if (free && !Runs(S_EventListInfo.EventType.EQUIP_RELEASE))
             res["status"] = 1;
+        else if (!free && Runs(S_EventListInfo.EventType.EQUIP_RELEASE))
+            res["status"] = 2;
         else if (a.Gold < price)
             res["status"] = 3;
         else if (a.BagCount >= a.EquipSlot)

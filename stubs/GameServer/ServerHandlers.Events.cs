@@ -9,8 +9,8 @@ using System.Text.Json.Nodes;
 
 public partial class ServerHandlers
 {
-    // The stand-in's events and amounts, which no table of the client holds: the events it runs and
-    // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
+    // The stand-in's events and amounts, which no table of the client holds: the events it runs
+    // (--events) and the days they run from the server's start (the mileage shop's event opens the shop's mileage
     // rows, and while it runs a battle's reward gives free mileage, up to a most a UTC day), the hero challenge's days from an account's making, the event items a new account
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
     // (each the deeds of a UTC day it asks: heroes hired, energy used, keys used, arena battles won), the chuseok exchange (index, price,
@@ -19,10 +19,11 @@ public partial class ServerHandlers
     // items, and the message each event's rewards are mailed with (the mailbox shows it as the
     // sender, one text for every language; no S_GiftInfo.SendType names these events, so their
     // event type is 0).
-    static readonly Dictionary<S_EventListInfo.EventType, int> EventDays = new Dictionary<S_EventListInfo.EventType, int> {
-        { S_EventListInfo.EventType.CHUSEOK, 7 }, { S_EventListInfo.EventType.BINGO, 7 },
-        { S_EventListInfo.EventType.LUCKY_BOX, 7 }, { S_EventListInfo.EventType.CHRISTMAS, 7 },
+    public List<S_EventListInfo.EventType> Events = new List<S_EventListInfo.EventType> {
+        S_EventListInfo.EventType.CHUSEOK, S_EventListInfo.EventType.BINGO,
+        S_EventListInfo.EventType.LUCKY_BOX, S_EventListInfo.EventType.CHRISTMAS,
     };
+    const int EventDays = 7;
     public const int MileageShopDays = 7, FreeMileagePerRun = 20, FreeMileageDayMost = 100;
     public const int AttendDiamonds = 10;       // the attendance's reward, mailed at a day's first sign-in
     const int HeroChallengeDays = 7, ChuseokDailyLimit = 100;
@@ -68,7 +69,7 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Update_Achievement] = UpdateAchievement;
         mTable[PacketType.Req_Request_Achievement_Reward] = AchievementReward;
         mTable[PacketType.Req_Get_User_Event_List] = (s, req, res) =>
-            res["etl"] = new JsonArray(EventDays.Keys.Where(Runs).Select(t => (JsonNode)new JsonObject { ["et"] = (int)t, ["eta"] = EventSeconds(EventDays[t]) }).ToArray());
+            res["etl"] = new JsonArray(Events.Where(Runs).Select(t => (JsonNode)new JsonObject { ["et"] = (int)t, ["eta"] = EventSeconds(EventDays) }).ToArray());
         mTable[PacketType.Req_Get_User_Event_List_Detail] = EventDetail;
         mTable[PacketType.Req_Try_User_Event] = TryEvent;
     }
@@ -76,8 +77,11 @@ public partial class ServerHandlers
     /// <summary> Whether the stand-in runs the event now. </summary>
     bool Runs(S_EventListInfo.EventType type)
     {
-        return EventDays.ContainsKey(type) && EventSeconds(EventDays[type]) > 0;
+        return Events.Contains(type) && EventSeconds(EventDays) > 0;
     }
+
+    /// <summary> A chapter's gold times this: 2 while the double gold event runs. </summary>
+    int GoldTimes { get { return Runs(S_EventListInfo.EventType.GOLD_DOUBLE) ? 2 : 1; } }
 
     /// <summary> The seconds left of an event that runs that many days from the server's start. </summary>
     int EventSeconds(int days)
@@ -411,8 +415,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// An event's reward (type, index, value) mailed with the event's message and index: an item, a
-    /// hero or a buff. A random box (which the mailbox does not hand out) or an item set (no gift
-    /// type; ItemSetTable holds no contents) is left out.
+    /// hero, a buff or a random box. An item set (no gift type; ItemSetTable holds no contents) is
+    /// left out.
     /// </summary>
     static void MailReward(ServerAccount a, S_EventListInfo.EventType type, int[] reward)
     {
@@ -422,6 +426,7 @@ public partial class ServerHandlers
             case RewardType.ITEM: gift = S_GiftInfo.GiftType.ITEM; break;
             case RewardType.HERO: gift = S_GiftInfo.GiftType.HERO; break;
             case RewardType.BUFF: gift = S_GiftInfo.GiftType.BUFF; break;
+            case RewardType.RANDOM_BOX: gift = S_GiftInfo.GiftType.RANDOM_BOX; break;
             default: return;
         }
         a.Mail(gift, 0, (int)type, reward[1], reward[2], EventMailMessages[type]);

@@ -94,8 +94,10 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A gift taken from the mailbox: an item (exp raises the level; friendship points stop at
-    /// max_fp, as the mailbox warns), a hero, a buff, or a letter (taking it deletes it). Status 1 for a gift no longer there, 2 for one this stand-in does
-    /// not hand out (equipment, boxes, the black market).
+    /// max_fp, as the mailbox warns), a hero, a buff, equipment (to the bag), a box of equipment
+    /// (RandomBoxTable's box type 2: one of its equipment to the bag), or a letter (taking it
+    /// deletes it). Status 1 for a gift no longer there, 2 for one this stand-in does not hand out
+    /// (another box, the black market).
     /// </summary>
     void TakeGift(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -134,6 +136,13 @@ public partial class ServerHandlers
                 break;
             case S_GiftInfo.GiftType.BUFF:
                 a.AddBuff(gift.ItemIndex);
+                break;
+            case S_GiftInfo.GiftType.EQUIP:
+                a.AddEquip(gift.ItemIndex).Write(res);
+                break;
+            case S_GiftInfo.GiftType.RANDOM_BOX when ServerTables.Value("RandomBoxTable", gift.ItemIndex, 4) == (int)RandomBoxInfo.BoxType.EQUIP:
+                List<int> equips = ServerTables.BoxEquips(ServerTables.Row("RandomBoxTable", gift.ItemIndex));
+                a.AddEquip(equips[mRandom.Next(equips.Count)]).Write(res);
                 break;
             case S_GiftInfo.GiftType.GIFT_CARD:
                 break;

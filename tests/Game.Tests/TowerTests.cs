@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -85,6 +86,35 @@ public class TowerTests
 			Assert.Equal(floor.index, account.AbyssClears[(int)floor.diff - 1]);
 			Assert.Equal(floor.index, User.ATInfo.GetClearIndex(floor.diff));
 			Assert.Equal(account.Item(floor.reward_index), User.GetItemCount(floor.reward_index));
+		}
+	}
+
+	/// <summary>
+	/// While the server runs the free abyss tower event, AbyssTowerReadyUI's start of the first
+	/// floor opens its battle and costs no keys.
+	/// </summary>
+	[Fact]
+	public void AFreeAbyssTowerStartKeepsTheKeys()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.Server.Handlers.Events = new List<S_EventListInfo.EventType> { S_EventListInfo.EventType.FREE_AT };
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.ABYSS_TOWER_LIMIT);
+			int keys = account.Key;
+			BattleTests.GetUI<MainUI>(UI_ID.MainUI).GetComponentsInChildren<Main_MainMenu>(true)[0].Click_Dungeon();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.DungeonSelectUI), 10f));
+			BattleTests.GetUI<DungeonSelectUI>(UI_ID.DungeonSelectUI).OnClick_AbyssTower();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.AbyssTowerUI), 10f));
+
+			AbyssTowerUI tower = BattleTests.GetUI<AbyssTowerUI>(UI_ID.AbyssTowerUI);
+			tower.GetComponentsInChildren<AT_Floor>(true).First(f => f.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "lbFloorNum" && l.text == "1")).OnClick_Floor();
+			AbyssTowerReadyUI ready = BattleTests.GetUI<AbyssTowerReadyUI>(UI_ID.AbyssTowerReadyUI);
+			foreach (UserCardInfo hero in User.CardList.Values)
+				ready.Click_SlotItem(hero);
+			ready.Click_Start();
+			Assert.True(ServerFixture.RunUntil(() => BattleTests.IsOpen(UI_ID.BattleUI), 30f));
+			Assert.Equal(keys, account.Key);
+			Assert.Equal(keys, User.Key);
 		}
 	}
 }
