@@ -1,6 +1,7 @@
 // Stand-in for the game server's account store: an account's world conquest (points, grade, wins
 // and losses a region, its opponents and match records, the colosseum's notice) and its empire
-// conquest (the stages it opened, their progress and damage, the rewards taken).
+// conquest (the stages it opened, their progress and damage, the rewards taken, its daily tickets).
+using System;
 using System.Collections.Generic;
 
 /// <summary> An account's standing in one world conquest region. </summary>
@@ -79,4 +80,21 @@ public partial class ServerAccount
     public int[] ECCards = new int[0];      // its cards
     public readonly HashSet<int> ECFirstRewards = new HashSet<int>();  // stages whose first clear's reward was given
     public readonly Dictionary<long, long> ECHelperWait = new Dictionary<long, long>();  // a friend's user index → unix seconds its hero helps again
+    public DateTime ECTicketDay;            // the UTC day the tickets were last refilled
+    public int ECTicketVip;                 // the VIP level they were refilled for
+
+    /// <summary>
+    /// The tickets (item 1012), the main reply's `ec_ticket`: each UTC day, and at a VIP level
+    /// reached, raised to the level's conquest tickets (VipTable column 5), never lowered, as the
+    /// client does at midnight and at a new VIP level.
+    /// </summary>
+    public int DayECTickets()
+    {
+        ref int tickets = ref Item((int)ItemIndexType.EC_TICKET);
+        if (ECTicketDay < DateTime.UtcNow.Date || VipLevel > ECTicketVip)
+            tickets = Math.Max(tickets, ServerTables.Value("VipTable", VipLevel, 5));
+        ECTicketDay = DateTime.UtcNow.Date;
+        ECTicketVip = VipLevel;
+        return tickets;
+    }
 }

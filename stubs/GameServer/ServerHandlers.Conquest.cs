@@ -1,4 +1,4 @@
-// Stand-in for the game server's conquest requests: world conquest (its season, a region's points
+// Stand-in for the game server's conquest requests: world conquest (its seasons, a region's points
 // and grade, opponents from the other accounts with their saved defend decks, battles, records,
 // ranking), the colosseum's notice, and empire conquest.
 using System;
@@ -8,20 +8,25 @@ using System.Text.Json.Nodes;
 
 public partial class ServerHandlers
 {
-    // The stand-in's season and amounts, which no table of the client holds: a season runs
-    // SeasonDays from the server's start and the next starts SeasonBreakDays after it; a won world
-    // conquest battle gives WCWinPoint and the loser loses WCLosePoint (not below 0), a grade (star)
-    // is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the wait after a free
-    // refresh, during which a refresh is the paid one.
+    // The stand-in's seasons and amounts, which no table of the client holds: the first season runs
+    // SeasonDays from the server's start and each next starts SeasonBreakDays after the last ends;
+    // a won world conquest battle gives WCWinPoint and the loser loses WCLosePoint (not below 0), a
+    // grade (star) is WCGradePoint points up to WCTopGrade; honor for a win and a loss; the wait
+    // after a free refresh, during which a refresh is the paid one.
     const int SeasonDays = 7, SeasonBreakDays = 1, WCWinPoint = 20, WCLosePoint = 10, WCGradePoint = 20, WCTopGrade = 5;
     const int WCWinHonor = 100, WCLoseHonor = 20, WCRefreshSeconds = 600, WCOpponentCount = 5;
     // An opened empire conquest stage runs ECBattleSeconds (as the client's own timer counts) and
     // its reward waits ECRewardSeconds after it ends; a friend's hero that helped in a battle waits
     // ECHelperWaitSeconds before it helps again, and a reset of its wait costs what
     // EmpireConquestFriendResetUI shows (ECResetFP friendship points a hero while they last, else
-    // ECResetCash diamonds).
+    // ECResetCash diamonds). A helper's support reward is multiplied by the bonus of its support
+    // rank (its damage's place among the stage's helpers): ECSupportBonus, ranks 1 to 5, as
+    // ECGet_Item shows them.
     const int ECBattleSeconds = 3600, ECRewardSeconds = 172800, ECHelperWaitSeconds = 21600, ECResetFP = 100, ECResetCash = 30;
-    static readonly long sSeasonEnd = Now + SeasonDays * 86400L;
+    static readonly int[] ECSupportBonus = { 5, 4, 3, 2, 2 };
+    const long SeasonCycle = (SeasonDays + SeasonBreakDays) * 86400L;
+    static readonly long sSeasonStart = Now;
+    int mSeason = 1;                    // the season whose points and clears the accounts hold
 
     static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
@@ -52,12 +57,39 @@ public partial class ServerHandlers
         mTable[PacketType.Req_Init_EC_Friend_Wait_Time] = ECResetWait;
     }
 
-    /// <summary> The running season: its number, its end and the next one's start. </summary>
+    /// <summary> The season running, or in its break the one ended: 1 from the server's start. </summary>
+    static int SeasonNo { get { return 1 + (int)((Now - sSeasonStart) / SeasonCycle); } }
+
+    static long SeasonEnd { get { return sSeasonStart + (SeasonNo - 1) * SeasonCycle + SeasonDays * 86400L; } }
+
+    static bool SeasonBreak { get { return Now >= SeasonEnd; } }
+
+    /// <summary> The season: its number, its end and the next one's start. </summary>
     static void Season(JsonObject res)
     {
-        res["season"] = 1;
-        res["csed"] = sSeasonEnd;
-        res["nssd"] = sSeasonEnd + SeasonBreakDays * 86400L;
+        res["season"] = SeasonNo;
+        res["csed"] = SeasonEnd;
+        res["nssd"] = SeasonEnd + SeasonBreakDays * 86400L;
+    }
+
+    /// <summary>
+    /// At a new season's start every account's world conquest standing starts anew (its points,
+    /// grade, wins and losses; the grade it had kept as the old one), and its empire conquest clears,
+    /// diamond openings and first-clear rewards.
+    /// </summary>
+    void NewSeason()
+    {
+        if (mSeason == SeasonNo)
+            return;
+        mSeason = SeasonNo;
+        foreach (ServerAccount a in Accounts)
+        {
+            foreach (int region in a.WCRegions.Keys.ToList())
+                a.WCRegions[region] = new ServerWCRegion { OldGrade = a.WCRegions[region].Grade };
+            a.ECClearBits = 0;
+            a.ECCashCount = 0;
+            a.ECFirstRewards.Clear();
+        }
     }
 
     /// <summary>
@@ -90,9 +122,14 @@ public partial class ServerHandlers
         res["lose"] = wc.Lose;
     }
 
-    /// <summary> The region's opponents as last drawn, each with the result of its battle. </summary>
+    /// <summary> The region's opponents as last drawn, each with the result of its battle; status 1 in a season's break. </summary>
     void WCOpponents(ServerAccount a, int region, JsonObject res)
     {
+        if (SeasonBreak)
+        {
+            res["status"] = 1;
+            return;
+        }
         ServerWCRegion wc = a.WCRegion(region);
         res["opponents"] = new JsonArray(wc.Opponents.Select(Find).Select(o =>
         {
@@ -138,7 +175,7 @@ public partial class ServerHandlers
     static JsonArray DefendDeckJson(ServerAccount a, int region)
     {
         return new JsonArray(DefendDeck(a, region).Select(c => (JsonNode)new JsonObject {
-            ["ci"] = c?.Index ?? 0, ["cu"] = c?.Uid ?? 0, ["cl"] = c?.Level ?? 0, ["bll"] = 0,
+            ["ci"] = c?.Index ?? 0, ["cu"] = c?.Uid ?? 0, ["cl"] = c?.Level ?? 0, ["bll"] = c?.BreakLimit ?? 0,
         }).ToArray());
     }
 
@@ -149,11 +186,17 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A battle against the opponent at pos (or the one of the match to revenge), a sword spent
-    /// (error 350 without one); the opponent's defend deck comes with the progress id.
+    /// (error 350 without one); the opponent's defend deck comes with the progress id. Status 1 in a
+    /// season's break.
     /// </summary>
     void WCStart(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        if (SeasonBreak)
+        {
+            res["status"] = 1;
+            return;
+        }
         if (a.Sword < 1)
         {
             res["error"] = 350;
@@ -320,19 +363,28 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A stage opened with a ticket or, with cash 1, with diamonds (ECOpenPriceTable: the price of
-    /// the area by the season's diamond openings); its enemies' HP from ECBattleTable.
+    /// the area by the season's diamond openings); its enemies' HP from ECBattleTable. Status 1 in a
+    /// season's break.
     /// </summary>
     void ECOpen(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         int stage = (int)req["stage"];
+        if (SeasonBreak)
+        {
+            res["status"] = 1;
+            return;
+        }
         if ((int)req["cash"] == 1)
         {
             a.Cash -= ServerTables.ECOpenPrice(a.ECCashCount, ServerTables.ECStageArea(stage));
             a.ECCashCount++;
         }
         else
+        {
+            a.DayECTickets();
             a.Item((int)ItemIndexType.EC_TICKET) -= 1;
+        }
         ServerECBattle b = new ServerECBattle { Duid = mNextProgressUid++, Stage = stage, Owner = a, Expire = Now + ECBattleSeconds, Hp = ServerTables.ECStageHp(stage) };
         mECBattles.Add(b);
         res["duid"] = b.Duid;
@@ -376,15 +428,23 @@ public partial class ServerHandlers
         res["tc"] = a.Cash;
     }
 
-    /// <summary> A battle in a running stage for the stage's keys (status 4 for too few): its enemies' HP left. </summary>
+    /// <summary>
+    /// A battle in a running stage for the stage's keys (status 4 for too few, 1 for a stage ended,
+    /// 5 in a season's break): its enemies' HP left, and a helper's friendship with the stage's owner.
+    /// </summary>
     void ECStart(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
         ServerECBattle b = mECBattles.FirstOrDefault(x => x.Duid == (long)req["duid"]);
         int keys = ServerTables.ECStageKeys(b.Stage);
-        if (!Running(b))
+        if (SeasonBreak)
         {
             res["status"] = 5;
+            return;
+        }
+        if (!Running(b))
+        {
+            res["status"] = 1;
             return;
         }
         if (a.Key < keys)
@@ -401,7 +461,7 @@ public partial class ServerHandlers
         Progress(a, res);
         res["rh"] = new JsonArray(b.Hp.Select(hp => (JsonNode)hp).ToArray());
         res["use_bp"] = keys;
-        res["tlp"] = 0;
+        res["tlp"] = a.Friendship.GetValueOrDefault(b.Owner.UserIndex);
     }
 
     /// <summary> The damage done (rh_delta a slot) taken from the stage's HP and logged; the account's total. </summary>
@@ -441,7 +501,7 @@ public partial class ServerHandlers
     /// <summary>
     /// An ended stage's reward, once: for a clear the stage's first-clear reward (ECStageTable's
     /// first reward, the owner's first clear of it) and its clear reward (the second; a helper's is
-    /// the support reward), each an ECRewardTable row's item.
+    /// the support reward, with its support rank's bonus), each an ECRewardTable row's item.
     /// </summary>
     void ECReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -452,20 +512,32 @@ public partial class ServerHandlers
         {
             int[] rewards = ServerTables.ECStageRewards(b.Stage);
             if (b.Owner == a && a.ECFirstRewards.Add(b.Stage))
-                items.Add(ECRewardItem(a, rewards[0], S_ECRewardItem.RewardType.FIRST_CLEAR));
-            items.Add(ECRewardItem(a, rewards[1], b.Owner == a ? S_ECRewardItem.RewardType.CLEAR : S_ECRewardItem.RewardType.SUPPORT));
+                items.Add(ECRewardItem(a, rewards[0], S_ECRewardItem.RewardType.FIRST_CLEAR, 0));
+            if (b.Owner == a)
+                items.Add(ECRewardItem(a, rewards[1], S_ECRewardItem.RewardType.CLEAR, 0));
+            else
+                items.Add(ECRewardItem(a, rewards[1], S_ECRewardItem.RewardType.SUPPORT, SupportRank(a, b)));
         }
         b.Rewarded.Add(a.UserIndex);
         res["items"] = items;
     }
 
-    static JsonNode ECRewardItem(ServerAccount a, int reward, S_ECRewardItem.RewardType type)
+    /// <summary> A helper's place among the stage's helpers by their damage, 1 the most. </summary>
+    static int SupportRank(ServerAccount a, ServerECBattle b)
+    {
+        Func<ServerAccount, int> damage = u => b.Log.Where(l => l.User == u).Sum(l => l.Damage);
+        return 1 + b.Log.Select(l => l.User).Distinct().Count(u => u != b.Owner && damage(u) > damage(a));
+    }
+
+    /// <summary> A reward's item given, its count by the bonus of a support rank (cb, 0 for none). </summary>
+    static JsonNode ECRewardItem(ServerAccount a, int reward, S_ECRewardItem.RewardType type, int rank)
     {
         int[] item = ServerTables.ECReward(reward);
-        a.Item(item[0]) += item[1];
+        int count = item[1] * (rank >= 1 && rank <= ECSupportBonus.Length ? ECSupportBonus[rank - 1] : 1);
+        a.Item(item[0]) += count;
         return new JsonObject {
-            ["type"] = (int)S_ECRewardItem.ItemType.ITEM, ["rt"] = (int)type, ["cb"] = 0,
-            ["gii"] = item[0], ["giq"] = item[1], ["tiq"] = a.Item(item[0]),
+            ["type"] = (int)S_ECRewardItem.ItemType.ITEM, ["rt"] = (int)type, ["cb"] = rank,
+            ["gii"] = item[0], ["giq"] = count, ["tiq"] = a.Item(item[0]),
         };
     }
 }

@@ -49,7 +49,10 @@ public partial class ServerHandlers
         return mAccounts.Values.FirstOrDefault(a => a.UserIndex == userIndex);
     }
 
-    /// <summary> The goods, the mailbox and friend request flags and the buffs still running. </summary>
+    /// <summary>
+    /// The goods, the mailbox and friend request flags, whether an empire conquest stage runs (the
+    /// menu's mark), and the buffs still running.
+    /// </summary>
     void CheckNew(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
@@ -58,6 +61,7 @@ public partial class ServerHandlers
         MailLevelGifts(a);
         res["gb"] = a.Mailbox.Any();
         res["f"] = a.Asks.Count > 0;
+        res["e"] = mECBattles.Any(Running);
         foreach (int ended in a.Buffs.Where(b => b.Value <= DateTime.UtcNow).Select(b => b.Key).ToList())
             a.Buffs.Remove(ended);
         res["buff"] = new JsonArray(a.Buffs.Select(b => (JsonNode)new JsonObject { ["bi"] = b.Key, ["rs"] = (int)(b.Value - DateTime.UtcNow).TotalSeconds }).ToArray());
@@ -344,14 +348,16 @@ public partial class ServerHandlers
         res["leader_card_index"] = u.Leader;
     }
 
+    /// <summary> A user's name, level, leader and VIP level, and its grade in each world conquest region it fought in this season. </summary>
     void Profile(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount u = User((long)req["ui"]);
         res["nick"] = u.Nick;
         res["ul"] = u.Level;
         res["rci"] = u.Leader;
-        res["vl"] = 0;
-        res["winfo"] = new JsonArray();
+        res["vl"] = u.VipLevel;
+        res["winfo"] = new JsonArray(u.WCRegions.Where(r => r.Value.Win + r.Value.Lose > 0)
+            .Select(r => (JsonNode)new JsonObject { ["r"] = r.Key, ["grade"] = r.Value.Grade }).ToArray());
     }
 
     /// <summary> A known code's reward by mail, once an account; status 1 for a code used, CouponUnknown for any other. </summary>

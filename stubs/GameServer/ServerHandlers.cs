@@ -79,6 +79,7 @@ public partial class ServerHandlers
         {
             lock (mAccounts)
             {
+                NewSeason();                        // a season's end starts the next
                 if (session.Account != null)
                     Refill(session.Account);        // before the request spends
                 if (handler != null)
@@ -161,8 +162,9 @@ public partial class ServerHandlers
         a.AddGoods(res);
         a.AddShop(res);
         res["skip"] = a.DaySkipTickets();
-        // (the skip tickets only in "skip": the client adds the list's count of an item to it)
-        res["items"] = new JsonArray(a.Items.Where(i => i.Key != (int)ItemIndexType.SKIP_TICKET).Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
+        res["ec_ticket"] = a.DayECTickets();
+        // (the skip and conquest tickets only in "skip" and "ec_ticket": the client adds the list's count of an item to it)
+        res["items"] = new JsonArray(a.Items.Where(i => i.Key != (int)ItemIndexType.SKIP_TICKET && i.Key != (int)ItemIndexType.EC_TICKET).Select(i => (JsonNode)new JsonObject { ["ii"] = i.Key, ["iq"] = i.Value }).ToArray());
         res["tutorials"] = new JsonArray(a.Tutorials.Select(i => (JsonNode)i).ToArray());
         res["ti"] = new JsonArray(a.TutorialItems.Select(i => (JsonNode)i).ToArray());
         res["ct"] = new JsonArray(1, 1, 1);

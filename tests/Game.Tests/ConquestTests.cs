@@ -320,7 +320,7 @@ public class ConquestTests
 
 	/// <summary>
 	/// Empire conquest from the dungeon select: the season and the areas show, stage 1 is opened
-	/// with diamonds, a battle in it is won (its enemies struck down to 1 HP) and the stage is
+	/// with the day's ticket, a battle in it is won (its enemies struck down to 1 HP) and the stage is
 	/// cleared; the ended stage's record shows the damage and its attack log, its reward is taken;
 	/// and the screen asks nothing while it stands.
 	/// </summary>
@@ -334,12 +334,12 @@ public class ConquestTests
 		return GetUI<EmpireConquestUI>(UI_ID.EmpireConquestUI);
 	}
 
-	/// <summary> The first stage opened with diamonds and its ready screen opened from the owner's row. </summary>
+	/// <summary> The first stage opened with the day's ticket and its ready screen opened from the owner's row. </summary>
 	static EmpireConquestReadyUI OpenFirstStage(EmpireConquestUI ec)
 	{
 		ec.GetComponentsInChildren<EC_Stage>(true)[0].OnClick_Stage();
 		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.EmpireConquestInfoUI)
-			&& Find<UILabel>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "lbCost").text == "-" + ServerTables.ECOpenPrice(0, 1), 30f));
+			&& Find<UILabel>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "lbCost").text == "-1", 30f));
 		Find<ECInfo_Challenge>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scChallenge").OnClick_Challenge();
 		GetUI<DialogUI>(UI_ID.DialogUI).Click_OK();
 		Assert.True(ServerFixture.RunUntil(() => MonoSingleton<UserInfo>.Instance.ECInfo.MyStage == 1, 30f));
@@ -388,6 +388,35 @@ public class ConquestTests
 		}
 	}
 
+	/// <summary>
+	/// A start on a stage that has ended (cleared by a battle from another device while the ready
+	/// screen stood) shows the stage's own notice, not the season's end, and the screens stay open.
+	/// </summary>
+	[Fact]
+	public void AStartOnAnEndedStageShowsItsNoticeAndTheScreensStayOpen()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Alpha");
+			SetLevel(server, GameInfoTable.EMPIRE_CONQUEST_LIMIT);
+			EmpireConquestReadyUI ready = OpenFirstStage(OpenEmpireConquest());
+			S_EmpireConquestInfo stage = Find<ECInfo_BattleList_Item>(GetUI<EmpireConquestInfoUI>(UI_ID.EmpireConquestInfoUI), "scMyBattle").GetSInfo;
+			List<long> cards = MonoSingleton<UserInfo>.Instance.CardList.Keys.Concat(new long[4]).Take(4).ToList();
+			Send(new StartECPacket(cards, stage, null), p => new StartECPacket(p, stage.owner_uid, stage));
+			int[] hp = ServerTables.ECStageHp(1);
+			Send(new EndECPacket(hp.Sum(), hp.Select(h => -h).ToArray()), p => new EndECPacket(p));
+
+			foreach (UserCardInfo card in MonoSingleton<UserInfo>.Instance.CardList.Values.Take(3))
+				ready.Click_SlotItem(card);
+			ready.Click_Start();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.NoticeUI), 30f));
+			Assert.Contains(MessageManager.GetMessage(MessageID.eEnd_EmpireConquest), Find<UILabel>(GetUI<NoticeUI>(UI_ID.NoticeUI), "lbText").text);
+			GameHost.Run(1f);
+			Assert.True(GameHost.IsOpen(UI_ID.EmpireConquestReadyUI));
+			Assert.True(GameHost.IsOpen(UI_ID.EmpireConquestInfoUI));
+		}
+	}
+
 	[Fact]
 	public void EmpireConquestStageIsOpenedFoughtAndRewarded()
 	{
@@ -403,9 +432,10 @@ public class ConquestTests
 			Assert.False(Find<Transform>(ec, "goClose").gameObject.activeSelf);
 			Assert.Equal(MessageManager.GetMessage((MessageID)122901), Find<UILabel>(ec, "lbAreaName").text);
 
-			// stage 1 opened with diamonds, fought from its ready screen and won
+			// stage 1 opened with the day's ticket, fought from its ready screen and won
 			EmpireConquestReadyUI ready = OpenFirstStage(ec);
-			Assert.Equal(cash - ServerTables.ECOpenPrice(0, 1), a.Cash);
+			Assert.Equal(cash, a.Cash);
+			Assert.Equal(0, a.Item((int)ItemIndexType.EC_TICKET));
 			Fight(300, ready.Click_SlotItem, ready.Click_Start, () => StrikeDown(true), UI_ID.EmpireConquestResultUI);
 			int hp = ServerTables.ECStageHp(1).Sum();
 			Assert.Equal(Utility.InsertComma(hp), Find<UILabel>(GetUI<EmpireConquestResultUI>(UI_ID.EmpireConquestResultUI), "lbTotalPoint").text);
