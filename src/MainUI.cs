@@ -398,7 +398,7 @@ public class MainUI : UIBase
 					    var ts = TimeSpan.FromSeconds(remain);
 					    // Hours use TotalHours, so times over a day keep counting up instead of
 					    // wrapping. For example, 90061 seconds shows "25:01:01".
-					    lbRemainTime.text = string.Format("{0:#00}:{1:00}:{2:00}", ts.TotalHours, ts.Minutes, ts.Seconds);
+					    lbRemainTime.text = string.Format("{0:#00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
 					});
 				}
 			}

@@ -10,6 +10,7 @@ public partial class ServerAccount
 {
     public int CampaignDeck = 1;                                    // the deck of the run in progress
     public readonly List<int> CampaignCards = new List<int>();      // the cards its route's events found
+    public readonly List<int> CampaignEquips = new List<int>();     // the equipment its route's events found
     public readonly Dictionary<int, long> SpecialCampaigns = new Dictionary<int, long>();  // found: index, its end (unix seconds)
     public readonly Dictionary<int, int> SpecialClears = new Dictionary<int, int>();       // their clears
     public int SpecialIndex, BossBattle;                            // the special campaign in progress (0 none), the run's boss battle

@@ -1,7 +1,7 @@
 // Stand-in for the game server's shop records of an account: what it bought of each shop entry
 // and when (a count of an earlier period of the entry's purchase limit no longer counts), the
-// gifts of shop entries it can send, its VIP points, its special hires, its real-money transactions and its black market (hidden
-// shop).
+// gifts of shop entries it can send, its VIP points, its special hires, its real-money transactions, its black market (hidden
+// shop) and its starter package's sale.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ public partial class ServerAccount
     public long HiddenShopEnd;              // unix seconds the black market closes, 0 before it opens
     public int HiddenShopRefresh;           // its lists bought with cash so far
     public List<JsonObject> HiddenShopItems;    // its slots (null until asked for)
+    public long StarterPackageEnd;          // unix seconds the starter package's sale ends, 0 before it is new
     public DateTime LastMainDay;            // the UTC day of the last main reply
 
     public int VipLevel { get { return ServerTables.VipLevel(VipPoint); } }
@@ -34,6 +35,21 @@ public partial class ServerAccount
         HiddenShopItems = null;
         HiddenShopRefresh = 0;
         return ServerHandlers.HiddenShopTime;
+    }
+
+    /// <summary>
+    /// Whether the run's clear makes the starter package new: the first of the first episode's
+    /// fifth chapter (from which MainUI offers the packages), which starts its sale for the
+    /// stand-in's time.
+    /// </summary>
+    public bool NewStarterPackage()
+    {
+        int difficulty, episode, chapter;
+        ServerTables.Campaign(CampaignIndex, out difficulty, out episode, out chapter);
+        if (StarterPackageEnd != 0 || difficulty != 1 || episode != 1 || chapter != 5)
+            return false;
+        StarterPackageEnd = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerHandlers.StarterPackageTime;
+        return true;
     }
 
     /// <summary> Times bought in the running period of the entry's purchase limit. </summary>

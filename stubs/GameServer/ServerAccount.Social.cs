@@ -35,7 +35,7 @@ public partial class ServerAccount
     public readonly Dictionary<long, int> Friendship = new Dictionary<long, int>();         // a friend's ally point
     public readonly Dictionary<long, DateTime> Likes = new Dictionary<long, DateTime>();    // when a friend was last liked
     public readonly Dictionary<int, DateTime> Buffs = new Dictionary<int, DateTime>();      // a buff's end
-    public readonly Dictionary<int, int> BuffChapters = new Dictionary<int, int>();        // a buff a route found → the campaign of the route
+    public readonly Dictionary<int, int[]> BuffEvents = new Dictionary<int, int[]>();      // a buff a route found → its campaign event's type and index (the chapter, or the special campaign's episode)
     public readonly List<string> Coupons = new List<string>();                  // the codes used
     public int GiftedLevel = 1;         // the last level whose PcLevelTable gift was mailed (a new account's own level)
     public DateTime LastAct = DateTime.UtcNow;

@@ -91,6 +91,7 @@ public partial class ServerHandlers
         a.SpecialIndex = 0;
         a.CampaignDeck = (int)req["deck_num"];
         a.CampaignCards.Clear();
+        a.CampaignEquips.Clear();
         a.Energy -= cost;
         a.Did(S_Event_Bingo.MissionDetail.MissionType.ENEGY, cost);
         res["used_cp"] = cost;
@@ -101,9 +102,9 @@ public partial class ServerHandlers
     /// <summary>
     /// A chapter's route by the game's event rules (CampaignEventGradeTable): each slot an event
     /// of the NORMAL show type, or by chance one of the EVENT or SPECIAL_EVENT type; an event
-    /// battle only where the chapter links one (CampaignTable column 14), a special campaign only
-    /// where its episode has one; an equipment event, whose drops are the equipment's issue, and a
-    /// special campaign's events (101 and up), not.
+    /// battle only where the chapter links one (CampaignTable column 14), an equipment event only
+    /// where it names a drop equipment (column 15), a special campaign only where its episode has
+    /// one; a special campaign's events (101 and up) not.
     /// </summary>
     int[] Route(int campaignIndex)
     {
@@ -111,8 +112,9 @@ public partial class ServerHandlers
         ServerTables.Campaign(campaignIndex, out difficulty, out episode, out chapter);
         Func<int, bool> possible = t =>
             (t != (int)Adventure_EventType.ePbBattle || ServerTables.Value("CampaignTable", campaignIndex, 14) != 0)
+            && (t != (int)Adventure_EventType.eEquip || ServerTables.Value("CampaignTable", campaignIndex, 15) != 0)
             && (t != (int)Adventure_EventType.eSpecialAdv || ServerTables.SpecialCampaigns(difficulty, episode).Count > 0)
-            && t != (int)Adventure_EventType.eEquip && t < (int)Adventure_EventType.eSpecial_Gold_x1;
+            && t < (int)Adventure_EventType.eSpecial_Gold_x1;
         List<int>[] pools = new[] { 1, 2, 3 }.Select(show => ServerTables.RouteEvents(show).Where(possible).ToList()).ToArray();
         int[] route = new int[RouteSlots];
         for (int i = 0; i < RouteSlots; i++)
@@ -136,9 +138,9 @@ public partial class ServerHandlers
 
     /// <summary>
     /// What a route's event gives, under the step reply's keys: gold, exp (the account's and the
-    /// deck heroes'), energy, keys, a hire scroll, a buff (CampaignBuffTable, the account's for its time) or a hero (given with
-    /// the reward) under ei. Battles give theirs at their end; the black market's and the special
-    /// campaign's events theirs with the reward.
+    /// deck heroes'), energy, keys, a hire scroll, a buff (CampaignBuffTable, the account's for its time), a hero or the
+    /// chapter's drop equipment (CampaignTable column 15; these two given with the reward) under ei. Battles give theirs at
+    /// their end; the black market's and the special campaign's events theirs with the reward.
     /// </summary>
     void RouteEvent(ServerAccount a, Adventure_EventType type, JsonObject res)
     {
@@ -169,7 +171,7 @@ public partial class ServerHandlers
                 List<int> buffs = ServerTables.Indices("CampaignBuffTable");
                 res["ei"] = buffs[mRandom.Next(buffs.Count)];
                 a.AddBuff((int)res["ei"]);
-                a.BuffChapters[(int)res["ei"]] = a.CampaignIndex;
+                a.BuffEvents[(int)res["ei"]] = new[] { (int)Campaign_EventType.FIND_CHAPTER, a.CampaignIndex };
                 break;
             case Adventure_EventType.eBlackMarket:
                 a.StartHiddenShop();
@@ -178,6 +180,10 @@ public partial class ServerHandlers
                 List<int> heroes = ServerTables.Heroes();
                 a.CampaignCards.Add(heroes[mRandom.Next(heroes.Count)]);
                 res["ei"] = a.CampaignCards[a.CampaignCards.Count - 1];
+                break;
+            case Adventure_EventType.eEquip:
+                a.CampaignEquips.Add(ServerTables.Value("CampaignTable", a.CampaignIndex, 15));
+                res["ei"] = a.CampaignEquips[a.CampaignEquips.Count - 1];
                 break;
         }
     }
@@ -249,7 +255,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// The chapter cleared: the heroes its route's events found and the boss's card given, in the
-    /// route's order; the special campaign its route found, for its time (CampaignSpcAdvTable column 7).
+    /// route's order, and the equipment its route found; the special campaign its route found, for its
+    /// time (CampaignSpcAdvTable column 7); npn when it makes the starter package new.
     /// </summary>
     void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -263,9 +270,15 @@ public partial class ServerHandlers
             cards.Add(new JsonObject { ["cui"] = card.Uid, ["ci"] = card.Index });
         }
         res["cards"] = cards;
+        JsonArray equips = new JsonArray();
+        foreach (ServerEquip equip in a.CampaignEquips.Select(a.AddEquip).ToList())
+            equips.Add(equip.Write(new JsonObject { ["eui"] = equip.Uid }));
+        res["equipments"] = equips;
         res["eta_hs"] = a.HiddenShopSeconds;
+        res["npn"] = a.NewStarterPackage();
         a.BossDrop = 0;
         a.CampaignCards.Clear();
+        a.CampaignEquips.Clear();
         FreeMileage(a, 1, res);
         if (a.CampaignEvents.Contains((int)Adventure_EventType.eSpecialAdv))
         {
@@ -297,8 +310,8 @@ public partial class ServerHandlers
     /// <summary>
     /// A cleared chapter played t times at once for a skip ticket and its energy each: each run
     /// a route by the rules, its events', won battles' and boss's gains listed under "gi" by run
-    /// (it: 1 a hero, 3 an item with its total, 4 a buff, 6 a special campaign); error 1 for an
-    /// uncleared chapter, too few tickets or too little energy.
+    /// (it: 1 a hero, 2 equipment, 3 an item with its total, 4 a buff, 5 the black market's time, 6 a
+    /// special campaign); error 1 for an uncleared chapter, too few tickets or too little energy.
     /// </summary>
     void CompleteCampaignImmediately(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -336,6 +349,10 @@ public partial class ServerHandlers
                     got.Add(new JsonObject { ["t"] = t, ["it"] = 3, ["ii"] = (int)step["ei"], ["iq"] = 1, ["tiq"] = a.Item((int)step["ei"]) });
                 else if (type == (int)Adventure_EventType.eBuff)
                     got.Add(new JsonObject { ["t"] = t, ["it"] = 4, ["ii"] = (int)step["ei"] });
+                else if (type == (int)Adventure_EventType.eEquip)
+                    got.Add(a.AddEquip((int)step["ei"]).Write(new JsonObject { ["t"] = t, ["it"] = 2 }));
+                else if (type == (int)Adventure_EventType.eBlackMarket)
+                    got.Add(new JsonObject { ["t"] = t, ["it"] = 5, ["iq"] = a.HiddenShopSeconds });
                 else if (type == (int)Adventure_EventType.eSpecialAdv)
                 {
                     int special = FindSpecialCampaign(a);
@@ -352,6 +369,7 @@ public partial class ServerHandlers
                 got.Add(new JsonObject { ["t"] = t, ["it"] = 1, ["cui"] = card.Uid, ["ci"] = card.Index });
         }
         a.CampaignCards.Clear();
+        a.CampaignEquips.Clear();
         res["gi"] = got;
         res["ts"] = a.Item((int)ItemIndexType.SKIP_TICKET);
         res["get_gold"] = a.Gold - gold;
@@ -645,7 +663,7 @@ public partial class ServerHandlers
     /// A special campaign found and not ended, started for its enter item (CampaignSpcAdvTable
     /// columns 8 and 9; a change of path for its change item, 12 and 13): its route, each slot a
     /// special event (CampaignEventGradeTable's SPECIAL_EVENT rows from 101: gold, exp, a stone,
-    /// a buff; not its equipment) or an event battle, with what each gives under "gi"; error 1 for a special
+    /// equipment, a buff) or an event battle, with what each gives under "gi"; error 1 for a special
     /// campaign not found or too few items.
     /// </summary>
     void StartSpecialCampaign(ServerSession s, JsonObject req, JsonObject res)
@@ -669,8 +687,7 @@ public partial class ServerHandlers
         a.BossBattle = ServerTables.Value("CampaignSpcAdvTable", index, 17);
         a.CampaignDeck = (int)req["di"];
         a.CampaignCards.Clear();
-        int[] specials = ServerTables.RouteEvents(3).Where(t => t >= (int)Adventure_EventType.eSpecial_Gold_x1 && t != (int)Adventure_EventType.eSpecial_Equip)
-            .Append((int)Adventure_EventType.ePbBattle).ToArray();
+        int[] specials = ServerTables.RouteEvents(3).Where(t => t >= (int)Adventure_EventType.eSpecial_Gold_x1).Append((int)Adventure_EventType.ePbBattle).ToArray();
         a.CampaignEvents = Enumerable.Range(0, RouteSlots).Select(i => specials[mRandom.Next(specials.Length)]).ToArray();
         a.SpecialGains = a.CampaignEvents.Select(SpecialGain).ToArray();
         res["events"] = new JsonArray(a.CampaignEvents.Select(t => (JsonNode)new JsonObject { ["type"] = t }).ToArray());
@@ -679,8 +696,9 @@ public partial class ServerHandlers
 
     /// <summary>
     /// What a special event gives (item and count): gold and exp events 1, 2, 3 or 5 times a gold
-    /// or exp event's, a stone event one of its stone (the stones 3001 to 3004 in its order), a
-    /// buff event one of CampaignBuffTable's buffs; a battle nothing.
+    /// or exp event's, a stone event one of its stone (the stones 3001 to 3004 in its order), an
+    /// equipment event a piece of EquipTable of grade 3 and up (as its type says; given with the
+    /// reward), a buff event one of CampaignBuffTable's buffs; a battle nothing.
     /// </summary>
     int[] SpecialGain(int type)
     {
@@ -691,6 +709,11 @@ public partial class ServerHandlers
             return new[] { 0, EventExp * times[type - 111] };
         if (type >= 121 && type <= 124)
             return new[] { 3001 + type - 121, 1 };
+        if (type == (int)Adventure_EventType.eSpecial_Equip)
+        {
+            List<int> equips = ServerTables.Equips(0, 3, int.MaxValue);
+            return new[] { equips[mRandom.Next(equips.Count)], 1 };
+        }
         if (type == (int)Adventure_EventType.eSpecial_Buff)
         {
             List<int> buffs = ServerTables.Indices("CampaignBuffTable");
@@ -699,7 +722,10 @@ public partial class ServerHandlers
         return new[] { 0, 0 };
     }
 
-    /// <summary> The special route's next event (step s from 1): its gain given, its count under giq. </summary>
+    /// <summary>
+    /// The special route's next event (step s from 1): its gain given (a buff as its episode's
+    /// campaign event; equipment with the reward), its count under giq.
+    /// </summary>
     void UpdateSpecialCampaign(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
@@ -710,16 +736,20 @@ public partial class ServerHandlers
         if (type >= 111 && type <= 114)
             HeroExp(a, count, res);
         else if (type == (int)Adventure_EventType.eSpecial_Buff)
+        {
             a.AddBuff(item);
-        else if (item != 0)
+            a.BuffEvents[item] = new[] { (int)Campaign_EventType.FIND_EPISODE, ServerTables.Value("CampaignSpcAdvTable", a.SpecialIndex, 4) };
+        }
+        else if (item != 0 && type != (int)Adventure_EventType.eSpecial_Equip)
             a.Item(item) += count;
         res["giq"] = count;
     }
 
     /// <summary>
-    /// A special campaign's boss beaten: the deck's heroes under "deck", the boss's card given,
-    /// and the special campaign's clears counted. The client sets the i-th of "cards" on its i-th
-    /// found event, the route's and then the boss's: the route's keep what they found (uid 0).
+    /// A special campaign's boss beaten: the deck's heroes under "deck", the boss's card and the
+    /// route's equipment given, and the special campaign's clears counted. The client sets the i-th
+    /// of "cards" and of "equipments" on its i-th found event, the route's and then the boss's: the
+    /// route's keep what they found (uid 0), and a slot of no equipment event holds no piece (uid 0).
     /// </summary>
     void SpecialCampaignReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -735,6 +765,9 @@ public partial class ServerHandlers
             a.BossDrop = 0;
         }
         res["cards"] = cards;
+        int last = Array.LastIndexOf(a.CampaignEvents, (int)Adventure_EventType.eSpecial_Equip);
+        res["equipments"] = new JsonArray(Enumerable.Range(0, last + 1).Select(i => (JsonNode)(a.CampaignEvents[i] == (int)Adventure_EventType.eSpecial_Equip
+            ? a.AddEquip(a.SpecialGains[i][0]) : new ServerEquip(0, 0)).Write(new JsonObject())).ToArray());
         a.SpecialClears[a.SpecialIndex] = a.SpecialClears.GetValueOrDefault(a.SpecialIndex) + 1;
         FreeMileage(a, 1, res);
     }

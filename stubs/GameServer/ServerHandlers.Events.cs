@@ -113,12 +113,15 @@ public partial class ServerHandlers
         res["total_mil"] = a.Mileage;
     }
 
-    /// <summary> The campaign's events: each running buff a route found, on the chapter of its route. </summary>
+    /// <summary>
+    /// The campaign's events: each running buff a route found, on the chapter of its route, or a
+    /// special campaign's route, on its episode.
+    /// </summary>
     void CampaignEvents(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
-        res["ace"] = new JsonArray(a.BuffChapters.Where(b => a.Buffs.GetValueOrDefault(b.Key) > DateTime.UtcNow).Select(b => (JsonNode)new JsonObject {
-            ["eu"] = b.Key, ["er"] = (int)Campaign_EventType.FIND_CHAPTER, ["ei"] = b.Value, ["bi"] = b.Key,
+        res["ace"] = new JsonArray(a.BuffEvents.Where(b => a.Buffs.GetValueOrDefault(b.Key) > DateTime.UtcNow).Select(b => (JsonNode)new JsonObject {
+            ["eu"] = b.Key, ["er"] = b.Value[0], ["ei"] = b.Value[1], ["bi"] = b.Key,
             ["rs"] = (int)(a.Buffs[b.Key] - DateTime.UtcNow).TotalSeconds,
         }).ToArray());
     }

@@ -1,7 +1,8 @@
 // Stand-in for the game server's shop: the shop's list from the client's ShopTable and
 // PackageTable, a purchase of each product type, real-money transactions (register, cancel, and
 // verify or settle an incomplete one for a purchase the billing stand-in reports paid), VIP points,
-// the black market (hidden shop) and the special hire's information.
+// the black market (hidden shop), the special hire's and the heroic hire's information and the
+// starter package's sale.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,14 +13,17 @@ public partial class ServerHandlers
     // The stand-in's amounts, which no table of the client holds: the VIP points and mileage a
     // real-money purchase gives a unit of its price, the black market's open time, its slots'
     // prices in gold and diamonds, the energy's next charge after a black market recharge, and the
-    // special hire's time a lineup (from midnight UTC), its heroes and the lineups it schedules,
-    // and the gifts of an entry to send to another player that a purchase of it gives (the shop
-    // list's bi[].ap) where the mailbox hands out what it sells (an item, a hero or a buff), and the
-    // grades an equipment entry gives (the equipment gacha's, 801, as its entry shows them).
+    // special hire's time a lineup (from midnight UTC, the heroic hire's chance-up hero's the same),
+    // its heroes and the lineups it schedules, the chance in a hundred that a heroic hire draws its
+    // chance-up hero, and the gifts of an entry to send to another player that a purchase of it
+    // gives (the shop list's bi[].ap) where the mailbox hands out what it sells (an item, a hero or
+    // a buff), the grades an equipment entry and the black market's equipment give (the equipment
+    // gacha's, 801, as its entry shows them), and the starter package's sale from its first offer.
     public const int HiddenShopTime = 3600;
     const int VipPointsPerCashUnit = 100, MileagePerCashUnit = 10, HiddenShopGold = 2000, HiddenShopCash = 50, EnergyEta = 300;
-    const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2, GiftsPerPurchase = 1;
+    const int SpecialHireTime = 86400, SpecialHireHeroes = 6, SpecialHireSchedules = 2, HeroicHireChance = 30, GiftsPerPurchase = 1;
     const int EquipGachaMinGrade = 3, EquipGachaMaxGrade = 5;
+    public const int StarterPackageTime = 3 * 86400;
 
     void AddShopHandlers()
     {
@@ -52,7 +56,8 @@ public partial class ServerHandlers
     /// The shop's entries (ShopTable: index, category, VIP points, a real-money price's points for
     /// the charge entries; a limited entry's time to its limit's reset), the mileage shop's only
     /// while its event runs and until it ends, what the account bought of them and the gifts of
-    /// them it can send, and the packages on sale.
+    /// them it can send, and the packages on sale (the starter's until its sale ends, with its time
+    /// left once it is new).
     /// </summary>
     void ShopItemList(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -72,15 +77,21 @@ public partial class ServerHandlers
         }).ToArray());
         res["msps"] = (int)TimeSpan.FromDays(MileageShopDays).TotalSeconds;
         res["bi"] = s.Account.BoughtJson();
-        res["pi"] = new JsonArray(ServerTables.PackageRows().Select(r => (JsonNode)new JsonObject {
-            ["ii"] = int.Parse(r[0]), ["vp"] = CashVipPoints(float.Parse(r[4])),
+        string starter = ((int)PackageType.eStarter).ToString();
+        long starterEnd = s.Account.StarterPackageEnd, starterLeft = starterEnd - DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        res["pi"] = new JsonArray(ServerTables.PackageRows().Where(r => r[1] != starter || starterEnd == 0 || starterLeft > 0).Select(r => {
+            JsonObject entry = new JsonObject { ["ii"] = int.Parse(r[0]), ["vp"] = CashVipPoints(float.Parse(r[4])) };
+            if (r[1] == starter && starterEnd != 0)
+                entry["ee"] = starterLeft;
+            return (JsonNode)entry;
         }).ToArray());
     }
 
     /// <summary>
     /// A shop entry bought with the account's goods (ShopTable: product type, index and value,
     /// VIP points, the VIP level it needs, its purchase limit in the limit's running period, the
-    /// two prices; a set is ten), with a gift of it to send where the mailbox hands it out: status 1 for an entry it has none of, 2 for too few goods, 3 over the limit, 4 below the
+    /// two prices; a set is ten; a heroic hire, of a chance-up product index, draws its chance-up hero
+    /// at its chance), with a gift of it to send where the mailbox hands it out: status 1 for an entry it has none of, 2 for too few goods, 3 over the limit, 4 below the
     /// VIP level.
     /// </summary>
     void PurchaseShopItem(ServerSession s, JsonObject req, JsonObject res)
@@ -129,8 +140,9 @@ public partial class ServerHandlers
         {
             case ProductType.HERO:
                 List<int> heroes = index == ShopTable.SPECIAL_HIRE_INDEX ? SpecialHireLineup(0) : ServerTables.Heroes();
+                bool heroic = product >= ShopTable.HEROIC_CHANCEUP_START_INDEX && product <= ShopTable.HEROIC_CHANCEUP_END_INDEX;
                 for (int i = 0; i < count * value; i++)
-                    got.Add(Card(a, heroes[mRandom.Next(heroes.Count)]));
+                    got.Add(Card(a, heroic && mRandom.Next(100) < HeroicHireChance ? HeroicHireHero : heroes[mRandom.Next(heroes.Count)]));
                 a.Did(S_Event_Bingo.MissionDetail.MissionType.EMPLOY, count * value);
                 break;
             case ProductType.SPECIFIC_HERO:
@@ -248,7 +260,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A black market's slots: each scroll of ItemTable (item type 4) for gold, each energy or
-    /// gold recharge of the shop (category 2) and a hero for diamonds, a buff for gold.
+    /// gold recharge of the shop (category 2) and a hero for diamonds, a buff for gold, a piece of
+    /// equipment (of the equipment gacha's grades, made when bought) for diamonds.
     /// </summary>
     List<JsonObject> HiddenShopList()
     {
@@ -257,9 +270,11 @@ public partial class ServerHandlers
             slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.GOLD, ["pv"] = HiddenShopGold, ["it"] = (int)HiddenShopItemType.ITEM, ["ii"] = item, ["iq"] = 1 });
         foreach (string[] row in ServerTables.ShopRows().Where(r => r[1] == ((int)ShopType.eCashShop).ToString()))
             slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.CHARGE, ["ii"] = int.Parse(row[0]) });
-        List<int> heroes = ServerTables.Heroes(), buffs = ServerTables.Buffs();
+        List<int> heroes = ServerTables.Heroes(), buffs = ServerTables.Buffs(), equips = ServerTables.Equips(0, EquipGachaMinGrade, EquipGachaMaxGrade);
         slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.HERO, ["ii"] = heroes[mRandom.Next(heroes.Count)] });
         slots.Add(new JsonObject { ["pt"] = (int)ItemIndexType.GOLD, ["pv"] = HiddenShopGold, ["it"] = (int)HiddenShopItemType.BUFF, ["ii"] = buffs[mRandom.Next(buffs.Count)] });
+        int equip = equips[mRandom.Next(equips.Count)];
+        slots.Add(new ServerEquip(0, equip).Write(new JsonObject { ["pt"] = (int)ItemIndexType.DIAMOND, ["pv"] = HiddenShopCash, ["it"] = (int)HiddenShopItemType.EQUIP, ["ii"] = equip }));
         foreach (JsonObject slot in slots)
             slot["b"] = false;
         return slots;
@@ -283,7 +298,7 @@ public partial class ServerHandlers
 
     /// <summary>
     /// A black market slot (position counts from 1) bought: status 1 when the market is closed or
-    /// the slot sold, 3 for too few goods (2 is a full equipment list).
+    /// the slot sold, 2 for equipment with the bag full, 3 for too few goods.
     /// </summary>
     void BuyHiddenShopItem(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -296,6 +311,11 @@ public partial class ServerHandlers
             return;
         }
         int priceType = (int)slot["pt"], price = (int)slot["pv"], item = (int)slot["ii"];
+        if ((int)slot["it"] == (int)HiddenShopItemType.EQUIP && a.BagCount >= a.EquipSlot)
+        {
+            res["status"] = 2;
+            return;
+        }
         if (a.Item(priceType) < price)
         {
             res["status"] = 3;
@@ -314,6 +334,9 @@ public partial class ServerHandlers
                 break;
             case HiddenShopItemType.HERO:
                 res["uid"] = a.AddCard(item).Uid;
+                break;
+            case HiddenShopItemType.EQUIP:
+                res["uid"] = a.AddEquip(item).Uid;
                 break;
             case HiddenShopItemType.BUFF:
                 a.AddBuff(item);
@@ -365,16 +388,20 @@ public partial class ServerHandlers
 
     static int SpecialHireSeconds { get { return (int)(SpecialHireTime - DateTimeOffset.UtcNow.ToUnixTimeSeconds() % SpecialHireTime); } }
 
+    /// <summary> The heroic hire's chance-up hero of the running lineup's time: the card table's heroes in turn. </summary>
+    static int HeroicHireHero
+    {
+        get { List<int> heroes = ServerTables.Heroes(); return heroes[(int)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() / SpecialHireTime % heroes.Count)]; }
+    }
+
     /// <summary>
     /// The special hire's thumbnail (type 0): the account's special hires, the running lineup's
-    /// time, first hero and count. The heroic hire (type 1) runs none.
+    /// time, first hero and count; the heroic hire's (type 1) the same of its chance-up hero.
     /// </summary>
     void SpecialHireThumbnail(ServerSession s, JsonObject req, JsonObject res)
     {
         res["gpc"] = s.Account.SpecialHires;
-        if ((int)req["type"] != (int)SEType.MEMBER)
-            return;
-        List<int> lineup = SpecialHireLineup(0);
+        List<int> lineup = (int)req["type"] == (int)SEType.MEMBER ? SpecialHireLineup(0) : new List<int> { HeroicHireHero };
         res["rue"] = SpecialHireSeconds;
         res["ruci"] = lineup[0];
         res["rulc"] = lineup.Count;

@@ -45,6 +45,7 @@ public class ShopTests
 			// The scroll hires show only while their scroll is held.
 			server.Account.Item((int)ItemIndexType.NORMAL_SCROLL) = 1;
 			server.Account.Item((int)ItemIndexType.LUXURY_SCROLL) = 1;
+			server.Account.Item((int)ItemIndexType.SPECIAL_SCROLL) = 1;
 			ShopUI shop = OpenShop(server, "Buyer", ShopType.eHero, true);
 			Assert.Equal(new[] { ShopType.ePackage, ShopType.eCashShop, ShopType.eHero, ShopType.eCharge, ShopType.eVip, ShopType.eHonor, ShopType.eMileage, ShopType.eEquip }, User.ShopList.Keys.OrderBy(k => k));
 
