@@ -15,7 +15,7 @@ public partial class ServerHandlers
     static readonly Dictionary<int, S_ChatInfo.SubEventType_Hero> AlarmHires = new Dictionary<int, S_ChatInfo.SubEventType_Hero> {
         { 301, S_ChatInfo.SubEventType_Hero.eFriendEmploy }, { 302, S_ChatInfo.SubEventType_Hero.eLuxuryEmploy },
         { 304, S_ChatInfo.SubEventType_Hero.eSpecialEmploy }, { 305, S_ChatInfo.SubEventType_Hero.eHighQuailtyEmploy },
-        { 306, S_ChatInfo.SubEventType_Hero.eLuxuryEmploy },
+        { 306, S_ChatInfo.SubEventType_Hero.eLuxuryEmploy }, { 315, S_ChatInfo.SubEventType_Hero.eSpecialEmploy },
     };
 
     /// <summary> The heroes a hire (a ShopTable entry) got, its reply's gi. </summary>
