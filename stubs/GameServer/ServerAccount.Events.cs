@@ -1,7 +1,8 @@
 // Stand-in for the game server's account store: an account's achievements (each one's count and
 // whether its reward is taken; the daily ones start anew each UTC day), its hero challenge's start,
-// what it has done in the events (the bingo's daily missions: what it did that UTC day), and the
-// free mileage its battles earned today.
+// what it has done in the events (the bingo's daily missions: what it did that UTC day; the event
+// items its won battles found, and the songpyeon among them that UTC day), and the free mileage
+// its battles earned today.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,7 @@ public partial class ServerAccount
 {
     public readonly Dictionary<int, int> AchievementCounts = new Dictionary<int, int>();
     public readonly HashSet<int> AchievementRewards = new HashSet<int>();
+    public DateTime AchievementDay;     // the UTC day the daily achievements last started anew
     public DateTimeOffset HeroChallengeStart = DateTimeOffset.UtcNow;
     public int BingoPage = 1;
     public int BingoMap;                // a bit a number on the board
@@ -22,6 +24,9 @@ public partial class ServerAccount
     public readonly Dictionary<string, int> EventExchanges = new Dictionary<string, int>();    // by event and exchange index
     public DateTime FreeMileageDay;     // the UTC day of FreeMileage
     public int FreeMileage;             // the free mileage earned that day
+    public int EventFinds;              // the event items its won battles found, the events taking turns
+    public DateTime SongpyeonDay;       // the UTC day of SongpyeonFound
+    public int SongpyeonFound;          // the songpyeon its won battles found that day
 
     /// <summary> Counts n of a bingo mission's deed (a hire, energy or keys used, an arena battle won) done now. </summary>
     public void Did(S_Event_Bingo.MissionDetail.MissionType mission, int n)
@@ -40,9 +45,12 @@ public partial class ServerAccount
         BingoMissionsUsed.Clear();
     }
 
-    /// <summary> A UTC day's first sign-in: the daily achievements start anew, the day's join counted. </summary>
-    void NewAchievementDay()
+    /// <summary> A new UTC day starts the daily achievements anew, the day's join counted. </summary>
+    public void NewAchievementDay()
     {
+        if (AchievementDay == DateTime.UtcNow.Date)
+            return;
+        AchievementDay = DateTime.UtcNow.Date;
         foreach (int ai in AchievementCounts.Keys.Concat(AchievementRewards).Where(ai => ((AchievementEventType)ai).ToString().StartsWith("eDAILY")).ToList())
         {
             AchievementCounts.Remove(ai);

@@ -66,8 +66,7 @@ public partial class ServerAccount
         bool firstToday = LastMainDay != default(DateTime) && newDay;
         res["dfl"] = firstToday;
         LastMainDay = DateTime.UtcNow.Date;
-        if (newDay)
-            NewAchievementDay();
+        NewAchievementDay();
         if (firstToday)
             Mail(S_GiftInfo.GiftType.ITEM, (int)S_GiftInfo.SendType.Event_Attendance, 0, (int)ItemIndexType.DIAMOND, ServerHandlers.AttendDiamonds, null);
         foreach (string[] gift in firstToday ? ServerTables.VipDailyGifts(VipLevel) : new List<string[]>())

@@ -249,7 +249,8 @@ public partial class ServerHandlers
 
     /// <summary>
     /// The chapter cleared: the heroes its route's events found and the boss's card given, in the
-    /// route's order; the special campaign its route found, for its time (CampaignSpcAdvTable column 7).
+    /// route's order; the special campaign its route found, for its time (CampaignSpcAdvTable column 7);
+    /// the event item found (eii, eiq).
     /// </summary>
     void CampaignReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -267,6 +268,7 @@ public partial class ServerHandlers
         a.BossDrop = 0;
         a.CampaignCards.Clear();
         FreeMileage(a, 1, res);
+        EventItemFound(a, res);
         if (a.CampaignEvents.Contains((int)Adventure_EventType.eSpecialAdv))
         {
             int special = FindSpecialCampaign(a);
@@ -297,8 +299,8 @@ public partial class ServerHandlers
     /// <summary>
     /// A cleared chapter played t times at once for a skip ticket and its energy each: each run
     /// a route by the rules, its events', won battles' and boss's gains listed under "gi" by run
-    /// (it: 1 a hero, 3 an item with its total, 4 a buff, 6 a special campaign); error 1 for an
-    /// uncleared chapter, too few tickets or too little energy.
+    /// (it: 1 a hero, 3 an item with its total, 4 a buff, 6 a special campaign, 7 the event item
+    /// found); error 1 for an uncleared chapter, too few tickets or too little energy.
     /// </summary>
     void CompleteCampaignImmediately(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -350,6 +352,9 @@ public partial class ServerHandlers
                 a.CampaignCards.Add(drops[mRandom.Next(drops.Count)]);
             foreach (ServerCard card in a.CampaignCards.Select(a.AddCard).ToList())
                 got.Add(new JsonObject { ["t"] = t, ["it"] = 1, ["cui"] = card.Uid, ["ci"] = card.Index });
+            int[] found = FindEventItem(a);
+            if (found != null)
+                got.Add(new JsonObject { ["t"] = t, ["it"] = 7, ["ii"] = found[0], ["iq"] = found[1] });
         }
         a.CampaignCards.Clear();
         res["gi"] = got;
@@ -395,7 +400,8 @@ public partial class ServerHandlers
     /// <summary>
     /// A dungeon's reward, its phases won: a won battle's gold and exp a phase, its heroes' exp,
     /// and its drop: the daily and stone dungeons' item (columns 11 to 13: index, least and most),
-    /// the equipment dungeon's equipment, one of its drops (columns 11, 14, 17 and 20).
+    /// the equipment dungeon's equipment, one of its drops (columns 11, 14, 17 and 20); the event
+    /// item found (eii, eiq).
     /// </summary>
     void DungeonReward(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -409,6 +415,7 @@ public partial class ServerHandlers
         res["get_exp"] = BattleExp * phases;
         HeroExp(a, BattleHeroExp * phases, res);
         FreeMileage(a, 1, res);
+        EventItemFound(a, res);
         if (a.DungeonType == (int)DungeonType.EQUIP)
         {
             List<int> drops = new[] { 11, 14, 17, 20, 23 }.Select(c => ServerTables.Value(table, a.DungeonIndex, c)).Where(e => e != 0).ToList();

@@ -1,7 +1,8 @@
 // Stand-in for the game server's achievements, hero challenge and events: the account's progress of
 // each achievement of the client's tables and its rewards, the hero challenge's days, the events
-// the stand-in runs (their lists, pages and tries, whose rewards go by mail) and the campaign's
-// events (the buffs the account's routes found), from the request and the account.
+// the stand-in runs (their lists, pages and tries, whose rewards go by mail, and the event items
+// found in won battles) and the campaign's events (the buffs the account's routes found), from the
+// request and the account.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,10 @@ public partial class ServerHandlers
 {
     // The stand-in's events and amounts, which no table of the client holds: the events it runs and
     // the days each runs from the server's start (the mileage shop's event opens the shop's mileage
-    // rows, and while it runs a battle's reward gives free mileage, up to a most a UTC day), the hero challenge's days from an account's making, the event items a new account
+    // rows, and while it runs a battle's reward gives free mileage, up to a most a UTC day), the hero challenge's days from an account's making,
+    // the songpyeon that won battles find in a UTC day at most (chuseok's daily limit), the event
+    // items a won battle finds (songpyeon, lucky boxes, and Christmas letters: the finds that make
+    // one box, which takes one of each letter), the event items a new account
     // starts with (songpyeon, a lucky box, one of each Christmas letter), the bingo's daily missions
     // (each the deeds of a UTC day it asks: heroes hired, energy used, keys used, arena battles won), the chuseok exchange (index, price,
     // most exchanges, item, count), the lucky box's gifts (index, boxes opened, item, count), a
@@ -26,6 +30,7 @@ public partial class ServerHandlers
     public const int MileageShopDays = 7, FreeMileagePerRun = 20, FreeMileageDayMost = 100;
     public const int AttendDiamonds = 10;       // the attendance's reward, mailed at a day's first sign-in
     const int HeroChallengeDays = 7, ChuseokDailyLimit = 100;
+    const int SongpyeonFound = 10, LuckyBoxesFound = 1, ChristmasFindsPerBox = 2;
     public static readonly Dictionary<int, int> EventStartItems = new Dictionary<int, int> {
         { (int)ItemIndexType.SONGPYEON, 10 }, { (int)ItemIndexType.LUCKY_BOX, 1 },
         { (int)ItemIndexType.CHRISTMAS_M, 1 }, { (int)ItemIndexType.CHRISTMAS_E, 1 }, { (int)ItemIndexType.CHRISTMAS_R, 1 },
@@ -113,6 +118,47 @@ public partial class ServerHandlers
         res["total_mil"] = a.Mileage;
     }
 
+    /// <summary>
+    /// An event item found in a won battle, kept by the account: the running events take turns,
+    /// songpyeon while today's are under the chuseok's daily limit, a lucky box, or Christmas
+    /// letters, of the letter the account holds fewest of. Its index and count; null while none runs.
+    /// </summary>
+    int[] FindEventItem(ServerAccount a)
+    {
+        int today = SongpyeonToday(a), letters = ItemIndexType.CHRISTMAS_L - ItemIndexType.CHRISTMAS_M + 1;
+        int[][] finds = new[] {
+            Runs(S_EventListInfo.EventType.CHUSEOK) && today < ChuseokDailyLimit ? new[] { (int)ItemIndexType.SONGPYEON, Math.Min(SongpyeonFound, ChuseokDailyLimit - today) } : null,
+            Runs(S_EventListInfo.EventType.LUCKY_BOX) ? new[] { (int)ItemIndexType.LUCKY_BOX, LuckyBoxesFound } : null,
+            Runs(S_EventListInfo.EventType.CHRISTMAS) ? new[] { Enumerable.Range((int)ItemIndexType.CHRISTMAS_M, letters).OrderBy(i => a.Item(i)).First(), letters / ChristmasFindsPerBox } : null,
+        }.Where(f => f != null).ToArray();
+        if (finds.Length == 0)
+            return null;
+        int[] find = finds[a.EventFinds++ % finds.Length];
+        a.Item(find[0]) += find[1];
+        if (find[0] == (int)ItemIndexType.SONGPYEON)
+        {
+            a.SongpyeonFound = today + find[1];
+            a.SongpyeonDay = DateTime.UtcNow.Date;
+        }
+        return find;
+    }
+
+    /// <summary> A won battle's reward: the event item found, as eii and eiq. </summary>
+    void EventItemFound(ServerAccount a, JsonObject res)
+    {
+        int[] found = FindEventItem(a);
+        if (found == null)
+            return;
+        res["eii"] = found[0];
+        res["eiq"] = found[1];
+    }
+
+    /// <summary> The songpyeon the account's won battles found this UTC day. </summary>
+    static int SongpyeonToday(ServerAccount a)
+    {
+        return a.SongpyeonDay == DateTime.UtcNow.Date ? a.SongpyeonFound : 0;
+    }
+
     /// <summary> The campaign's events: each running buff a route found, on the chapter of its route. </summary>
     void CampaignEvents(ServerSession s, JsonObject req, JsonObject res)
     {
@@ -124,13 +170,15 @@ public partial class ServerHandlers
     }
 
     /// <summary>
-    /// Every achievement of the tables with the account's count and taken reward; the hero
-    /// challenge's whole reward counts the challenge's tasks whose rewards are taken. While the
-    /// challenge runs, its day and the seconds it has left.
+    /// Every achievement of the tables with the account's count and taken reward (each achievement
+    /// request on a new UTC day starts the daily ones anew first); the hero challenge's whole
+    /// reward counts the challenge's tasks whose rewards are taken. While the challenge runs, its
+    /// day and the seconds it has left.
     /// </summary>
     void AchievementList(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAccount a = s.Account;
+        a.NewAchievementDay();
         res["ach"] = new JsonArray(mAchievements.Keys.Select(ai => (JsonNode)new JsonObject {
             ["ai"] = ai, ["cc"] = AchievementCount(a, ai), ["r"] = a.AchievementRewards.Contains(ai),
         }).ToArray());
@@ -162,6 +210,7 @@ public partial class ServerHandlers
     void UpdateAchievement(ServerSession s, JsonObject req, JsonObject res)
     {
         ServerAchievementRow row;
+        s.Account.NewAchievementDay();
         if (mAchievements.TryGetValue((int)req["ai"], out row))
             s.Account.AchievementCounts[(int)req["ai"]] = row.Need;
     }
@@ -172,6 +221,7 @@ public partial class ServerHandlers
         ServerAccount a = s.Account;
         int ai = (int)req["ai"];
         ServerAchievementRow row;
+        a.NewAchievementDay();
         if (!mAchievements.TryGetValue(ai, out row) || AchievementCount(a, ai) < row.Need)
         {
             res["error"] = 350;
@@ -224,7 +274,7 @@ public partial class ServerHandlers
             case S_EventListInfo.EventType.CHUSEOK:
                 res["eii"] = -1;
                 res["eiq"] = a.Item((int)ItemIndexType.SONGPYEON);
-                res["geiq"] = 0;
+                res["geiq"] = SongpyeonToday(a);
                 res["mgeiq"] = ChuseokDailyLimit;
                 res["ril"] = new JsonArray(ChuseokExchanges.Select(e => (JsonNode)new JsonObject {
                     ["ri"] = e[0], ["nv"] = e[1], ["mrp"] = e[2], ["rc"] = Exchanges(a, type, e[0]),

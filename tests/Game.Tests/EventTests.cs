@@ -36,6 +36,17 @@ public class EventTests
 		Assert.True(ServerFixture.RunUntil(() => !GameHost.IsOpen(UI_ID.AchievementRewardUI), 10f));
 	}
 
+	/// <summary> AchievementUI opened from the main menu: its daily "Join" row. </summary>
+	static Achievement_Item JoinRow()
+	{
+		Main.GetMenuUI.Click_Quest();
+		Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.AchievementUI), 10f));
+		Achievement_Item row = null;
+		Assert.True(ServerFixture.RunUntil(() => (row = GameHost.GetUI<AchievementUI>(UI_ID.AchievementUI).GetNormal.GetComponentsInChildren<Achievement_Item>(true)
+			.FirstOrDefault(i => i.gameObject.name == ((int)AchievementEventType.eDAILY_JOIN).ToString())) != null, 10f));
+		return row;
+	}
+
 	/// <summary> Whether the placeholder child a component's field holds is shown. </summary>
 	static bool Shown(UnityEngine.Component c, string field)
 	{
@@ -279,6 +290,70 @@ public class EventTests
 			Assert.Equal(10, account.Item((int)ItemIndexType.SONGPYEON));
 			Assert.Equal(scrolls, account.Item((int)ItemIndexType.LUXURY_SCROLL));
 			Assert.Empty(account.EventExchanges);
+		}
+	}
+
+	/// <summary>
+	/// A won battle finds an event item, the running events taking turns: a new account's first,
+	/// a won stone dungeon's, is songpyeon, shown on the result, kept by the account and counted
+	/// in the chuseok page's today.
+	/// </summary>
+	[Fact]
+	public void AWonBattleFindsAnEventItem_ShownOnItsResult_AndCountedInChuseoksToday()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			ServerAccount account = DungeonTests.SignIn(server, GameInfoTable.DAILY_DUNGEON_LIMIT);
+			int songpyeon = account.Item((int)ItemIndexType.SONGPYEON);
+			DungeonTests.Run<Dungeon_Stone>(select =>
+			{
+				select.OnClick_StoneDungeon();
+				Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.StoneDungeonSelectUI), 10f));
+				GameHost.GetUI<StoneDungeonSelectUI>(UI_ID.StoneDungeonSelectUI).OnClick_Red();
+			});
+			BattleResultUI result = GameHost.GetUI<BattleResultUI>(UI_ID.BattleResultUI);
+			BattleResult_Item found = result.GetComponentsInChildren<BattleResult_Item>(false)
+				.Single(i => i.transform.Find("spIcon").GetComponent<UISprite>().spriteName == ItemTable.GetItemInfo((int)ItemIndexType.SONGPYEON).icon_name);
+			int count = account.Item((int)ItemIndexType.SONGPYEON) - songpyeon;
+			Assert.True(count > 0);
+			Assert.Equal("x" + count, found.transform.Find("lbCount").GetComponent<UILabel>().text);
+			Assert.Equal(account.Item((int)ItemIndexType.SONGPYEON), User.GetItemCount((int)ItemIndexType.SONGPYEON));
+
+			result.Event_ESC();
+			Assert.True(ServerFixture.RunUntil(() => GameHost.IsOpen(UI_ID.DungeonUI), 20f));
+			MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.MainUI);      // home
+			// "Today" against the stand-in's daily limit
+			Event_Chuseok chuseok = OpenEvent<Event_Chuseok>(Main.OnClick_Event_ChuSeok);
+			Assert.Equal(MessageManager.GetMessage(MessageID.eEvent_Daily_Get, count, 100), chuseok.transform.Find("lbDailyPoint").GetComponent<UILabel>().text);
+		}
+	}
+
+	/// <summary>
+	/// Signed in through midnight: the client's midnight counts the day's join anew and sends it,
+	/// and the server, on that request of a new UTC day, starts the daily achievements anew first,
+	/// so the join taken the day before is claimed and paid again.
+	/// </summary>
+	[Fact]
+	public void ThroughMidnight_TheDaysJoinIsClaimedAndPaid()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn("Nightowl");
+			ServerAccount account = server.Account;
+			int gold = account.Gold;
+			JoinRow().OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 1000, account.Gold);
+			GameHost.GetUI<AchievementUI>(UI_ID.AchievementUI).Event_ESC();
+
+			// Midnight: the server's day moves on (its achievements' day one back), the client's midnight counts the join.
+			account.AchievementDay = System.DateTime.UtcNow.Date.AddDays(-1);
+			Ach.Reset_Daily();
+			Assert.True(ServerFixture.RunUntil(() => Ach.GetAchievemenetInfo(AchievementEventType.eDAILY_JOIN).State == AchManager.AchievementState.eCompltable, 10f));
+			JoinRow().OnClick_Complete();
+			TakeReward();
+			Assert.Equal(gold + 2000, account.Gold);
+			Assert.Equal(gold + 2000, User.Gold);
 		}
 	}
 }
