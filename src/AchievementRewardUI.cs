@@ -37,6 +37,7 @@ public class AchievementRewardUI : UIBase
 		for (int i = 0; i < 2; i++)		// 보상 종류도 2개고 UI에서도 2개라 맞췄음
 		{
 			AchievementInfo.RewardInfo rewardInfo = info.reward[i];
+			NGUITools.SetActive(lbReward[i].gameObject, true);
 			
 			if (rewardInfo.reward_type == (int)AchManager.RewardType.eNone)
 			{
