@@ -25,7 +25,7 @@ public class Adventure_Info : MonoBehaviour
 	private AdventureUI uiAdventure;
 	
 	/// <summary>
-	/// Next free slot in getList. It is never reset here and must stay below getList.Length.
+	/// Next free slot in getList. It is reset when the panel opens and must stay below getList.Length.
 	/// </summary>
 	private int mGetItemCount;							// 獲得アイテム数カウンタ
 	/// <summary>
@@ -86,6 +86,7 @@ public class Adventure_Info : MonoBehaviour
 		TweenPosition.Begin(goDecks.gameObject, 0.3f, Vector3.zero).method = UITweener.Method.EaseInOut;
 	
 		// 報酬パネルを非表示に
+		mGetItemCount = 0;
 		for (int i = 0; i < getList.Length; i++) {
 			NGUITools.SetActive(getList[i].gameObject, false);
 		}
