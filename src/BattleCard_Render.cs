@@ -50,7 +50,8 @@ public class BattleCard_Render : MonoBehaviour {
                 mIsHide = value;
 
                 NGUITools.SetActive(goDefault, !value);
-                NGUITools.SetActive(scHide.gameObject, value);
+                if (scHide != null)
+                    NGUITools.SetActive(scHide.gameObject, value);
             }
         }
     }
