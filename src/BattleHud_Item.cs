@@ -105,6 +105,9 @@ public class BattleHud_Item : MonoBehaviour
 
 		Update_SubSkill();
 
+		for (int i = 0; i < cachingList.Count; i++)
+			cachingList[i].Set_Transform(ReturnValueObject, card.IsEnemy, card.Key, type);
+
 		// Makes sure at least one pooled label exists before the first Show call.
 		if (cachingList.Count == 0)
 			CreateDamageHud();
