@@ -32,7 +32,7 @@ public class BattleHud_Item_Icon : MonoBehaviour
 
         for (int i = 0; i < spIcons.Length; ++i)
         {
-            lbRemainTurns[i] = spIcons[i].GetComponentInChildren<UILabel>();
+            lbRemainTurns[i] = spIcons[i].GetComponentInChildren<UILabel>(true);
         }
     }
 
