@@ -1429,8 +1429,8 @@ public class BattleManager : MonoSingleton<BattleManager> {
 
 	#region BattlePack - CampaignBattle END Event
 	private IEnumerator CampaignBattle_End_Event(bool isLevelup, bool[] isCardLevelUp) {
-		// Success is inferred from surviving allies, not from the server result.
-		bool isSuccess = mAllyCount > 0;
+		// Success is inferred from no enemies remaining, not from the server result.
+		bool isSuccess = mEnemyCount == 0;
 		if (isSuccess && !MonoSingleton<AdventureManager>.Instance.IsGiveUp) { 
 			if (MonoSingleton<AdventureManager>.Instance.IsBossBattle) {
 				MonoSingleton<ChattingManager>.Instance.IsDelayMyBroadCast = true;
