@@ -111,7 +111,7 @@ public class BattleReadyUI : UIBase
 
         // Instant completion stays locked unless the current campaign stage has been cleared.
         // Without a campaign stage it is always locked.
-        if (mCurrCampaignInfo != null)
+        if (TempValue.CurrBattleType == BattleType.CAMPAIGN && mCurrCampaignInfo != null)
         {
             bool existImmTx = MonoSingleton<UserInfo>.Instance.IsCampaignClear(
                                             mCurrCampaignInfo.difficulty,
