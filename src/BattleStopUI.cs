@@ -30,7 +30,7 @@ public class BattleStopUI : UIBase
         base.Event_ESC();
 
 		if( cameraTween != null )
-			cameraTween.isRunning = false;
+			cameraTween.isRunning = true;
     }
 
     public void Click_Exit()
