@@ -82,7 +82,7 @@ public class BuyHiddenShopItemPacket : Packet
 					                                               eta - packet.PauseTime);
 					break;
 				case HiddenShopItemType.HERO:
-					long cu = GetValueToInt("uid");
+					long cu = GetValueToLong("uid");
 					UserCardInfo userCardInfo = new UserCardInfo();
 					userCardInfo.CreateNewCard(cu, sItem.item_index);
 
