@@ -51,8 +51,8 @@ public class CampaignTable : TableBase
     }
 
     /// <summary>
-    /// Scans only episode keys 1 to 6 across all four difficulties. Throws if any difficulty has no
-    /// chapter rows, because its dictionary is still null.
+    /// Scans only episode keys 1 to 6 across all four difficulties. Difficulties with no chapter
+    /// rows are skipped.
     /// </summary>
     public static CampaignInfo GetCampaignInfo(int index)
     {
@@ -62,7 +62,7 @@ public class CampaignTable : TableBase
             {
                 List<CampaignInfo> chapterList;
 
-                if (_chapters[i].TryGetValue(j + 1, out chapterList) == true)
+                if (_chapters[i] != null && _chapters[i].TryGetValue(j + 1, out chapterList) == true)
                 {
                     for (int k = 0; k < chapterList.Count; ++k)
                     {
@@ -92,7 +92,7 @@ public class CampaignTable : TableBase
 
         // Assumes episodes were loaded in ascending episode_num order with no gaps, since episode
         // n is read at position n - 1.
-        if (episodeNum > 0 && episodeNum <= _episodes[typeIndex].Count)
+        if (_episodes[typeIndex] != null && episodeNum > 0 && episodeNum <= _episodes[typeIndex].Count)
             return _episodes[typeIndex][episodeNum - 1];
 
         return null;
@@ -103,7 +103,7 @@ public class CampaignTable : TableBase
         int typeIndex = (int)type - 1;
         List<CampaignInfo> container;
 
-        if (_chapters[typeIndex].TryGetValue(episodeNum, out container) == true)
+        if (_chapters[typeIndex] != null && _chapters[typeIndex].TryGetValue(episodeNum, out container) == true)
         {
             return container;
         }
