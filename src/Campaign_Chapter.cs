@@ -130,7 +130,8 @@ public class Campaign_Chapter : MonoBehaviour
 			}
 		}
 		else if(TempValue.FirstOpenType > TempValue.OpenUIType.LIMIT_CAMPAIGN 
-			&& TempValue.FirstOpenType < TempValue.OpenUIType.LIMIT_SPECIAL_CAMPAIGN)
+			&& TempValue.FirstOpenType < TempValue.OpenUIType.LIMIT_SPECIAL_CAMPAIGN
+			&& mSpecialInfo != null)
 		{
 			mIsSelectSpecial = true;
 			selectdTarget = null;
