@@ -40,7 +40,7 @@ public class Campaign_Episode_Item : MonoBehaviour
 		}
 
 		// Nine episodes share one texture sheet.
-		string texName = TITLE_TEX_NAME + string.Format("_{0:00}", info.episode_num / 9);
+		string texName = TITLE_TEX_NAME + string.Format("_{0:00}", (info.episode_num - 1) / 9);
 		ImageManager.LoadImage(texBG, ImageManager.ImageType.Mini_BG, texName );
 
 		// Each episode takes a ninth of the sheet's height, counted from the top. Episode 1 uses y
