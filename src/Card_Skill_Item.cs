@@ -25,6 +25,7 @@ public class Card_Skill_Item : MonoBehaviour {
 	public void SetSkill(SkillInfo skillInfo, int level)
 	{
 		mSkillInfo = skillInfo;
+		mSkillLevel = level;
 
 		ImageManager.LoadImage(texIcon , ImageManager.ImageType.SkillIcon, mSkillInfo.skill_icon);
 		// Level zero shows no number rather than "0".
