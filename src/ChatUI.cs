@@ -62,6 +62,11 @@ public class ChatUI : UIBase
 	/// </summary>
 	private float mBottomScrollPos = 513f;
 	
+	/// <summary>
+	/// Set while rows are only re-laid out without a new entry, so no scroll is applied.
+	/// </summary>
+	private bool mLayoutOnly = false;
+	
 	void Awake()
 	{
 		mRootTrans = goRoot.transform;
@@ -76,7 +81,9 @@ public class ChatUI : UIBase
 		inputChat.defaultText = MessageManager.GetMessage (inputChat.label.messageID);
 
 		UpdateNotice();
+		mLayoutOnly = true;
 		UpdateText();
+		mLayoutOnly = false;
 		
 		scChatView.ResetPosition();
 	}
@@ -124,7 +131,7 @@ public class ChatUI : UIBase
 		// only if the scrollbar is not at the top.
 		bool needScroll = mChatViewTrans.localPosition.y < mBottomScrollPos &&
 										  (mChatList.Count < MAX_CHAT_COUNT || barChatView.value > 0f );
-		if( needScroll )
+		if( needScroll && !mLayoutOnly )
 		{
 			float viewUpdate = mChatList.First.Value.Item.GetHeight;
 			
