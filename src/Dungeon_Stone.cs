@@ -39,7 +39,7 @@ public class Dungeon_Stone : MonoBehaviour
 	private void Update_Stage()
 	{
 		mInfoList	= DungeonTableManager.GetDungeonInfoList( DungeonType.STONE, (int)mDungeonType );
-		// With no list the cards keep their old data, and Update_UI will still index mInfoList.
+		// With no list the cards keep their old data, and Update_UI clears the selected info.
 		if ( mInfoList == null )
 			return;		
 
@@ -62,6 +62,11 @@ public class Dungeon_Stone : MonoBehaviour
 	//-----------------------------------------------------------------------------------
 	private void Update_UI()
 	{
+		if ( mInfoList == null )
+		{
+			mInfo	= null;
+			return;
+		}
 		mInfo	= mInfoList[ mSelectDiff ];
 		// Update_Stage resets every card to off, so the selection is turned back on here.
 		mStages[ mSelectDiff ].IsOn	= true;	
