@@ -119,7 +119,9 @@ public class ECGet_Item : MonoBehaviour
 	{
 		if (this.mGetItem.itemType == S_ECRewardItem.ItemType.ITEM) {
 			// mItemInfo is only filled by Touch_Open, so this needs the box opened first.
-			UITooltip.ShowItemText (this.mItemInfo.GetItemName, this.mItemInfo.GetTooltip, transform);
+			if (this.mItemInfo != null) {
+				UITooltip.ShowItemText (this.mItemInfo.GetItemName, this.mItemInfo.GetTooltip, transform);
+			}
 		} else if (this.mGetItem.itemType == S_ECRewardItem.ItemType.EQUIP) {
 			UITooltip.ShowEquipText (this.mGetItem.equipData, transform);
 		}
