@@ -84,10 +84,12 @@ public class ECInfo_BattleList_Item : MonoBehaviour
 		if ( isEvent )
 		{
 			lbCost.text		= MessageManager.GetMessage( MessageID.eEvent_Free );
+			mEnterItemCount	= 0;
 		}
 		else
 		{
 			lbCost.text		= "-" + stageInfo.enter_item_value;
+			mEnterItemCount	= (int)stageInfo.enter_item_value;
 		}
 	}
 	//-----------------------------------------------------------------------------------
@@ -111,7 +113,7 @@ public class ECInfo_BattleList_Item : MonoBehaviour
 	//-----------------------------------------------------------------------------------
 	public void OnClick_Support()
 	{		
-		// mEnterItemCount is never assigned here, so this test compares against 0.
+		// mEnterItemCount is set in Update_Cost from the stage's entry cost.
 		if ( MonoSingleton<UserInfo>.Instance.Key < mEnterItemCount )
 		{
 			MonoSingleton<UIManager>.Instance.ShowNotice( MessageID.eNotEnough_Goods, 2.0f );
