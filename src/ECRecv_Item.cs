@@ -93,7 +93,7 @@ public class ECRecv_Item : MonoBehaviour
 
 		mECTotalHP = 0f;
 		// Total HP adds up all five enemy slots; empty or unknown slots count as zero.
-		for (int i = 0; i < 5; ++i)
+		for (int i = 0; stageInfo != null && i < 5; ++i)
 		{
 			ECBattleInfo bInfo = ECBattleTable.GetECBattleInfo(stageInfo.enemy_link_index[i]);
 			if (bInfo != null)
