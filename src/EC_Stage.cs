@@ -42,6 +42,9 @@ public class EC_Stage : MonoBehaviour
         for (int i = 0; i < 3; i++)
             NGUITools.SetActive(goBattleAnims[i], false);
 
+        if (mStageInfo == null)
+            return;
+
         bool isMine = MonoSingleton<UserInfo>.Instance.ECInfo.MyStage == mStageInfo.index;
         bool isOpen = MonoSingleton<UserInfo>.Instance.ECInfo.IsOpen( mStageInfo.index );
 
