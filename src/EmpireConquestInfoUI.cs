@@ -136,6 +136,9 @@ public class EmpireConquestInfoUI : UIBase
 
         if (mRecordItem != null)
         {
+            mRecordItem.SetRecord = false;
+            mRecordItem = null;
+
             scBattleDetail.ShowUI(ECInfo_BattleDetail.AnimationType.CLOSE); 
         }
 
