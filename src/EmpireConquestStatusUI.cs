@@ -76,8 +76,8 @@ public class EmpireConquestStatusUI : UIBase
 
             NGUITools.SetActive(item.gameObject, true);
             item.SetData(data);
-            // The grid sorts by name, so the log number decides the order, compared as text.
-            item.gameObject.name = data.no.ToString(); // 역순으로 돌게끔.
+            // The grid sorts by name, so the log number decides the order, zero-padded and compared as text.
+            item.gameObject.name = data.no.ToString("D19"); // 역순으로 돌게끔.
         }
 
         for (; i < mUIList.Count; ++i)
