@@ -323,6 +323,15 @@ public class EquipUpgradeUI : UIBase
 			else
 			{
 				MonoSingleton<ChattingManager>.Instance.IsDelayMyBroadCast = false;
+				if (isNowUpgrade)
+				{
+					isNowUpgrade = false;
+					MonoSingleton<UIManager>.Instance.UnLock("Upgrade");
+					NGUITools.SetActive(btnUpgrade.gameObject, true);
+					NGUITools.SetActive(goStopUpgrade, false);
+					NGUITools.SetActive(goAutoLock, false);
+					SetCost();
+				}
 			}
 		});
 	}
