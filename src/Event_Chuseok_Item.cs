@@ -61,10 +61,10 @@ public class Event_Chuseok_Item : MonoBehaviour
     public void Update_Item()
     {
         this.lbCount.text = string.Format("{0}/{1}", this.mItemInfo.exchangeCount, this.mItemInfo.exchangeMax);
-        // Sold out when count reaches the max, e.g. 3/3. The buy button depends only on points,
-        // not on the sold-out state.
+        // Sold out when count reaches the max, e.g. 3/3. The buy button depends on points
+        // and on the sold-out state.
         this.IsSoldOut = this.mItemInfo.exchangeCount >= this.mItemInfo.exchangeMax;
-        this.btnBuy.isEnabled = this.mEventInfo.total_point >= this.mItemInfo.price;
+        this.btnBuy.isEnabled = !this.IsSoldOut && this.mEventInfo.total_point >= this.mItemInfo.price;
     }
 
     public void onClick_Buy()
