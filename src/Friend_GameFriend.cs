@@ -90,7 +90,8 @@ public class Friend_GameFriend : MonoBehaviour
 			if( mIsAscending != value )
 			{
 				mIsAscending = value;
-				mFriendSortList.Reverse();
+				if( mFriendSortList != null )
+					mFriendSortList.Reverse();
 			}
 		}
 	}
