@@ -55,7 +55,7 @@ public class Friend_GameFriendAdd : MonoBehaviour
 			reWait.ResetPosition();
 			reRecommend.ResetPosition();
 			
-			for( int i = 0; i < mWaitUI.Length && i < mWaitFriendList.Count; ++i )
+			for( int i = 0; mWaitFriendList != null && i < mWaitUI.Length && i < mWaitFriendList.Count; ++i )
 			{
 				mWaitUI[i].Update_LoginTime();
 			}
@@ -193,7 +193,7 @@ public class Friend_GameFriendAdd : MonoBehaviour
 				// user.
 				if( recvPacket.ErrorCode == 0 && recvPacket.Status == 0 )
 				{
-					mRecommendFriendList.Clear();
+					mRecommendFriendList = new List<S_SearchFriendInfo>();
 					mRecommendFriendList.Add( recvPacket.SearchUser );
 					reRecommend.SetMaxCount = 1;
 					reRecommend.ResetPosition();
