@@ -68,8 +68,8 @@ public class GetUserEventListDetailPacket : Packet
 		newEventInfo.daily_limit_point = GetValueToInt("mgeiq", true);  // 이벤트 포인트 일일 제한 값
 		
 		JSONArray jsonArray = GetJSONArray("ril", true);  // 교환 리스트 정보
-		// If "ril" is empty, the loop body never runs and EventInfo is never assigned, because the
-		// assignment sits inside the loop.
+		// EventInfo is assigned before the loop, so an empty "ril" still yields the parsed event.
+		EventInfo = newEventInfo;
 		for (int i = 0; i < jsonArray.Length; ++i)
 		{
 			JSONObject jsonObject = jsonArray[i].Obj;
@@ -130,6 +130,7 @@ public class GetUserEventListDetailPacket : Packet
 		newEventInfo.total_point 	= GetValueToInt("eigc", true);  // 이벤트 사용 아이템 갯수
 		
 		JSONArray jsonArray = GetJSONArray("ril", true);  // 교환 리스트 정보
+		EventInfo = newEventInfo;
 		for (int i = 0; i < jsonArray.Length; ++i)
 		{
 			JSONObject jsonObject = jsonArray[i].Obj;
@@ -154,6 +155,7 @@ public class GetUserEventListDetailPacket : Packet
 		newEventInfo.total_point 	= GetValueToInt("eigc", true);  // 이벤트 사용 아이템 갯수
 		
 		JSONArray jsonArray = GetJSONArray("ril", true);  // 교환 리스트 정보
+		EventInfo = newEventInfo;
 		for (int i = 0; i < jsonArray.Length; ++i)
 		{
 			JSONObject jsonObject = jsonArray[i].Obj;
