@@ -28,8 +28,8 @@ public class GetWCMatchResultPacket : Packet
             history_list.Clear();
 
             JSONArray history_array = GetJSONArray("matches");
-            // Unlike the other lists, a missing "matches" array is not checked for null here.
-            if(history_array.Length > 0)
+            // Like the other lists, a missing "matches" array is checked for null here.
+            if(history_array != null && history_array.Length > 0)
             {
                 for (int i = 0; i < history_array.Length; ++i)
                 {
