@@ -14,6 +14,7 @@ public class HeroFilter : MonoBehaviour
     HeroFilterType mFilterType;
     SortFilter.HeroSortFilterData mSortFilterData;
     List<HeroFilter_Item> mFilterItemList = new List<HeroFilter_Item>();
+    List<int> mFilterIndexList = new List<int>();
 
     /// <summary>
     /// Builds the items for one filter group; it is meant to run once per instance, since the items
@@ -44,6 +45,7 @@ public class HeroFilter : MonoBehaviour
             var go = UIInvert.AddChild(grid.gameObject, prefItem);
             var sc = go.GetComponent<HeroFilter_Item>();
             sc.SetFilter(HeroFilterType.GRADE, i, mSortFilterData);
+            mFilterIndexList.Add(i);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -65,6 +67,7 @@ public class HeroFilter : MonoBehaviour
             var go = UIInvert.AddChild(grid.gameObject, prefItem);
             var sc = go.GetComponent<HeroFilter_Item>();
             sc.SetFilter(HeroFilterType.ARMY_TYPE, i, mSortFilterData);
+            mFilterIndexList.Add(i);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -89,6 +92,7 @@ public class HeroFilter : MonoBehaviour
             // Origin items use the table's filter value as their index, not their position in the
             // list.
             sc.SetFilter(HeroFilterType.ORIGINAL, data.filter, mSortFilterData);
+            mFilterIndexList.Add(data.filter);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -101,8 +105,8 @@ public class HeroFilter : MonoBehaviour
     }
 
     /// <summary>
-    /// Re-reads checked states after external changes such as a reset to defaults. The list
-    /// position is used as the filter index here, which matches only where indices run 0..n-1.
+    /// Re-reads checked states after external changes such as a reset to defaults. Each item is
+    /// looked up by the filter index it was created with.
     /// </summary>
     public void UpdateFilter()
     {
@@ -112,7 +116,7 @@ public class HeroFilter : MonoBehaviour
         {
             var sc = mFilterItemList[i];
             // Setting IsChecked from code does not write back to the filter data here.
-            sc.IsChecked = mSortFilterData.IsFilterChecked(mFilterType, i);
+            sc.IsChecked = mSortFilterData.IsFilterChecked(mFilterType, mFilterIndexList[i]);
 
             if (sc.IsChecked == false)
                 isAll = false;
