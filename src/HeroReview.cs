@@ -262,13 +262,9 @@ public class HeroBookReview : MonoBehaviour
             s.isMe = true;
 
             if( mMyReview == null ){
-                mLastItem = GetReviewItem();
-                mMyReview = mLastItem;
+                mMyReview = GetReviewItem();
             }
-            else {
-                mLastItem = mMyReview;
-            }
-            mLastItem.SetItem( s );
+            mMyReview.SetItem( s );
             NGUITools.SetActive( goEmpty, false );
 
             gridItemList.Reposition();
