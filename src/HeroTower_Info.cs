@@ -84,6 +84,10 @@ public class HeroTower_Info : MonoBehaviour
     public void SetInfo(HeroTowerInfo info)
     {
         mInfo = info;
+        mFloorInfo = null;
+        SetReadyButton();
+        SetSpeedRun();
+        SetEnemy();
 
         // The request returns later, so the title and rewards are set now while enemy data is
         // still empty.
@@ -101,19 +105,22 @@ public class HeroTower_Info : MonoBehaviour
     {
         int day = MonoSingleton<UserInfo>.Instance.HTInfo.Day;
         GetHeroTowerFloorInfoPacket packet = new GetHeroTowerFloorInfoPacket(day, mInfo.stair);
+        HeroTowerInfo requested = mInfo;
         MonoSingleton<NetworkManager>.Instance.Send(packet, (p) =>
         {
+            if (requested != mInfo)
+                return;
+
             GetHeroTowerFloorInfoPacket RecvPacket = new GetHeroTowerFloorInfoPacket(p);
             if (RecvPacket.ErrorCode != 0)
                 return;
 
             // Status 0 and 2 are both accepted as usable floor data; any other status leaves the
-            // previous floor's data shown.
+            // floor data empty.
             if (RecvPacket.Status != 0 && RecvPacket.Status != 2)
                 return;
 
-            // Replies are not matched to the floor requested, so a late reply after a quick
-            // reselect can overwrite newer data.
+            // Replies for a floor that is no longer selected are ignored above.
             mFloorInfo = RecvPacket.Info;
             SetReadyButton();
             SetSpeedRun();
