@@ -394,6 +394,8 @@ public class HeroUI : UIBase
                         scSkill.Set_UI();
                     else if (mTabType == TabType.EQUIP)
                         scItem.Release_MainCard();
+                    else if (mTabType == TabType.BREAKLIMIT)
+                        scBreakLimit.Set_UI();
                 }
                 else
                 {
