@@ -101,7 +101,7 @@ public class Hero_Item : MonoBehaviour
             Create();
         UpdateEquipCount();
 
-        mIsEquipMode = false;
+        Close_SelectMode();
         NGUITools.SetActive(tfEquipSlotSelect.gameObject, false);
         mHeroUI.GetSlot.SetSlotType(HeroSlotViewType.ALL);
 
