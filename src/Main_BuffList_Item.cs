@@ -61,8 +61,8 @@ public class Main_BuffList_Item : MonoBehaviour
 	private void Callback_UpdateBuff(int remainingTime)
 	{
 		TimeSpan ts = TimeSpan.FromSeconds(remainingTime);
-		// Only hours, minutes and seconds are shown, so whole days drop out of the countdown.
-		lbTime.text = string.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
+		// Only hours, minutes and seconds are shown, so whole days are folded into the hours.
+		lbTime.text = string.Format("{0:00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
 	}
 
 	public void Click_Icon(Transform tf)
