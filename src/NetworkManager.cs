@@ -506,8 +506,15 @@ public class NetworkManager : MonoSingleton<NetworkManager> {
             mIsPacketError   = true;
             mErrorText       = string.Format("[RecvPacketHeader] {0} - {1}", e.Message, e.SocketErrorCode);
             ChangeNetState(NetState.CloseSocket);
-            // A SocketException is not the only thing EndRead can throw; only this type is caught
-            // here, so other failures escape the callback without setting CloseSocket.
+            // A SocketException is not the only thing EndRead can throw; an I/O exception from a
+            // dropped link is caught below and also sets CloseSocket.
+            return;
+        }
+        catch (System.IO.IOException e)
+        {
+            mIsPacketError   = true;
+            mErrorText       = string.Format("[RecvPacketHeader] {0}", e.Message);
+            ChangeNetState(NetState.CloseSocket);
             return;
         }
 
@@ -575,6 +582,13 @@ public class NetworkManager : MonoSingleton<NetworkManager> {
         {
             mIsPacketError = true;
             mErrorText     = string.Format("[RecvBodyCallBack] {0} - {1}", e.Message, e.SocketErrorCode);
+            ChangeNetState(NetState.CloseSocket);
+            return;
+        }
+        catch (System.IO.IOException e)
+        {
+            mIsPacketError = true;
+            mErrorText     = string.Format("[RecvBodyCallBack] {0}", e.Message);
             ChangeNetState(NetState.CloseSocket);
             return;
         }
@@ -956,6 +970,10 @@ public class NetworkManager : MonoSingleton<NetworkManager> {
         catch (SocketException e)
         {            
             mErrorText = string.Format("[SendCallback] : {0} | {1}", e.Message, e.ErrorCode);
+        }
+        catch (System.IO.IOException e)
+        {
+            mErrorText = string.Format("[SendCallback] : {0}", e.Message);
         }
     }
 
