@@ -43,8 +43,8 @@ public class PauseUI : UIBase
 
         if (mCameraTween != null)
         {
-            // The camera tween is set to not running here as well as on open.
-            mCameraTween.isRunning = false;
+            // The camera tween, stopped on open, is set running again here.
+            mCameraTween.isRunning = true;
         }
 
         #endregion
