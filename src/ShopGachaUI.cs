@@ -16,6 +16,8 @@ public class ShopGachaUI : UIBase
 
 	private UserCardInfo mResultCard;
 	private bool mIsSkip;
+	private bool mIsTutorial;
+	private int mTutorialCardIndex;
 
 	private Animator mCurrAnim;
 	private Shop_Item mShopItem;
@@ -32,6 +34,8 @@ public class ShopGachaUI : UIBase
 	public void SetTutorialUI(int cardIndex)
 	{
 		mIsSkip = false;
+		mIsTutorial = true;
+		mTutorialCardIndex = cardIndex;
 		MonoSingleton<UIManager>.Instance.Lock("Tutorial", false, 1.0f);
 		StartCoroutine(WaitTutorailAnimationEnd(cardIndex));
 	}
@@ -48,6 +52,8 @@ public class ShopGachaUI : UIBase
 		// to 92 % instead.
 		yield return new WaitForSeconds(5.5f);
 
+		if (mIsSkip) yield break;
+		mIsSkip = true;
 		StartCoroutine(Update_TutorialResult_CR(cardIndex));
 	}
 
@@ -70,6 +76,7 @@ public class ShopGachaUI : UIBase
 	{
 		mShopItem = shopItem;
 		mIsSkip = false;
+		mIsTutorial = false;
 		
 		if (card == null)
 		{
@@ -109,6 +116,8 @@ public class ShopGachaUI : UIBase
 
 		yield return new WaitForSeconds(5.5f);
 
+		if (mIsSkip) yield break;
+		mIsSkip = true;
 		StartCoroutine(Update_Result_CR());
 	}
 
@@ -142,8 +151,8 @@ public class ShopGachaUI : UIBase
 	}
 
 	/// <summary>
-	/// Skip does not stop the waiting coroutine, which will start the result coroutine a second
-	/// time.
+	/// Skip starts the result at once; the waiting coroutine then sees the flag and does not start
+	/// the result coroutine again.
 	/// </summary>
 	public void Click_Skip()
 	{
@@ -151,7 +160,8 @@ public class ShopGachaUI : UIBase
 		{
 			mIsSkip = true;
 			mCurrAnim.Play("Shop_Card", 0, 0.92f);
-			StartCoroutine(Update_Result_CR());
+			if (mIsTutorial) StartCoroutine(Update_TutorialResult_CR(mTutorialCardIndex));
+			else StartCoroutine(Update_Result_CR());
 
 			MonoSingleton<SoundManager>.Instance.StopSound(SoundID.eff_shop_get_hero);
 			MonoSingleton<SoundManager>.Instance.PlaySound(SoundID.eff_shop_get_hero_skip);
