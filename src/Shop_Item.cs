@@ -43,14 +43,16 @@ public class Shop_Item : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns false when the entry should not be shown, so the caller can skip it. The GameObject
-	/// is renamed to the table number before validation, so even a rejected entry keeps that name.
+	/// Returns false when the entry should not be shown, so the caller can skip it. When the row
+	/// exists, the GameObject is renamed to the table number before validation, so even a rejected
+	/// entry keeps that name.
 	/// </summary>
 	public bool SetShopItem( S_ShopItemData sData, int bought_count )
 	{
 		mCurrData = sData;
 		mCurrInfo = ShopTable.GetShopInfo( sData.shop_index );
-		name = mCurrInfo.no.ToString();
+		if( mCurrInfo != null )
+			name = mCurrInfo.no.ToString();
 		if( !CheckValidate() )
 			return false;
 
