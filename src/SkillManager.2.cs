@@ -600,9 +600,9 @@ public partial class SkillManager : MonoSingleton<SkillManager>
             else
             {
                 list = new List<SubSkillData>();
-                // The new list is registered under eAtk regardless of info.sub_type. The lookup
-                // above uses sub_type, so the two keys agree only when sub_type is eAtk.
-                mCurrUnit.GetActivePassiveList.Add(SubSkillType.eAtk, list);
+                // The new list is registered under info.sub_type, the same key the lookup above
+                // uses.
+                mCurrUnit.GetActivePassiveList.Add((SubSkillType)info.sub_type, list);
             }
 
             if (subData == null)
