@@ -443,18 +443,19 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
             mCurrUnit.GetAction.Tween_Punch(1.0f, 0.2f);
 
+            int shot = i;
             mEffect.PlayBullet(i, mTargets[0], (num, target) =>
             {
                 // The damage multiplier is added only when the loop value reads 4, which a
                 // five-shot volley reaches.
-                if (i == 4)
+                if (shot == 4)
                 {
                     int value = mSkillInfo.GetSubValue(0, mSkillLevel);
                     int rate = mSkillInfo.GetSubRate(0, mSkillLevel);
                     mCurrUnit.AddImmediatelySubData(SubSkillType.eMultiplyDamage, value, rate);
                 }
                 MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
-                mEffect.PlayHit(i, target, SkillHitEnd);
+                mEffect.PlayHit(shot, target, SkillHitEnd);
             });
 
             yield return new WaitForSeconds(0.25f);
