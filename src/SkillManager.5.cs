@@ -489,7 +489,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		foreach (BattleCard targetUnit in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
 		{
 			if (targetType == SkillInfo.TargetType.SELF && targetUnit.Key != unit.Key)
-				return false;
+				continue;
 
 			if (targetType == SkillInfo.TargetType.PARTY)
 			{
