@@ -29,7 +29,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 					{
 						continue;
 					}
-					if (battleCard.IsEnemy != unit.IsEnemy)
+					if (battleCard.IsEnemy != unit.IsEnemy || battleCard.HP <= 0)
 					{
 						continue;
 					}
