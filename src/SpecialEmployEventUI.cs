@@ -216,8 +216,8 @@ public class SpecialEmployEventUI : UIBase
             : MessageID.eSpecialEmploy_Off_Remain;
 
         System.TimeSpan ts = System.TimeSpan.FromSeconds(remain);
-        // Only ts.Hours is used, so any whole days are dropped: 90000 seconds shows as 1:00:00.
-        lbRemainTime.text = MessageManager.GetMessage(msgID, ts.Hours, ts.Minutes, ts.Seconds);
+        // Whole days are folded into the hours: 90000 seconds shows as 25:00:00.
+        lbRemainTime.text = MessageManager.GetMessage(msgID, (int)ts.TotalHours, ts.Minutes, ts.Seconds);
     }
 
     public void OnClick_Buy()
