@@ -222,11 +222,11 @@ public class UITooltip : MonoBehaviour
 
         Transform tempTrans = tf;
         // Sums local positions up the parents until one has a Rigidbody. If no ancestor has one,
-        // the loop walks past the root and parent becomes null.
+        // the sum stops at the root.
         while (true)
         {
             tempTrans = tempTrans.parent;
-            if (tempTrans.GetComponent<Rigidbody>() != null) break;
+            if (tempTrans == null || tempTrans.GetComponent<Rigidbody>() != null) break;
 
             pX += tempTrans.localPosition.x;
             pY += tempTrans.localPosition.y;
