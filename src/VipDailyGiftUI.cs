@@ -37,8 +37,16 @@ public class VipDailyGiftUI : UIBase
 
         // 일일 보상 갱신
         List<VipInfo> infos = VipTable.GetList;
-        // Items are added on every Open and mDailyGiftList is never cleared in this class, so
-        // reopening a kept instance appends another set.
+        // Items from a previous Open are removed before the current set is added.
+        for (int i = 0; i < mDailyGiftList.Count; ++i)
+        {
+            if (mDailyGiftList[i] != null)
+            {
+                mDailyGiftList[i].transform.parent = null;
+                Destroy(mDailyGiftList[i].gameObject);
+            }
+        }
+        mDailyGiftList.Clear();
         for (int i = 0; i < infos.Count; ++i )
         {
             VipInfo info = infos[i];
