@@ -46,7 +46,7 @@ public class GetCardListPacket : Packet
 					if (cardInfo != null)
 					{
 						UserCardInfo userCardInfo = new UserCardInfo();
-						userCardInfo.UniqueIndex = obj.GetInt("cu", true);
+						userCardInfo.UniqueIndex = obj.GetLong("cu", true);
 						userCardInfo.SetCardIndex = cardIndex;
 						userCardInfo.InitLevel(obj.GetInt("cl", true));
 						userCardInfo.AccumExp = obj.GetInt("ce", true);
