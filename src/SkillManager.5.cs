@@ -472,7 +472,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		foreach (BattleCard targetUnit in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
 		{
-			if (targetUnit.IsEnemy != unit.IsEnemy)
+			if (targetUnit.IsEnemy != unit.IsEnemy || targetUnit.HP <= 0)
 				continue;
 
 			// HP as a percentage, compared with ai_value; for example 30 of 120 HP gives 25, which
