@@ -180,9 +180,8 @@ public class AbyssTowerUI : UIBase
     void Callback_RemainNextStartTime(int remainTime)
     {
         System.TimeSpan rt = System.TimeSpan.FromSeconds(remainTime);
-        // Days are not shown; hours above 23 wrap, so the label is accurate only within the last
-        // day.
-        lbRemainNextStart.text = string.Format("{0}:{1:00}:{2:00}", rt.Hours, rt.Minutes, rt.Seconds);
+        // Whole days are folded into the hours.
+        lbRemainNextStart.text = string.Format("{0}:{1:00}:{2:00}", (int)rt.TotalHours, rt.Minutes, rt.Seconds);
     }
 
     private void Update_Tower()

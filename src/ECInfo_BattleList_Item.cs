@@ -96,8 +96,8 @@ public class ECInfo_BattleList_Item : MonoBehaviour
 	private void UpdateRemainTime( int remain )
 	{
 		TimeSpan	ts	= TimeSpan.FromSeconds( remain );
-		// Only hours, minutes and seconds are shown, so whole days are dropped.
-		lbRemainTime.text	= string.Format( "{0}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds );
+		// Whole days are folded into the hours.
+		lbRemainTime.text	= string.Format( "{0}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds );
 	}
 	//===================================================================================
 	public void	OnClick_Record()

@@ -261,11 +261,10 @@ public class EmpireConquestUI : UIBase
 	// 다음 시즌 시작까지 남은 시간
 	private void Callback_RemainNextStartTime(int remainTime)
 	{
-		// Only hours, minutes and seconds are shown, so a wait of a day or more wraps, e.g. 90000
-		// s shows 1:00:00.
+		// Whole days are folded into the hours: 90000 s shows 25:00:00.
 		TimeSpan timeSpan = TimeSpan.FromSeconds( remainTime );
 
-		lbRemainNextStart.text = string.Format( "{0}:{1:00}:{2:00}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds );
+		lbRemainNextStart.text = string.Format( "{0}:{1:00}:{2:00}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds );
 	}
 
 

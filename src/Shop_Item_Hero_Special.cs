@@ -92,7 +92,7 @@ public class Shop_Item_Hero_Special : Shop_Item
 	{
 		TimeSpan time = TimeSpan.FromSeconds(remain);
 		lbRemainTime.text = string.Format(MessageManager.GetMessage(MessageID.eNormal_Remain_Hour_Min_Simple), 
-										  time.Hours, 
+										  (int)time.TotalHours, 
 										  time.Minutes,
 										  time.Seconds);
 	}

@@ -49,8 +49,8 @@ public class Tooltip_CampaignBuff_Item : MonoBehaviour
     private void Callback_Update(int remain)
     {
         TimeSpan ts = TimeSpan.FromSeconds(remain);
-        // Only Hours are shown, so any whole days are dropped from the display.
-        lbTime.text = string.Format("{0:00}:{1:00}:{2:00}", ts.Hours, ts.Minutes, ts.Seconds);
+        // Whole days are folded into the hours.
+        lbTime.text = string.Format("{0:00}:{1:00}:{2:00}", (int)ts.TotalHours, ts.Minutes, ts.Seconds);
     }
 
     public void EndBuff(int buffIndex)
