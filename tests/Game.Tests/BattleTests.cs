@@ -344,6 +344,51 @@ public class BattleTests
 	}
 
 	/// <summary>
+	/// A boss battle whose last hero and the boss fall on the same hit (the first of each side in
+	/// the turn order left at 1 HP, the others starting fallen, all reflecting the damage they
+	/// take) is won: the run ends on AdventureResultUI's win and the chapter is cleared.
+	/// </summary>
+	[Fact]
+	public void ABattleWhoseLastHeroAndEnemyFallTogetherIsWon()
+	{
+		using (ServerFixture server = new ServerFixture())
+		{
+			server.SignIn();
+			// the starting heroes at their top level, to come through the route's battles
+			ServerAccount account = System.Linq.Enumerable.First(server.Server.Handlers.Accounts);
+			foreach (UserCardInfo card in MonoSingleton<UserInfo>.Instance.CardList.Values)
+			{
+				card.InitLevel(card.GetCardInfo.max_level);
+				account.GetCard(card.UniqueIndex).Level = card.Level;
+			}
+			SkillSubInfo reflect = new SkillSubInfo { sub_type = (int)SubSkillType.eReflect, buff_type = SkillSubInfo.BuffType.BUFF };
+			bool struck = false;
+			Assert.True(RunChapter(() =>
+			{
+				if (struck || !MonoSingleton<AdventureManager>.Instance.IsBossBattle || !SingletonList.IsExist<BattleManager>()
+					|| First(MonoSingleton<BattleManager>.Instance, true) == null)
+					return;
+				BattleManager bm = MonoSingleton<BattleManager>.Instance;
+				// the first of each side in the turn order kept: a card fallen at the start can still hold the first turn
+				BattleCard hero = null, boss = null;
+				foreach (int key in bm.GetTurnOrder)
+					if (bm.GetCardList[key].IsEnemy) boss = boss ?? bm.GetCardList[key];
+					else hero = hero ?? bm.GetCardList[key];
+				foreach (BattleCard card in bm.GetCardList.Values)
+				{
+					card.HP = card == hero || card == boss ? 1 : 0;
+					card.AddSkillBuffData(true, SubSkillType.eReflect, new SubSkillData { skillInfo = new SkillInfo(), subInfo = reflect, value = 100, rate = 100, remainTurn = 9 });
+				}
+				struck = true;
+			}));
+			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetAllyCount);
+			Assert.Equal(0, MonoSingleton<BattleManager>.Instance.GetEnemyCount);
+			Assert.True(Find<Transform>(GetUI<AdventureResultUI>(UI_ID.AdventureResultUI), "goWin").gameObject.activeSelf);
+			Assert.NotEqual(0L, account.CampaignClearBits[0]);
+		}
+	}
+
+	/// <summary>
 	/// Giving up in the first battle (BattleStopUI's exit, confirmed) asks the server to end the
 	/// run and returns to the main scene on the campaign's list; the chapter is not cleared.
 	/// </summary>
