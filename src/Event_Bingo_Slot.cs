@@ -31,14 +31,14 @@ public class Event_Bingo_Slot : MonoBehaviour
 	}
 
 	// 이벤트 슬롯 생성 연출!
-	private IEnumerator SetItem_Slot_CR(int page, int num)
+	private IEnumerator SetItem_Slot_CR(int page, int slot)
 	{
 		// 2초 + 슬롯별 지연 대기.
-		yield return new WaitForSeconds( 2f + 0.01f * num );
+		yield return new WaitForSeconds( 2f + 0.01f * slot );
 
 
 		// 데이터 설정
-		SetItem_Slot_CallBack( page, num );
+		SetItem_Slot_CallBack( page, slot );
 
 
 		// 연출
@@ -47,14 +47,14 @@ public class Event_Bingo_Slot : MonoBehaviour
 	}
 
 	// 이벤트 슬롯 셋!
-	private void SetItem_Slot_CallBack(int page, int num)
+	private void SetItem_Slot_CallBack(int page, int slot)
 	{
 		NGUITools.SetActive( this.lbNumber.gameObject, true );
 
 		// Pages alternate between two pumpkin sprites: even pages use 02, odd pages 01.
 		this.spIcon.spriteName		= string.Format( "icon_pumpkin_{0:00}", ( page % 2 == 0 ? 2 : 1 ) );
 		// Slot numbers are shown from 1, e.g. slot index 0 reads as 01.
-		this.lbNumber.text			= string.Format( "{0:00}", num + 1 );
+		this.lbNumber.text			= string.Format( "{0:00}", slot + 1 );
 	}
 
 	// 숫자에 맞는 캔디 슬롯 데이터 설정.

@@ -133,13 +133,13 @@ public class HeroArchiveUI : UIBase
 		this.mHaveCycle = this.recycleHave.GetComponentsInChildren<HeroArchive_ItemSet>(true);
 		for (int i = 0; i < this.mHaveCycle.Length; i++)
 		{
-			this.mHaveCycle[i].Create(5);
+			this.mHaveCycle[i].Create(HeroArchiveUI.COLUMN_COUNT);
 		}
 		this.recycleArchive.Create(new UIRecycle.OnUpdateItem(this.Update_Archive));
 		this.mArchiveCycle = this.recycleArchive.GetComponentsInChildren<HeroArchive_ItemSet>(true);
 		for (int j = 0; j < this.mArchiveCycle.Length; j++)
 		{
-			this.mArchiveCycle[j].Create(5);
+			this.mArchiveCycle[j].Create(HeroArchiveUI.COLUMN_COUNT);
 		}
 	}
 
@@ -160,45 +160,45 @@ public class HeroArchiveUI : UIBase
 
 	public void Update_List(bool have_archive)
 	{
-		Dictionary<long, UserCardInfo> dictionary = (!have_archive) ? MonoSingleton<UserInfo>.Instance.CardArchiveList : MonoSingleton<UserInfo>.Instance.CardList;
-		List<UserCardInfo> list = (!have_archive) ? this.mShowArchive : this.mShowHave;
-		int num = (!have_archive) ? MonoSingleton<UserInfo>.Instance.CardArchiveSlot : MonoSingleton<UserInfo>.Instance.CardSlot;
-		UILabel uILabel = (!have_archive) ? this.lbCount_Archive : this.lbCount_Have;
-		UIRecycle uIRecycle = (!have_archive) ? this.recycleArchive : this.recycleHave;
-		list.Clear();
-		list.AddRange(dictionary.Values);
-		list.Sort(new Comparison<UserCardInfo>(this.Sort_Slot));
-		int count = list.Count;
-		bool flag = count >= num;
+		Dictionary<long, UserCardInfo> cards = (!have_archive) ? MonoSingleton<UserInfo>.Instance.CardArchiveList : MonoSingleton<UserInfo>.Instance.CardList;
+		List<UserCardInfo> shown = (!have_archive) ? this.mShowArchive : this.mShowHave;
+		int slotCount = (!have_archive) ? MonoSingleton<UserInfo>.Instance.CardArchiveSlot : MonoSingleton<UserInfo>.Instance.CardSlot;
+		UILabel countLabel = (!have_archive) ? this.lbCount_Archive : this.lbCount_Have;
+		UIRecycle recycle = (!have_archive) ? this.recycleArchive : this.recycleHave;
+		shown.Clear();
+		shown.AddRange(cards.Values);
+		shown.Sort(new Comparison<UserCardInfo>(this.Sort_Slot));
+		int count = shown.Count;
+		bool isFull = count >= slotCount;
 		// A full list shows its count in orange using NGUI colour markup.
-		uILabel.text = string.Format((!flag) ? "{0}/{1}" : "[fa8401]{0}[-]/{1}", count, num);
-		int num2 = 0;
+		countLabel.text = string.Format((!isFull) ? HeroArchiveUI.MSG_COUNT : HeroArchiveUI.MSG_COUNT_FULL, count, slotCount);
+		int rowCount = 0;
 		// The row count rounds up. For example, 11 slots give (11 - 1) / 5 + 1 = 3 rows. With zero
 		// slots the list shows no rows.
-		if (num > 0)
+		if (slotCount > 0)
 		{
 			// The active list can hold more cards than slots, so it is sized to whichever is
 			// larger.
 			if (have_archive)
 			{
-				num = Mathf.Max(num, MonoSingleton<UserInfo>.Instance.CardList.Count);
+				slotCount = Mathf.Max(slotCount, MonoSingleton<UserInfo>.Instance.CardList.Count);
 			}
-			num2 = (num - 1) / 5 + 1;
+			rowCount = (slotCount - 1) / HeroArchiveUI.COLUMN_COUNT + 1;
 		}
-		uIRecycle.SetMaxCount = num2;
-		uIRecycle.ResetPosition();
+		recycle.SetMaxCount = rowCount;
+		recycle.ResetPosition();
 		this.Update_Arrow(have_archive);
 	}
 
 	private void Update_Arrow(bool have_archive)
 	{
-		HashSet<long> hashSet = (!have_archive) ? this.mSelectList_Archive : this.mSelectList_Have;
-		UILabel uILabel = (!have_archive) ? this.lbSelectCount_Archive : this.lbSelectCount_Have;
-		UIButton uIButton = (!have_archive) ? this.btnGetting : this.btnArchiving;
-		int count = hashSet.Count;
-		bool flag = count >= ArchiveCardTable.MAX_SELECT_COUNT;
-		uILabel.text = string.Format((!flag) ? "{0}/{1}" : "[fa8401]{0}[-]/{1}", count, ArchiveCardTable.MAX_SELECT_COUNT);
-		uIButton.isEnabled = (count > 0);
+		HashSet<long> selected = (!have_archive) ? this.mSelectList_Archive : this.mSelectList_Have;
+		UILabel selectCountLabel = (!have_archive) ? this.lbSelectCount_Archive : this.lbSelectCount_Have;
+		UIButton moveButton = (!have_archive) ? this.btnGetting : this.btnArchiving;
+		int count = selected.Count;
+		bool isFull = count >= ArchiveCardTable.MAX_SELECT_COUNT;
+		selectCountLabel.text = string.Format((!isFull) ? HeroArchiveUI.MSG_COUNT : HeroArchiveUI.MSG_COUNT_FULL, count, ArchiveCardTable.MAX_SELECT_COUNT);
+		moveButton.isEnabled = (count > 0);
 	}
 
 	/// <summary>
@@ -207,60 +207,60 @@ public class HeroArchiveUI : UIBase
 	/// </summary>
 	private int Sort_Slot(UserCardInfo x, UserCardInfo y)
 	{
-		int num = y.GetCardInfo.grade.CompareTo(x.GetCardInfo.grade);
-		if (num != 0)
+		int compare = y.GetCardInfo.grade.CompareTo(x.GetCardInfo.grade);
+		if (compare != 0)
 		{
-			return num;
+			return compare;
 		}
-		num = y.BreakLimitCount.CompareTo(x.BreakLimitCount);
-		if (num != 0)
+		compare = y.BreakLimitCount.CompareTo(x.BreakLimitCount);
+		if (compare != 0)
 		{
-			return num;
+			return compare;
 		}
-		num = y.Level.CompareTo(x.Level);
-		if (num != 0)
+		compare = y.Level.CompareTo(x.Level);
+		if (compare != 0)
 		{
-			return num;
+			return compare;
 		}
-		num = x.GetCardInfo.index.CompareTo(y.GetCardInfo.index);
-		if (num != 0)
+		compare = x.GetCardInfo.index.CompareTo(y.GetCardInfo.index);
+		if (compare != 0)
 		{
-			return num;
+			return compare;
 		}
-		num = x.UniqueIndex.CompareTo(y.UniqueIndex);
-		if (num != 0)
+		compare = x.UniqueIndex.CompareTo(y.UniqueIndex);
+		if (compare != 0)
 		{
-			return num;
+			return compare;
 		}
-		return num;
+		return compare;
 	}
 
 	private void Update_Have(GameObject go, int wrapIndex, int realIndex)
 	{
 		// This must use the same size rule as Update_List, or rows would be cut off or left blank.
-		int num = Mathf.Max(MonoSingleton<UserInfo>.Instance.CardList.Count, MonoSingleton<UserInfo>.Instance.CardSlot);
-		int num2 = (num - 1) / 5;
-		if (num2 < realIndex)
+		int cellCount = Mathf.Max(MonoSingleton<UserInfo>.Instance.CardList.Count, MonoSingleton<UserInfo>.Instance.CardSlot);
+		int lastRow = (cellCount - 1) / HeroArchiveUI.COLUMN_COUNT;
+		if (lastRow < realIndex)
 		{
 			return;
 		}
-		HeroArchive_ItemSet heroArchive_ItemSet = this.mHaveCycle[wrapIndex];
-		heroArchive_ItemSet.Clear();
-		int num3 = realIndex * 5;
-		int num4 = num3 + 5;
+		HeroArchive_ItemSet row = this.mHaveCycle[wrapIndex];
+		row.Clear();
+		int cell = realIndex * HeroArchiveUI.COLUMN_COUNT;
+		int rowEnd = cell + HeroArchiveUI.COLUMN_COUNT;
 		int index = 0;
 		// Cells past the card count but within the slot count appear as empty slots.
-		while (num3 < num4 && num3 < num)
+		while (cell < rowEnd && cell < cellCount)
 		{
-			if (this.mShowHave.Count <= num3)
+			if (this.mShowHave.Count <= cell)
 			{
-				heroArchive_ItemSet.AddEmpty(index);
+				row.AddEmpty(index);
 			}
 			else
 			{
-				heroArchive_ItemSet.AddArchiveItem(index, this.mShowHave[num3], this, true);
+				row.AddArchiveItem(index, this.mShowHave[cell], this, true);
 			}
-			num3++;
+			cell++;
 			index++;
 		}
 	}
@@ -268,27 +268,27 @@ public class HeroArchiveUI : UIBase
 	private void Update_Archive(GameObject go, int wrapIndex, int realIndex)
 	{
 		int cardArchiveSlot = MonoSingleton<UserInfo>.Instance.CardArchiveSlot;
-		int num = (cardArchiveSlot - 1) / 5;
-		if (num < realIndex)
+		int lastRow = (cardArchiveSlot - 1) / HeroArchiveUI.COLUMN_COUNT;
+		if (lastRow < realIndex)
 		{
 			return;
 		}
-		HeroArchive_ItemSet heroArchive_ItemSet = this.mArchiveCycle[wrapIndex];
-		heroArchive_ItemSet.Clear();
-		int num2 = realIndex * 5;
-		int num3 = num2 + 5;
+		HeroArchive_ItemSet row = this.mArchiveCycle[wrapIndex];
+		row.Clear();
+		int cell = realIndex * HeroArchiveUI.COLUMN_COUNT;
+		int rowEnd = cell + HeroArchiveUI.COLUMN_COUNT;
 		int index = 0;
-		while (num2 < num3 && num2 < cardArchiveSlot)
+		while (cell < rowEnd && cell < cardArchiveSlot)
 		{
-			if (this.mShowArchive.Count <= num2)
+			if (this.mShowArchive.Count <= cell)
 			{
-				heroArchive_ItemSet.AddEmpty(index);
+				row.AddEmpty(index);
 			}
 			else
 			{
-				heroArchive_ItemSet.AddArchiveItem(index, this.mShowArchive[num2], this, false);
+				row.AddArchiveItem(index, this.mShowArchive[cell], this, false);
 			}
-			num2++;
+			cell++;
 			index++;
 		}
 	}
@@ -320,7 +320,7 @@ public class HeroArchiveUI : UIBase
 			else if (item.IsSellAble)
 			{
 				// No more than 120 cards can be picked for sale at once.
-				if (this.mSelectList_Sell.Count >= 120)
+				if (this.mSelectList_Sell.Count >= HeroArchiveUI.MAX_SELL_COUNT)
 				{
 					MonoSingleton<UIManager>.Instance.ShowNotice(MessageID.eMaterialFull, 2f);
 					return;
@@ -331,14 +331,14 @@ public class HeroArchiveUI : UIBase
 		}
 		else
 		{
-			HashSet<long> hashSet = (!item.IsHave) ? this.mSelectList_Archive : this.mSelectList_Have;
-			if (hashSet.Contains(uniqueIndex))
+			HashSet<long> selected = (!item.IsHave) ? this.mSelectList_Archive : this.mSelectList_Have;
+			if (selected.Contains(uniqueIndex))
 			{
-				hashSet.Remove(uniqueIndex);
+				selected.Remove(uniqueIndex);
 			}
-			else if (hashSet.Count < ArchiveCardTable.MAX_SELECT_COUNT)
+			else if (selected.Count < ArchiveCardTable.MAX_SELECT_COUNT)
 			{
-				hashSet.Add(uniqueIndex);
+				selected.Add(uniqueIndex);
 			}
 			this.Update_Arrow(item.IsHave);
 		}
@@ -429,19 +429,19 @@ public class HeroArchiveUI : UIBase
 	/// </summary>
 	private void Show_SellUI()
 	{
-		int num = 0;
-		bool flag = false;
-		bool flag2 = false;
+		int cost = 0;
+		bool is4Star = false;
+		bool isEquip = false;
 		foreach (KeyValuePair<long, UserCardInfo> current in this.mSelectList_Sell)
 		{
 			long key = current.Key;
 			UserCardInfo value = current.Value;
 			CardInfo cardInfo = value.GetCardInfo;
-			num += CardCostTable.GetCardCost(cardInfo.grade);
-			flag = (flag || cardInfo.grade >= 4);
-			flag2 = (flag2 || value.WearEquipList.Count > 0);
+			cost += CardCostTable.GetCardCost(cardInfo.grade);
+			is4Star = (is4Star || cardInfo.grade >= 4);
+			isEquip = (isEquip || value.WearEquipList.Count > 0);
 		}
-		this.Show_SellUI(num, flag, flag2, true);
+		this.Show_SellUI(cost, is4Star, isEquip, true);
 	}
 
 	/// <summary>

@@ -91,11 +91,11 @@ public partial class HeroArchive_Item : MonoBehaviour
 		this.mIsHave = isHave;
 		// Cards in use and the representative card are disabled, and their overlay collider blocks
 		// clicks.
-		bool flag = MonoSingleton<UserInfo>.Instance.IsUseCard(info.UniqueIndex, 0);
-		this.scCard.Set_Hero(info, flag, false);
+		bool isInUse = MonoSingleton<UserInfo>.Instance.IsUseCard(info.UniqueIndex, 0);
+		this.scCard.Set_Hero(info, isInUse, false);
 		this.scCard.IsLock = this.GetUserCardInfo.IsLock;
-		bool flag2 = info.UniqueIndex == MonoSingleton<UserInfo>.Instance.RepresentativeCard;
-		this.mIsDisable = (flag || flag2);
+		bool isRepresentative = info.UniqueIndex == MonoSingleton<UserInfo>.Instance.RepresentativeCard;
+		this.mIsDisable = (isInUse || isRepresentative);
 		NGUITools.SetActive(this.goDisable, this.mIsDisable);
 		this.goDisable.collider.enabled = this.mIsDisable;
 		this.UpdateSelect();

@@ -142,8 +142,8 @@ public class Hero_Skill : MonoBehaviour
 		// Slot i shows card skill i. A slot whose skill id has no table entry is hidden.
 		for (int i = 0; i < 3; i++)
 		{
-			int num = mainCard.SkillIndex[i];
-			SkillInfo skillInfo = SkillTable.GetSkillInfo(num);
+			int skillIndex = mainCard.SkillIndex[i];
+			SkillInfo skillInfo = SkillTable.GetSkillInfo(skillIndex);
 			if (skillInfo != null)
 			{
 				this.mSkillItems[i].SetSkill(i, skillInfo, mainCard.SkillLevel[i]);
@@ -201,15 +201,15 @@ public class Hero_Skill : MonoBehaviour
 			else
 			{
 				NGUITools.SetActive(this.mUpvalues[i].gameObject, true);
-				string arg = MessageManager.GetMessage(upgradeInfo.text_id, new object[]
+				string optionText = MessageManager.GetMessage(upgradeInfo.text_id, new object[]
 				{
 					upgradeInfo.value
 				});
-				string arg2 = MessageManager.GetMessage(MessageID.eFriend_Lv, new object[]
+				string levelText = MessageManager.GetMessage(MessageID.eFriend_Lv, new object[]
 				{
 					i + 2
 				});
-				this.mUpvalues[i].text = string.Format("{0} : {1}", arg2, arg);
+				this.mUpvalues[i].text = string.Format("{0} : {1}", levelText, optionText);
 				if (this.mSelectSkill.GetLevel - 1 > i)
 				{
 					this.mUpvalues[i].color = Color.white;
@@ -232,7 +232,7 @@ public class Hero_Skill : MonoBehaviour
 		UserCardInfo mainCard = this.mHeroUI.MainCard;
 		int arrayNum = this.mSelectSkill.GetArrayNum;
 		CardSkillData cardSkillData = mainCard.GetCardInfo.skill_data[arrayNum];
-		int num = mainCard.SkillLevel[arrayNum];
+		int level = mainCard.SkillLevel[arrayNum];
 		ItemInfo itemInfo = ItemTable.GetItemInfo(mainCard.GetCardInfo.skill_enchant_item_index);
 		if (itemInfo == null)
 		{
@@ -241,7 +241,7 @@ public class Hero_Skill : MonoBehaviour
 		this.spStuff.spriteName = itemInfo.icon_name;
 		// At max level there is nothing to buy, so the cost and counts read zero and the button is
 		// disabled.
-		if (num >= cardSkillData.skill_maxup)
+		if (level >= cardSkillData.skill_maxup)
 		{
 			this.lbPrevLevel.text = MessageManager.GetMessage(MessageID.eFriend_Lv, new object[]
 			{
@@ -258,20 +258,20 @@ public class Hero_Skill : MonoBehaviour
 		{
 			this.lbPrevLevel.text = MessageManager.GetMessage(MessageID.eFriend_Lv, new object[]
 			{
-				num
+				level
 			});
 			this.lbNextLevel.text = MessageManager.GetMessage(MessageID.eFriend_Lv, new object[]
 			{
-				num + 1
+				level + 1
 			});
 			NGUITools.SetActive(this.lbNextLevel.gameObject, true);
 			// The cost is looked up by the target level. Going from level 2 to 3, for example,
 			// costs GetSkillUpgradeCost(3).
-			this.mUpgradeCost = SkillUpgradeCostTable.GetSkillUpgradeCost(num + 1);
+			this.mUpgradeCost = SkillUpgradeCostTable.GetSkillUpgradeCost(level + 1);
 			this.lbCost.text = this.mUpgradeCost.ToString();
 			// The material count is indexed by the current level minus one, so level 1 reads entry
 			// 0. A level of 0 or less would index out of range here.
-			int num2 = mainCard.GetCardInfo.skill_enchant_item_count[num - 1];
+			int needCount = mainCard.GetCardInfo.skill_enchant_item_count[level - 1];
 			int itemCount = MonoSingleton<UserInfo>.Instance.GetItemCount(itemInfo.index);
 			if (itemCount == 0)
 			{
@@ -282,7 +282,7 @@ public class Hero_Skill : MonoBehaviour
 			else
 			{
 				this.lbHave.text = itemCount.ToString();
-				if (itemCount >= num2)
+				if (itemCount >= needCount)
 				{
 					this.btnEncahnt.isEnabled = true;
 					this.lbHave.color = this.mOriginalColor;
@@ -293,7 +293,7 @@ public class Hero_Skill : MonoBehaviour
 					this.lbHave.color = Color.red;
 				}
 			}
-			this.lbNeed.text = "/" + num2.ToString();
+			this.lbNeed.text = "/" + needCount.ToString();
 		}
 	}
 
@@ -355,12 +355,12 @@ public class Hero_Skill : MonoBehaviour
 		int arrayNum = this.mSelectSkill.GetArrayNum;
 		// Stays true until End_ResultEvent runs, so callers can tell the effect is still playing.
 		this.isPlaying = true;
-		int num = this.mHeroUI.MainCard.SkillIndex[arrayNum];
-		int num2 = this.mHeroUI.MainCard.SkillLevel[arrayNum];
+		int skillIndex = this.mHeroUI.MainCard.SkillIndex[arrayNum];
+		int level = this.mHeroUI.MainCard.SkillLevel[arrayNum];
 		int skill_maxup = this.mHeroUI.MainCard.GetCardInfo.skill_data[arrayNum].skill_maxup;
-		this.scResult.SetUI(num, num2, num2 + 1, skill_maxup);
+		this.scResult.SetUI(skillIndex, level, level + 1, skill_maxup);
 		NGUITools.SetActive(this.scResult.gameObject, true);
-		SkillInfo skillInfo = SkillTable.GetSkillInfo(num);
+		SkillInfo skillInfo = SkillTable.GetSkillInfo(skillIndex);
 		if (skillInfo != null)
 		{
 			ImageManager.LoadImage(this.texSkillIcon, ImageManager.ImageType.SkillIcon, skillInfo.skill_icon);
