@@ -133,34 +133,34 @@ public class BattleResultUI : UIBase
 	/// </summary>
 	private void Set_RewardItem(List<BattleItemData> data, int gold)
 	{
-		int num = 0;
-		int num2 = 0;
+		int shownCount = 0;
+		int slot = 0;
 		if (data != null)
 		{
-			while (num2 < data.Count)
+			while (slot < data.Count)
 			{
-				NGUITools.SetActive(itemList[num2].gameObject, true);
-				itemList[num2].Set_Item(data[num2]);
-				num++;
-				num2++;
+				NGUITools.SetActive(itemList[slot].gameObject, true);
+				itemList[slot].Set_Item(data[slot]);
+				shownCount++;
+				slot++;
 			}
 		}
-		while (num2 < 2)
+		while (slot < 2)
 		{
-			NGUITools.SetActive(itemList[num2].gameObject, false);
-			num2++;
+			NGUITools.SetActive(itemList[slot].gameObject, false);
+			slot++;
 		}
 		if (gold > 0)
 		{
 			NGUITools.SetActive(itemList[2].gameObject, true);
 			itemList[2].Set_Gold(gold);
-			num++;
+			shownCount++;
 		}
 		else
 		{
 			NGUITools.SetActive(itemList[2].gameObject, false);
 		}
-		gridItem.cellHeight = ((num < 3) ? 160 : 130);
+		gridItem.cellHeight = ((shownCount < 3) ? 160 : 130);
 		gridItem.Reposition();
 	}
 
@@ -207,20 +207,20 @@ public class BattleResultUI : UIBase
 
 	private void Set_Exp(bool[] isCardLevelUp, int addexp)
 	{
-		List<long> list = null;
+		List<long> deck = null;
 		// The deck id depends on the mode: 200 plus the selected region for world conquest, 400
 		// for abyss tower, 500 for hero tower, otherwise the base deck.
-		list = ((TempValue.CurrBattleType != BattleType.WORLD_CONQUEST) ? ((TempValue.CurrBattleType != BattleType.ABYSS_TOWER) ? ((TempValue.CurrBattleType != BattleType.HERO_TOWER) ? MonoSingleton<UserInfo>.Instance.GetBaseDeck() : MonoSingleton<UserInfo>.Instance.GetDeck(500)) : MonoSingleton<UserInfo>.Instance.GetDeck(400)) : MonoSingleton<UserInfo>.Instance.GetDeck(200 + (int)MonoSingleton<UserInfo>.Instance.WCInfo.SelectRegion));
-		for (int i = 0; i < list.Count; i++)
+		deck = ((TempValue.CurrBattleType != BattleType.WORLD_CONQUEST) ? ((TempValue.CurrBattleType != BattleType.ABYSS_TOWER) ? ((TempValue.CurrBattleType != BattleType.HERO_TOWER) ? MonoSingleton<UserInfo>.Instance.GetBaseDeck() : MonoSingleton<UserInfo>.Instance.GetDeck(500)) : MonoSingleton<UserInfo>.Instance.GetDeck(400)) : MonoSingleton<UserInfo>.Instance.GetDeck(200 + (int)MonoSingleton<UserInfo>.Instance.WCInfo.SelectRegion));
+		for (int i = 0; i < deck.Count; i++)
 		{
 			// A card id of 0 marks an empty deck slot.
-			if (list[i] == 0L)
+			if (deck[i] == 0L)
 			{
 				NGUITools.SetActive(expList[i].gameObject, false);
 				continue;
 			}
 			NGUITools.SetActive(expList[i].gameObject, true);
-			UserCardInfo cardInfo = MonoSingleton<UserInfo>.Instance.GetCard(list[i]);
+			UserCardInfo cardInfo = MonoSingleton<UserInfo>.Instance.GetCard(deck[i]);
 			// With no level-up data, as on the hero tower path, experience is shown without the
 			// gain animation.
 			if (isCardLevelUp == null)
@@ -417,18 +417,18 @@ public class BattleResultUI : UIBase
 	/// </summary>
 	private void RestartBattle()
 	{
-		bool flag = false;
+		bool stopAuto = false;
 		if (TempValue.AutoPlayCount <= 0)
 		{
-			flag = true;
+			stopAuto = true;
 			MonoSingleton<UIManager>.Instance.ShowDialog(MessageID.eEnd_Auto_Play);
 		}
 		else if (TempValue.CurrBattleType == BattleType.DUNGEON && MonoSingleton<UserInfo>.Instance.Key < TempValue.SelectDungeonInfo.enter_value)
 		{
-			flag = true;
+			stopAuto = true;
 			MonoSingleton<UIManager>.Instance.ShowDialog(MessageID.eEnd_Auto_Play_By_NotEnough_Key);
 		}
-		if (flag)
+		if (stopAuto)
 		{
 			TempValue.IsAutoPlay = false;
 			MonoSingleton<UIManager>.Instance.OpenUI(UI_ID.AutoPlayStateUI);

@@ -39,21 +39,21 @@ public class CardDetail_Menu : MonoBehaviour
 	public void Update_UI(UserCardInfo userCard)
 	{
 		this.mUserCardInfo = userCard;
-		bool flag = MonoSingleton<UserInfo>.Instance.IsHaveCard(this.mUserCardInfo.UniqueIndex, 0L);
+		bool isOwned = MonoSingleton<UserInfo>.Instance.IsHaveCard(this.mUserCardInfo.UniqueIndex, 0L);
 		// Buttons work only for the player's own card, never from the archive, and only when
 		// opened over a hero, deck or battle-ready screen.
-		this.mIsBtnEnable = (flag && !MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroArchiveUI) && (MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.DeckSettingUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.WorldBattleReadyUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.EmpireConquestReadyUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroTowerReadyUI)));
+		this.mIsBtnEnable = (isOwned && !MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroArchiveUI) && (MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.DeckSettingUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.WorldBattleReadyUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.EmpireConquestReadyUI) || MonoSingleton<UIManager>.Instance.IsOpen(UI_ID.HeroTowerReadyUI)));
 		// Enabled buttons are raised by 50 units; disabled ones sit at 0 under their disabled
 		// overlay.
 		this.tfSell.localPosition = new Vector3(this.tfSell.localPosition.x, (float)((!this.mIsBtnEnable) ? 0 : 50), 0f);
 		this.tfRep.localPosition = new Vector3(this.tfRep.localPosition.x, (float)((!this.mIsBtnEnable) ? 0 : 50), 0f);
 		this.tfLock.localPosition = new Vector3(this.tfLock.localPosition.x, (float)((!this.mIsBtnEnable) ? 0 : 50), 0f);
-		bool active = this.mUserCardInfo.UniqueIndex == MonoSingleton<UserInfo>.Instance.RepresentativeCard;
-		NGUITools.SetActive(this.goRepOn, active);
+		bool isLeader = this.mUserCardInfo.UniqueIndex == MonoSingleton<UserInfo>.Instance.RepresentativeCard;
+		NGUITools.SetActive(this.goRepOn, isLeader);
 		NGUITools.SetActive(this.goDisableSell, !this.mIsBtnEnable);
 		NGUITools.SetActive(this.goDisableLock, !this.mIsBtnEnable);
 		// The leader button is also disabled when this card already is the leader.
-		NGUITools.SetActive(this.goDisableRep, !this.mIsBtnEnable || active);
+		NGUITools.SetActive(this.goDisableRep, !this.mIsBtnEnable || isLeader);
 		this.Lock_Toggle(this.mUserCardInfo.IsLock);
 	}
 
@@ -77,22 +77,22 @@ public class CardDetail_Menu : MonoBehaviour
 				{
 					stringBuilder.Append("/");
 				}
-				int num = usedDeck[i];
+				int deckId = usedDeck[i];
 				// Deck ids 99 and 101-103 map to named attack/defence decks; any other id is shown
 				// as a numbered attack deck.
-				if (num == 99)
+				if (deckId == 99)
 				{
 					stringBuilder.Append(MessageManager.GetMessage(MessageID.eDeckSetting_AttackDeck));
 				}
-				else if (num == 101)
+				else if (deckId == 101)
 				{
 					stringBuilder.Append(MessageManager.GetMessage(MessageID.eDeckSetting_East_DefenceDeck));
 				}
-				else if (num == 102)
+				else if (deckId == 102)
 				{
 					stringBuilder.Append(MessageManager.GetMessage(MessageID.eDeckSetting_West_DefenceDeck));
 				}
-				else if (num == 103)
+				else if (deckId == 103)
 				{
 					stringBuilder.Append(MessageManager.GetMessage(MessageID.eDeckSetting_Coloseeum_DefenceDeck));
 				}
@@ -100,7 +100,7 @@ public class CardDetail_Menu : MonoBehaviour
 				{
 					stringBuilder.Append(MessageManager.GetMessage(MessageID.eBattleReady_AttackDeck_Num, new object[]
 					{
-						num
+						deckId
 					}));
 				}
 			}
@@ -180,10 +180,10 @@ public class CardDetail_Menu : MonoBehaviour
 			return;
 		}
 		UserInfo instance = MonoSingleton<UserInfo>.Instance;
-		Dictionary<long, UserCardInfo> dictionary = new Dictionary<long, UserCardInfo>();
-		dictionary.Add(this.mUserCardInfo.UniqueIndex, this.mUserCardInfo);
+		Dictionary<long, UserCardInfo> cards = new Dictionary<long, UserCardInfo>();
+		cards.Add(this.mUserCardInfo.UniqueIndex, this.mUserCardInfo);
 		// On success the detail screen closes, since the card no longer exists.
-		instance.SellCards(dictionary, delegate
+		instance.SellCards(cards, delegate
 		{
 			CardDetailUI cardDetailUI = MonoSingleton<UIManager>.Instance.GetUI(UI_ID.CardDetailUI, false) as CardDetailUI;
 			if (cardDetailUI != null)
