@@ -178,7 +178,7 @@ public class EquipSetOptionTable : TableBase
 		int grade	= int.Parse ( strZero[count++] );
 		int rarity	= int.Parse ( strZero[count++] );
 		int series	= int.Parse ( strZero[count++] );
-		int flag	= int.Parse ( strZero[count++] );
+		int use_flag	= int.Parse ( strZero[count++] );
 		
 		newInfo.set_opt_type					= int.Parse(strZero[count++]);
 		newInfo.set_opt_value					= int.Parse(strZero[count++]);
@@ -674,9 +674,9 @@ public class PackageTable : TableBase
 		newInfo.price_original_value		= float.Parse( strZero[count++] );
 		newInfo.pid							= strZero[count++];
 
-		var flag							= int.Parse( strZero[count++] ) == 1;
+		var use_flag						= int.Parse( strZero[count++] ) == 1;
 
-		if( flag )
+		if( use_flag )
 			InsertData( newInfo );
 	}
 	

@@ -36,17 +36,17 @@ public class ImmediatelyCompleteUI : UIBase
 	{
 		spFrame.height = isOne ? MiN_HEIGHT : MaX_HEIGHT;
 
-		// Despite its name this is the dictionary's enumerator; it is walked once, so the two
-		// branches must not both read it.
-		var length = resultData.GetEnumerator();
+		// This is the dictionary's enumerator; it is walked once, so the two branches must not
+		// both read it.
+		var results = resultData.GetEnumerator();
 
 		if (isOne)
 		{
 			NGUITools.SetActive(mResultList[0].gameObject, true);
 			
 			// An empty dictionary still leaves row one visible, cleared and labelled 1.
-			if (length.MoveNext())
-				mResultList[0].SetResult(length.Current.Key, length.Current.Value);
+			if (results.MoveNext())
+				mResultList[0].SetResult(results.Current.Key, results.Current.Value);
 			else
 				mResultList[0].Clear(1);
 
@@ -60,12 +60,12 @@ public class ImmediatelyCompleteUI : UIBase
 				NGUITools.SetActive(mResultList[j].gameObject, true);
 				mResultList[j].Clear(j + 1);
 			}
-			while (length.MoveNext())
+			while (results.MoveNext())
 			{
-				var num = length.Current.Key;
+				var run = results.Current.Key;
 				// Keys are run numbers starting at 1, so key 3 fills the third row; a key outside
 				// 1 to 5 indexes past the five rows.
-				mResultList[num - 1].SetResult(num, length.Current.Value);
+				mResultList[run - 1].SetResult(run, results.Current.Value);
 			}
 		}
 		// Reposition runs a frame later so rows just switched on have taken part in layout before

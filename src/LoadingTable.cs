@@ -38,15 +38,15 @@ public class LoadingTable : TableBase_Json
 
     protected override void Parsing()
     {
-        JSONArray array = mJson.GetArray("loading", true);
-        for (int i = 0; i < array.Length; ++i)
+        JSONArray rows = mJson.GetArray("loading", true);
+        for (int i = 0; i < rows.Length; ++i)
         {
-            JSONObject obj = array[i].Obj;
-            LoadingType type = (LoadingType)obj.GetInt("type", true);
+            JSONObject row = rows[i].Obj;
+            LoadingType type = (LoadingType)row.GetInt("type", true);
 
             LoadingData data = new LoadingData();
-            data.image = obj.GetInt("image", true);
-            data.text = obj.GetInt("text", true);
+            data.image = row.GetInt("image", true);
+            data.text = row.GetInt("text", true);
 
             List<LoadingData> list;
             if (mList.TryGetValue(type, out list) == false)

@@ -14,23 +14,23 @@ public class NetErrorMessage
 		}
 		else if (iErrorCode == 80000)
 		{
-			string message2 = MessageManager.GetMessage(MessageID.eError_Sequance);
+			string message = MessageManager.GetMessage(MessageID.eError_Sequance);
 			LogManager.Log(UnityEngine.LogType.Error, MessageManager.GetMessage(MessageID.eError_Sequance), new object[0]);
 			// Dismissing this dialog calls ResetApp rather than the caller's callback. The caller
 			// therefore gets no result for this request.
-			MonoSingleton<UIManager>.Instance.ShowDialog(message2, MonoSingleton<GameManager>.Instance.ResetApp, false);
+			MonoSingleton<UIManager>.Instance.ShowDialog(message, MonoSingleton<GameManager>.Instance.ResetApp, false);
 		}
 		else
 		{
 			// GetMessage replaces empty text with the numeric fallback. That means this branch
 			// shows a dialog for every code that reaches it.
-			string message3 = NetErrorMessage.GetMessage(pType, iErrorCode);
-			if (!string.IsNullOrEmpty(message3))
+			string message = NetErrorMessage.GetMessage(pType, iErrorCode);
+			if (!string.IsNullOrEmpty(message))
 			{
 				// The callback may be null, since it defaults to null. It is only handed to the
 				// dialog in this branch.
-				MonoSingleton<UIManager>.Instance.ShowDialog(message3, callback, false);
-				LogManager.Log(UnityEngine.LogType.Error, message3, new object[0]);
+				MonoSingleton<UIManager>.Instance.ShowDialog(message, callback, false);
+				LogManager.Log(UnityEngine.LogType.Error, message, new object[0]);
 			}
 		}
 	}
@@ -463,8 +463,8 @@ public class NetErrorMessage
 			// example, type value 12 with code 305 gives 1200305. The two parts stay apart only
 			// while iErrorCode is between 0 and 99999. The product is plain int arithmetic, so it
 			// wraps once the type value passes 21474.
-			int num = (int)pType * 100000 + iErrorCode;
-			text = string.Format("ErrorCode : {0}", num);
+			int code = (int)pType * 100000 + iErrorCode;
+			text = string.Format("ErrorCode : {0}", code);
 		}
 		return text;
 	}

@@ -809,12 +809,12 @@ public class GetAchievementListPacket : Packet
                 MonoSingleton<TimeManager>.Instance.StartTimer(TimerType.HERO_CHALLENGE_END, 0L, eta - packet.PauseTime);
             }
 
-            var array = GetJSONArray("ach");
-            if (array != null)
+            var achArray = GetJSONArray("ach");
+            if (achArray != null)
             {
-                for (int i = 0; i < array.Length; ++i)
+                for (int i = 0; i < achArray.Length; ++i)
                 {
-                    var jObj        = array[i].Obj;
+                    var jObj        = achArray[i].Obj;
                     var eventType   = jObj.GetInt("ai");
                     var checkCount  = jObj.GetInt("cc");
                     var isReward    = jObj.GetBoolean("r");
@@ -822,7 +822,7 @@ public class GetAchievementListPacket : Packet
                     MonoSingleton<AchManager>.Instance.Init_Achievement((AchievementEventType)eventType, checkCount, isReward);
                 }
 
-                if (array.Length > 0)
+                if (achArray.Length > 0)
                 {
                     MonoSingleton<AchManager>.Instance.Check_Manual_Achievement();
                 }
@@ -1158,12 +1158,12 @@ public class ArchiveCardPacket : Packet
 {
     public ArchiveCardPacket(HashSet<long> uids)
     {
-        var array = new JSONArray();
+        var cardUids = new JSONArray();
         foreach (var puid in uids)
         {
-            array.Add(puid);
+            cardUids.Add(puid);
         }
-        AddValue("card_uids", array);
+        AddValue("card_uids", cardUids);
 
         PacketID = PacketType.Req_Archive_Card;
         ResID    = PacketType.Res_Archive_Card;
@@ -1210,12 +1210,12 @@ public class UnArchiveCardPacket : Packet
 {
     public UnArchiveCardPacket(HashSet<long> uids)
     {
-        var array = new JSONArray();
+        var cardUids = new JSONArray();
         foreach (var puid in uids)
         {
-            array.Add(puid);
+            cardUids.Add(puid);
         }
-        AddValue("card_uids", array);
+        AddValue("card_uids", cardUids);
 
         PacketID = PacketType.Req_UnArchive_Card;
         ResID    = PacketType.Res_UnArchive_Card;

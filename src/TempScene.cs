@@ -40,8 +40,8 @@ public class TempScene : SceneBase
 		{
 			// Difficulty defaults to 1 when nothing is saved. FirstOpenType_Extra is the 1-based
 			// stage within the chapter, so 0 or a value past the list end throws.
-			int num = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.DIFFICULTY_CAMPAIGN, 1);
-			List<CampaignInfo> chapterList = CampaignTable.GetChapterList((DifficultyType)num, (int)TempValue.FirstOpenType);
+			int difficulty = MonoSingleton<SaveDataManager>.Instance.GetUserData(SaveDataType.DIFFICULTY_CAMPAIGN, 1);
+			List<CampaignInfo> chapterList = CampaignTable.GetChapterList((DifficultyType)difficulty, (int)TempValue.FirstOpenType);
 			CampaignInfo info = chapterList[TempValue.FirstOpenType_Extra - 1];
 			StartCampaignPacket sendData = new StartCampaignPacket(info.index, MonoSingleton<UserInfo>.Instance.BaseDeck, false);
 			MonoSingleton<NetworkManager>.Instance.Send(sendData, delegate(Packet result)
@@ -68,8 +68,8 @@ public class TempScene : SceneBase
 		{
 			TempValue.FirstOpenType = TempValue.OpenUIType.HOME;
 			TempValue.FirstOpenType_Extra = 0;
-			StartDungeonPacket sendData2 = new StartDungeonPacket(TempValue.SelectDungeonInfo.index, (int)TempValue.SelectDungeonInfo.type, (int)TempValue.SelectDungeonInfo.subType, MonoSingleton<UserInfo>.Instance.BaseDeck);
-			MonoSingleton<NetworkManager>.Instance.Send(sendData2, delegate(Packet result)
+			StartDungeonPacket sendData = new StartDungeonPacket(TempValue.SelectDungeonInfo.index, (int)TempValue.SelectDungeonInfo.type, (int)TempValue.SelectDungeonInfo.subType, MonoSingleton<UserInfo>.Instance.BaseDeck);
+			MonoSingleton<NetworkManager>.Instance.Send(sendData, delegate(Packet result)
 			{
 				StartDungeonPacket startDungeonPacket = new StartDungeonPacket(result, TempValue.SelectDungeonInfo.type, TempValue.SelectDungeonInfo.subType);
 				if (startDungeonPacket.ErrorCode == 0)

@@ -148,23 +148,23 @@ public class RequestLevelupRewardPacket : Packet
         ErrorCode = GetValueToInt("error");
         if (ErrorCode == 0)
         {
-            var array = GetJSONArray("items");
-            if (array != null)
+            var items = GetJSONArray("items");
+            if (items != null)
             {
-                for (var i = 0; i < array.Length; i++)
+                for (var i = 0; i < items.Length; i++)
                 {
-                    var jSONObject = array[i].Obj;
-                    var level = jSONObject.GetInt("l");
+                    var item = items[i].Obj;
+                    var level = item.GetInt("l");
                     // Levels whose item has no "ei" are skipped.
-                    if (jSONObject.ContainsKey("ei"))
+                    if (item.ContainsKey("ei"))
                     {
                         if (EquipRewardList == null)
                             EquipRewardList = new Dictionary<int, S_EquipInfo>();
 
                         var equipInfo = new S_EquipInfo();
-                        equipInfo.EquipIndex = jSONObject.GetInt("ei");
-                        equipInfo.mainOptionIndex = jSONObject.GetInt("mot");
-                        equipInfo.mainOptionValue = jSONObject.GetInt("mov");
+                        equipInfo.EquipIndex = item.GetInt("ei");
+                        equipInfo.mainOptionIndex = item.GetInt("mot");
+                        equipInfo.mainOptionValue = item.GetInt("mov");
                         for (var j = 0; j < 3; j++)
                         {
                             // Keys run "sot", "sot2", "sot3" (and the same for "sov"); the first
@@ -176,8 +176,8 @@ public class RequestLevelupRewardPacket : Packet
                                 sotKey += (j + 1);
                                 sovKey += (j + 1);
                             }
-                            equipInfo.subOptionIndex[j] = jSONObject.GetInt(sotKey);
-                            equipInfo.subOptionValue[j] = jSONObject.GetInt(sovKey);
+                            equipInfo.subOptionIndex[j] = item.GetInt(sotKey);
+                            equipInfo.subOptionValue[j] = item.GetInt(sovKey);
                         }
                         // Dictionary.Add throws if two items share a level.
                         EquipRewardList.Add(level, equipInfo);

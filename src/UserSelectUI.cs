@@ -76,11 +76,11 @@ public class UserSelectUI : UIBase
     /// <summary>
     /// The old tab is switched off before the selection changes.
     /// </summary>
-    private void Callback_Tab(int num)
+    private void Callback_Tab(int tab)
     {
         int index = (int)mSelectTab;
         scTab[index].IsOn = false;
-        mSelectTab = (TabType)num;
+        mSelectTab = (TabType)tab;
 
         UpdateTab();
     }
