@@ -268,16 +268,16 @@ public class Achievement_Link : MonoBehaviour
 		}
 	}
 	
-	private void OnClick_Tab(int num)			// 탭을 눌렀을 때
+	private void OnClick_Tab(int tab)			// 탭을 눌렀을 때
 	{
-		if (num == mCurrTab)
+		if (tab == mCurrTab)
 		{
 			return;
 		}
 		
 		mTabList[mCurrTab].SetOn = false;
 		
-		mCurrTab = num;
+		mCurrTab = tab;
 		
 		Update_UI(true);
 	}

@@ -68,19 +68,19 @@ public class Card_Deck : MonoBehaviour
 		}
 		if (this.barExp != null && this.lbExp != null)
 		{
-			float num = CardLevelTable.GetCurrExp(this.mUnit.GetCardInfo.grade, this.mUnit.Level, this.mUnit.GetCardInfo.max_level, this.mUnit.AccumExp);
-			this.barExp.value = num;
+			float expRate = CardLevelTable.GetCurrExp(this.mUnit.GetCardInfo.grade, this.mUnit.Level, this.mUnit.GetCardInfo.max_level, this.mUnit.AccumExp);
+			this.barExp.value = expRate;
 			// Example: an exp fraction of 0.456 is shown as "46%".
-			this.lbExp.text = string.Format("{0:0}%", num * 100f);
+			this.lbExp.text = string.Format("{0:0}%", expRate * 100f);
 		}
 		if (this.goLearder != null)
 		{
 			NGUITools.SetActive(this.goLearder, true);
 			// With a break-limit count the leader badge moves up, from y -45 to -25, so the two do
 			// not overlap.
-			Vector2 vector = (this.mUnit.BreakLimitCount <= 0) ? new Vector3(-42f, -45f, 0f) : new Vector3(-42f, -25f, 0f);
-			vector = UIInvert.InvertVector3(vector);
-			this.goLearder.transform.localPosition = vector;
+			Vector2 leaderPos = (this.mUnit.BreakLimitCount <= 0) ? new Vector3(-42f, -45f, 0f) : new Vector3(-42f, -25f, 0f);
+			leaderPos = UIInvert.InvertVector3(leaderPos);
+			this.goLearder.transform.localPosition = leaderPos;
 		}
 		if (this.lbBreakLimitCount != null)
 		{

@@ -23,11 +23,11 @@ public class GetWCRankingPacket : Packet
             List<S_WorldConquest.RankingData> ranking_list = MonoSingleton<UserInfo>.Instance.WCInfo.GetRankingList(region);
             ranking_list.Clear();
 
-            JSONArray array = GetJSONArray("users");
+            JSONArray users = GetJSONArray("users");
             // A missing "users" array is not checked for null here.
-            for (int i = 0; i < array.Length; ++i)
+            for (int i = 0; i < users.Length; ++i)
             {
-                JSONObject data = array[i].Obj;
+                JSONObject data = users[i].Obj;
 
                 S_WorldConquest.RankingData ranking = new S_WorldConquest.RankingData();
 

@@ -52,14 +52,14 @@ public class HeroBookUI : UIBase
 		CallBack_Tab( 0 );
 	}
 
-	void CallBack_Tab( int num )
+	void CallBack_Tab( int tab )
 	{
 		for( int i = 0, count = mTab.Length; i < count; ++i )
 		{
-			mTab[i].SetTab( i, num, CallBack_Tab );
+			mTab[i].SetTab( i, tab, CallBack_Tab );
 		}
 
-		mCurrList = mOriginalList[ num ];
+		mCurrList = mOriginalList[ tab ];
 		recycleBookRoot.SetMaxCount = mCurrList.Count;
 		recycleBookRoot.ResetPosition();
 

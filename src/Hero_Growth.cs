@@ -284,9 +284,9 @@ public class Hero_Growth : MonoBehaviour
 		{
 			UserCardInfo ci = mSubHeroList[i];
 			long uid = ci.UniqueIndex;
-			bool flag = uids.Contains(uid);
+			bool isReleased = uids.Contains(uid);
 
-			if (flag)
+			if (isReleased)
 			{
 				if (mIsEnchantMode){
 					scEnchant.Release_SubCard(ci);
