@@ -148,18 +148,18 @@ public class BattleHud_Item_Value : MonoBehaviour
 	public void ShowBuff(SkillSubInfo subInfo, SubSkillType type, bool critical)
 	{
 		CloseAllLabel();
-		UILabel uILabel = (subInfo.buff_type == SkillSubInfo.BuffType.BUFF) ? lbBuff : lbDebuff;
-		uILabel.text = MessageManager.GetMessage(subInfo.name_id);
-		NGUITools.SetActive(uILabel.gameObject, true);
+		UILabel buffLabel = (subInfo.buff_type == SkillSubInfo.BuffType.BUFF) ? lbBuff : lbDebuff;
+		buffLabel.text = MessageManager.GetMessage(subInfo.name_id);
+		NGUITools.SetActive(buffLabel.gameObject, true);
 		if (subInfo.buff_type == SkillSubInfo.BuffType.BUFF)
 		{
-			uILabel.transform.localPosition = Vector3.down * 8f;
+			buffLabel.transform.localPosition = Vector3.down * 8f;
 		}
 		else
 		{
 			// Debuff text drops further below a critical hit (60 instead of 30) so the two do not
 			// overlap.
-			uILabel.transform.localPosition = (critical ? (Vector3.down * 60f) : (Vector3.down * 30f));
+			buffLabel.transform.localPosition = (critical ? (Vector3.down * 60f) : (Vector3.down * 30f));
 		}
 		animDamage.enabled = true;
 		animDamage.Play("damage_anim", 0, 0f);

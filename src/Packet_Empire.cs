@@ -108,10 +108,10 @@ public class S_ECInfo
 	{
 		// Stage numbers are 1-based, so stage 1 maps to bit 0; ClearBit is a long, so only stages
 		// 1 to 64 can be tracked.
-		int t = stage - 1;
-		long b = 1L << t;
+		int bit = stage - 1;
+		long stage_bit = 1L << bit;
 
-		return (ClearBit & b) != 0;
+		return (ClearBit & stage_bit) != 0;
 	}
 
 	// 클리어 처리
@@ -125,8 +125,8 @@ public class S_ECInfo
 			MonoSingleton<UserInfo>.Instance.ECInfo.NextStage = stage + 1;
 		}
 
-		int t = stage - 1;
-		long add_bit = 1L << t;
+		int bit = stage - 1;
+		long add_bit = 1L << bit;
 		ClearBit |= add_bit;
 	}
 

@@ -488,10 +488,10 @@ public class CheckNew1HourPacket : Packet
         ErrorCode = GetValueToInt("error");
         if (ErrorCode == 0)
         {
-            bool gb = GetValueToBool("gb", false);
+            bool isGiftBox = GetValueToBool("gb", false);
             // This only ever sets the flag to true. Clearing it is left to the full check, which
             // assigns the received value either way.
-            if (gb) MonoSingleton<UserInfo>.Instance.NewInfo.IsGiftBox = true;
+            if (isGiftBox) MonoSingleton<UserInfo>.Instance.NewInfo.IsGiftBox = true;
         }
         else
         {
@@ -598,12 +598,12 @@ public class CheckNewPacket : Packet
                 // Buff indexes unknown to the local table are dropped.
                 if (info != null)
                 {
-                    S_CampaignBuff s = new S_CampaignBuff();
-                    s.buff_index = info.index;
+                    S_CampaignBuff buff = new S_CampaignBuff();
+                    buff.buff_index = info.index;
                     // For example, rs = 3600 with a 120-second pause gives 3480.
-                    s.remainingTime = remainingTime - (int)pauseTime;
+                    buff.remainingTime = remainingTime - (int)pauseTime;
 
-                    MonoSingleton<UserInfo>.Instance.AddCampaignBuff(info, s);
+                    MonoSingleton<UserInfo>.Instance.AddCampaignBuff(info, buff);
                 }
             }
         }

@@ -656,19 +656,19 @@ public class UIManager : MonoSingleton<UIManager>
         bool isShow = false;
         float alpha = 1;
 
-        Dictionary<string, LockInfo>.ValueCollection.Enumerator it2 = mLockInfoList.Values.GetEnumerator();
-        while (it2.MoveNext())
+        Dictionary<string, LockInfo>.ValueCollection.Enumerator it = mLockInfoList.Values.GetEnumerator();
+        while (it.MoveNext())
         {
-            LockInfo info2 = it2.Current;
+            LockInfo lockInfo = it.Current;
 
-            if (info2.IsShowWait == true)
+            if (lockInfo.IsShowWait == true)
             {
                 isShow = true;
             }
 
-            if (alpha < info2.Alpha)
+            if (alpha < lockInfo.Alpha)
             {
-                alpha = info2.Alpha;
+                alpha = lockInfo.Alpha;
             }
         }
 
