@@ -156,12 +156,12 @@ public class BattleUI : UIBase
         bool isAllHide = true;
 
         // If every card on the other side is hidden, the base attack is replaced by skill 5.
-        Dictionary<int, BattleCard>.ValueCollection.Enumerator enumerator = MonoSingleton<BattleManager>.Instance.GetCardList.Values.GetEnumerator();
-        while (enumerator.MoveNext())
+        Dictionary<int, BattleCard>.ValueCollection.Enumerator cards = MonoSingleton<BattleManager>.Instance.GetCardList.Values.GetEnumerator();
+        while (cards.MoveNext())
         {
-            if (enumerator.Current.IsEnemy != card.IsEnemy)
+            if (cards.Current.IsEnemy != card.IsEnemy)
             {
-                if(enumerator.Current.HasSubEffect( SubSkillType.eHide ) == false)
+                if(cards.Current.HasSubEffect( SubSkillType.eHide ) == false)
                 {
                     isAllHide = false;
                     break;

@@ -169,24 +169,24 @@ public class UIManager : MonoSingleton<UIManager>
     /// <returns></returns>
     private UIBase CreateUI(UI_ID id)
     {
-        GameObject obj = null;
+        GameObject prefab = null;
 
         // 캐쉬에 등록된 프리팹이 없다면
-        if (_uiCache.TryGetValue(id, out obj) == false)
+        if (_uiCache.TryGetValue(id, out prefab) == false)
         {
             try
             {
                 // 프리팹을 로딩한다.
-                obj = Resources.Load(UI_PREFAB_PATH + id.ToString()) as GameObject;
+                prefab = Resources.Load(UI_PREFAB_PATH + id.ToString()) as GameObject;
 
-                if (obj == null)
+                if (prefab == null)
                 {
                     LogManager.Log(LogType.Error, "not found prefab : " + id);
                     return null;
                 }
 
                 // 캐쉬에 등록
-                _uiCache.Add(id, obj);
+                _uiCache.Add(id, prefab);
             }
             catch (System.Exception ex)
             {
@@ -196,7 +196,7 @@ public class UIManager : MonoSingleton<UIManager>
         }
 
         // UI 생성
-		GameObject go = NGUITools.AddChild(goParent, obj);
+		GameObject go = NGUITools.AddChild(goParent, prefab);
         UIBase ui = go.GetComponent<UIBase>();
         if (ui == null)
         {
