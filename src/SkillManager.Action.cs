@@ -731,7 +731,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
     {
         PlayShoot();
         mCurrUnit.GetAction.Tween_Punch(-3f, 1.5f);
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
             // The final true argument, together with isCritical, shapes this check; only when it
@@ -765,7 +765,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 }
             }
 
-            mEffect.PlayHit(num, target, SkillCannonHitEnd);
+            mEffect.PlayHit(shot, target, SkillCannonHitEnd);
         });
     }
     #endregion

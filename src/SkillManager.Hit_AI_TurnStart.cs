@@ -101,13 +101,13 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
 			if (isSubSkillCheck)
 			{
-				mEffect.PlayBullet(i, mTargets[0], (num, target) =>
+				mEffect.PlayBullet(i, mTargets[0], (shot, target) =>
 				{
 					int shadow = 0;
-					mShadowAttackList.TryGetValue(num, out shadow);
+					mShadowAttackList.TryGetValue(shot, out shadow);
 					bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, 0);
 					SubSkillProcess(target, isCritical);
-					mEffect.PlayHit(num, target, SkillHitEnd);
+					mEffect.PlayHit(shot, target, SkillHitEnd);
 				});
 			}
 			else
@@ -145,15 +145,15 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
 			if (isSubSkillCheck)
 			{
-				mEffect.PlayBullet(i, target, (num, bulletTarget) =>
+				mEffect.PlayBullet(i, target, (shot, bulletTarget) =>
 				{
 					int shadow = 0;
-					mShadowAttackList.TryGetValue(num, out shadow);
+					mShadowAttackList.TryGetValue(shot, out shadow);
 					// The attack uses the target captured from the loop, not the target handed
 					// back by the bullet.
 					bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, 0);
 					SubSkillProcess(target, isCritical);
-					mEffect.PlayHit(num, target, SkillHitEnd);
+					mEffect.PlayHit(shot, target, SkillHitEnd);
 				});
 			}
 			else
@@ -307,13 +307,13 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 						mEffect.PlayBullet(shoot, mTargets[i], callback);
 					else
 					{
-						mEffect.PlayBullet(shoot, mTargets[i], (num, target) =>
+						mEffect.PlayBullet(shoot, mTargets[i], (shot, target) =>
 						{
 							int shadow = 0;
-							mShadowAttackList.TryGetValue(num, out shadow);
+							mShadowAttackList.TryGetValue(shot, out shadow);
 							bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, 0);
 							SubSkillProcess(target, isCritical);
-							mEffect.PlayHit(num, target, SkillCannonHitEnd);
+							mEffect.PlayHit(shot, target, SkillCannonHitEnd);
 						});
 					}
 				}
@@ -340,12 +340,12 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		}
 	}
 
-	bool SubSkillProcess_One(int num, BattleCard target, bool isCritical)
+	bool SubSkillProcess_One(int slot, BattleCard target, bool isCritical)
 	{
-		int key = target.Key * 10 + num;
+		int key = target.Key * 10 + slot;
 		if (mSubEffectOn.Contains(key) == false)
 		{
-			if (MonoSingleton<BattleManager>.Instance.CheckSubSkill(num, mSkillInfo, mSkillLevel, mCurrUnit, target, isCritical))
+			if (MonoSingleton<BattleManager>.Instance.CheckSubSkill(slot, mSkillInfo, mSkillLevel, mCurrUnit, target, isCritical))
 			{
 				mSubEffectOn.Add(key);
 				return true;

@@ -10,7 +10,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
     /// </summary>
     void Coordinated_Cannon_Attack(BattleCard caster, BattleCard target, SkillInfo skillInfo, SkillEffect effect, int attackCount, int currCount, int value)
     {
-        effect.PlayBullet(0, target, (int num, BattleCard card) =>
+        effect.PlayBullet(0, target, (int shot, BattleCard card) =>
         {
             effect.PlayHit(0, card, () =>
             {
@@ -24,8 +24,8 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
             // Earlier hits pass 0, so the extra value is applied once per volley and not
             // attackCount times.
-            int value2 = currCount == attackCount - 1 ? value : 0;
-            MonoSingleton<BattleManager>.Instance.Attack(caster, target, skillInfo, 1, value2);
+            int extraValue = currCount == attackCount - 1 ? value : 0;
+            MonoSingleton<BattleManager>.Instance.Attack(caster, target, skillInfo, 1, extraValue);
         });
     }
 
@@ -225,9 +225,9 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         }
 
         // Shows the stack count, e.g. name "x3" after three stacks.
-        string str = string.Format("{0}x{1}", skillInfo.GetSkillName, data.remainTurn);
+        string stackName = string.Format("{0}x{1}", skillInfo.GetSkillName, data.remainTurn);
         MonoSingleton<SoundManager>.Instance.PlaySound(SoundID.eff_battle_buff_all);
         MonoSingleton<EffectManager>.Instance.GetSkillEffect("hit_skill_atkup", "hit", unit.GetAction.GetEffectPos, 2.0f);
-        unit.HudItem.ShowSubEffectName(true, str);
+        unit.HudItem.ShowSubEffectName(true, stackName);
     }
 }

@@ -29,10 +29,10 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			}
 			this.PlayShoot(ArmyType.None, null);
 			this.mCurrUnit.GetAction.Tween_Punch(-2f, 0.5f);
-			this.mEffect.PlayBullet(i, target, delegate(int num, BattleCard bulletTarget)
+			this.mEffect.PlayBullet(i, target, delegate(int shot, BattleCard bulletTarget)
 			{
 				MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, bulletTarget, this.mSkillInfo, this.mSkillLevel, 0, 0);
-				this.mEffect.PlayHit(num, bulletTarget, new Action(this.SkillCannonHitEnd));
+				this.mEffect.PlayHit(shot, bulletTarget, new Action(this.SkillCannonHitEnd));
 			});
 			yield return new WaitForSeconds(0.7f);
 			i++;
@@ -59,7 +59,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			this.mCurrUnit.GetAction.Tween_Punch(-2f, 0.5f);
 			// The bullet is aimed at the first target only, but its impact attacks every target in
 			// the list.
-			this.mEffect.PlayBullet(i, this.mTargets[0], delegate(int num, BattleCard target)
+			this.mEffect.PlayBullet(i, this.mTargets[0], delegate(int shot, BattleCard target)
 			{
 				for (int k = 0; k < this.mTargets.Count; k++)
 				{
@@ -82,7 +82,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		// the full count, acts on it.
 		int criticalCount = 0;
 		this.mSubEffectOn.Clear();
-		base.StartCoroutine(this.ContinueFireCannon_CR(3, 1f, delegate(int num, BattleCard target)
+		base.StartCoroutine(this.ContinueFireCannon_CR(3, 1f, delegate(int shot, BattleCard target)
 		{
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
 			if (isCritical)
@@ -90,7 +90,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 				criticalCount++;
 			}
 			this.SubSkillProcess_One(0, target, isCritical);
-			this.mEffect.PlayHit(num, target, delegate
+			this.mEffect.PlayHit(shot, target, delegate
 			{
 				this.DIOMEDES_1_END(criticalCount, target);
 			});
@@ -328,8 +328,8 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		{
 			// As in ZANDARC_0_END, the last digit of the linked index picks the level slot; a
 			// value ending in 1 reads SkillLevel[0].
-			int num = index % 10 - 1;
-			int skillLevel = this.mCurrUnit.GetUserCardInfo.SkillLevel[num];
+			int levelSlot = index % 10 - 1;
+			int skillLevel = this.mCurrUnit.GetUserCardInfo.SkillLevel[levelSlot];
 			this.PlaySkill(this.mCurrUnit, this.mTargets, skillInfo, skillLevel);
 		}
 		else
@@ -351,13 +351,13 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		int count = 3;
 		yield return new WaitForSeconds(1f);
-		base.StartCoroutine(this.ContinueFireCannon_CR(count, 1f, delegate(int num, BattleCard target)
+		base.StartCoroutine(this.ContinueFireCannon_CR(count, 1f, delegate(int shot, BattleCard target)
 		{
 			for (int i = 0; i < this.mTargets.Count; i++)
 			{
 				target = this.mTargets[i];
 				MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
-				this.mEffect.PlayHit(num, target, new Action(this.SkillCannonHitEnd));
+				this.mEffect.PlayHit(shot, target, new Action(this.SkillCannonHitEnd));
 			}
 		}));
 		yield break;
@@ -383,20 +383,20 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		int count = 3;
 		yield return new WaitForSeconds(1f);
-		base.StartCoroutine(this.ContinueFireCannon_CR(count, 1f, delegate(int num, BattleCard target)
+		base.StartCoroutine(this.ContinueFireCannon_CR(count, 1f, delegate(int shot, BattleCard target)
 		{
 			for (int i = 0; i < this.mTargets.Count; i++)
 			{
 				target = this.mTargets[i];
-				// Only the last volley, num == count - 1, grants the ignore-defence bonus before
+				// Only the last volley, shot == count - 1, grants the ignore-defence bonus before
 				// the attack, so just that volley's damage uses it.
-				if (num == count - 1)
+				if (shot == count - 1)
 				{
 					int rate = this.mSkillInfo.GetSubRate(1, this.mSkillLevel);
 					this.mCurrUnit.AddImmediatelySubData(SubSkillType.eIgnoreDefence, 0, rate);
 				}
 				MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
-				this.mEffect.PlayHit(num, target, new Action(this.SkillCannonHitEnd));
+				this.mEffect.PlayHit(shot, target, new Action(this.SkillCannonHitEnd));
 			}
 		}));
 		yield break;
@@ -512,11 +512,11 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	private void LAIER_1_HIT()
 	{
 		int index = 3 - this.mActionCount;
-		BattleCard battleCard = this.mTargets[index];
+		BattleCard target = this.mTargets[index];
 		this.PlayShoot(ArmyType.None, null);
-		bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, battleCard, this.mSkillInfo, this.mSkillLevel, 0, 0);
-		this.SubSkillProcess(battleCard, isCritical);
-		this.mEffect.PlayHit(0, battleCard, delegate
+		bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
+		this.SubSkillProcess(target, isCritical);
+		this.mEffect.PlayHit(0, target, delegate
 		{
 			this.mCurrCount++;
 			if (this.mCurrCount >= this.mTotalCount)
@@ -584,7 +584,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		this.PlayShoot(ArmyType.None, null);
 		this.mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
-		this.mEffect.PlayBullet(0, this.mTargets[0], delegate(int num, BattleCard target)
+		this.mEffect.PlayBullet(0, this.mTargets[0], delegate(int shot, BattleCard target)
 		{
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
 			// The self buff from sub effect 1 is tried only when sub effect 0 took hold on the
@@ -593,7 +593,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			{
 				MonoSingleton<BattleManager>.Instance.CheckSubSkill(1, this.mSkillInfo, this.mSkillLevel, this.mCurrUnit, this.mCurrUnit, isCritical, false);
 			}
-			this.mEffect.PlayHit(num, target, new Action(this.SkillHitEnd));
+			this.mEffect.PlayHit(shot, target, new Action(this.SkillHitEnd));
 		});
 	}
 
@@ -712,7 +712,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		this.PlayShoot(ArmyType.None, null);
 		this.mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
-		this.mEffect.PlayBullet(0, this.mTargets[0], delegate(int num, BattleCard target)
+		this.mEffect.PlayBullet(0, this.mTargets[0], delegate(int shot, BattleCard target)
 		{
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, target, this.mSkillInfo, this.mSkillLevel, 0, 0);
 			// The heal for the caster's whole side, at sub effect 1's value, happens only when sub
@@ -731,7 +731,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 					}
 				}
 			}
-			this.mEffect.PlayHit(num, target, new Action(this.SkillHitEnd));
+			this.mEffect.PlayHit(shot, target, new Action(this.SkillHitEnd));
 		});
 	}
 
@@ -773,10 +773,10 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			int count = list.Count;
 			while (i < count)
 			{
-				SubSkillData subSkillData = list[i];
-				if (subSkillData.skillInfo != null)
+				SubSkillData entry = list[i];
+				if (entry.skillInfo != null)
 				{
-					if (subSkillData.skillInfo.index == this.mSkillInfo.index)
+					if (entry.skillInfo.index == this.mSkillInfo.index)
 					{
 						this.SkillEnd();
 						return;
@@ -792,14 +792,14 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			list = new List<SubSkillData>();
 			this.mCurrUnit.GetActivePassiveList.Add((SubSkillType)skillSubInfo.sub_type, list);
 		}
-		SubSkillData subSkillData2 = new SubSkillData();
-		list.Add(subSkillData2);
-		subSkillData2.skillInfo = this.mSkillInfo;
+		SubSkillData passive = new SubSkillData();
+		list.Add(passive);
+		passive.skillInfo = this.mSkillInfo;
 		// This is a new object, so the value is just the sub value at the current level.
-		subSkillData2.value += this.mSkillInfo.GetSubValue(2, this.mSkillLevel);
-		subSkillData2.caster = this.mCurrUnit.Key;
-		subSkillData2.remainTurn = subEffectInfo.duration;
-		subSkillData2.subInfo = skillSubInfo;
+		passive.value += this.mSkillInfo.GetSubValue(2, this.mSkillLevel);
+		passive.caster = this.mCurrUnit.Key;
+		passive.remainTurn = subEffectInfo.duration;
+		passive.subInfo = skillSubInfo;
 		this.SkillEnd();
 	}
 
@@ -830,7 +830,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			}
 			this.PlayShoot(ArmyType.None, null);
 			this.mCurrUnit.GetAction.Tween_Punch(-2f, 0.5f);
-			this.mEffect.PlayBullet(i, target, delegate(int num, BattleCard bulletTarget)
+			this.mEffect.PlayBullet(i, target, delegate(int shot, BattleCard bulletTarget)
 			{
 				bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(this.mCurrUnit, bulletTarget, this.mSkillInfo, this.mSkillLevel, 0, 0);
 				SkillSubInfo skillSubInfo = SkillSubTable.GetSkillSubInfo(this.mSkillInfo.subEffectInfo[0].link_index);
@@ -850,7 +850,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 						MonoSingleton<BattleManager>.Instance.IncreaseBuffTime(bulletTarget, skillSubInfo.buff_type, skillSubInfo.sub_type, buffTurn);
 					}
 				}
-				this.mEffect.PlayHit(num, target, new Action(this.SkillCannonHitEnd));
+				this.mEffect.PlayHit(shot, target, new Action(this.SkillCannonHitEnd));
 			});
 			yield return new WaitForSeconds(0.7f);
 			i++;

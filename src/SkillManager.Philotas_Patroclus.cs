@@ -77,7 +77,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         int[] addValues = new[] { 30, 50, 100, 150, 200 };
 
         PlayShoot(ArmyType.None);
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             for (int j = 0, jMax = mTargets.Count; j < jMax; j++)
             {
@@ -90,7 +90,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 }
                 MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
 
-                mEffect.PlayHit(num, target, SkillCannonHitEnd);
+                mEffect.PlayHit(shot, target, SkillCannonHitEnd);
             }
         });
 
@@ -162,8 +162,8 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 {
                     // The last digit of the skill index picks the level slot: an index ending in 3
                     // reads SkillLevel[2].
-                    int num = linkIndex % 10 - 1;
-                    int skillLevel = mCurrUnit.GetUserCardInfo.SkillLevel[num];
+                    int levelSlot = linkIndex % 10 - 1;
+                    int skillLevel = mCurrUnit.GetUserCardInfo.SkillLevel[levelSlot];
 
                     // The linked skill reuses mTargets and is aimed at every opposing card.
                     mTargets.Clear();
@@ -263,8 +263,8 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 {
                     // Same slot rule as elsewhere: the last digit of the linked index minus one
                     // picks the skill level.
-                    int num = index % 10 - 1;
-                    int skillLevel = mCurrUnit.GetUserCardInfo.SkillLevel[num];
+                    int levelSlot = index % 10 - 1;
+                    int skillLevel = mCurrUnit.GetUserCardInfo.SkillLevel[levelSlot];
                     PlaySkill(mCurrUnit, mTargets, skillInfo, skillLevel);
                 }
                 else
@@ -345,10 +345,10 @@ public partial class SkillManager : MonoSingleton<SkillManager>
     {
         PlayShoot(ArmyType.None);
         mCurrUnit.GetAction.Tween_Punch(-3.0f);
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
-            mEffect.PlayHit(num, target, () =>
+            mEffect.PlayHit(shot, target, () =>
             {
                 // Muddle is cleared from the target only after the hit effect ends, so this
                 // skill's own damage is dealt first.
@@ -397,11 +397,11 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
             PlayShoot(ArmyType.None);
             mCurrUnit.GetAction.Tween_Punch(-2.0f, 0.5f);
-            mEffect.PlayBullet(i, target, (num, bulletTarget) => {
+            mEffect.PlayBullet(i, target, (shot, bulletTarget) => {
                 bool isExecuteAttack = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, bulletTarget, mSkillInfo, mSkillLevel);
 
                 SubSkillProcess_One(0, bulletTarget, isExecuteAttack);
-                mEffect.PlayHit(num, bulletTarget, () => {
+                mEffect.PlayHit(shot, bulletTarget, () => {
                     mCurrCount++;
                     if (mCurrCount >= mTotalCount)
                     {
@@ -444,7 +444,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
             mCurrUnit.GetAction.Tween_Punch(1.0f, 0.2f);
 
             int shot = i;
-            mEffect.PlayBullet(i, mTargets[0], (num, target) =>
+            mEffect.PlayBullet(i, mTargets[0], (bulletShot, target) =>
             {
                 // The damage multiplier is added only when the loop value reads 4, which a
                 // five-shot volley reaches.
@@ -467,7 +467,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         PlayShoot(ArmyType.None);
         mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
 
-        mEffect.PlayBullet(0, mTargets[0], (num, bulletTarget) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, bulletTarget) =>
         {
             int atkSpd = mCurrUnit.GetTotalStatValue(SubSkillType.eAttackSpeed);
             int bulletUnitAtkSpd = bulletTarget.GetTotalStatValue(SubSkillType.eAttackSpeed);
@@ -482,7 +482,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
             }
             
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, bulletTarget, mSkillInfo, mSkillLevel);
-            mEffect.PlayHit(num, bulletTarget, SkillHitEnd);
+            mEffect.PlayHit(shot, bulletTarget, SkillHitEnd);
         });
     }
 
@@ -662,11 +662,11 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
             PlayShoot(ArmyType.None);
             mCurrUnit.GetAction.Tween_Punch(-2.0f, 0.5f);
-            mEffect.PlayBullet(i, mTargets[i], (num, target) => {
+            mEffect.PlayBullet(i, mTargets[i], (shot, target) => {
                 bool isExecuteAttack = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
 
                 SubSkillProcess(target, isExecuteAttack);
-                mEffect.PlayHit(num, target, SkillCannonHitEnd);
+                mEffect.PlayHit(shot, target, SkillCannonHitEnd);
             });
             yield return new WaitForSeconds(0.7f);
         }
@@ -839,9 +839,9 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 
     void HECTOR_1()
     {
-        StartCoroutine(ContinueFireCannon_CR(6, 0.7f, (num, target) => {
+        StartCoroutine(ContinueFireCannon_CR(6, 0.7f, (shot, target) => {
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
-            mEffect.PlayHit(num, target, () => {
+            mEffect.PlayHit(shot, target, () => {
                 mCurrCount++;
 
                 if (mCurrCount >= mTotalCount)
@@ -986,10 +986,10 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         PlayShoot(ArmyType.None);
         mCurrUnit.GetAction.Tween_Punch(-3.0f);
 
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
-            mEffect.PlayHit(num, target, SkillCannonHitEnd);
+            mEffect.PlayHit(shot, target, SkillCannonHitEnd);
         });
     }
 

@@ -129,37 +129,37 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	/// <summary>
 	/// An arrow reaches its target: one hit, the shadow value of its shot number added.
 	/// </summary>
-	private void SkillBulletHit(int num, BattleCard target)
+	private void SkillBulletHit(int shot, BattleCard target)
 	{
 		int shadow = 0;
-		mShadowAttackList.TryGetValue(num, out shadow);
+		mShadowAttackList.TryGetValue(shot, out shadow);
 		MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, BattleManager.CHECK_SUBEFFECT | BattleManager.ADD_IMMEDIATELY_EFFECT);
-		mEffect.PlayHit(num, target, SkillHitEnd);
+		mEffect.PlayHit(shot, target, SkillHitEnd);
 	}
 
 	/// <summary>
 	/// A shell lands on a single target.
 	/// </summary>
-	private void SkillCannonSingleHit(int num, BattleCard target)
+	private void SkillCannonSingleHit(int shot, BattleCard target)
 	{
 		int shadow = 0;
-		mShadowAttackList.TryGetValue(num, out shadow);
+		mShadowAttackList.TryGetValue(shot, out shadow);
 		MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, BattleManager.CHECK_SUBEFFECT | BattleManager.ADD_IMMEDIATELY_EFFECT);
-		mEffect.PlayHit(num, target, SkillCannonHitEnd);
+		mEffect.PlayHit(shot, target, SkillCannonHitEnd);
 	}
 
 	/// <summary>
 	/// A shell aimed at the first target bursts over all of them: every target takes the hit.
 	/// </summary>
-	private void SkillCannonMultyHit(int num, BattleCard first)
+	private void SkillCannonMultyHit(int shot, BattleCard first)
 	{
 		int shadow = 0;
-		mShadowAttackList.TryGetValue(num, out shadow);
+		mShadowAttackList.TryGetValue(shot, out shadow);
 		for (int i = 0; i < mTargets.Count; i++)
 		{
 			BattleCard target = mTargets[i];
 			MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, shadow, BattleManager.CHECK_SUBEFFECT | BattleManager.ADD_IMMEDIATELY_EFFECT);
-			mEffect.PlayHit(num, target, SkillCannonHitEnd);
+			mEffect.PlayHit(shot, target, SkillCannonHitEnd);
 		}
 	}
 	#endregion
@@ -185,12 +185,12 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 		mCurrUnit.GetAction.Tween_Punch(1f, 0.2f);
 		for (int i = 0; i < mTargets.Count; i++)
 		{
-			mEffect.PlayBullet(0, mTargets[i], (num, target) =>
+			mEffect.PlayBullet(0, mTargets[i], (shot, target) =>
 			{
 				bool isSleep = target.HasBuff(false, SubSkillType.eSleep);
 				bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
 				SubSkillProcess_One(isSleep ? 1 : 0, target, isCritical);
-				mEffect.PlayHit(num, target, SkillHitEnd);
+				mEffect.PlayHit(shot, target, SkillHitEnd);
 			});
 		}
 	}
@@ -408,11 +408,11 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			mCurrUnit.GetAction.Tween_Punch(1f, 0.1f);
 			for (int i = 0; i < mTargets.Count; i++)
 			{
-				mEffect.PlayBullet(j, mTargets[i], (num, target) =>
+				mEffect.PlayBullet(j, mTargets[i], (shot, target) =>
 				{
 					bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
 					SubSkillProcess_One(0, target, isCritical);
-					mEffect.PlayHit(num, target, SkillHitEnd);
+					mEffect.PlayHit(shot, target, SkillHitEnd);
 				});
 			}
 			yield return new WaitForSeconds(0.5f);
@@ -428,7 +428,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		PlayShoot(ArmyType.None);
 		mCurrUnit.GetAction.Tween_Punch(-3f, 1.5f);
-		mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+		mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
 		{
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
 			if (isCritical)
@@ -439,7 +439,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			}
 			else
 				SubSkillProcess_One(0, target, false);
-			mEffect.PlayHit(num, target, SkillCannonHitEnd);
+			mEffect.PlayHit(shot, target, SkillCannonHitEnd);
 		});
 	}
 	#endregion
@@ -555,7 +555,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 	{
 		PlayShoot(ArmyType.None);
 		mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
-		mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+		mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
 		{
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
 			int rate = mSkillInfo.GetSubRate(0, mSkillLevel);
@@ -564,7 +564,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			SkillSubInfo subInfo = SkillSubTable.GetSkillSubInfo(mSkillInfo.subEffectInfo[0].link_index);
 			if (subInfo != null && MonoSingleton<BattleManager>.Instance.IsActiveHitSubSkill(true, rate, subInfo.sub_type, mCurrUnit, target) == SubEffectHitType.SUCCESS)
 				target.SubSkillProcess(mCurrUnit.Key, subInfo, mSkillInfo.subEffectInfo[0].duration, mSkillInfo.GetSubValue(0, mSkillLevel), isCritical);
-			mEffect.PlayHit(num, target, SkillHitEnd);
+			mEffect.PlayHit(shot, target, SkillHitEnd);
 		});
 	}
 	#endregion

@@ -217,7 +217,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         PlayShoot(ArmyType.None );
         mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
 
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {            
             int value = mSkillInfo.GetSubValue(0, mSkillLevel);
             int per = mSkillInfo.GetSubRate(0, mSkillLevel);
@@ -227,7 +227,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
             // Vampiric data is added just before this Attack so it drains only on this hit.
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.VAMPIRE);
             
-            mEffect.PlayHit(num, target, SkillHitEnd);                                    
+            mEffect.PlayHit(shot, target, SkillHitEnd);                                    
         });        
     }
 
@@ -240,12 +240,12 @@ public partial class SkillManager : MonoSingleton<SkillManager>
     private void JULME_1()
     {
         mSubEffectOn.Clear();
-        StartCoroutine(ContinueFireCannon_CR(2, 1.0f, (num, target) =>
+        StartCoroutine(ContinueFireCannon_CR(2, 1.0f, (shot, target) =>
         {
             bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
             SubSkillProcess(target, isCritical);
 
-            mEffect.PlayHit(num, target, SkillCannonHitEnd);
+            mEffect.PlayHit(shot, target, SkillCannonHitEnd);
         }));        
     }
 
@@ -647,10 +647,10 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         PlayShoot(ArmyType.None);
         mCurrUnit.GetAction.Tween_Punch(0.5f, 0.5f);
 
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
-            mEffect.PlayHit(num, target, SkillHitEnd);
+            mEffect.PlayHit(shot, target, SkillHitEnd);
         });
     }
 
@@ -842,7 +842,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 if(MonoSingleton<BattleManager>.Instance.CheckSubSkill(0, mSkillInfo, mSkillLevel, mCurrUnit, target, isCritical, true))
                 {
                     //heal
-                    float temp = 1f;
+                    float minHPRate = 1f;
                     BattleCard select = null;
 
                     foreach (var other in MonoSingleton<BattleManager>.Instance.GetCardList.Values)
@@ -852,9 +852,9 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                         float ratio = (float)other.HP / other.Max_HP;
                         // Strict less-than means that on a tie, the first ally found in the card
                         // list wins.
-                        if (ratio < temp)
+                        if (ratio < minHPRate)
                         {
-                            temp = ratio;
+                            minHPRate = ratio;
                             select = other;
                         }
                     }
@@ -878,7 +878,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
         PlayShoot(ArmyType.None);
         mCurrUnit.GetAction.Tween_Punch(-3f, 1.5f);
 
-        mEffect.PlayBullet(0, mTargets[0], (num, target) =>
+        mEffect.PlayBullet(0, mTargets[0], (shot, target) =>
         {
             bool isCritical = MonoSingleton<BattleManager>.Instance.Attack(mCurrUnit, target, mSkillInfo, mSkillLevel);
 
@@ -890,7 +890,7 @@ public partial class SkillManager : MonoSingleton<SkillManager>
                 MonoSingleton<EffectManager>.Instance.GetSkillEffect("hit_skill_heal", "hit", mCurrUnit.GetAction.GetEffectPos, 1.0f);
             }
             
-            mEffect.PlayHit(num, target, SkillCannonHitEnd);
+            mEffect.PlayHit(shot, target, SkillCannonHitEnd);
         });        
     }
     

@@ -22,23 +22,23 @@ public partial class SkillManager : MonoSingleton<SkillManager>
 			{
 				while (enumerator.MoveNext())
 				{
-					BattleCard battleCard = (BattleCard)enumerator.Current;
+					BattleCard ally = (BattleCard)enumerator.Current;
 					// The caster is excluded, so the HP cost below never lands on the unit being
 					// healed.
-					if (battleCard.Key == unit.Key)
+					if (ally.Key == unit.Key)
 					{
 						continue;
 					}
-					if (battleCard.IsEnemy != unit.IsEnemy || battleCard.HP <= 0)
+					if (ally.IsEnemy != unit.IsEnemy || ally.HP <= 0)
 					{
 						continue;
 					}
 					// HP ratio example: 300 of 1000 gives 0.3. The ally with the lowest ratio
 					// wins, and on a tie the first one found is kept.
-					float currHp = (float)battleCard.HP / (float)battleCard.Max_HP;
+					float currHp = (float)ally.HP / (float)ally.Max_HP;
 					if (currHp < bestHP)
 					{
-						healTarget = battleCard;
+						healTarget = ally;
 						bestHP = currHp;
 					}
 				}

@@ -65,9 +65,9 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 	private void SAKCHO_1() {
 		PlayShoot (ArmyType.None);
 		mCurrUnit.GetAction.Tween_Punch (0.5f, 0.5f);
-		mEffect.PlayBullet (0, mTargets [0], (int num, BattleCard target) => {
+		mEffect.PlayBullet (0, mTargets [0], (int shot, BattleCard target) => {
 			MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, target, mSkillInfo, mSkillLevel);
-			mEffect.PlayHit (num, target, () => {
+			mEffect.PlayHit (shot, target, () => {
 				mCurrCount++;
 				if (mCurrCount >= mTotalCount) {
 					if (mCurrUnit.IsCritical) {
@@ -102,12 +102,12 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 			PlayShoot (ArmyType.None);
 			mCurrUnit.GetAction.Tween_Punch (1f, 0.1f);
 			for (int i = 0; i < mTargets.Count; i++) {
-				mEffect.PlayBullet (j, mTargets [i], (int num, BattleCard target) => {
+				mEffect.PlayBullet (j, mTargets [i], (int shot, BattleCard target) => {
 					int addRate = 0;
-					mShadowAttackList.TryGetValue (num, out addRate);
+					mShadowAttackList.TryGetValue (shot, out addRate);
 					bool isCritical = MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, target, mSkillInfo, mSkillLevel, 0, BattleManager.ADD_IMMEDIATELY_EFFECT);
 					SubSkillProcess_One (0, target, isCritical);
-					mEffect.PlayHit (num, target, SkillHitEnd);
+					mEffect.PlayHit (shot, target, SkillHitEnd);
 				});
 			}
 			yield return new WaitForSeconds (0.5f);
@@ -209,15 +209,15 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 	private void NAKRANG_2() {
 		PlayShoot (ArmyType.None);
 		mCurrUnit.GetAction.Tween_Punch (0.5f, 0.5f);
-		mEffect.PlayBullet (0, mTargets [0], (num, target) => {
+		mEffect.PlayBullet (0, mTargets [0], (shot, target) => {
 			MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, target, mSkillInfo, mSkillLevel);
 			MonoSingleton<BattleManager>.Instance.CheckSubSkill (0, mSkillInfo, mSkillLevel, mCurrUnit, mCurrUnit);
-			mEffect.PlayHit (num, target, SkillCannonHitEnd);
+			mEffect.PlayHit (shot, target, SkillCannonHitEnd);
 		});
 	}
 	private void YEONGAESOMUN_1() {
 		mSubEffectOn.Clear ();
-		StartCoroutine (YEONGAESOMUN_MULTY_FIRE_CR (3, (num, t) => { 
+		StartCoroutine (YEONGAESOMUN_MULTY_FIRE_CR (3, (shot, t) => { 
 			bool isCritical = MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, t, mSkillInfo, mSkillLevel);
 			// A card that is not stunned gets the stun sub effect tried on it. A card that is
 			// already stunned has its stun extended on a critical, but only up to the skill's
@@ -233,11 +233,11 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 					}
 				}
 			}
-			mEffect.PlayHit (num, t, SkillHitEnd); 
+			mEffect.PlayHit (shot, t, SkillHitEnd); 
 		}));
 	}
 	private void YEONGAESOMUN_2() {
-		StartCoroutine (YEONGAESOMUN_MULTY_FIRE_CR (3, (num, t) => {
+		StartCoroutine (YEONGAESOMUN_MULTY_FIRE_CR (3, (shot, t) => {
 			SkillSubInfo addSubInfo = SkillSubTable.GetSkillSubInfo(mSkillInfo.subEffectInfo[0].link_index);
 			int rate = mSkillInfo.GetSubRate(0, mSkillLevel);
 			int value = mSkillInfo.GetSubValue(0, mSkillLevel);
@@ -248,7 +248,7 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 			}
 			mCurrUnit.AddImmediatelySubData((SubSkillType)addSubInfo.sub_type, value, rate);
 			MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, t, mSkillInfo, mSkillLevel);
-			mEffect.PlayHit (num, t, SkillHitEnd);
+			mEffect.PlayHit (shot, t, SkillHitEnd);
 		}));
 	}
 	/// <summary>
@@ -417,7 +417,7 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 	private void KWONYUL_1() {
 		PlayShoot (ArmyType.None);
 		mCurrUnit.GetAction.Tween_Punch (-3f, 1.5f);
-		mEffect.PlayBullet (0, mTargets [0], (num, t) => {
+		mEffect.PlayBullet (0, mTargets [0], (shot, t) => {
 			MonoSingleton<BattleManager>.Instance.Attack (mCurrUnit, t, mSkillInfo, mSkillLevel, 0, (BattleManager.CHECK_SUBEFFECT | BattleManager.ADD_IMMEDIATELY_EFFECT)); 
 			SkillSubInfo subInfo = SkillSubTable.GetSkillSubInfo (SubSkillType.eMuddle, SkillSubInfo.BuffType.DEBUFF);
 			SubSkillData buffData = t.GetSkillBuffData (subInfo.buff_type == SkillSubInfo.BuffType.BUFF, (SubSkillType)subInfo.sub_type);
@@ -429,7 +429,7 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 					MonoSingleton<BattleManager>.Instance.IncreaseBuffTime (t, subInfo.buff_type, subInfo.sub_type, incValue);
 				}
 			}
-			mEffect.PlayHit (num, t, SkillCannonHitEnd); 
+			mEffect.PlayHit (shot, t, SkillCannonHitEnd); 
 		});
 	}
 	private void KWONYUL_2() {
@@ -459,7 +459,7 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 			}
 			PlayShoot (ArmyType.None);
 			mCurrUnit.GetAction.Tween_Punch (-2f, 0.5f);
-			mEffect.PlayBullet (i, target, (num, bulletTarget) => { 
+			mEffect.PlayBullet (i, target, (shot, bulletTarget) => { 
 				// This reads the flag as it stands when the bullet lands, so it only affects
 				// bullets that land after some card has been hit twice.
 				if(isMultipleDamage){
@@ -485,7 +485,7 @@ public partial class SkillManager : MonoSingleton<SkillManager> {
 				if(count >= 3){
 					isTurnRecovery = true;
 				}
-				mEffect.PlayHit (num, bulletTarget, () => {
+				mEffect.PlayHit (shot, bulletTarget, () => {
 					mCurrCount++;
 					if(mCurrCount >= mTotalCount){
 						if(isTurnRecovery){
