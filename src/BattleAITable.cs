@@ -42,9 +42,9 @@ public partial class BattleAITable : TableBase_Json
         mWeakPoint = mJson.GetInt("weak_point", true);
 
         // One point per CardProperty, from Attack (1) on.
-        JSONArray array = mJson.GetArray("attack_type_point", true);
-        mAttackTypePoint = new int[array.Length];
-        for (int i = 0; i < array.Length; ++i)
-            mAttackTypePoint[i] = array[i].Int;
+        JSONArray points = mJson.GetArray("attack_type_point", true);
+        mAttackTypePoint = new int[points.Length];
+        for (int i = 0; i < points.Length; ++i)
+            mAttackTypePoint[i] = points[i].Int;
     }
 }

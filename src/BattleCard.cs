@@ -249,11 +249,11 @@ public class BattleCard : MonoBehaviour
     /// <summary> 카드별 자리순서 타겟팅 처리를 위해 유닛위치별 순서 값 설정 </summary>
     private void SetTargetOrder()
     {
-        // Seat order lookup: Key 7 gives 7 % 5 = 2, so Order = array[2] = 3. Keys must be
+        // Seat order lookup: Key 7 gives 7 % 5 = 2, so Order = seatOrder[2] = 3. Keys must be
         // non-negative, because a negative remainder cannot index the array.
-        int[] array = new int[] { 2, 1, 3, 0, 4 };//standard
+        int[] seatOrder = new int[] { 2, 1, 3, 0, 4 };//standard
         int order = Key % 5;//number of unit is 5
-        Order = array[order];
+        Order = seatOrder[order];
     }
 
     /// <summary> 기본 상태 값 설정 </summary>
@@ -685,26 +685,26 @@ public class BattleCard : MonoBehaviour
         {
             for (int i = 0; i < infoList.Count; i++)
             {
-                SubSkillData info2 = infoList[i];
+                SubSkillData entry = infoList[i];
 
                 // Caster, skill and sub info come from the first entries that supply them. Only
                 // value is summed across all entries. An empty list returns a fresh entry with its
                 // default value.
                 if (info.caster < 0)
-                    info.caster = info2.caster;
+                    info.caster = entry.caster;
 
                 if (info.skillInfo == null)
-                    info.skillInfo = info2.skillInfo;
+                    info.skillInfo = entry.skillInfo;
 
                 if (info.subInfo == null)
-                    info.subInfo = info2.subInfo;
+                    info.subInfo = entry.subInfo;
 
-                info.value += info2.value;
+                info.value += entry.value;
 
                 if (type == SubSkillType.eAtk)
                     info.value += mFriendlyBuff;
 
-                if (isShowSkillName && !isExist && info2.ShowSubEffectName())
+                if (isShowSkillName && !isExist && entry.ShowSubEffectName())
                     isExist = true;
             }
         }
@@ -716,8 +716,8 @@ public class BattleCard : MonoBehaviour
     public SubSkillData GetBestSubSkillData(SubSkillType type, bool isShowSkillName = true)
     {
         SubSkillData info = null;
-        SubSkillData info2 = null;
-        SubSkillData info3 = null;
+        SubSkillData bestFlat = null;
+        SubSkillData bestChance = null;
 
         List<SubSkillData> infoList = GetSubSkillList(type);
         
@@ -732,36 +732,36 @@ public class BattleCard : MonoBehaviour
                 // longer remaining turn.
                 if (i_subSkillData.rate == 0)//일반 서브스킬은 아래와 같이 처리
                 {
-                    if (info2 == null || i_subSkillData.value > info2.value || (i_subSkillData.value == info2.value && i_subSkillData.remainTurn > info2.remainTurn))
-                        info2 = i_subSkillData;
+                    if (bestFlat == null || i_subSkillData.value > bestFlat.value || (i_subSkillData.value == bestFlat.value && i_subSkillData.remainTurn > bestFlat.remainTurn))
+                        bestFlat = i_subSkillData;
                 }
                 else//확률적 서브스킬은 아래와 같이 처리
                 {
-                    if (info3 == null || i_subSkillData.rate > info3.rate || (i_subSkillData.rate == info3.rate && i_subSkillData.remainTurn > info3.remainTurn))
-                        info3 = i_subSkillData;
+                    if (bestChance == null || i_subSkillData.rate > bestChance.rate || (i_subSkillData.rate == bestChance.rate && i_subSkillData.remainTurn > bestChance.remainTurn))
+                        bestChance = i_subSkillData;
                 }
             }
         }
 
         // Only the winning chance effect is rolled, once per call. If the roll fails, that effect
         // is dropped entirely.
-        if (info3 != null && !Utility.Random(info3.rate, 0, 100))
-            info3 = null;
+        if (bestChance != null && !Utility.Random(bestChance.rate, 0, 100))
+            bestChance = null;
 
-        if (info2 == null && info3 == null)
+        if (bestFlat == null && bestChance == null)
             return null;
-        else if (info2 != null && info3 == null)
-            info = info2;
-        else if (info2 == null && info3 != null)
-            info = info3;
+        else if (bestFlat != null && bestChance == null)
+            info = bestFlat;
+        else if (bestFlat == null && bestChance != null)
+            info = bestChance;
         else
         {
             // When both kinds survive, the higher value wins. On equal values the flat effect wins
             // ties on remaining turns.
-            if (info2.value == info3.value)
-                info = info2.remainTurn >= info3.remainTurn ? info2 : info3;
+            if (bestFlat.value == bestChance.value)
+                info = bestFlat.remainTurn >= bestChance.remainTurn ? bestFlat : bestChance;
             else
-                info = info2.value >= info3.value ? info2 : info3;
+                info = bestFlat.value >= bestChance.value ? bestFlat : bestChance;
         }
 
         if (isShowSkillName && info != null)
@@ -780,21 +780,21 @@ public class BattleCard : MonoBehaviour
         {
             for (int i = 0; i < infoList.Count; i++)
             {
-                SubSkillData info2 = infoList[i];
+                SubSkillData entry = infoList[i];
 
                 if (bestInfo == null)
                 {
-                    bestInfo = info2;
+                    bestInfo = entry;
                 }
                 else if(bestInfo != null)
                 {
-                    if (info2.value > bestInfo.value)
+                    if (entry.value > bestInfo.value)
                     {
-                        bestInfo = info2;
+                        bestInfo = entry;
                     }
-                    else if (info2.value == bestInfo.value && info2.remainTurn > bestInfo.remainTurn)
+                    else if (entry.value == bestInfo.value && entry.remainTurn > bestInfo.remainTurn)
                     {
-                        bestInfo = info2;
+                        bestInfo = entry;
                     }
                 }
             }
@@ -815,16 +815,16 @@ public class BattleCard : MonoBehaviour
         {
             for (int i = 0; i < infoList.Count; i++)
             {
-                SubSkillData info2 = infoList[i];
+                SubSkillData entry = infoList[i];
 
                 if (bestData == null)
-                    bestData = info2;
+                    bestData = entry;
                 else if (bestData != null)
                 {
-                    if (info2.rate > bestData.rate)
-                        bestData = info2;
-                    else if (info2.value == bestData.value && info2.remainTurn > bestData.remainTurn)
-                        bestData = info2;
+                    if (entry.rate > bestData.rate)
+                        bestData = entry;
+                    else if (entry.value == bestData.value && entry.remainTurn > bestData.remainTurn)
+                        bestData = entry;
                 }
             }
         }

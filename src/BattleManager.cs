@@ -2008,18 +2008,18 @@ public class BattleManager : MonoSingleton<BattleManager> {
 		// Defence reduction: the multiplier is C / (C + def). For example, with C equal to 1000
 		// and def 500 the damage is multiplied by about 0.667. With defence ignored, def is 0 and
 		// the multiplier is 1.
-		double damage1 = (double)DamageOperationTable.DEFENCE_CONST / (DamageOperationTable.DEFENCE_CONST + defence);
-		double damage2 = attackValue * damage1;
+		double defenceRate = (double)DamageOperationTable.DEFENCE_CONST / (DamageOperationTable.DEFENCE_CONST + defence);
+		double damage = attackValue * defenceRate;
 		double addDamage = AddDamageCheck(attacker, target, skillInfo, isCritical);
 		double subDamage = ReduceDamageCheck(attacker, target, isCritical);
 		double multiply = MultiplyDamageCheck(attacker, target, skillInfo, isCritical, isIgnoreDefence);
 		// Flat percentages are added, then all multipliers are applied. For example, +30 and -10
 		// gives a factor of 1.2. The result is clamped at 0.
-		damage2 *= 1 + (addDamage - subDamage) * 0.01;
-		damage2 *= multiply;
+		damage *= 1 + (addDamage - subDamage) * 0.01;
+		damage *= multiply;
 
 		return new ResultDamageData() {
-			damage = damage2 < 0 ? 0 : damage2,
+			damage = damage < 0 ? 0 : damage,
 			isIgnoreDefence = isIgnoreDefence
 		};
 	}
@@ -2979,9 +2979,9 @@ public class BattleManager : MonoSingleton<BattleManager> {
 			for (int i = 0; i < mSelectSkillInfo.target_count; ++i) {
 				if (allyList.Count == 0)
 					break;
-				int num = UnityEngine.Random.Range(0, allyList.Count);
-				mTargets.Add(allyList[num]);
-				allyList.RemoveAt(num);
+				int pick = UnityEngine.Random.Range(0, allyList.Count);
+				mTargets.Add(allyList[pick]);
+				allyList.RemoveAt(pick);
 			}
 			Select_ReviveTarget(null);
 		} else if (mSelectSkillInfo.target_type == SkillInfo.TargetType.SELF) {
@@ -3088,9 +3088,9 @@ public class BattleManager : MonoSingleton<BattleManager> {
 		if (mTargets.Count < mSelectSkillInfo.target_count) {
 			int remainCount = mSelectSkillInfo.target_count - mTargets.Count;
 			for (int i = 0; i < remainCount; ++i) {
-				int num = UnityEngine.Random.Range(0, list.Count);
-				mTargets.Add(list[num]);
-				list.RemoveAt(num);
+				int pick = UnityEngine.Random.Range(0, list.Count);
+				mTargets.Add(list[pick]);
+				list.RemoveAt(pick);
 			}
 		}
 	}

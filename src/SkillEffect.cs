@@ -23,11 +23,11 @@ public class SkillEffect : MonoBehaviour
 		StartCoroutine(PlayBullet_CR(num, target, callback));
 	}
 
-	IEnumerator PlayBullet_CR(int num, BattleCard target, System.Action<int, BattleCard> callback)
+	IEnumerator PlayBullet_CR(int shot, BattleCard target, System.Action<int, BattleCard> callback)
 	{
 		yield return new WaitForSeconds(BULLET_TIME);
 		if (callback != null)
-			callback(num, target);
+			callback(shot, target);
 	}
 
 	/// <summary>
