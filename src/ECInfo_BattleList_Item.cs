@@ -89,7 +89,7 @@ public class ECInfo_BattleList_Item : MonoBehaviour
 		else
 		{
 			lbCost.text		= "-" + stageInfo.enter_item_value;
-			mEnterItemCount	= (int)stageInfo.enter_item_value;
+			mEnterItemCount	= stageInfo.enter_item_value;
 		}
 	}
 	//-----------------------------------------------------------------------------------
