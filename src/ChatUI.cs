@@ -62,11 +62,6 @@ public class ChatUI : UIBase
 	/// </summary>
 	private float mBottomScrollPos = 513f;
 	
-	/// <summary>
-	/// Set while rows are only re-laid out without a new entry, so no scroll is applied.
-	/// </summary>
-	private bool mLayoutOnly = false;
-	
 	void Awake()
 	{
 		mRootTrans = goRoot.transform;
@@ -81,9 +76,7 @@ public class ChatUI : UIBase
 		inputChat.defaultText = MessageManager.GetMessage (inputChat.label.messageID);
 
 		UpdateNotice();
-		mLayoutOnly = true;
-		UpdateText();
-		mLayoutOnly = false;
+		UpdateText(false);
 		
 		scChatView.ResetPosition();
 	}
@@ -106,7 +99,10 @@ public class ChatUI : UIBase
 		lbNotice.text = sb.ToString();
 	}
 	
-	private void UpdateText()
+	/// <summary>
+	/// Lays the rows out; only a new row (isNewRow) scrolls the view by its height.
+	/// </summary>
+	private void UpdateText(bool isNewRow)
 	{
 		int nextYPos = 0;		
 		var curNode = mChatList.First;
@@ -131,7 +127,7 @@ public class ChatUI : UIBase
 		// only if the scrollbar is not at the top.
 		bool needScroll = mChatViewTrans.localPosition.y < mBottomScrollPos &&
 										  (mChatList.Count < MAX_CHAT_COUNT || barChatView.value > 0f );
-		if( needScroll && !mLayoutOnly )
+		if( needScroll && isNewRow )
 		{
 			float viewUpdate = mChatList.First.Value.Item.GetHeight;
 			
@@ -270,7 +266,7 @@ public class ChatUI : UIBase
 		
 		chatItem.Info = info;
 		mChatList.AddFirst( chatItem );
-		UpdateText();	
+		UpdateText(true);	
 	}
 	
 	public void OnChatChannelChange()
