@@ -38,14 +38,7 @@ public class VipDailyGiftUI : UIBase
         // 일일 보상 갱신
         List<VipInfo> infos = VipTable.GetList;
         // Items from a previous Open are removed before the current set is added.
-        for (int i = 0; i < mDailyGiftList.Count; ++i)
-        {
-            if (mDailyGiftList[i] != null)
-            {
-                mDailyGiftList[i].transform.parent = null;
-                Destroy(mDailyGiftList[i].gameObject);
-            }
-        }
+        NGUITools.DestroyChildren(gridRoot.transform);
         mDailyGiftList.Clear();
         for (int i = 0; i < infos.Count; ++i )
         {
