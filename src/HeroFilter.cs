@@ -14,7 +14,6 @@ public class HeroFilter : MonoBehaviour
     HeroFilterType mFilterType;
     SortFilter.HeroSortFilterData mSortFilterData;
     List<HeroFilter_Item> mFilterItemList = new List<HeroFilter_Item>();
-    List<int> mFilterIndexList = new List<int>();
 
     /// <summary>
     /// Builds the items for one filter group; it is meant to run once per instance, since the items
@@ -45,7 +44,6 @@ public class HeroFilter : MonoBehaviour
             var go = UIInvert.AddChild(grid.gameObject, prefItem);
             var sc = go.GetComponent<HeroFilter_Item>();
             sc.SetFilter(HeroFilterType.GRADE, i, mSortFilterData);
-            mFilterIndexList.Add(i);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -67,7 +65,6 @@ public class HeroFilter : MonoBehaviour
             var go = UIInvert.AddChild(grid.gameObject, prefItem);
             var sc = go.GetComponent<HeroFilter_Item>();
             sc.SetFilter(HeroFilterType.ARMY_TYPE, i, mSortFilterData);
-            mFilterIndexList.Add(i);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -92,7 +89,6 @@ public class HeroFilter : MonoBehaviour
             // Origin items use the table's filter value as their index, not their position in the
             // list.
             sc.SetFilter(HeroFilterType.ORIGINAL, data.filter, mSortFilterData);
-            mFilterIndexList.Add(data.filter);
             sc.OnCheckedEvent = OnCallback_Check;
             mFilterItemList.Add(sc);
 
@@ -116,7 +112,7 @@ public class HeroFilter : MonoBehaviour
         {
             var sc = mFilterItemList[i];
             // Setting IsChecked from code does not write back to the filter data here.
-            sc.IsChecked = mSortFilterData.IsFilterChecked(mFilterType, mFilterIndexList[i]);
+            sc.IsChecked = mSortFilterData.IsFilterChecked(mFilterType, sc.Index);
 
             if (sc.IsChecked == false)
                 isAll = false;

@@ -21,6 +21,8 @@ public class HeroFilter_Item : MonoBehaviour
         set { checkBox.value = value; }
     }
 
+    public int Index { get { return mIndex; } }
+
     public void SetFilter(HeroFilterType filterType, int index, SortFilter.HeroSortFilterData data)
     {
         mFilterType = filterType;
