@@ -83,8 +83,6 @@ public class GetUserEventListDetailPacket : Packet
 			newEventInfo.itemList.Add(info);
 			// Sorting after every Add gives the same final order as sorting once at the end.
 			newEventInfo.itemList.Sort( (x, y) => { return x.index.CompareTo(y.index); } );
-			
-			EventInfo = newEventInfo;
 		}
 	}
 
@@ -143,8 +141,6 @@ public class GetUserEventListDetailPacket : Packet
 			
 			newEventInfo.itemList.Add(info);
 			newEventInfo.itemList.Sort( (x, y) => { return x.index.CompareTo(y.index); } );
-			
-			EventInfo = newEventInfo;
 		}
 	}
 
@@ -167,8 +163,6 @@ public class GetUserEventListDetailPacket : Packet
 			newEventInfo.itemList.Add(info);
 			// Christmas items have no index, so they are ordered and later found by price.
 			newEventInfo.itemList.Sort( (x, y) => { return x.price.CompareTo(y.price); } );
-			
-			EventInfo = newEventInfo;
 		}
 	}
 }
