@@ -689,7 +689,7 @@ public class BattleCard : MonoBehaviour
 
                 // Caster, skill and sub info come from the first entries that supply them. Only
                 // value is summed across all entries. An empty list returns a fresh entry with its
-                // default value.
+                // default value; attack then adds the friendly buff once, entries or not.
                 if (info.caster < 0)
                     info.caster = entry.caster;
 
@@ -701,13 +701,13 @@ public class BattleCard : MonoBehaviour
 
                 info.value += entry.value;
 
-                if (type == SubSkillType.eAtk)
-                    info.value += mFriendlyBuff;
-
                 if (isShowSkillName && !isExist && entry.ShowSubEffectName())
                     isExist = true;
             }
         }
+
+        if (type == SubSkillType.eAtk)
+            info.value += mFriendlyBuff;
 
         return info;
     }

@@ -134,6 +134,11 @@ public class BattleTests
 		card.Check_RemainTurn();
 		Assert.False(card.HasBuff(true, SubSkillType.eAtk));
 		Assert.Equal(atk, card.GetTotalStatValue(SubSkillType.eAtk));
+
+		// an empire conquest helper's friendly buff counts once, over all the entries
+		int entries = card.GetSubSkillData(SubSkillType.eAtk, false).value;
+		card.SetFriendlyBuff = 10;
+		Assert.Equal((int)(card.GetUserCardInfo.TotalStatus.atk * (1 + (entries + 10) * 0.01)), card.GetTotalStatValue(SubSkillType.eAtk));
 	}
 
 	/// <summary>
