@@ -43,6 +43,8 @@ public class BattleResult_Item : MonoBehaviour
 	public void Set_Item(BattleResultUI.BattleItemData data)
 	{
 		mCurrData = data;
+		// Set before the setters so that Set_GetItem can make card slots open on click.
+		scTip.trigger = UIToolTipMessage.Trigger.OnPressed;
 		if (data.isHidden)
 		{
 			Set_HiddenItem(data);
@@ -51,9 +53,6 @@ public class BattleResult_Item : MonoBehaviour
 		{
 			Set_GetItem(data);
 		}
-		// Set after the setters because Set_GetItem makes card slots open on click; this resets
-		// the trigger to press for every slot, cards included.
-		scTip.trigger = UIToolTipMessage.Trigger.OnPressed;
 	}
 
 	public void Set_HeroTower_Item(int type, int itemIndex, int itemCount)

@@ -144,6 +144,17 @@ public class TowerTests
 			Assert.Equal(floor.index, account.AbyssClears[(int)floor.diff - 1]);
 			Assert.Equal(floor.index, User.ATInfo.GetClearIndex(floor.diff));
 			Assert.Equal(account.Item(floor.reward_index), User.GetItemCount(floor.reward_index));
+
+			// a hero in a result slot shows its details on a click, not on a press
+			BattleResult_Item slot = BattleTests.GetUI<BattleResultUI>(UI_ID.BattleResultUI).GetComponentsInChildren<BattleResult_Item>(true)[0];
+			slot.Set_Item(new BattleResultUI.BattleItemData { eventType = Adventure_EventType.eCard, itemIndex = 1001, itemCount = 1 });
+			UIToolTipMessage tip = slot.GetComponentInChildren<UIToolTipMessage>();
+			tip.target = slot.gameObject;     // the prefab's wiring
+			tip.functionName = "ShowTip";
+			tip.SendMessage("OnPress", true, SendMessageOptions.RequireReceiver);
+			Assert.False(BattleTests.IsOpen(UI_ID.CardDetailUI));
+			tip.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+			Assert.True(BattleTests.IsOpen(UI_ID.CardDetailUI));
 		}
 	}
 
