@@ -306,7 +306,8 @@ public class ConversationUI : UIBase
             isChange = true;
         }
 
-        // Changing from two speakers to one hides the other side; the reverse shows it again.
+        // Changing from two speakers to one hides the other side; the reverse shows again the side
+        // that the one speaker left hidden.
         if (currInfo.main_pos == 3 && prevInfo.main_pos != 3)
         {
             if (currInfo.isRight)
@@ -321,13 +322,13 @@ public class ConversationUI : UIBase
         }
         else if (currInfo.main_pos != 3 && prevInfo.main_pos == 3)
         {
-            if (currInfo.isRight)
+            if (prevInfo.isRight)
             {
-                animSpeach[1].SetBool("isSpeach", true);
+                animSpeach[0].SetBool("isSpeach", true);
             }
             else
             {
-                animSpeach[0].SetBool("isSpeach", true);
+                animSpeach[1].SetBool("isSpeach", true);
             }
             isChange = true;
         }

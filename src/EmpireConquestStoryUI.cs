@@ -182,10 +182,10 @@ public class EmpireConquestStoryUI : UIBase
         else if(mCurrInfo.main_pos != 3 && mPrevInfo.main_pos == 3) // 하나에서 둘로.
         {
             // 조건으로는 좌우 구분을 헀으나 한쪽만 바꾸기로 결정.
-            if (mCurrInfo.isRight)
-                animSpeach[1].SetBool("isSpeach", true);
-            else
+            if (mPrevInfo.isRight)
                 animSpeach[0].SetBool("isSpeach", true);
+            else
+                animSpeach[1].SetBool("isSpeach", true);
 
             isChange = true;
         }
