@@ -72,7 +72,7 @@ public class LoginManager : MonoSingleton<LoginManager> {
 
 	/// <summary> Guest Login 을 요청한다 </summary>
 	private void Req_GuestLogin() {
-		long guestId = (long)MonoSingleton<SaveDataManager>.Instance.GetData( SaveDataType.GUEST_ID, 0f );
+		long guestId = long.Parse( MonoSingleton<SaveDataManager>.Instance.GetData( SaveDataType.GUEST_ID, "0" ) );
 		string deviceId = SystemInfo.deviceUniqueIdentifier;
 		GuestLoginPacket	packet = new GuestLoginPacket( guestId, deviceId, 1 );
 		MonoSingleton<NetworkManager>.Instance.Send( packet, (Packet result) => {

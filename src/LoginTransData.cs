@@ -81,9 +81,8 @@ public class GuestLoginPacket : Packet
         ErrorCode = GetValueToInt("error");
         if (ErrorCode == 0)
         {
-            // The guest id is stored as a float, and a float holds integers exactly only up to
-            // 2^24 (16,777,216), so larger ids come back rounded.
-            MonoSingleton<SaveDataManager>.Instance.SetData(SaveDataType.GUEST_ID, (float)GetValueToLong("guest_id"));
+            // The guest id is stored as text, which keeps every digit of the long.
+            MonoSingleton<SaveDataManager>.Instance.SetData(SaveDataType.GUEST_ID, GetValueToLong("guest_id").ToString());
             // The write is flushed at once so the guest id outlives a crash or forced close before
             // the next normal save.
             PlayerPrefs.Save();

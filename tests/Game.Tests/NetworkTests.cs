@@ -105,6 +105,26 @@ public class NetworkTests
         }
     }
 
+    /// <summary>
+    /// The guest id of a login reply, past a float's 2^24, is kept whole on the device and sent at
+    /// the next guest login.
+    /// </summary>
+    [Fact]
+    public void AGuestIdIsKeptWholeForTheNextGuestLogin()
+    {
+        using (ServerFixture server = new ServerFixture())
+        {
+            GameHost.Start();
+            server.PointClient();
+            OpenLogin();
+            new GuestLoginPacket(new Packet(Encoding.UTF8.GetBytes("{\"error\":0,\"guest_id\":16777217}"), PacketType.Res_Login_Guest_User));
+
+            MonoSingleton<LoginManager>.Instance.Req_Login(LoginManager.LoginType.eGuest, string.Empty, string.Empty);
+            Assert.True(ServerFixture.RunUntil(() => IsOpen(UI_ID.TermsUI), 30f));      // signed in: a new account's terms
+            Assert.Equal("16777217", MonoSingleton<SaveDataManager>.Instance.GetData(SaveDataType.GUEST_ID, "0"));
+        }
+    }
+
     // the rules the connection rests on
 
     const string LongReply = "{\"error\":0,\"key\":\"a reply long enough to fill several cipher blocks\"}";
