@@ -36,8 +36,8 @@ public class Campaign_Episode : MonoBehaviour
 		if(list == null)
 			return;
 
-		// Only the first mEpisodeCount slots get data, and the special icon refresh is limited to
-		// them.
+		// Only the first mEpisodeCount slots get data, and the special icon refresh and the tab's
+		// slide are limited to them.
 		mEpisodeCount = list.Count;
 
 		for(int i = 0; i < mEpisodeCount; ++i)
@@ -77,7 +77,7 @@ public class Campaign_Episode : MonoBehaviour
 
 	public void Update_TabUI(bool isEpisode)
 	{
-		for(int i = 0; i < episodeList.Length; ++i)
+		for(int i = 0; i < mEpisodeCount; ++i)
 		{
 			episodeList[i].ExtendUI(isEpisode);
 		}
