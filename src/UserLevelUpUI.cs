@@ -146,6 +146,7 @@ public class UserLevelUpUI : UIBase
                 break;
 
             case PcLevelInfo.GiftType.HERO:
+                mCardInfo = CardTable.GetCardInfo(mNextLevelInfo.gift_index);
                 break;
 
             case PcLevelInfo.GiftType.RANDOM_BOX:

@@ -57,6 +57,12 @@ public class TextAndWebTests
 		int energy = PcLevelTable.GetLevelInfo(4).max_energy - PcLevelTable.GetLevelInfo(3).max_energy;
 		Assert.Equal("Lv.4", ui.transform.Find("lbLevel").GetComponent<UILabel>().text);
 		Assert.Equal("Max +" + energy, ui.transform.Find("lbAddEnergy").GetComponent<UILabel>().text);
+
+		// the next gift, level 5's hero, shows its details on a touch
+		ui.OnTooltip_Reward(ui.transform);
+		CardDetailUI detail = GameHost.GetUI<CardDetailUI>(UI_ID.CardDetailUI);
+		string hero = CardTable.GetCardInfo(PcLevelTable.GetLevelInfo(5).gift_index).GetName;
+		Assert.Contains(detail.GetComponentsInChildren<UILabel>(true), l => l.text == hero);
 	}
 
 	[Fact]
