@@ -96,5 +96,4 @@ public enum SoundType
 {
 	eEffect = 1,
 	eBGM = 3,
-	BGM = 3,
 }
